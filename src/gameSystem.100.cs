@@ -7,7 +7,6 @@
  * drag is released, the leftover offset becomes whole items plus a snap offset that is stepped
  * back to zero. drag_button_draw_ctrl reads the same arrays to place the drawn list.
  */
-using qBox;
 using UnityEngine;
 
 public partial class gameSystem

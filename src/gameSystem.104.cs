@@ -10,7 +10,6 @@
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
-using Language;
 public partial class gameSystem : MonoBehaviour
 {
     public partial class GameLib

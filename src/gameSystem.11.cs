@@ -87,13 +87,18 @@ return 0;
 /// </summary>
 private int talk_chk(GameLib app, short x, short y, sbyte muki, int mode)
 {
+return talk_chk(app, app.plyIdx, x, y, muki, mode);
+}
+private int talk_chk(GameLib app, int chr_idx, int x0, int y0, int muki0, int mode)
+{
+short x = (short)x0, y = (short)y0; sbyte muki = (sbyte)muki0;
 if (mode != 0 && mode != 3) {
 x = muki_pos_get(app, 0, x, muki, 60);
 y = muki_pos_get(app, 1, y, muki, 60);
 }
 int st = hit_chk(app, x, y, (int)0, (int)0);
 if (mode == 0 || mode == 3 || mode == 5 || (st & 170) != 0) {
-int idx = chr_idx_search(app, app.plyIdx, x, y, mode);
+int idx = chr_idx_search(app, chr_idx, x, y, mode);
 if (idx != -1) {
 if ((mode != 0 && mode != 3 && app.gchr_char_type[idx] != 2 && app.gchr_char_type[idx] != 11 && (app.gchr_char_type[idx] != 9 && app.gchr_char_type[idx] != 12) || (mode == 0 || mode == 3) && (app.gchr_char_type[idx] == 2 || app.gchr_char_type[idx] == 11 || (app.gchr_char_type[idx] == 9 || app.gchr_char_type[idx] == 12)))) {
 return idx;
@@ -294,7 +299,7 @@ app.scr_hensu[3] = (short)(0);
 app.scr_hensu[10] = (short)(200);
 app.scr_hensu[11] = (short)(app.npc_eve_req);
 app.scr_hensu[0] = (short)(4);
-app.scr_flg[36] = (short)(1);
+app.scr_flg[36] = (sbyte)(1);
 app.npc_eve_req = -1;
 }
 fukidasi_ctrl(app, 100);
@@ -400,12 +405,12 @@ if ((app.gchr_flg[i] & 48)== (int)0) {
 // position afterwards. A slot with flag bit 8 and no HP leaves no footprint unless scr_flg[15] is
 // set. Types 2, 11 and 12 never get one.
 if (app.gchr_char_type[i] != 2 && app.gchr_char_type[i] != 11 && (app.gchr_char_type[i] != 12 && (app.gchr_flg[i] & 48)== (int)0))
-{set_hit_atr(app, (int)app.gchr_old_x[i], (int)app.gchr_old_y[i], (int)app.gchr_atr_size_x[i], (int)app.gchr_atr_size_y[i], (bool)false);
+{set_hit_atr(app, app.gchr_old_x[i], app.gchr_old_y[i], (int)app.gchr_atr_size_x[i], (int)app.gchr_atr_size_y[i], (bool)false);
 }
 gchr_cnt_ctrl(app, i);
 if (app.gchr_char_type[i] != 2 && app.gchr_char_type[i] != 11 && app.gchr_char_type[i] != 12 && (app.gchr_flg[i] & 48)== (int)0)
 {if (app.scr_flg[15] != 0 || (app.gchr_flg[i] & 8)== 0 || app.gchr_hp[i] > (int)0)
-{set_hit_atr(app, (int)app.gchr_object_x[i], (int)app.gchr_object_y[i], (int)app.gchr_atr_size_x[i], (int)app.gchr_atr_size_y[i], (bool)true); ;
+{set_hit_atr(app, app.gchr_object_x[i], app.gchr_object_y[i], (int)app.gchr_atr_size_x[i], (int)app.gchr_atr_size_y[i], (bool)true); ;
 }
 }
 }

@@ -113,7 +113,7 @@ public partial class gameSystem
                     // set to 5 so the player's next position update waits.
                     if (app.gamPha == KEY_DIR_SC_DN)
                     {
-                        gameSystem.kill_menu_ret_all(app);
+                        kill_menu_ret_all(app);
                         app.sftKeyChg2 = 0;
                         if (this.world_flg_ride_map_get(app, 0) != 0)
                         {
@@ -123,7 +123,7 @@ public partial class gameSystem
                     }
                     else if (app.btl_jump != 0)
                     {
-                        gameSystem.kill_menu_ret_all(app);
+                        kill_menu_ret_all(app);
                         app.btl_jump = 0;
                         app.sftKeyChg = 0;
                         app.sftKeyChg2 = 0;
@@ -325,14 +325,14 @@ public partial class gameSystem
                             // set for use from the menu, otherwise the item is refused with
                             // "Cannot use". Bits KEY_DIR_18 and USER_KEY_BUTTON_MAX decide later
                             // whether the item may be consumed.
-                            sbyte itemAttr = (sbyte)gameSystem.item_dat_tbl[(int)app.have_item_list[app.itemIdx]][0];
+                            sbyte itemAttr = (sbyte)item_dat_tbl[(int)app.have_item_list[app.itemIdx]][0];
                             if (app.item_use_mode != 4)
                             {
                                 if ((itemAttr & KEY_DIR_2) != 0)
                                 {
                                     // Column 2 is the effect code that the chain below dispatches
                                     // on.
-                                    int effect = gameSystem.item_dat_tbl[(int)app.have_item_list[app.itemIdx]][2];
+                                    int effect = item_dat_tbl[(int)app.have_item_list[app.itemIdx]][2];
                                     int maxVal, addVal;
                                     short addNum;
                                     int baseVal = 100;
@@ -859,7 +859,7 @@ public partial class gameSystem
                                         app.sftKeyChg2 = 0;
                                         app.not_flip_cnt = 2;
                                         app.encount_off_mode = 0;
-                                        gameSystem.kill_menu_ret_all(app);
+                                        kill_menu_ret_all(app);
                                         this.menu_bup_img_delete(app);
                                         shared_data.key_spr_not_draw = 0;
                                     }
@@ -1232,7 +1232,7 @@ public partial class gameSystem
                                         {
                                             useOk = 0;
                                         }
-                                        gameSystem.kill_menu_ret_all(app);
+                                        kill_menu_ret_all(app);
                                         this.menu_bup_img_delete(app);
                                         shared_data.key_spr_not_draw = 0;
                                     }
@@ -1497,7 +1497,7 @@ public partial class gameSystem
                                         app.sftKeyChg = 0;
                                         app.sftKeyChg2 = 0;
                                         app.not_flip_cnt = 2;
-                                        gameSystem.kill_menu_ret_all(app);
+                                        kill_menu_ret_all(app);
                                         this.menu_bup_img_delete(app);
                                         shared_data.key_spr_not_draw = 0;
                                     }
@@ -1723,21 +1723,21 @@ public partial class gameSystem
                             // party targeting. Column 7 is a percentage for effect 59, and 8 and 9
                             // are the two effect codes.
                             skillNo = app.have_item_list[app.itemIdx];
-                            skillType = gameSystem.skill_data_tbl[skillNo][2];
-                            effect1 = gameSystem.skill_data_tbl[skillNo][8];
-                            effect2 = gameSystem.skill_data_tbl[skillNo][9];
+                            skillType = skill_data_tbl[skillNo][2];
+                            effect1 = skill_data_tbl[skillNo][8];
+                            effect2 = skill_data_tbl[skillNo][9];
                             // The SP cost and base heal are computed for use_item_chr.
                             // ace_shouhi_sp_get receives its btl_narabi_idx_get index, and
                             // heel_hp_damage_get receives the sum of its slots 498, 586 and 960
                             // with the same index.
-                            spCost = this.ace_shouhi_sp_get(app, this.btl_narabi_idx_get(app, app.use_item_chr), gameSystem.skill_data_tbl[skillNo][0], skillNo);
+                            spCost = this.ace_shouhi_sp_get(app, this.btl_narabi_idx_get(app, app.use_item_chr), skill_data_tbl[skillNo][0], skillNo);
                             healVal = this.heel_hp_damage_get(app, app.scr_hensu[498 + app.use_item_chr] + app.scr_hensu[586 + app.use_item_chr] + app.scr_hensu[960 + app.use_item_chr], skillNo, this.btl_narabi_idx_get(app, app.use_item_chr));
                             // Type 10 skills and the cure or effect 133 skills use the selected
                             // slot when column 3 is 0, or every party slot otherwise. Any other
                             // skill runs the loop once, on slot 0 only.
                             if (skillType == 10 || effect1 == KEY_DIR_6 || effect2 == KEY_DIR_6 || effect1 == 133 || effect2 == 133)
                             {
-                                if (gameSystem.skill_data_tbl[skillNo][3] == 0)
+                                if (skill_data_tbl[skillNo][3] == 0)
                                 {
                                     chr = app.selUse;
                                     endIdx = chr + 1;
@@ -1824,7 +1824,7 @@ public partial class gameSystem
                                     app.encount_off_mode = 1;
                                     app.scr_hensu[410 + app.scr_hensu[269 + app.show_chr]] -= (short)spCost;
                                     this.Update_Counter(app, 1101, 1);
-                                    gameSystem.kill_menu_ret_all(app);
+                                    kill_menu_ret_all(app);
                                     this.menu_bup_img_delete(app);
                                     shared_data.key_spr_not_draw = 0;
                                     return;
@@ -1839,13 +1839,13 @@ public partial class gameSystem
                                     {
                                         maxHp = 99999;
                                     }
-                                    if (gameSystem.skill_data_tbl[skillNo][8] == 59)
+                                    if (skill_data_tbl[skillNo][8] == 59)
                                     {
                                         // For effect 59 in column 8, the heal becomes a percentage
                                         // of each member's max HP from column 7. A max of 1200 at
                                         // 25 gives 300. The value is recomputed for every member,
                                         // so each is healed by its own share.
-                                        healVal = maxHp * gameSystem.skill_data_tbl[skillNo][7] / 100;
+                                        healVal = maxHp * skill_data_tbl[skillNo][7] / 100;
                                     }
                                     if (this.sint_get2(app, app.scr_hensu, 394 + member, 1115 + member) < maxHp)
                                     {
@@ -2111,7 +2111,7 @@ public partial class gameSystem
                     if (app.show_chr != idx)
                     {
                         app.show_chr = (sbyte)idx;
-                        if (gameSystem.touch_mode == 0)
+                        if (touch_mode == 0)
                         {
                             this.snd_req_sub(app, KEY_DIR_7, 1);
                             keyAct = 1;
@@ -2129,7 +2129,7 @@ public partial class gameSystem
                         app.selMnu = idx;
                         this.sel_ctrl_sub_init(app, 2, app.selMnu, KEY_DIR_SC_UP, 5, 1);
                         app.show_chr_sel = 0;
-                        if (gameSystem.touch_mode == 0)
+                        if (touch_mode == 0)
                         {
                             keyAct = 1;
                             this.snd_req_sub(app, KEY_DIR_7, 1);

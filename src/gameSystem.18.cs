@@ -105,8 +105,8 @@ public partial class gameSystem
 				{
 					// Only slot 201 points are converted through scroll_base_x_get and
 					// scroll_base_y_get with 60 before they become the target.
-					pos_x = scroll_base_x_get(app,pos_x,60);
-					pos_y = scroll_base_y_get(app,pos_y,60);
+					pos_x = gctrl_scroll_base_x_get(app,pos_x,60);
+					pos_y = gctrl_scroll_base_y_get(app,pos_y,60);
 				}
 				app.view_object_x = pos_x;
 				app.view_object_y = pos_y;

@@ -13,8 +13,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Serialization;
-using Cs;
-using Service;
 
 public partial class gameSystem
 {

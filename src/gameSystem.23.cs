@@ -6,7 +6,6 @@
  * after the call, so only scr_go_sub sees the masked input.
  */
 using UnityEngine;
-using whileDOwhile;
 
 public partial class gameSystem
 {

@@ -14,62 +14,6 @@ using UnityEngine;
 public partial class gameSystem
 {
 
-	/// <summary>
-	/// These small integers are used as plain numbers: as sound ids for snd_req_sub, as
-	/// shop_sel_flg state values and as page-control arguments, so changing one changes all of
-	/// those uses at once.
-	/// </summary>
-	public const int KEY_DIR_SC_UP = 12;
-	public const int KEY_DIR_6 = 20;
-	public const int KEY_DIR_7 = 21;
-	public const int KEY_DIR_8 = 22;
-	public const int KEY_DIR_10 = 24;
-	public const int KEY_DIR_11 = 25;
-	public const int KEY_DIR_12 = 26;
-	public const int KEY_DIR_14 = 28;
-	public const int KEY_DIR_17 = 31;
-	public const int KEY_DIR_18 = 32;
-	public const int KEY_DIR_22 = 36;
-	/// <summary>
-	/// Each underscored constant is a single bit tested against the joyTrg or joyCnt input masks.
-	/// </summary>
-	public const long _KEY_DIR_SELECT = 1024L;
-	public const long _KEY_DIR_SOFT1 = 256L;
-	public const long _KEY_DIR_SC_UP = 4096L;
-	public const long _KEY_DIR_SC_DN = 8192L;
-	
-	/// <summary>
-	/// Chooses between item_nam_tbl and e_item_nam_tbl and between the two dialog texts.
-	/// </summary>
-	public static bool japan;
-	
-	/// <summary>
-	/// When this is 0, moving the quantity selector by its touch bits plays a sound; otherwise the
-	/// move also counts as a confirm, through x = 1.
-	/// </summary>
-	private byte touch_mode;
-	/// <summary>
-	/// Row menu_csr gives the bundle size in column 3 and the holding limit in column 4; the last
-	/// two rows can be bought only when scr_hensu[90] is nonzero.
-	/// </summary>
-	private static short[,] kakin_item_para;
-												
-	/// <summary>
-	/// Indexed by item id: ids 0 to 285 are listed when scr_flg[660 + id] is set, and ids 286 to
-	/// 343 when scr_flg[600 + id - 286] is set.
-	/// </summary>
-	private static string[] item_nam_tbl;
-	private static string[] e_item_nam_tbl;
-	/// <summary>
-	/// Bit 0 of item_dat_tbl[id][0] makes the id count against get_have_wep_num and
-	/// get_now_wep_have_max instead of the 99-per-item limit; such entries are also left out of the
-	/// item sell list.
-	/// </summary>
-	private int[][] item_dat_tbl;
-	/// <summary>
-	/// A negative price marks an item that cannot be sold; sell prices are half of this value.
-	/// </summary>
-	private int[] item_price_tbl;
 
 	/// <summary>
 	/// Copies msg into ret_msg with every %...% span removed, and into ret_msg2 with the opening %
@@ -413,7 +357,7 @@ public partial class gameSystem
 												{
 													aw = app.shop_item_list[b];
 													short ev;
-													ev = ((app.item_chk_cnt = app.shop_buy_num_list[b]));
+													ev = (short)((app.item_chk_cnt = app.shop_buy_num_list[b]));
 													bg = ev;
 													item_chk(app, app.shop_item_list[b], 1);
 												}

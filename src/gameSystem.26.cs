@@ -10,7 +10,6 @@
 using UnityEngine;
 using System;
 
-using Velroren;
 
 public partial class gameSystem {
 	/// <summary>
@@ -163,7 +162,7 @@ public partial class gameSystem {
 	/// </summary>
 	private void snd_vol_chg(GameLib app) {
 		shared_data.sound_main_vol = app.sys_save[2] / 100.0f;
-		SndDrv.vol_set(shared_data.sound_main_vol, app.sys_save[KEY_DIR_12] / 100.0f, app.sys_save[KEY_DIR_13] / 100.0f);
+		Slb.SndDrv.vol_set(shared_data.sound_main_vol, app.sys_save[KEY_DIR_12] / 100.0f, app.sys_save[KEY_DIR_13] / 100.0f);
 	}
 	/// <summary>
 	/// Only the slot named by idx gets the new value, vol / 100, and the other two stay at -1. idx
@@ -173,11 +172,11 @@ public partial class gameSystem {
 		float[] work = new float[3] {-1.0f, -1.0f, -1.0f };
 
 		work[idx] = (float)vol / 100.0f;
-		SndDrv.vol_set(work[0], work[1], work[2]);
+		Slb.SndDrv.vol_set(work[0], work[1], work[2]);
 
 		// Setting the first channel to zero also stops sound effect 0.
 		if ((vol == 0.0f) && (idx == 0)) {
-			SndDrv.se_stop(0);
+			Slb.SndDrv.se_stop(0);
 		}
 	}
 	/// <summary>

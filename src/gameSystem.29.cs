@@ -77,7 +77,7 @@ public partial class gameSystem {
                             int view_h = 500;
                             // Centres the 900-wide view horizontally. On a 960-wide screen this
                             // gives x = (960 - 900) / 2 = 30.
-                            int x = (gameSystem.screen_width - view_w) / 2;
+                            int x = (screen_width - view_w) / 2;
                             int y = KEY_DIR_26;
                             web_view_req("http://www.publisher.example/asct/asct.html", x, y, view_w, view_h);
                         }
@@ -359,7 +359,7 @@ public partial class gameSystem {
                                             // including wep_border[i]. Ids at or above 172 appear
                                             // on no page.
                                             if ((i == 0 && (int)gameSystem.gatya_item_tbl[(int)app.selOpt][(int)app.selOdr][j][k] < wep_border[i]) || (i > 0 && (int)gameSystem.gatya_item_tbl[(int)app.selOpt][(int)app.selOdr][j][k] >= wep_border[i - 1] && (int)gameSystem.gatya_item_tbl[(int)app.selOpt][(int)app.selOdr][j][k] < wep_border[i])) {
-                                                app.have_item_list[(int)app.have_item_list_max + cnt] = (int)gameSystem.gatya_item_tbl[(int)app.selOpt][(int)app.selOdr][j][k];
+                                                app.have_item_list[(int)app.have_item_list_max + cnt] = (short)gameSystem.gatya_item_tbl[(int)app.selOpt][(int)app.selOdr][j][k];
                                                 app.shop_price_list[i * 4 + j] += 1;
                                                 cnt++;
                                             }
@@ -719,7 +719,7 @@ public partial class gameSystem {
                                         int k = 0;
                                         while (k < gameSystem.gatya_item_tbl[(int)app.selOpt][tbl_idx][j].Length) {
                                             if ((i == 0 && (int)gameSystem.gatya_item_tbl[(int)app.selOpt][tbl_idx][j][k] < wep_border[i]) || (i > 0 && (int)gameSystem.gatya_item_tbl[(int)app.selOpt][tbl_idx][j][k] >= wep_border[i - 1] && (int)gameSystem.gatya_item_tbl[(int)app.selOpt][tbl_idx][j][k] < wep_border[i])) {
-                                                app.have_item_list[(int)app.have_item_list_max + cnt] = (int)gameSystem.gatya_item_tbl[(int)app.selOpt][tbl_idx][j][k];
+                                                app.have_item_list[(int)app.have_item_list_max + cnt] = (short)gameSystem.gatya_item_tbl[(int)app.selOpt][tbl_idx][j][k];
                                                 app.shop_price_list[i * 4 + j] += 1;
                                                 cnt++;
                                             }
@@ -753,7 +753,7 @@ public partial class gameSystem {
                             // While a reveal effect is playing, only a confirm or touch press
                             // (263424) ends it. Each clone for this rarity is removed by name, and
                             // then the result text is shown.
-                            if (gameSystem.req_efe_idx != 0) {
+                            if (req_efe_idx != 0) {
                                 if ((app.joyTrg & 263424L) != 0L) {
                                     snd_req_sub(app, KEY_DIR_8, 1);
                                     draw_2d_req_init(app);
@@ -807,7 +807,7 @@ public partial class gameSystem {
                                             global::UnityEngine.Object.Destroy(gameObject);
                                         }
                                     }
-                                    gameSystem.req_efe_idx = 0;
+                                    req_efe_idx = 0;
                                     app.genCnt = 1;
                                 }
                             }
@@ -837,11 +837,11 @@ public partial class gameSystem {
                                 {
                                     // Attack shown for a single draw is generate_data[1] plus the
                                     // base value wep_str_tbl at index (id - 60).
-                                    app.code_put_work_str[0] = string.Format("{0}を手に入れました！攻撃値{1}", get_wep_name_code(app, (int)app.generate_data[0], (int)app.generate_data[1], (int)app.generate_data[2], 0), get_str_large_num(app, (int)(app.generate_data[1] + gameSystem.wep_str_tbl[(int)(app.generate_data[0] - 60)]), 1));
+                                    app.code_put_work_str[0] = string.Format("{0}を手に入れました！攻撃値{1}", get_wep_name_code(app, (int)app.generate_data[0], (int)app.generate_data[1], (int)app.generate_data[2], 0), get_str_large_num(app, (int)(app.generate_data[1] + wep_str_tbl[(int)(app.generate_data[0] - 60)]), 1));
                                 }
                                 else
                                 {
-                                    app.code_put_work_str[0] = string.Format("{0} received! ATK {1}", get_wep_name_code(app, (int)app.generate_data[0], (int)app.generate_data[1], (int)app.generate_data[2], 0), get_str_large_num(app, (int)(app.generate_data[1] + gameSystem.wep_str_tbl[(int)(app.generate_data[0] - 60)]), 1));
+                                    app.code_put_work_str[0] = string.Format("{0} received! ATK {1}", get_wep_name_code(app, (int)app.generate_data[0], (int)app.generate_data[1], (int)app.generate_data[2], 0), get_str_large_num(app, (int)(app.generate_data[1] + wep_str_tbl[(int)(app.generate_data[0] - 60)]), 1));
                                 }
                             }
                         }
@@ -865,11 +865,11 @@ public partial class gameSystem {
                                     draw_2d_req_init(app);
                                     if (gameSystem.japan)
                                     {
-                                        draw_2d_req(app, 5175 + (int)app.gatya_rare, 480 + gameSystem.screen_ofx, 320 + gameSystem.screen_ofy);
+                                        draw_2d_req(app, 5175 + (int)app.gatya_rare, 480 + screen_ofx, 320 + screen_ofy);
                                     }
                                     else
                                     {
-                                        draw_2d_req(app, 5188 + (int)app.gatya_rare, 480 + gameSystem.screen_ofx, 320 + gameSystem.screen_ofy);
+                                        draw_2d_req(app, 5188 + (int)app.gatya_rare, 480 + screen_ofx, 320 + screen_ofy);
                                     }
                                     int wep_id = (int)(app.scr_hensu[1700 + app.selUse] & 255) + 60;
                                     int wep_lv = (int)(app.scr_hensu[1700 + app.selUse] >> 8 & 255);
@@ -1137,7 +1137,7 @@ public partial class gameSystem {
                                     int k = 0;
                                     while (k < gameSystem.gatya_seed_item_tbl[m][n].Length)
                                     {
-                                        app.have_item_list[list_pos + k] = (int)gameSystem.gatya_seed_item_tbl[m][n][k];
+                                        app.have_item_list[list_pos + k] = (short)gameSystem.gatya_seed_item_tbl[m][n][k];
                                         k++;
                                     }
                                     while (k < KEY_DIR_6)
@@ -1358,7 +1358,7 @@ public partial class gameSystem {
                 {
                     if (app.genCnt == 0)
                     {
-                        if (gameSystem.req_efe_idx != 0)
+                        if (req_efe_idx != 0)
                         {
                             if ((app.joyTrg & 263424L) != 0L)
                             {
@@ -1411,7 +1411,7 @@ public partial class gameSystem {
                                         global::UnityEngine.Object.Destroy(gameObject);
                                     }
                                 }
-                                gameSystem.req_efe_idx = 0;
+                                req_efe_idx = 0;
                                 app.genCnt = 1;
                             }
                         }

@@ -1035,7 +1035,7 @@ int dir = 1;
 								}
 								draw_ptn( app, 404+app.gatya_rare, 58,286);
 								__setColor( app, 0xffffff );
-								_code_drawString2( app, app.code_put_work_str[0],480,279, 0 );
+								_code_drawString2( app, app.code_put_work_str[0],480,279, 0, 1, 0 );
 								draw_ptn( app, 281, 860,355+app.sysTim/4%5);
 
 								// The weapon id is taken from bits 8 to 15 of

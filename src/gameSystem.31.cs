@@ -532,7 +532,7 @@ private void kakin_point_set(gameSystem.GameLib app, int setPoint) {
         app.map_top_obj_wind = 5;
       }
       if (vec == 0) {
-        app.map_top_obj_wind = (int) (app.map_top_obj_wind * -1);
+        app.map_top_obj_wind = (sbyte) (app.map_top_obj_wind * -1);
       }
     }
   }

@@ -539,7 +539,7 @@ public partial class gameSystem
 						// Each point carries one command slot, dispatched by its first character;
 						// 'D', 'F' and 'U' all set a script flag.
 						for (z = 0; z < 1; z++) {
-							switch (app.move_cmd_para[move_idx][app.move_pos_idx[move_idx]][z][0]) {
+							switch ((char)app.move_cmd_para[move_idx][app.move_pos_idx[move_idx]][z][0]) {
 
 							case 'E':		// エフェクト
 								efe_set(app,

@@ -464,7 +464,7 @@ public partial class gameSystem {
 				} else {
 					// Blocked calls increase the stop counter, capped at 80.
 					if (app.gchr_stp_cnt[num] < 80) {
-						app.gchr_stp_cnt[num] = (short) (((int) app.gchr_stp_cnt[num] + 1));
+						app.gchr_stp_cnt[num] = (sbyte) (((int) app.gchr_stp_cnt[num] + 1));
 					}
 					if (num == app.plyIdx) {
 						app.movKey = 0;
@@ -490,7 +490,7 @@ public partial class gameSystem {
 									this.ply_act_init(app, app.plyIdx, 10);
 								}
 							} else {
-								app.ply_jmp_cnt = (short) (((int) app.ply_jmp_cnt + 1));
+								app.ply_jmp_cnt = (sbyte) (((int) app.ply_jmp_cnt + 1));
 							}
 						}
 					} else if ((app.gchr_flg[num] & 0x1000000) != 0) {
@@ -504,7 +504,7 @@ public partial class gameSystem {
 				}
 			} else if (app.gchr_hp[num] > 0) {
 				if (app.gchr_stp_cnt[num] < 80) {
-					app.gchr_stp_cnt[num] = (short) (((int) app.gchr_stp_cnt[num] + 1));
+					app.gchr_stp_cnt[num] = (sbyte) (((int) app.gchr_stp_cnt[num] + 1));
 				}
 				if (num == app.plyIdx) {
 					app.movKey = 0;

@@ -948,7 +948,7 @@ public partial class gameSystem{
 
 				uv = sub_deg_get(app,a,b,app.ply_act_mov_pos[(down+0)],app.ply_act_mov_pos[(down+1)]);
 				int dd = 10;
-				chr_spd_set(app, (int)num, (int)uv, dd * KEY_DIR_18);		//更新速度2010.11.02
+				chr_spd_set(app, (int)num, (short)uv, dd * KEY_DIR_18);		//更新速度2010.11.02
 				app.ply_fmov_muki[app.plyIdx] = app.gchr_muki[app.plyIdx];
 				app.ply_fmov_muki[app.ply_sub_num] = app.gchr_muki[app.ply_sub_num];
 			}
@@ -1079,7 +1079,7 @@ public partial class gameSystem{
 
 				// num flies toward chr_eve_pos at one grid step times KEY_DIR_18. Zoom, fall line
 				// and inhala_dis are reset for the fall drawing.
-				chr_spd_set(app, (int)num, (int)uv,dd);					//更新速度2010.11.02
+				chr_spd_set(app, (int)num, (short)uv,dd);					//更新速度2010.11.02
 
 				app.draw_chr_zoom = 100;
 				app.draw_chr_zoom_fall[0] = app.draw_chr_zoom_fall[1] = 100;

@@ -27,7 +27,7 @@ public partial class gameSystem
 			{
 				if (app.eat_keep_data[app.eat_keep_max - 1, 0] == 0)
 				{
-					if (this.japan)
+					if (japan)
 					{
 						app.code_put_work_str[0] = gameSystem.item_nam_tbl[(int)app.eat_keep_data[app.eat_keep_max - 1, 1]];
 					}
@@ -36,7 +36,7 @@ public partial class gameSystem
 						app.code_put_work_str[0] = gameSystem.e_item_nam_tbl[(int)app.eat_keep_data[app.eat_keep_max - 1, 1]];
 					}
 				}
-				else if (this.japan)
+				else if (japan)
 				{
 					app.code_put_work_str[0] = gameSystem.skill_name_tbl[(int)app.eat_keep_data[app.eat_keep_max - 1, 1]];
 				}
@@ -171,7 +171,7 @@ public partial class gameSystem
 				{
 					app.joy = (app.joyTrg = 0L);
 					app.not_worp_dialog_flg++;
-					if (this.japan)
+					if (japan)
 					{
 						this.dialog(app, "この先は、物を持ち上げている状態では進めません！");
 					}
@@ -229,11 +229,11 @@ public partial class gameSystem
 		// extra argument 1 to find what lies under it.
 		if (app.ply_atr_now_eve_set_flg)
 		{
-			int hitChr = this.gctrl_chr_idx_search(app, (int)app.plyIdx, (int)app.gchr_x[(int)app.plyIdx], (int)app.gchr_y[(int)app.plyIdx], 4);
+			int hitChr = this.gctrl_chr_idx_search(app, (int)app.plyIdx, app.gchr_x[(int)app.plyIdx], app.gchr_y[(int)app.plyIdx], 4);
 			if (hitChr == app.worp_chr_idx)
 			{
 				app.now_hit_worp_idx = (short)app.worp_hit_idx;
-				hitChr = this.gctrl_chr_idx_search_sub(app, (int)app.plyIdx, (int)app.gchr_x[(int)app.plyIdx], (int)app.gchr_y[(int)app.plyIdx], 4, 1);
+				hitChr = this.gctrl_chr_idx_search_sub(app, (int)app.plyIdx, app.gchr_x[(int)app.plyIdx], app.gchr_y[(int)app.plyIdx], 4, 1);
 			}
 			if (hitChr >= 0)
 			{
@@ -717,7 +717,7 @@ public partial class gameSystem
 					// skipped for the frame.
 					if (app.move_lop_chr >= 0 && app.scr_msg_wait == 3 && (app.joyTrg & _KEY_DIR_SELECT) != 0L)
 					{
-						talkIdx = this.chr_touch_chk(app, (int)app.plyIdx, (int)app.gchr_x[(int)app.plyIdx], (int)app.gchr_y[(int)app.plyIdx]);
+						talkIdx = this.chr_touch_chk(app, (int)app.plyIdx, app.gchr_x[(int)app.plyIdx], app.gchr_y[(int)app.plyIdx]);
 						if (talkIdx == (int)app.move_lop_chr)
 						{
 							this.move_lop_end_set(app, (int)app.move_lop_chr);
@@ -913,7 +913,7 @@ public partial class gameSystem
 								this.sel_ctrl_sub_init(app, 2, (int)app.selMnu, KEY_DIR_SC_UP, 6, 1);
 								app.scr_hensu[294] = app.gchr_object_x[(int)app.plyIdx];
 								app.scr_hensu[295] = app.gchr_object_y[(int)app.plyIdx];
-								app.scr_hensu[1110] = (int)app.gchr_muki[(int)app.plyIdx];
+								app.scr_hensu[1110] = (short)app.gchr_muki[(int)app.plyIdx];
 								app.cur_col = 0;
 								app.show_stat_sel = 0;
 								app.show_chr = 0;
@@ -967,7 +967,7 @@ public partial class gameSystem
 								app.scr_hensu[7] = 1;
 								app.scr_hensu[294] = app.gchr_object_x[(int)app.plyIdx];
 								app.scr_hensu[295] = app.gchr_object_y[(int)app.plyIdx];
-								app.scr_hensu[1110] = (int)app.gchr_muki[(int)app.plyIdx];
+								app.scr_hensu[1110] = (short)app.gchr_muki[(int)app.plyIdx];
 								app.selMnu = KEY_DIR_SC_UP;
 								app.selSys = 0;
 								app.player_max = (sbyte)this.player_num_get(app);
@@ -1026,7 +1026,7 @@ public partial class gameSystem
 								app.scr_hensu[7] = 1;
 								app.scr_hensu[294] = app.gchr_object_x[(int)app.plyIdx];
 								app.scr_hensu[295] = app.gchr_object_y[(int)app.plyIdx];
-								app.scr_hensu[1110] = (int)app.gchr_muki[(int)app.plyIdx];
+								app.scr_hensu[1110] = (short)app.gchr_muki[(int)app.plyIdx];
 								app.selMnu = 11;
 								app.player_max = (sbyte)this.player_num_get(app);
 								app.map_name_pha = 0;
@@ -1187,7 +1187,7 @@ public partial class gameSystem
 											}
 											else if (app.gchr_move_muki[(int)app.plyIdx] != app.gchr_muki[(int)app.plyIdx])
 											{
-												int muki = this.move_muki_get(app, (int)app.gchr_x[(int)app.plyIdx], (int)app.gchr_y[(int)app.plyIdx], (int)app.gchr_x[talkIdx], (int)app.gchr_y[talkIdx]);
+												int muki = this.move_muki_get(app, app.gchr_x[(int)app.plyIdx], app.gchr_y[(int)app.plyIdx], app.gchr_x[talkIdx], app.gchr_y[talkIdx]);
 												app.gchr_move_muki[(int)app.plyIdx] = (app.gchr_muki[(int)app.plyIdx] = (sbyte)muki);
 											}
 											app.map_name_pha = 0;
@@ -1365,7 +1365,7 @@ public partial class gameSystem
 											app.jidou_muki = -1;
 										}
 									}
-									if ((keyNew != 0 || (app.sys_save[KEY_DIR_14] <= 1 && gameSystem.touch_pos_x[0] != -1)) && this.layer_zoom[1] != 1f)
+									if ((keyNew != 0 || (app.sys_save[KEY_DIR_14] <= 1 && touch_pos_x[0] != -1)) && this.layer_zoom[1] != 1f)
 									{
 										keyNew = 0;
 										app.joy = 0L;
@@ -1429,15 +1429,15 @@ public partial class gameSystem
 											{
 												gameSystem.game_q_save_wait -= 1L;
 											}
-											else if (gameSystem.game_q_save_flg > 0L && app.scr_hensu[261] == 0)
+											else if (game_q_save_flg > 0L && app.scr_hensu[261] == 0)
 											{
-												gameSystem.game_q_save_flg = 0L;
+												game_q_save_flg = 0L;
 												this.game_save(app, this.now_get_game_time(app), 3);
 											}
 										}
 										else
 										{
-											gameSystem.game_q_save_flg += 1L;
+											game_q_save_flg += 1L;
 											gameSystem.game_q_save_wait = 1L;
 										}
 									}
@@ -1552,7 +1552,7 @@ public partial class gameSystem
 							app.gchr_stp_cnt[(int)app.plyIdx] = 0;
 							app.ply_jmp_cnt = 0;
 						}
-						app.scr_hensu[92] = (int)app.gchr_muki[(int)app.plyIdx];
+						app.scr_hensu[92] = (short)app.gchr_muki[(int)app.plyIdx];
 						if (moveDir >= 0)
 						{
 							if (gameSystem.cobweb_ctrl_cnt > 0 && this.cobweb_speed_down_chk(app, (int)app.gchr_x[(int)app.plyIdx], (int)app.gchr_y[(int)app.plyIdx]) != -1)
@@ -1651,7 +1651,7 @@ public partial class gameSystem
 												{
 													hitLimit = 1;
 												}
-												else if (this.japan)
+												else if (japan)
 												{
 													hitLimit = 6;
 												}

@@ -714,7 +714,7 @@ public partial class gameSystem
 				// with false.
 				app.selSys = 0;
 				this.snd_req_sub(app, 22, 1);
-				this.custom_end(app, false);
+				this.custom_end(app, 0);
 			}
 		}
 		else if (app.selSys == 0)
@@ -1065,7 +1065,7 @@ public partial class gameSystem
 			{
 				app.selEqu = 1;
 				app.selOpt = 0;
-				this.custom_end(app, true);
+				this.custom_end(app, 1);
 			}
 			app.selSys = 0;
 		}

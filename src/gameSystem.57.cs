@@ -1,7 +1,6 @@
 using System;
 
 using UnityEngine;
-using UnitySceneMgr;
 using UnityEngine.UI;
 
 using UnityEngine.SceneManagement;
@@ -11,7 +10,6 @@ using UnityEngine.EventSystems;
 
 
 
-using FromStr;
 
 
 /// <summary>

@@ -11,7 +11,7 @@
 using UnityEngine;
 using System;
 
-public partial class gameSystem : System.Object
+public partial class gameSystem
 {
 //------------------------------------------------------------------------------
 //	スキル

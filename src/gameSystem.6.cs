@@ -689,7 +689,7 @@ public partial class gameSystem
                         efe_set(app, KEY_DIR_8, KEY_DIR_SC_UP, 0, 0, 0);
                         app.cptDrw &= ~0x8;
                         snd_req_sub(app, KEY_DIR_14, 1);
-                        app.bk_HenMsgGamNum = (int)(app.scr_hensu[277]);
+                        app.bk_HenMsgGamNum = (short)(app.scr_hensu[277]);
                         break;
                     case 7:
                         app.map_rewrite_flg = 1;
@@ -760,7 +760,7 @@ public partial class gameSystem
                         app.kakin_gatya_mode = 0;
                         app.kakin_gatya_flg = 2;
                         app.sftKeyChg = app.sftKeyChg2 = 0;
-                        app.kakin_shop_flg = (sbyte)1;
+                        app.kakin_shop_flg = (byte)1;
                         app.gatya_event_flg = 1;
                         app.cptDrw |= 0x4000000;
                         if (japan)
@@ -771,7 +771,7 @@ public partial class gameSystem
                         {
                             app.menu_title = "Shop";
                         }
-                        app.sub_cock_draw_cancel_flg = (sbyte)1; // ココガガチャ表示を遅らせる
+                        app.sub_cock_draw_cancel_flg = (byte)1; // ココガガチャ表示を遅らせる
                         break;
                 }
                 app.scr_hensu[276] = 3;

@@ -820,7 +820,7 @@ public partial class gameSystem
 		{
 			app.name_input_mode = (byte)0;
 		}
-		app.name_input_end_chk = (byte)1;
+		app.name_input_end_chk = (sbyte)1;
 	}
 
 	private int get_now_bcombo_max(gameSystem.GameLib app)

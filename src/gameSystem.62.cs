@@ -754,7 +754,7 @@ public partial class gameSystem
 			// without a name.
 			if (narabi_tbl[i] < -1 || this.byte_bit_get(app, app.scr_flg, 1331, 100, (int)narabi_tbl[i] << 1) != 0)
 			{
-				app.have_item_list[(int)app.have_item_list_max] = (int)narabi_tbl[i];
+				app.have_item_list[(int)app.have_item_list_max] = (short)narabi_tbl[i];
 				if (narabi_tbl[i] > -1)
 				{
 					if (gameSystem.japan)

@@ -309,7 +309,7 @@ public partial class gameSystem
 		
 		uk = tate_draw_num;
 		y += (drag_key_area_ofy[drag_id]);
-		sub_offsetY = dram_button_draw_ctrl(drag_id,ref x,ref y,ref draw_idx_sta);
+		sub_offsetY = drag_button_draw_ctrl(drag_id,ref x,ref y,ref draw_idx_sta);
 		// While dragging, one extra row is drawn so the partly scrolled row at the edge is filled
 		// in.
 		if(sub_offsetY != 0){
@@ -485,7 +485,7 @@ public partial class gameSystem
 		int uup = 0;
 		int sub_func = 0;
 		
-		apply_idx = dram_button_ctrl(drag_id,ref uup,ref sub_func,true,key);
+		apply_idx = drag_button_ctrl(drag_id,ref uup,ref sub_func,true,(int)key);
 		
 		if(apply_idx != -1){
 			i = uup + apply_idx;

@@ -225,7 +225,7 @@ public partial class gameSystem
 							// for monsters which destroy boulder
 							if(idx >= app.btl_ply_max && app.btl_emy_no[idx - app.btl_ply_max] >= 275 && app.btl_emy_no[idx - app.btl_ply_max] < 281) {
 								app.attack_hit_flg = true;
-								app.btlaniTime = app.dam_ani_time = 0;
+								app.btlaniTime = (sbyte)(app.dam_ani_time = 0);
 								app.turuhasi_flg = true;
 								btl_death_set(app, idx, 0);
 								if( japan ) {

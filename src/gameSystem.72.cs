@@ -8,7 +8,6 @@
 using UnityEngine;
 using System.Net.Sockets;
 using UnityEngine.Audio;
-using System.Runtime.Remoting.Messaging;
 
 public partial class gameSystem{
 

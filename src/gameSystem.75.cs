@@ -762,7 +762,7 @@ public partial class gameSystem {
 				} else  {
 					app.btl_chr_ptn_chg[len] = -1;
 					app.btl_chr_ptn_chg_req[len] = -1;
-					app.btl_chr_flg[len] &= ~(0x80000000);
+					app.btl_chr_flg[len] &= ~unchecked((int)0x80000000);
 					app.other_flg |= SYS_KEY_BUTTON_OFF;//ボタン入力停止
 
 				}					

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System;
 
 public partial class gameSystem {
 
@@ -448,9 +449,9 @@ public partial class gameSystem {
             if (app.btl_item_use_cnt > 4) {
                 app.btl_item_use_cnt = 4;
             }
-            short[] sArr = app.scr_flg;
+            sbyte[] sArr = app.scr_flg;
             int i = 660 + app.have_item_list[i_idx];
-            sArr[i] = (short) (sArr[i] - 1);
+            sArr[i] = (sbyte) (sArr[i] - 1);
             // The list is only rebuilt when a stack of an item id below 60 runs out.
             if (app.scr_flg[660 + app.have_item_list[i_idx]] == 0 && app.have_item_list[i_idx] < 60) {
                 have_item_list_reset(app);

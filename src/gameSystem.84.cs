@@ -317,7 +317,7 @@ public partial class gameSystem
 				{
 					app.monster_dat_tbl[k][mon_cnt] = monster_dat_tbl2[j][mon_cnt];
 				}
-				app.btl_emy_lv[k] = (int)monster_dat_tbl2[j][3];	// 敵のレベル
+				app.btl_emy_lv[k] = (short)monster_dat_tbl2[j][3];	// 敵のレベル
 				for( mon_cnt = 0; mon_cnt < ii; mon_cnt++ )		// モンスターの行動データ
 				{
 					// Same layout as in shoukan_mon_set: 4 + (monster*blocks + block)*4.

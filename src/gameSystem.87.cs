@@ -570,7 +570,7 @@ public partial class gameSystem
 				// area 8.
 				this.btl_chr_make(app, 1, mon_hp * hp_rate / 100, mon_hp * hp_rate / 100, mon_sp * sp_rate / 100, mon_sp * sp_rate / 100, app.monster_dat_tbl[emy_idx][8] * atk_rate / 100, app.monster_dat_tbl[emy_idx][8] * atk_rate / 100, app.monster_dat_tbl[emy_idx][9] * def_rate / 100, 0, app.monster_dat_tbl[emy_idx][10] * sp_rate / 100, app.monster_dat_tbl[emy_idx][11] * sp_rate / 100 * 100 / 100, mon_agl * spd_rate / 100, app.monster_dat_tbl[emy_idx][0], 0, 0, size_type, area, 0, app.monster_dat_tbl[emy_idx][21]);
 				this.area_emy_idx_set(app, area, (int)(app.btl_chr_max - 1), (int)app.monster_dat_tbl[emy_idx][1]);
-				app.btl_emy_no[emy_idx] = (int)app.now_monster_group_tbl[i];
+				app.btl_emy_no[emy_idx] = (short)app.now_monster_group_tbl[i];
 				int skill_no = app.monster_dat_tbl[emy_idx][20] - 1;
 				if (app.monster_dat_tbl[emy_idx][20] != 0)
 				{

@@ -548,7 +548,7 @@ public partial class gameSystem{
 				Add *= 2;
 			}
 
-			app.gchr_ptn_cnt[num] += Add;
+			app.gchr_ptn_cnt[num] += (sbyte)Add;
 			app.gchr_ptn_cnt[num] %= KEY_DIR_10;
 			// The frame index is direction * 4 + cnt / 6, the same as in chr_pat_get_sub. A -1
 			// entry ends the cycle early, so the counter restarts at 0 instead of showing an empty

@@ -9,12 +9,10 @@
  * saved setting is on.
  */
 using UnityEngine;
-using ShareCode;
 using System;
 
 using UnityEngine.UI;
 
-using jp.xplay.api;
 
 
 /// <summary>

@@ -12,7 +12,7 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 
-public partial class gameSystem : System.Object {
+public partial class gameSystem {
 
 	/// <summary>
 	/// Walks trophy_tbl up to the row whose first column is -1, counting rows into all_trophy_cnt,

@@ -1527,7 +1527,7 @@ public partial class gameSystem
                                                 // The v2 positions then copy scr_x, scr_y and the
                                                 // mini values as those calls leave them, so this
                                                 // order must be kept.
-                                                map_stop_set(app, app.gchr_x[mth], app.gchr_y[mth]);
+                                                gctrl_map_stop_set(app, app.gchr_x[mth], app.gchr_y[mth]);
                                                 scroll_base_pos_get(app, (int)app.gchr_x[mth], (int)app.gchr_y[mth]);
                                                 app.v2_scr_x[cmp] = app.scr_x;
                                                 app.v2_scr_y[cmp] = app.scr_y;

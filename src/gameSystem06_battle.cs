@@ -4,23 +4,6 @@ using UnityEngine.UI;
 
 public partial class gameSystem
 {
-	public const int KEY_DIR_SC_DN = 13;
-	public const int KEY_DIR_2 = 16;
-	public const int KEY_DIR_3 = 17;
-	public const int KEY_DIR_6 = 20;
-	public const int KEY_DIR_7 = 21;
-	public const int KEY_DIR_11 = 25;
-	public const int KEY_DIR_13 = 27;
-	public const int KEY_DIR_14 = 28;
-	public const int KEY_DIR_15 = 29;
-	public const int KEY_DIR_16 = 30;
-	public const int KEY_DIR_18 = 32;
-	public const int KEY_DIR_20 = 34;
-	public const int KEY_DIR_26 = 40;
-	public const int SYS_KEY_BUTTON_ON = 256;
-	public const int SYS_KEY_BUTTON_OFF = 512;
-	public const int SYS_KEY_BUTTON_MOVE_END = 1024;
-	public const int USER_KEY_BUTTON_MAX = 64;
 	public byte[] cobj_ani_type = {5, 0, 2, 3, 0, 7, 7, 7, 7, 7}; //戦闘アニメ
 	public static bool japan = true;
 

@@ -1,0 +1,148 @@
+/*
+ * Members that the other parts of gameSystem call and that no part declared: the screen size, the
+ * map limits, named flag and save slots, the records of the saved system data, and the helpers of
+ * the field, the menus and the battle. Each is written from its callers.
+ */
+using System;
+using UnityEngine;
+
+public partial class gameSystem
+{
+	/// <summary>The scene link: model slots, tap routes, web view and sign-in.</summary>
+	public GSYS GSYS;
+
+	// The logical screen that every drawing call addresses.
+	public const int GAME_WIDTH = 960;
+	public const int GAME_HEIGHT = 640;
+
+	// Map grids are allocated [MAP_SIZE_X][MAP_SIZE_Y] (app.map_data has 256 rows); the
+	// player's position history has 12 entries (app.ply_pos_buf).
+	public const int MAP_SIZE_X = 256;
+	public const int MAP_SIZE_Y = 256;
+	public const int MAP_CHR_PLY_BACK_MAX = 12;
+
+	// scr_flg slots. The ride (0 on foot, 1 ship, 2 airship, 5 rikka) is scr_flg[KEY_DIR_23],
+	// which the world-map and warp code reads directly; 71 holds the map name back from the message
+	// window.
+	public const int SCR_FLG_PLAYER_RIDE = KEY_DIR_23;
+	public const int SCR_FLG_MAP_MSG = 71;
+	public const int SCR_FLG_MINI_MAP_ON = 57;
+	// sys_save slots: the long-jump setting is sys_save[KEY_DIR_14] (33.cs).
+	public const int SYS_SAVE_LONG_JUMP = KEY_DIR_14;
+	public const int SYS_SAVE_ITEM_WINDOW_OFF = 30;
+	public const int SCR_HENSU_HELP_HP_BEGIN = 402;
+	public const int PARAM_WEP_BLOCK = 99;
+
+	// The eight seed items.
+	public const int ITEM_SEED_PINK = 250;
+	public const int ITEM_SEED_GREEN = 251;
+	public const int ITEM_SEED_RED = 252;
+	public const int ITEM_SEED_BLUE = 253;
+	public const int ITEM_SEED_PURPLE = 254;
+	public const int ITEM_SEED_YELLOW = 255;
+	public const int ITEM_SEED_WHITE = 256;
+	public const int ITEM_SEED_MY = 257;
+
+	//---------------------------------------------------------------------
+	// Records of the saved data: the reading twins of data_idx_save and data_idx_save_short.
+
+	/// <summary>Reads record id into datap, at most size bytes; the count read, or -1 when there is none.</summary>
+	private int data_idx_load(GameLib app, sbyte[] datap, int id, int size)
+	{
+		return getRecord(app, id, datap, size);
+	}
+
+	/// <summary>Reads record id, size bytes, as little-endian shorts into datap.</summary>
+	private int data_idx_load_short(GameLib app, short[] datap, int id, int size)
+	{
+		int ret = data_idx_load(app, app.any_buff, id, size);
+		if (ret > 0) {
+			data_move_byte2short(datap, app.any_buff, 0, 0, ret / 2);
+		}
+		return ret;
+	}
+
+	//---------------------------------------------------------------------
+	// Names of the same thing that the callers use.
+
+	/// <summary>The throw of the player: chr_throw_chk_sub with the player as the thrower.</summary>
+	int chr_throw_chk(GameLib app, int num, int masu, int ofsy)
+	{
+		return chr_throw_chk_sub(app, num, masu, ofsy, app.plyIdx);
+	}
+
+	/// <summary>Centres the view on a point, as the scroll bases give it.</summary>
+	private void scroll_base_pos_get(GameLib app, int x, int y)
+	{
+		app.scr_x = gctrl_scroll_base_x_get(app, x, 60);
+		app.scr_y = gctrl_scroll_base_y_get(app, y, 60);
+	}
+
+	//---------------------------------------------------------------------
+	// Not reached before a later job; each names itself.
+
+	private void ace_soubi_hensu_chk(GameLib app) { throw new NotImplementedException("ace_soubi_hensu_chk"); }
+	private int blk_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my) { throw new NotImplementedException("blk_hit_chk"); }
+	private int hedge_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my) { throw new NotImplementedException("hedge_hit_chk"); }
+	private int L_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my) { throw new NotImplementedException("L_hit_chk"); }
+	private void btl_char_disp(GameLib app) { throw new NotImplementedException("btl_char_disp"); }
+	private void btl_main(GameLib app) { throw new NotImplementedException("btl_main"); }
+	private int btl_narabi_idx_get(GameLib app, int chr) { throw new NotImplementedException("btl_narabi_idx_get"); }
+	private int btl_narabi_idx_get2(GameLib app, int chr) { throw new NotImplementedException("btl_narabi_idx_get2"); }
+	private void check_dem_key_csr_pos_set(int csr, int mode) { throw new NotImplementedException("check_dem_key_csr_pos_set"); }
+	private void check_dim_key_csr_init() { throw new NotImplementedException("check_dim_key_csr_init"); }
+	private void check_dim_key_init() { throw new NotImplementedException("check_dim_key_init"); }
+	private void chr_skill_draw(GameLib app, int mode) { throw new NotImplementedException("chr_skill_draw"); }
+	private void cock_half_wait_init(GameLib app) { throw new NotImplementedException("cock_half_wait_init"); }
+	private void dim_key_reset() { throw new NotImplementedException("dim_key_reset"); }
+	private void dim_key_work_init() { throw new NotImplementedException("dim_key_work_init"); }
+	private bool double_touch_chk(int idx) { throw new NotImplementedException("double_touch_chk"); }
+	private void double_touch_ctrl() { throw new NotImplementedException("double_touch_ctrl"); }
+	private void double_touch_init(bool flg) { throw new NotImplementedException("double_touch_init"); }
+	private void draw_now_loading(GameLib app, int tim, int col) { throw new NotImplementedException("draw_now_loading"); }
+	private void draw_title(GameLib app) { throw new NotImplementedException("draw_title"); }
+	private void draw_title_init(GameLib app) { throw new NotImplementedException("draw_title_init"); }
+	private void eat_data_init(GameLib app) { throw new NotImplementedException("eat_data_init"); }
+	private void game_load(GameLib app, int no) { throw new NotImplementedException("game_load"); }
+	private int game_save(GameLib app, long time, int no) { throw new NotImplementedException("game_save"); }
+	private void gchr_hig_get(GameLib app, int num, int x, int y) { throw new NotImplementedException("gchr_hig_get"); }
+	private int get_item_icon(int item_no) { throw new NotImplementedException("get_item_icon"); }
+	private int get_now_world(GameLib app) { throw new NotImplementedException("get_now_world"); }
+	private int get_skill_icon(int skill_no) { throw new NotImplementedException("get_skill_icon"); }
+	private void have_item_list_add(GameLib app, int addr) { throw new NotImplementedException("have_item_list_add"); }
+	private int have_item_list_chk(GameLib app, int addr) { throw new NotImplementedException("have_item_list_chk"); }
+	private void have_item_list_init(GameLib app) { throw new NotImplementedException("have_item_list_init"); }
+	private void have_item_list_reset(GameLib app) { throw new NotImplementedException("have_item_list_reset"); }
+	private int heel_hp_damage_get(GameLib app, int mnd, int skl_no, int chr) { throw new NotImplementedException("heel_hp_damage_get"); }
+	private int hp_auto_heal(GameLib app) { throw new NotImplementedException("hp_auto_heal"); }
+	private void item_list_make(GameLib app, int grp) { throw new NotImplementedException("item_list_make"); }
+	private void key_buf_clear() { throw new NotImplementedException("key_buf_clear"); }
+	private void map_chr_img_free(GameLib app) { throw new NotImplementedException("map_chr_img_free"); }
+	private void map_chr_img_set(GameLib app, int map) { throw new NotImplementedException("map_chr_img_set"); }
+	private void map_chr_img_set2(GameLib app, int map) { throw new NotImplementedException("map_chr_img_set2"); }
+	private int map_data_read(GameLib app, int kind, int idx, sbyte[] buff) { throw new NotImplementedException("map_data_read"); }
+	private void map_emy_tbl_get(GameLib app, int map, int pla) { throw new NotImplementedException("map_emy_tbl_get"); }
+	private void map_ex_ptn_tbl_get(GameLib app, int map, int pla) { throw new NotImplementedException("map_ex_ptn_tbl_get"); }
+	private int map_floor_chk(GameLib app, int num, int x, int y, int muki, int mode) { throw new NotImplementedException("map_floor_chk"); }
+	private void map_name_draw(GameLib app, int idx, int x, int mode, int y) { throw new NotImplementedException("map_name_draw"); }
+	private int mov_hit_chk(GameLib app, int num, short x, short y, sbyte muki, int mode) { throw new NotImplementedException("mov_hit_chk"); }
+	private void msg_bup_draw(GameLib app, int x, int y, int chr, int num, int face, int mouth, int tere, int cnt, int q) { throw new NotImplementedException("msg_bup_draw"); }
+	private void name_input_ctrl(GameLib app, int mode) { throw new NotImplementedException("name_input_ctrl"); }
+	private void name_input_draw(GameLib app, int mode) { throw new NotImplementedException("name_input_draw"); }
+	private void pad_chg_chk(GameLib app) { throw new NotImplementedException("pad_chg_chk"); }
+	private void pad_chg_draw(GameLib app, int alpha) { throw new NotImplementedException("pad_chg_draw"); }
+	private int player_num_get(GameLib app) { throw new NotImplementedException("player_num_get"); }
+	private int ply_jump_chk(GameLib app, short x, short y, sbyte muki) { throw new NotImplementedException("ply_jump_chk"); }
+	private int quick_save_chk(GameLib app) { throw new NotImplementedException("quick_save_chk"); }
+	private void semi_auto_dat_set(GameLib app, int slot, int cmd, int arg) { throw new NotImplementedException("semi_auto_dat_set"); }
+	private void set_eat_data(GameLib app, int mode, int no) { throw new NotImplementedException("set_eat_data"); }
+	private void top_msg_draw(GameLib app) { throw new NotImplementedException("top_msg_draw"); }
+	private void trophy_data_chk(GameLib app, int no) { throw new NotImplementedException("trophy_data_chk"); }
+	private void twitter_ctrl(GameLib app) { throw new NotImplementedException("twitter_ctrl"); }
+	private void twitter_req(GameLib app, int mode) { throw new NotImplementedException("twitter_req"); }
+	private void Update_Counter(GameLib app, int no, long add) { throw new NotImplementedException("Update_Counter"); }
+	private int world_flg_ride_map_get(GameLib app, int ride) { throw new NotImplementedException("world_flg_ride_map_get"); }
+	private void world_flg_ride_map_set(GameLib app, int ride, int flg) { throw new NotImplementedException("world_flg_ride_map_set"); }
+	private short world_ride_pos_get(GameLib app, int ride, int xy) { throw new NotImplementedException("world_ride_pos_get"); }
+	private void world_ride_pos_set(GameLib app, int ride, int xy, int val) { throw new NotImplementedException("world_ride_pos_set"); }
+}

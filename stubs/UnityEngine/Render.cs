@@ -1,0 +1,311 @@
+// Stand-in for the Unity engine (not rebuilt): cameras, lights, meshes, materials, textures, fonts
+// and animations keep what they are given and draw nothing. Fonts have fixed glyph metrics.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum LightShadows { None, Hard, Soft }
+	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum TextureFormat { Alpha8 = 1, ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
+	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
+	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1 }
+
+	public class Camera : Behaviour
+	{
+		public static Camera main => GameObject.all.Where(g => g.tag == "MainCamera" && g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
+		public int cullingMask = -1;
+		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+		public Color backgroundColor;
+		public bool orthographic;
+		public float orthographicSize = 5f;
+		public float fieldOfView = 60f;
+		public float depth;
+		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
+		public Rect rect = new Rect(0, 0, 1, 1);
+		public int pixelWidth => Screen.width;
+		public int pixelHeight => Screen.height;
+		public float near { get => nearClipPlane; set => nearClipPlane = value; }
+		public float far { get => farClipPlane; set => farClipPlane = value; }
+		public bool useOcclusionCulling = true;
+		public Matrix4x4 worldToCameraMatrix;
+		float aspect => (float)pixelWidth / Math.Max(1, pixelHeight);
+		float tanHalf => (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+		/// <summary>Viewport x and y from 0 to 1, and z the distance in front of the camera.</summary>
+		public Vector3 WorldToViewportPoint(Vector3 p)
+		{
+			var q = transform.rotation;
+			var local = Rotate(new Quaternion(-q.x, -q.y, -q.z, q.w), p - transform.position);
+			if (orthographic)
+				return new Vector3(local.x / (2 * orthographicSize * aspect) + 0.5f, local.y / (2 * orthographicSize) + 0.5f, local.z);
+			float z = local.z == 0 ? 1e-6f : local.z;
+			return new Vector3(local.x / (z * tanHalf * aspect) / 2 + 0.5f, local.y / (z * tanHalf) / 2 + 0.5f, local.z);
+		}
+		public Vector3 ViewportToWorldPoint(Vector3 v)
+		{
+			Vector3 local = orthographic
+				? new Vector3((v.x - 0.5f) * 2 * orthographicSize * aspect, (v.y - 0.5f) * 2 * orthographicSize, v.z)
+				: new Vector3((v.x - 0.5f) * 2 * v.z * tanHalf * aspect, (v.y - 0.5f) * 2 * v.z * tanHalf, v.z);
+			return transform.position + Rotate(transform.rotation, local);
+		}
+		// The ray through a viewport point, from the camera along its facing.
+		public Ray ViewportPointToRay(Vector3 p)
+		{
+			float h = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+			float w = h * pixelWidth / Math.Max(1, pixelHeight);
+			var local = new Vector3((p.x * 2 - 1) * w, (p.y * 2 - 1) * h, 1);
+			var q = transform.rotation;
+			return new Ray(transform.position, Rotate(q, local));
+		}
+		internal static Vector3 Rotate(Quaternion q, Vector3 v)
+		{
+			var r = q * new Quaternion(v.x, v.y, v.z, 0) * new Quaternion(-q.x, -q.y, -q.z, q.w);
+			return new Vector3(r.x, r.y, r.z);
+		}
+	}
+
+	public class Light : Behaviour
+	{
+		public float intensity = 1f;
+		public LightShadows shadows;
+		public Color color = Color.white;
+	}
+
+	public class Shader : Object
+	{
+		public static Shader Find(string name) => new Shader { name = name };
+	}
+
+	public class Material : Object
+	{
+		public Shader shader;
+		public Texture mainTexture;
+		public Color color = Color.white;
+		public int renderQueue = 2000;
+		readonly Dictionary<string, object> props = new Dictionary<string, object>();
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(string source) { shader = new Shader { name = source }; }
+		public Material(Material src) { shader = src.shader; mainTexture = src.mainTexture; color = src.color; name = src.name; }
+		public void SetColor(string prop, Color c) { props[prop] = c; if (prop == "_Color") color = c; }
+		public Color GetColor(string prop) => props.TryGetValue(prop, out var c) ? (Color)c : color;
+		public void SetFloat(string prop, float f) => props[prop] = f;
+		public bool HasProperty(string prop) => props.ContainsKey(prop) || prop == "_Color" || prop == "_MainTex";
+		public void SetTexture(string prop, Texture t) { props[prop] = t; if (prop == "_MainTex") mainTexture = t; }
+	}
+
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public bool castShadows = true;
+		public bool receiveShadows = true;
+		public Material[] materials = new Material[0];
+		public Material material
+		{
+			get => materials.Length > 0 ? materials[0] : null;
+			set => materials = new[] { value };
+		}
+		public Material sharedMaterial { get => material; set => material = value; }
+		public Material[] sharedMaterials { get => materials; set => materials = value; }
+	}
+
+	public class MeshRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer { }
+
+	public class Mesh : Object
+	{
+		public Vector3[] vertices = new Vector3[0];
+		public Vector2[] uv = new Vector2[0];
+		public Color[] colors = new Color[0];
+		public int[] triangles = new int[0];
+		readonly Dictionary<int, int[]> subMeshes = new Dictionary<int, int[]>();
+		public int subMeshCount = 1;
+		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; subMeshes.Clear(); }
+		public void SetTriangles(int[] tris, int submesh) { subMeshes[submesh] = tris; if (submesh == 0) triangles = tris; }
+		public int[] GetTriangles(int submesh) => subMeshes.TryGetValue(submesh, out var t) ? t : new int[0];
+		public void RecalculateBounds() { }
+		public void RecalculateNormals() { }
+	}
+
+	public class MeshFilter : Component
+	{
+		Mesh m;
+		public Mesh mesh { get => m ??= new Mesh(); set => m = value; }
+		public Mesh sharedMesh { get => mesh; set => mesh = value; }
+	}
+
+	public class Texture : Object
+	{
+		public virtual int width { get; set; }
+		public virtual int height { get; set; }
+		public FilterMode filterMode = FilterMode.Bilinear;
+		public TextureWrapMode wrapMode;
+	}
+
+	public enum TextureWrapMode { Repeat, Clamp }
+
+	public class Texture2D : Texture
+	{
+		public TextureFormat format;
+		Color[] pixels;
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, false) { }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+		{
+			this.width = width; this.height = height; this.format = format;
+			pixels = new Color[Math.Max(0, width * height)];
+		}
+		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
+		public Color GetPixel(int x, int y) => x >= 0 && y >= 0 && x < width && y < height ? pixels[y * width + x] : Color.clear;
+		public void Apply() { }
+		public void Apply(bool updateMipmaps) { }
+		// Reads the size from a PNG header; the pixels of the placeholder stay blank.
+		public bool LoadImage(byte[] data)
+		{
+			if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
+			width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+			height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+			pixels = new Color[width * height];
+			return true;
+		}
+		public void ReadPixels(Rect source, int destX, int destY) { }
+		public byte[] EncodeToPNG() => new byte[0];
+	}
+
+	public struct CharacterInfo
+	{
+		public int index;
+		public Rect uv;
+		public Rect vert;
+		public float width;
+		public int size;
+		public bool flipped;
+	}
+
+	/// <summary>
+	/// A font with fixed glyph metrics: every character is 31 units high and wide (half width for
+	/// one-byte characters), and its uv rectangle encodes the character code, so that the screen
+	/// can tell which glyph a drawn quad shows.
+	/// </summary>
+	public class Font : Object
+	{
+		public Material material;
+		public const float GlyphSize = 31f;
+		readonly HashSet<char> requested = new HashSet<char>();
+		public Font() { material = new Material((Shader)null) { name = "Font Material" }; material.mainTexture = new Texture2D(256, 256); }
+		public void RequestCharactersInTexture(string chars) { foreach (var c in chars) requested.Add(c); }
+		public void RequestCharactersInTexture(string chars, int size) => RequestCharactersInTexture(chars);
+		public void RequestCharactersInTexture(string chars, int size, FontStyle style) => RequestCharactersInTexture(chars);
+		public bool HasCharacter(char c) => c >= ' ';
+		public bool GetCharacterInfo(char c, out CharacterInfo info)
+		{
+			info = default;
+			if (!requested.Contains(c) && c >= 128 && c != 'A') { }
+			if (c < ' ') return false;
+			float w = c < 256 || (c >= 0xff61 && c <= 0xff9f) ? GlyphSize / 2 : GlyphSize;
+			info.index = c;
+			info.width = w;
+			info.size = (int)GlyphSize;
+			info.vert = new Rect(0, 0, w, -GlyphSize);
+			info.uv = GlyphUv(c);
+			return true;
+		}
+		public bool GetCharacterInfo(char c, out CharacterInfo info, int size) => GetCharacterInfo(c, out info);
+		public bool GetCharacterInfo(char c, out CharacterInfo info, int size, FontStyle style) => GetCharacterInfo(c, out info);
+		/// <summary>The uv cell of a character: 256 columns of 256 rows, by its code.</summary>
+		public static Rect GlyphUv(char c) => new Rect((c % 256) / 256f, (c / 256) / 256f, 1 / 256f, 1 / 256f);
+		/// <summary>The character whose uv cell holds this point.</summary>
+		public static char GlyphAt(float u, float v) => (char)((int)Math.Floor(v * 256 + 1e-3) * 256 + (int)Math.Floor(u * 256 + 1e-3));
+	}
+
+	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+
+	public class AnimationClip : Object
+	{
+		public float length = 1f;
+		public WrapMode wrapMode;
+	}
+
+	public class AnimationState
+	{
+		public string name;
+		public float time;
+		public float length = 1f;
+		public float speed = 1f;
+		public float weight;
+		public int layer;
+		public bool enabled;
+		public WrapMode wrapMode;
+		public AnimationClip clip;
+		public AnimationBlendMode blendMode;
+		public float normalizedTime { get => length > 0 ? time / length : 0; set => time = value * length; }
+	}
+
+	/// <summary>Keeps named clips and which of them play; time runs with the frames.</summary>
+	public class Animation : Behaviour, IEnumerable
+	{
+		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+		public AnimationCullingType cullingType;
+		public WrapMode wrapMode;
+		public AnimationClip clip;
+		public bool playAutomatically = true;
+		public AnimationState this[string name]
+		{
+			get
+			{
+				if (!states.TryGetValue(name, out var s)) states[name] = s = new AnimationState { name = name, clip = new AnimationClip { name = name } };
+				return s;
+			}
+		}
+		public IEnumerator GetEnumerator() => states.Values.ToList().GetEnumerator();
+		public void AddClip(AnimationClip c, string name) { var s = this[name]; s.clip = c; s.length = c.length; }
+		public int GetClipCount() => states.Count;
+		public bool isPlaying => states.Values.Any(s => s.enabled);
+		public bool IsPlaying(string name) => states.TryGetValue(name, out var s) && s.enabled;
+		public bool Play() => clip != null && Play(clip.name);
+		public bool Play(string name) { Stop(); var s = this[name]; s.enabled = true; s.time = 0; s.weight = 1; return true; }
+		public bool Play(string name, PlayMode mode) => Play(name);
+		public void CrossFade(string name) => Play(name);
+		public void CrossFade(string name, float fade) => Play(name);
+		public void CrossFade(string name, float fade, PlayMode mode) => Play(name);
+		public void Blend(string name) { var s = this[name]; s.enabled = true; }
+		public void Blend(string name, float target) { var s = this[name]; s.enabled = true; s.weight = target; }
+		public void Blend(string name, float target, float fade) => Blend(name, target);
+		public AnimationState PlayQueued(string name) => PlayQueued(name, QueueMode.CompleteOthers);
+		public AnimationState PlayQueued(string name, QueueMode mode)
+		{
+			if (mode == QueueMode.PlayNow || !isPlaying) Play(name); else queued.Enqueue(name);
+			return this[name];
+		}
+		public AnimationState PlayQueued(string name, QueueMode mode, PlayMode pm) => PlayQueued(name, mode);
+		readonly Queue<string> queued = new Queue<string>();
+		public void Stop() { foreach (var s in states.Values) { s.enabled = false; s.time = 0; } }
+		public void Stop(string name) { if (states.TryGetValue(name, out var s)) { s.enabled = false; s.time = 0; } }
+		public void Sample() { }
+		public void Rewind(string name) { if (states.TryGetValue(name, out var s)) s.time = 0; }
+		public void Rewind() { foreach (var s in states.Values) s.time = 0; }
+		void Update()
+		{
+			foreach (var s in states.Values.Where(s => s.enabled).ToList())
+			{
+				s.time += Time.deltaTime * s.speed;
+				var mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
+				if (s.time >= s.length && mode != WrapMode.Loop && mode != WrapMode.ClampForever && mode != WrapMode.PingPong)
+				{
+					s.enabled = false;
+					if (queued.Count > 0) Play(queued.Dequeue());
+				}
+			}
+		}
+	}
+
+	public static class GL
+	{
+		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
+		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth) { }
+	}
+}

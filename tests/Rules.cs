@@ -1,0 +1,68 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Xunit;
+
+// The first commit's own rules, called as the game calls them.
+public class Rules
+{
+	static readonly gameSystem sys = new UnityEngine.GameObject("game").AddComponent<gameSystem>();
+	static object Call(string name, params object[] args) => Game.Call(sys, name, args);
+
+	[Fact]
+	public void bdat_set_and_get_round_trip_little_endian()
+	{
+		var app = new gameSystem.GameLib();
+		var buf = new sbyte[8];
+		Call("bdat_set", app, buf, 2, 0x12345678, 4);
+		Assert.Equal(new sbyte[] { 0, 0, 0x78, 0x56, 0x34, 0x12, 0, 0 }, buf);
+		Assert.Equal(0x5678, Call("bdat_get", app, buf, 2, 2));
+		// A negative byte is read as unsigned, not sign-extended.
+		buf[0] = -1;
+		Assert.Equal(255, Call("bdat_get", app, buf, 0, 1));
+	}
+
+	[Fact]
+	public void srnd_streams_repeat_from_the_same_seed_and_stream_1_is_saved()
+	{
+		var app = new gameSystem.GameLib();
+		var seed = new[] { typeof(gameSystem.GameLib), typeof(int), typeof(int) };
+		var draw = new[] { typeof(gameSystem.GameLib), typeof(int), typeof(long) };
+		Game.Call(sys, "set_seed", seed, app, 0, 1234);
+		var first = new int[8];
+		for (int i = 0; i < 8; i++) first[i] = (int)Game.Call(sys, "srnd_i", draw, app, 0, 100L);
+		Game.Call(sys, "set_seed", seed, app, 0, 1234);
+		for (int i = 0; i < 8; i++) Assert.Equal(first[i], (int)Game.Call(sys, "srnd_i", draw, app, 0, 100L));
+		Assert.All(first, v => Assert.InRange(v, 0, 99));
+		Assert.True(first.Distinct().Count() > 3);
+		// Stream 1 writes its state into sys_save at 110..125 on every draw, so a load resumes it.
+		Game.Call(sys, "set_seed", seed, app, 1, 99);
+		Game.Call(sys, "srnd_i", draw, app, 1, 10L);
+		Assert.Equal((int)(app.srnd_x[1] & 0xffffffffL), Call("bdat_get", app, app.sys_save, 110, 4));
+		Assert.Equal((int)(app.srnd_w[1] & 0xffffffffL), Call("bdat_get", app, app.sys_save, 122, 4));
+		// A stream past the last one gives 0 and moves nothing.
+		Assert.Equal(0, (int)Game.Call(sys, "srnd_i", draw, app, 5, 10L));
+	}
+}
+
+static class Game
+{
+	const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+	public static object Call(object target, string name, params object[] args)
+	{
+		foreach (var m in typeof(gameSystem).GetMethods(All))
+			if (m.Name == name && m.GetParameters().Length == args.Length)
+				return Invoke(m, target, args);
+		throw new MissingMethodException(name);
+	}
+
+	public static object Call(object target, string name, Type[] types, params object[] args) =>
+		Invoke(typeof(gameSystem).GetMethod(name, All, null, types, null), target, args);
+
+	static object Invoke(MethodInfo m, object target, object[] args)
+	{
+		try { return m.Invoke(target, args); }
+		catch (TargetInvocationException e) { throw e.InnerException; }
+	}
+}
