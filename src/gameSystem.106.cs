@@ -79,6 +79,109 @@ public partial class gameSystem
 	}
 
 	//---------------------------------------------------------------------
+	// The cursor grid over the on-screen buttons (check_key_dim_tbl, [column][row]) that the
+	// pad and keyboard move.
+
+	/// <summary>Empties the grid: no rows, every cell -1.</summary>
+	private void check_dim_key_init()
+	{
+		for (int x = 0; x < check_key_dim_tbl.Length; x++) {
+			if (check_key_dim_tbl[x] == null) {
+				check_key_dim_tbl[x] = new int[KEY_ALL_WORK_IDX];
+			}
+			for (int y = 0; y < KEY_ALL_WORK_IDX; y++) {
+				check_key_dim_tbl[x][y] = -1;
+			}
+		}
+		check_key_dim_x = check_key_dim_y = 0;
+		check_key_dim_x_max = check_key_dim_y_max = 0;
+		check_key_dim_min_idx = -1;
+	}
+
+	/// <summary>Puts the cursor on the first cell with no request pending.</summary>
+	private void check_dim_key_csr_init()
+	{
+		check_dim_key_csr_x = check_dim_key_csr_y = 0;
+		check_dim_key_csr_num = -1;
+		check_dim_key_csr_num_chg_wait = 0;
+	}
+
+	/// <summary>
+	/// Asks for the cursor on the button numbered csr; icade_key_ctrl places it once the grid is
+	/// built, after wait frames (a negative wait: as soon as there is a grid).
+	/// </summary>
+	private void check_dem_key_csr_pos_set(int csr, int wait)
+	{
+		check_dim_key_csr_num = csr;
+		check_dim_key_csr_num_chg_wait = wait;
+	}
+
+	private void dim_key_reset()
+	{
+		check_dim_key_init();
+		check_dim_key_csr_init();
+		icade_page_over = 0;
+		sys_menu_csr_add_x = sys_menu_csr_add_y = 0;
+		sys_menu_csr_add_x_old = sys_menu_csr_add_y_old = 0;
+	}
+
+	private void dim_key_work_init()
+	{
+		dim_key_reset();
+		dim_key_flg = 0;
+		tag_typ_flg = 0;
+		icade_joy_mem = 0;
+	}
+
+	//---------------------------------------------------------------------
+	// Double taps, watched while double_touch_chk_flg is on: per finger, stat 1 after a first
+	// tap, 2 when a second tap comes within DOUBLE_TOUCH_TIME seconds.
+	public const float DOUBLE_TOUCH_TIME = 0.5f;
+
+	private void double_touch_init(bool flg)
+	{
+		double_touch_chk_flg = flg;
+		for (int i = 0; i < double_touch_stat.Length; i++) {
+			double_touch_stat[i] = 0;
+			double_touch_chk_time[i] = 0;
+		}
+	}
+
+	private void double_touch_ctrl()
+	{
+		if (!double_touch_chk_flg) {
+			return;
+		}
+		for (int i = 0; i < double_touch_stat.Length; i++) {
+			if (double_touch_stat[i] == 1 && Time.time - double_touch_chk_time[i] > DOUBLE_TOUCH_TIME) {
+				double_touch_stat[i] = 0;
+			}
+		}
+		for (int i = 0; i < Input.touchCount && i < double_touch_stat.Length; i++) {
+			if (Input.GetTouch(i).phase != TouchPhase.Began) {
+				continue;
+			}
+			if (double_touch_stat[i] == 1) {
+				double_touch_stat[i] = 2;
+			} else if (double_touch_stat[i] == 0) {
+				double_touch_stat[i] = 1;
+				double_touch_chk_time[i] = Time.time;
+			}
+		}
+	}
+
+	/// <summary>True when finger idx (any finger for -1) has tapped twice.</summary>
+	private bool double_touch_chk(int idx)
+	{
+		for (int i = 0; i < double_touch_stat.Length; i++) {
+			if ((idx == -1 || idx == i) && double_touch_stat[i] == 2) {
+				return true;
+			}
+		}
+		return false;
+	}
+
+	//---------------------------------------------------------------------
 	// Not reached before a later job; each names itself.
 
 	private void ace_soubi_hensu_chk(GameLib app) { throw new NotImplementedException("ace_soubi_hensu_chk"); }
@@ -89,16 +192,8 @@ public partial class gameSystem
 	private void btl_main(GameLib app) { throw new NotImplementedException("btl_main"); }
 	private int btl_narabi_idx_get(GameLib app, int chr) { throw new NotImplementedException("btl_narabi_idx_get"); }
 	private int btl_narabi_idx_get2(GameLib app, int chr) { throw new NotImplementedException("btl_narabi_idx_get2"); }
-	private void check_dem_key_csr_pos_set(int csr, int mode) { throw new NotImplementedException("check_dem_key_csr_pos_set"); }
-	private void check_dim_key_csr_init() { throw new NotImplementedException("check_dim_key_csr_init"); }
-	private void check_dim_key_init() { throw new NotImplementedException("check_dim_key_init"); }
 	private void chr_skill_draw(GameLib app, int mode) { throw new NotImplementedException("chr_skill_draw"); }
 	private void cock_half_wait_init(GameLib app) { throw new NotImplementedException("cock_half_wait_init"); }
-	private void dim_key_reset() { throw new NotImplementedException("dim_key_reset"); }
-	private void dim_key_work_init() { throw new NotImplementedException("dim_key_work_init"); }
-	private bool double_touch_chk(int idx) { throw new NotImplementedException("double_touch_chk"); }
-	private void double_touch_ctrl() { throw new NotImplementedException("double_touch_ctrl"); }
-	private void double_touch_init(bool flg) { throw new NotImplementedException("double_touch_init"); }
 	private void draw_now_loading(GameLib app, int tim, int col) { throw new NotImplementedException("draw_now_loading"); }
 	private void draw_title(GameLib app) { throw new NotImplementedException("draw_title"); }
 	private void draw_title_init(GameLib app) { throw new NotImplementedException("draw_title_init"); }

@@ -152,6 +152,8 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		public TextureFormat format;
+		/// <summary>Set on the atlas of a font, whose uv cells name characters.</summary>
+		public bool isFontAtlas;
 		Color[] pixels;
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, false) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
@@ -196,7 +198,7 @@ namespace UnityEngine
 		public Material material;
 		public const float GlyphSize = 31f;
 		readonly HashSet<char> requested = new HashSet<char>();
-		public Font() { material = new Material((Shader)null) { name = "Font Material" }; material.mainTexture = new Texture2D(256, 256); }
+		public Font() { material = new Material((Shader)null) { name = "Font Material" }; material.mainTexture = new Texture2D(256, 256) { isFontAtlas = true }; }
 		public void RequestCharactersInTexture(string chars) { foreach (var c in chars) requested.Add(c); }
 		public void RequestCharactersInTexture(string chars, int size) => RequestCharactersInTexture(chars);
 		public void RequestCharactersInTexture(string chars, int size, FontStyle style) => RequestCharactersInTexture(chars);
@@ -204,7 +206,6 @@ namespace UnityEngine
 		public bool GetCharacterInfo(char c, out CharacterInfo info)
 		{
 			info = default;
-			if (!requested.Contains(c) && c >= 128 && c != 'A') { }
 			if (c < ' ') return false;
 			float w = c < 256 || (c >= 0xff61 && c <= 0xff9f) ? GlyphSize / 2 : GlyphSize;
 			info.index = c;

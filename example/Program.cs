@@ -1,0 +1,86 @@
+// The engine's part, and no more: builds the scene that the game expects, runs frames with the
+// scripted input, and prints the text on the screen whenever it changes.
+//
+//   dotnet run --project example -- FRAMES [SCRIPT]
+//
+// A script line is "FRAME ACTION ...": "key NAME" presses a key for one frame, "hold NAME" and
+// "release NAME" press and let go, "tap X Y" touches the game screen (960 by 640, y down) for
+// two frames. Lines starting with # are comments.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+static class Program
+{
+	static int Main(string[] args)
+	{
+		int frames = args.Length > 0 ? int.Parse(args[0]) : 300;
+		var script = new List<(int frame, string[] words)>();
+		if (args.Length > 1)
+			foreach (var raw in File.ReadAllLines(args[1]))
+			{
+				var line = raw.Trim();
+				if (line.Length == 0 || line.StartsWith("#")) continue;
+				var words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+				script.Add((int.Parse(words[0]), words));
+			}
+
+		var world = Scene.Build();
+		string last = null;
+		var releases = new List<(int frame, Action act)>();
+		for (int f = 0; f < frames; f++)
+		{
+			foreach (var (frame, w) in script)
+				if (frame == f) Apply(w, f, releases);
+			foreach (var r in releases.FindAll(r => r.frame == f)) r.act();
+			Engine.Frame();
+			var text = string.Join("\n", ScreenText.Lines());
+			if (text != last)
+			{
+				Console.WriteLine($"--- frame {f}");
+				if (text.Length > 0) Console.WriteLine(text);
+				last = text;
+			}
+			if (Application.isQuit) { Console.WriteLine($"--- frame {f}: quit"); break; }
+		}
+		return 0;
+	}
+
+	static void Apply(string[] w, int f, List<(int, Action)> releases)
+	{
+		switch (w[1])
+		{
+			case "key":
+				var k = Enum.Parse<KeyCode>(w[2]);
+				Input.SetKey(k, true);
+				releases.Add((f + 1, () => Input.SetKey(k, false)));
+				break;
+			case "hold": Input.SetKey(Enum.Parse<KeyCode>(w[2]), true); break;
+			case "release": Input.SetKey(Enum.Parse<KeyCode>(w[2]), false); break;
+			case "tap":
+				var pos = new Vector2(float.Parse(w[2]), Screen.height - float.Parse(w[3]));
+				Input.SetTouch(0, pos, TouchPhase.Began);
+				releases.Add((f + 2, () => Input.SetTouch(0, pos, TouchPhase.Ended)));
+				break;
+			default: throw new ArgumentException("unknown action: " + string.Join(" ", w));
+		}
+	}
+}
+
+/// <summary>The scene that the game finds: its camera, the light and the particle object.</summary>
+public static class Scene
+{
+	public static GameObject Build()
+	{
+		var light = new GameObject("Directional light");
+		light.AddComponent<Light>();
+		var particle = new GameObject("Particle2");
+		particle.AddComponent<ParticleScript2>();
+		var main = new GameObject("Main Camera") { tag = "MainCamera" };
+		main.AddComponent<Camera>();
+		main.AddComponent<clear>();
+		main.AddComponent<gameSystem>();
+		return main;
+	}
+}
