@@ -182,6 +182,21 @@ public partial class gameSystem
 	}
 
 	//---------------------------------------------------------------------
+	// The switch between a game controller (sys_save[KEY_DIR_17], set by xplay_ctrl while a
+	// controller key is seen) and the touch screen: for a few frames after either change the
+	// touches and the queued walk are dropped (pad_chg_wait, counted down in paint_sub).
+	public const int PAD_CHG_WAIT = 5;
+	private int pad_chg_old;
+
+	private void pad_chg_chk(GameLib app)
+	{
+		if (app.sys_save[KEY_DIR_17] != pad_chg_old) {
+			app.pad_chg_wait = PAD_CHG_WAIT;
+		}
+		pad_chg_old = app.sys_save[KEY_DIR_17];
+	}
+
+	//---------------------------------------------------------------------
 	// Not reached before a later job; each names itself.
 
 	private void ace_soubi_hensu_chk(GameLib app) { throw new NotImplementedException("ace_soubi_hensu_chk"); }
@@ -224,7 +239,6 @@ public partial class gameSystem
 	private void msg_bup_draw(GameLib app, int x, int y, int chr, int num, int face, int mouth, int tere, int cnt, int q) { throw new NotImplementedException("msg_bup_draw"); }
 	private void name_input_ctrl(GameLib app, int mode) { throw new NotImplementedException("name_input_ctrl"); }
 	private void name_input_draw(GameLib app, int mode) { throw new NotImplementedException("name_input_draw"); }
-	private void pad_chg_chk(GameLib app) { throw new NotImplementedException("pad_chg_chk"); }
 	private void pad_chg_draw(GameLib app, int alpha) { throw new NotImplementedException("pad_chg_draw"); }
 	private int player_num_get(GameLib app) { throw new NotImplementedException("player_num_get"); }
 	private int ply_jump_chk(GameLib app, short x, short y, sbyte muki) { throw new NotImplementedException("ply_jump_chk"); }

@@ -1,8 +1,9 @@
 /*
  * The start of the game: the engine runs Awake, Start and Update on the gameSystem that the scene
  * carries. Awake creates the state that the other parts read, Start sizes the screen and runs
- * game_sys_init once, and Update runs one frame (not_flip_cnt_ctrl, then game_exec) and starts
- * the coroutine that the frame asked for through coroutine_make_flg.
+ * game_sys_init once, and Update runs one frame (not_flip_cnt_ctrl, then game_exec, between the
+ * opening and the flush of the draw layers) and starts the coroutine that the frame asked for
+ * through coroutine_make_flg.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -28,6 +29,8 @@ public partial class gameSystem
 		GSYS = new GSYS(this);
 		font_str_req_dict = new Dictionary<int, FontStrReqPos>();
 		dynamic_font_tex_dict = new Dictionary<int, string>();
+		// Touches arrive in screen pixels, which are the canvas's own.
+		canvas_scale = 1f;
 		mem_path = Binding.mem_path;
 		sdcard_path = Binding.sdcard_path;
 	}
@@ -40,8 +43,14 @@ public partial class gameSystem
 
 	void Update()
 	{
+		// A frame draws into the layers from 1 up: req_init switches them all off, each
+		// g2d_req_init opens the next one, and req_flush turns its requests into its mesh.
+		req_init();
+		g2d_req_init(layer_zoom[cam_layer]);
 		not_flip_cnt_ctrl();
 		game_exec();
+		req_flush(1);
+		req_end();
 
 		// Requests 1 and 2 load the map (2 keeps the images of the same map), 3 downloads the
 		// queued data files and 4 checks the version file of the external data.
