@@ -5,7 +5,8 @@
 //
 // A script line is "FRAME ACTION ...": "key NAME" presses a key for one frame, "hold NAME" and
 // "release NAME" press and let go, "tap X Y" touches the game screen (960 by 640, y down) for
-// two frames. Lines starting with # are comments.
+// two frames. Lines starting with # are comments. The saved data live in GAME_DATA_DIR
+// (default: game-data in the temporary folder); remove it for a first start.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,6 +27,15 @@ static class Program
 				script.Add((int.Parse(words[0]), words));
 			}
 
+		// The download server that the game's fixed address names is the stand-in on this
+		// machine, unless WWW_REDIRECT points it elsewhere.
+		DownloadServer server = null;
+		if (Environment.GetEnvironmentVariable("WWW_REDIRECT") == null)
+		{
+			server = new DownloadServer(DownloadServer.DefaultFolder);
+			WWW.redirect[Scene.DownloadAddress] = server.Url;
+		}
+
 		var world = Scene.Build();
 		string last = null;
 		var releases = new List<(int frame, Action act)>();
@@ -35,6 +45,7 @@ static class Program
 				if (frame == f) Apply(w, f, releases);
 			foreach (var r in releases.FindAll(r => r.frame == f)) r.act();
 			Engine.Frame();
+			if (Environment.GetEnvironmentVariable("DBG") != null) { var gs = world.GetComponent<gameSystem>(); var app = gs.gameLibWork; Console.WriteLine($"f{f} pha={app.gamPha} mod={app.gamMod} joyTrg={app.joyTrg} joy={app.joy} joyCnt={app.joyCnt} sel={app.selAsk}/{app.selMax} joyNow={app.joyNowTrg} touch={Input.touchCount} req={server?.Requests}"); }
 			var text = string.Join("\n", ScreenText.Lines());
 			if (text != last)
 			{
@@ -44,6 +55,7 @@ static class Program
 			}
 			if (Application.isQuit) { Console.WriteLine($"--- frame {f}: quit"); break; }
 		}
+		server?.Dispose();
 		return 0;
 	}
 
@@ -71,6 +83,9 @@ static class Program
 /// <summary>The scene that the game finds: its camera, the light and the particle object.</summary>
 public static class Scene
 {
+	/// <summary>Where the game fetches its external data from (gameSystem.32.cs).</summary>
+	public const string DownloadAddress = "https://downloads.example/";
+
 	public static GameObject Build()
 	{
 		var light = new GameObject("Directional light");

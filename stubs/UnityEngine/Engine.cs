@@ -282,7 +282,7 @@ namespace UnityEngine
 
 		static bool Ready(object w)
 		{
-			if (w is WWW www) return www.isDone;
+			if (w is WWW www) { www.Settle(); return www.isDone; }
 			if (w is WaitForSeconds s) return Time.time >= s.until;
 			if (w is Coroutine c) return c.done;
 			return true;

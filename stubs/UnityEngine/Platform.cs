@@ -205,9 +205,21 @@ namespace UnityEngine
 		byte[] data;
 		public string url { get; }
 		public string error { get; private set; }
+		/// <summary>
+		/// Addresses to reach elsewhere, as a hosts file would: a URL that starts with a key is sent
+		/// to its value instead. WWW_REDIRECT ("from=to") adds one at start.
+		/// </summary>
+		public static readonly Dictionary<string, string> redirect = new Dictionary<string, string>();
+		static WWW()
+		{
+			var env = Environment.GetEnvironmentVariable("WWW_REDIRECT");
+			if (env != null && env.Contains('=')) redirect[env.Substring(0, env.IndexOf('='))] = env.Substring(env.IndexOf('=') + 1);
+		}
 		public WWW(string url)
 		{
 			this.url = url;
+			foreach (var r in redirect)
+				if (url.StartsWith(r.Key)) { url = r.Value + url.Substring(r.Key.Length); break; }
 			task = System.Threading.Tasks.Task.Run(async () =>
 			{
 				try
@@ -220,6 +232,8 @@ namespace UnityEngine
 			});
 		}
 		public bool isDone => task.IsCompleted;
+		/// <summary>Frames run faster than a network answers: the engine lets a download finish within the frame that waits on it.</summary>
+		internal void Settle() => task.Wait(TimeSpan.FromSeconds(30));
 		public float progress => isDone ? 1f : 0f;
 		public byte[] bytes { get { task.Wait(); return data ?? new byte[0]; } }
 		public string text => System.Text.Encoding.UTF8.GetString(bytes);

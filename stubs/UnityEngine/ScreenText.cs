@@ -48,7 +48,7 @@ namespace UnityEngine
 			// A glyph drawn again a few pixels away (a shadow or an outline) is read once.
 			var kept = new List<Glyph>();
 			foreach (var gl in glyphs)
-				if (!kept.Exists(k => k.c == gl.c && Math.Abs(k.x - gl.x) <= 3 && Math.Abs(k.y - gl.y) <= 3)) kept.Add(gl);
+				if (!kept.Exists(k => k.c == gl.c && Math.Abs(k.x - gl.x) <= 5 && Math.Abs(k.y - gl.y) <= 5)) kept.Add(gl);
 			glyphs = kept;
 			// Glyphs whose tops lie within half a glyph of each other share a line; a gap wider
 			// than half a glyph between neighbours is a space.
