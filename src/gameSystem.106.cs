@@ -62,6 +62,18 @@ public partial class gameSystem
 		return ret;
 	}
 
+	/// <summary>
+	/// The quick save is slot 3 (game_save(app, time, 3)); slot n lies in record 2 + n, as the
+	/// save list reads it (save_item_make), and records 0 and 6 hold sys_save and kakin_hensu.
+	/// </summary>
+	public const int QUICK_SAVE_SLOT = 3;
+
+	/// <summary>1 when a quick save is there to continue from.</summary>
+	private int quick_save_chk(GameLib app)
+	{
+		return data_idx_load(app, app.any_buff, 2 + QUICK_SAVE_SLOT, 10000) > 0 ? 1 : 0;
+	}
+
 	//---------------------------------------------------------------------
 	// Names of the same thing that the callers use.
 
@@ -181,6 +193,12 @@ public partial class gameSystem
 		return false;
 	}
 
+	/// <summary>The cockpit is shown whole again: its fade towards half starts over (phase 13 counts it up).</summary>
+	private void cock_half_wait_init(GameLib app)
+	{
+		app.cock_half_wait = 0;
+	}
+
 	//---------------------------------------------------------------------
 	// The switch between a game controller (sys_save[KEY_DIR_17], set by xplay_ctrl while a
 	// controller key is seen) and the touch screen: for a few frames after either change the
@@ -197,6 +215,62 @@ public partial class gameSystem
 	}
 
 	//---------------------------------------------------------------------
+	// The character sheets of the current map sit in image slots MAP_CHR_IMG_TOP and up (the
+	// slots that column 1 of chr_ptn_idx_tbl names).
+	public const int MAP_CHR_IMG_TOP = 13;
+	public const int MAP_CHR_IMG_MAX = 4;
+
+	private void map_chr_img_free(GameLib app)
+	{
+		for (int i = 0; i < MAP_CHR_IMG_MAX; i++) {
+			image_delete(app, MAP_CHR_IMG_TOP + i);
+		}
+	}
+
+	//---------------------------------------------------------------------
+	// The title screen behind the menu (phase 5 loads its images): the backdrop in image slot 2,
+	// the clouds of slot 3 drifting left at title_bg_spd_tbl speeds on the rows of
+	// title_bg_y_tbl, the logo (pattern 411, slot 1) and the version in the corner.
+
+	private void draw_title_init(GameLib app)
+	{
+		for (int i = 0; i < app.title_bg_use.Length; i++) {
+			app.title_bg_use[i] = 0;
+			if (i < title_bg_y_tbl.Length) {
+				app.title_bg_use[i] = 1;
+				app.title_bg_x[i] = i * GAME_WIDTH / title_bg_y_tbl.Length;
+				app.title_bg_y[i] = title_bg_y_tbl[i];
+				app.title_bg_spd[i] = title_bg_spd_tbl[i];
+			}
+		}
+	}
+
+	private void draw_title(GameLib app)
+	{
+		_fillRect(0, 0, GAME_WIDTH, GAME_HEIGHT);
+		int w = Iget_image_width(shared_data.all_img[2]);
+		int h = Iget_image_height(shared_data.all_img[2]);
+		if (shared_data.all_img[2] != -1 && w > 0 && h > 0) {
+			SprReqSub(shared_data.all_img[2], 0, 0, -1, -1, -1, -1, 0, 0, GAME_WIDTH * 100 / w, GAME_HEIGHT * 100 / h, 0, -1, 0, 100, 100);
+		}
+		// The clouds wrap round once they have left the screen on the left.
+		w = Iget_image_width(shared_data.all_img[3]);
+		for (int i = 0; i < app.title_bg_use.Length; i++) {
+			if (app.title_bg_use[i] == 0 || shared_data.all_img[3] == -1) {
+				continue;
+			}
+			app.title_bg_x[i] -= app.title_bg_spd[i];
+			if (app.title_bg_x[i] < -w) {
+				app.title_bg_x[i] = GAME_WIDTH;
+			}
+			SprReqSub(shared_data.all_img[3], app.title_bg_x[i], app.title_bg_y[i], -1, -1, -1, -1, 0, 0, 100, 100, 0, -1, 0, 100, 100);
+		}
+		draw_ptn(app, 411, (GAME_WIDTH - app.all_ptn[411 * 4 + 2]) / 2, 100);
+		__setColor(app, 0xffffff);
+		_drawStringRight(ver_str, GAME_WIDTH - 8, GAME_HEIGHT - 30);
+	}
+
+	//---------------------------------------------------------------------
 	// Not reached before a later job; each names itself.
 
 	private void ace_soubi_hensu_chk(GameLib app) { throw new NotImplementedException("ace_soubi_hensu_chk"); }
@@ -208,10 +282,7 @@ public partial class gameSystem
 	private int btl_narabi_idx_get(GameLib app, int chr) { throw new NotImplementedException("btl_narabi_idx_get"); }
 	private int btl_narabi_idx_get2(GameLib app, int chr) { throw new NotImplementedException("btl_narabi_idx_get2"); }
 	private void chr_skill_draw(GameLib app, int mode) { throw new NotImplementedException("chr_skill_draw"); }
-	private void cock_half_wait_init(GameLib app) { throw new NotImplementedException("cock_half_wait_init"); }
 	private void draw_now_loading(GameLib app, int tim, int col) { throw new NotImplementedException("draw_now_loading"); }
-	private void draw_title(GameLib app) { throw new NotImplementedException("draw_title"); }
-	private void draw_title_init(GameLib app) { throw new NotImplementedException("draw_title_init"); }
 	private void eat_data_init(GameLib app) { throw new NotImplementedException("eat_data_init"); }
 	private void game_load(GameLib app, int no) { throw new NotImplementedException("game_load"); }
 	private int game_save(GameLib app, long time, int no) { throw new NotImplementedException("game_save"); }
@@ -227,7 +298,6 @@ public partial class gameSystem
 	private int hp_auto_heal(GameLib app) { throw new NotImplementedException("hp_auto_heal"); }
 	private void item_list_make(GameLib app, int grp) { throw new NotImplementedException("item_list_make"); }
 	private void key_buf_clear() { throw new NotImplementedException("key_buf_clear"); }
-	private void map_chr_img_free(GameLib app) { throw new NotImplementedException("map_chr_img_free"); }
 	private void map_chr_img_set(GameLib app, int map) { throw new NotImplementedException("map_chr_img_set"); }
 	private void map_chr_img_set2(GameLib app, int map) { throw new NotImplementedException("map_chr_img_set2"); }
 	private int map_data_read(GameLib app, int kind, int idx, sbyte[] buff) { throw new NotImplementedException("map_data_read"); }
@@ -242,7 +312,6 @@ public partial class gameSystem
 	private void pad_chg_draw(GameLib app, int alpha) { throw new NotImplementedException("pad_chg_draw"); }
 	private int player_num_get(GameLib app) { throw new NotImplementedException("player_num_get"); }
 	private int ply_jump_chk(GameLib app, short x, short y, sbyte muki) { throw new NotImplementedException("ply_jump_chk"); }
-	private int quick_save_chk(GameLib app) { throw new NotImplementedException("quick_save_chk"); }
 	private void semi_auto_dat_set(GameLib app, int slot, int cmd, int arg) { throw new NotImplementedException("semi_auto_dat_set"); }
 	private void set_eat_data(GameLib app, int mode, int no) { throw new NotImplementedException("set_eat_data"); }
 	private void top_msg_draw(GameLib app) { throw new NotImplementedException("top_msg_draw"); }

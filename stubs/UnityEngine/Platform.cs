@@ -149,31 +149,33 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Resources from a folder that the host names: a PNG becomes a texture of its size, a file under
-	/// font/ a font with fixed metrics, any other file an empty object of its name.
+	/// Resources from a folder that the host names, where a PNG becomes a texture of its size and a
+	/// font file a font. A name that the folder lacks gets a blank placeholder of the kind that its
+	/// folder holds: a font under font/, an empty object (a model or an effect) under cha/ and
+	/// efe/, and a blank texture otherwise.
 	/// </summary>
 	public static class Resources
 	{
 		public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
+		public const int PlaceholderSize = 64;
+		public static readonly List<string> loaded = new List<string>();
+
 		public static Object Load(string path)
 		{
-			if (!Directory.Exists(Path.Combine(root, Path.GetDirectoryName(path) ?? ""))) return null;
-			var dir = Path.Combine(root, Path.GetDirectoryName(path) ?? "");
-			var file = Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault();
-			if (file == null) return null;
+			loaded.Add(path);
 			var name = Path.GetFileName(path);
-			switch (Path.GetExtension(file).ToLowerInvariant())
+			var dir = Path.Combine(root, Path.GetDirectoryName(path) ?? "");
+			var file = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").FirstOrDefault() : null;
+			var ext = file != null ? Path.GetExtension(file).ToLowerInvariant() : null;
+			if (ext == ".png")
 			{
-				case ".png":
-					var tex = new Texture2D(0, 0) { name = name };
-					tex.LoadImage(File.ReadAllBytes(file));
-					return tex;
-				case ".ttf":
-				case ".otf":
-					return new Font { name = name };
-				default:
-					return new GameObject(name);
+				var tex = new Texture2D(0, 0) { name = name };
+				tex.LoadImage(File.ReadAllBytes(file));
+				return tex;
 			}
+			if (ext == ".ttf" || ext == ".otf" || path.StartsWith("font/")) return new Font { name = name };
+			if (file != null || path.StartsWith("cha/") || path.StartsWith("efe/")) return new GameObject(name);
+			return new Texture2D(PlaceholderSize, PlaceholderSize) { name = name };
 		}
 		public static T Load<T>(string path) where T : Object => Load(path) as T;
 		public static void UnloadAsset(Object o) { }
