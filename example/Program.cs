@@ -17,15 +17,33 @@ static class Program
 	static int Main(string[] args)
 	{
 		int frames = args.Length > 0 ? int.Parse(args[0]) : 300;
-		var script = new List<(int frame, string[] words)>();
-		if (args.Length > 1)
-			foreach (var raw in File.ReadAllLines(args[1]))
-			{
-				var line = raw.Trim();
-				if (line.Length == 0 || line.StartsWith("#")) continue;
-				var words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-				script.Add((int.Parse(words[0]), words));
-			}
+		var script = args.Length > 1 ? File.ReadAllLines(args[1]) : new string[0];
+		foreach (var (frame, text) in Host.Run(frames, script))
+		{
+			Console.WriteLine($"--- frame {frame}" + (text == null ? ": quit" : ""));
+			if (!string.IsNullOrEmpty(text)) Console.WriteLine(text);
+		}
+		return 0;
+	}
+}
+
+/// <summary>Runs the game frame by frame and reports each screen whose text changed.</summary>
+public static class Host
+{
+	/// <summary>Where the game fetches its external data from (gameSystem.32.cs).</summary>
+	public const string DownloadAddress = "https://downloads.example/";
+
+	/// <summary>The frame and the screen's text, each time it changes; a null text when the game quit.</summary>
+	public static IEnumerable<(int frame, string text)> Run(int frames, IEnumerable<string> script)
+	{
+		var steps = new List<(int frame, string[] words)>();
+		foreach (var raw in script)
+		{
+			var line = raw.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) continue;
+			var words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+			steps.Add((int.Parse(words[0]), words));
+		}
 
 		// The download server that the game's fixed address names is the stand-in on this
 		// machine, unless WWW_REDIRECT points it elsewhere.
@@ -33,30 +51,27 @@ static class Program
 		if (Environment.GetEnvironmentVariable("WWW_REDIRECT") == null)
 		{
 			server = new DownloadServer(DownloadServer.DefaultFolder);
-			WWW.redirect[Scene.DownloadAddress] = server.Url;
+			WWW.redirect[DownloadAddress] = server.Url;
 		}
-
-		var world = Scene.Build();
-		string last = null;
-		var releases = new List<(int frame, Action act)>();
-		for (int f = 0; f < frames; f++)
+		try
 		{
-			foreach (var (frame, w) in script)
-				if (frame == f) Apply(w, f, releases);
-			foreach (var r in releases.FindAll(r => r.frame == f)) r.act();
-			Engine.Frame();
-			if (Environment.GetEnvironmentVariable("DBG") != null) { var gs = world.GetComponent<gameSystem>(); var app = gs.gameLibWork; Console.WriteLine($"f{f} pha={app.gamPha} mod={app.gamMod} joyTrg={app.joyTrg} joy={app.joy} joyCnt={app.joyCnt} sel={app.selAsk}/{app.selMax} joyNow={app.joyNowTrg} touch={Input.touchCount} req={server?.Requests}"); }
-			var text = string.Join("\n", ScreenText.Lines());
-			if (text != last)
+			Engine.Reset();
+			Scene.Build();
+			string last = null;
+			var releases = new List<(int frame, Action act)>();
+			for (int f = 0; f < frames; f++)
 			{
-				Console.WriteLine($"--- frame {f}");
-				if (text.Length > 0) Console.WriteLine(text);
+				foreach (var (frame, w) in steps)
+					if (frame == f) Apply(w, f, releases);
+				foreach (var r in releases.FindAll(r => r.frame == f)) r.act();
+				Engine.Frame();
+				var text = string.Join("\n", ScreenText.Lines());
+				if (text != last) yield return (f, text);
 				last = text;
+				if (Application.isQuit) { yield return (f, null); yield break; }
 			}
-			if (Application.isQuit) { Console.WriteLine($"--- frame {f}: quit"); break; }
 		}
-		server?.Dispose();
-		return 0;
+		finally { server?.Dispose(); }
 	}
 
 	static void Apply(string[] w, int f, List<(int, Action)> releases)
@@ -83,9 +98,6 @@ static class Program
 /// <summary>The scene that the game finds: its camera, the light and the particle object.</summary>
 public static class Scene
 {
-	/// <summary>Where the game fetches its external data from (gameSystem.32.cs).</summary>
-	public const string DownloadAddress = "https://downloads.example/";
-
 	public static GameObject Build()
 	{
 		var light = new GameObject("Directional light");

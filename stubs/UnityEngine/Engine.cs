@@ -316,6 +316,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			Screen.Reset();
+			Application.Reset();
 		}
 	}
 

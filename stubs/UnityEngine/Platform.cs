@@ -110,6 +110,7 @@ namespace UnityEngine
 		public static readonly List<string> openedURLs = new List<string>();
 		public static void OpenURL(string url) { lastURL = url; openedURLs.Add(url); }
 		public static void Quit() => isQuit = true;
+		internal static void Reset() { isQuit = false; openedURLs.Clear(); lastURL = null; }
 		public static void LoadLevel(int level) { }
 		public static void LoadLevel(string name) { }
 	}
@@ -233,9 +234,9 @@ namespace UnityEngine
 				catch (Exception e) { error = e.Message; }
 			});
 		}
-		public bool isDone => task.IsCompleted;
-		/// <summary>Frames run faster than a network answers: the engine lets a download finish within the frame that waits on it.</summary>
-		internal void Settle() => task.Wait(TimeSpan.FromSeconds(30));
+		/// <summary>Frames run faster than a network answers: a download ends within the frame that first asks about it.</summary>
+		public bool isDone { get { Settle(); return task.IsCompleted; } }
+		internal void Settle() { try { task.Wait(TimeSpan.FromSeconds(30)); } catch (AggregateException) { } }
 		public float progress => isDone ? 1f : 0f;
 		public byte[] bytes { get { task.Wait(); return data ?? new byte[0]; } }
 		public string text => System.Text.Encoding.UTF8.GetString(bytes);
