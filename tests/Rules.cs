@@ -6,7 +6,15 @@ using Xunit;
 // The first commit's own rules, called as the game calls them.
 public class Rules
 {
-	static readonly gameSystem sys = new UnityEngine.GameObject("game").AddComponent<gameSystem>();
+	static readonly gameSystem sys = Started();
+	static gameSystem Started()
+	{
+		var g = new UnityEngine.GameObject("game");
+		g.AddComponent<UnityEngine.Camera>();
+		var s = g.AddComponent<gameSystem>();
+		Game.Call(s, "Awake");
+		return s;
+	}
 	static object Call(string name, params object[] args) => Game.Call(sys, name, args);
 
 	[Fact]
@@ -43,10 +51,42 @@ public class Rules
 		// A stream past the last one gives 0 and moves nothing.
 		Assert.Equal(0, (int)Game.Call(sys, "srnd_i", draw, app, 5, 10L));
 	}
+
+	[Fact]
+	public void touch_keys_14_and_up_map_back_to_their_choice_index()
+	{
+		// The choice boxes register keys 14 + i; the screens read the choice back through get_sc_key_idx.
+		for (int i = 0; i < 32; i++)
+			Assert.Equal(i, Call("get_sc_key_idx", 1L << (14 + i)));
+		Assert.Equal(-1, Call("get_sc_key_idx", 1L << 10));
+		// A row of keys from 16 on is read relative to its first key.
+		Assert.Equal(2, Call("get_tap_key_idx", 1L << 18, 16, 3));
+	}
+
+	[Fact]
+	public void a_key_pressed_and_released_in_one_frame_counts_once_then_drops()
+	{
+		Call("sys_key_work_init");
+		Game.Set(sys, "sys_key_old_cnt", 1L);
+		Game.Set(sys, "sys_key_old_cnt_w", 1L);
+		gameSystem.sys_on_key_buff[0] = 0b0110;
+		gameSystem.sys_off_key_buff[0] = 0;
+		gameSystem.sys_off_key_buff[1] = 0b0011;
+		var args = new object[] { 0, 0L };
+		var on = (long)typeof(gameSystem).GetMethod("sys_key_ctrl").Invoke(sys, args);
+		// 0010 was both pressed and released: it is on this frame; 0001 was only released.
+		Assert.Equal(0b0110L, on);
+		Assert.Equal(0b0010L, gameSystem.end_off_key);
+		Call("sys_key_ctrl_end");
+		Assert.Equal(0b0100L, gameSystem.sys_on_key_buff[0]);
+	}
 }
 
 static class Game
 {
+	public static void Set(object target, string field, object value) =>
+		typeof(gameSystem).GetField(field, All).SetValue(target, Convert.ChangeType(value, typeof(gameSystem).GetField(field, All).FieldType));
+
 	const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
 	public static object Call(object target, string name, params object[] args)
