@@ -44,6 +44,19 @@ public class Start
 	}
 
 	[Fact]
+	public void J01_data_already_on_the_phone_is_checked_against_the_server_and_kept()
+	{
+		NewPhone();
+		Run(400, "title.txt");
+		// The system save is lost, the downloaded data stays: the data is checked, not fetched again.
+		File.Delete(Binding.mem_path + "savedata0");
+		var screens = Host.Run(400, new[] { "120 tap 480 320", "150 tap 480 570", "300 tap 480 320" }).ToArray();
+		Assert.Contains(screens, s => s.text.StartsWith("外部データのバージョンをチェックしています。(1/1)"));
+		Assert.DoesNotContain(screens, s => s.text.Contains("ファイルをダウンロードしています"));
+		Assert.Contains("ＮＥＷ　ＧＡＭＥ", screens.Last().text);
+	}
+
+	[Fact]
 	public void J01_cancelling_the_first_download_says_so_and_quits()
 	{
 		NewPhone();

@@ -263,12 +263,14 @@ namespace UnityEngine
 		static IEnumerable<MonoBehaviour> Behaviours() =>
 			GameObject.all.ToList().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>().ToList());
 
-		/// <summary>Runs one frame: Awake and Start of new behaviours, Update, the coroutines, OnPreRender.</summary>
+		/// <summary>Runs one frame: Awake and Start of new behaviours, Update, the animations, the coroutines, OnPreRender.</summary>
 		public static void Frame()
 		{
 			foreach (var b in Behaviours().Where(b => !b.awoken && !b.destroyed).ToList()) { b.awoken = true; Call(b, "Awake"); }
 			foreach (var b in Behaviours().Where(b => b.enabled && !b.started && !b.destroyed).ToList()) { b.started = true; Call(b, "Start"); }
 			foreach (var b in Behaviours().Where(b => b.enabled && b.started && !b.destroyed).ToList()) Call(b, "Update");
+			foreach (var a in GameObject.all.ToList().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Animation>().ToList()))
+				if (a.enabled) a.Tick();
 			foreach (var b in Behaviours().Where(b => !b.destroyed).ToList())
 			{
 				foreach (var co in b.coroutines.ToList())

@@ -289,7 +289,8 @@ namespace UnityEngine
 		public void Sample() { }
 		public void Rewind(string name) { if (states.TryGetValue(name, out var s)) s.time = 0; }
 		public void Rewind() { foreach (var s in states.Values) s.time = 0; }
-		void Update()
+		/// <summary>Runs the playing clips one frame on.</summary>
+		internal void Tick()
 		{
 			foreach (var s in states.Values.Where(s => s.enabled).ToList())
 			{
