@@ -53,6 +53,15 @@ public class Rules
 	}
 
 	[Fact]
+	public void shift_jis_text_decodes_through_the_shipped_sjis_table()
+	{
+		Call("sjis_tbl_set");
+		// "あA１" in Shift-JIS: a two-byte kana, an ASCII letter, a two-byte full-width digit.
+		var bytes = new sbyte[] { unchecked((sbyte)0x82), unchecked((sbyte)0xA0), 0x41, unchecked((sbyte)0x82), 0x50 };
+		Assert.Equal("あA１", Call("sjis_to_unicode", bytes, 0, bytes.Length));
+	}
+
+	[Fact]
 	public void touch_keys_14_and_up_map_back_to_their_choice_index()
 	{
 		// The choice boxes register keys 14 + i; the screens read the choice back through get_sc_key_idx.
