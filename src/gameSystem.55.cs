@@ -711,7 +711,7 @@ public partial class gameSystem
 			else if ((app.joyTrg & 17408L) != 0L)
 			{
 				// selSys 3 waits for the mask-17408 input and then finishes through custom_end
-				// with false.
+				// with mode 0.
 				app.selSys = 0;
 				this.snd_req_sub(app, 22, 1);
 				this.custom_end(app, 0);
@@ -1058,7 +1058,7 @@ public partial class gameSystem
 		else if ((app.joyTrg & 17408L) != 0L)
 		{
 			// selSys 3, 4 and 5 wait for the mask-17408 input. Only selSys 3, reached by a yes,
-			// returns to the weapon list and calls custom_end with true; the others go back to the
+			// returns to the weapon list and calls custom_end with mode 1; the others go back to the
 			// material list.
 			this.snd_req_sub(app, 22, 1);
 			if (app.selSys == 3)
