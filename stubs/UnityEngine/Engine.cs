@@ -13,7 +13,6 @@ namespace UnityEngine
 		internal bool destroyed;
 		public static void Destroy(Object obj) { if (obj != null) obj.OnDestroyed(); }
 		public static void Destroy(Object obj, float t) => Destroy(obj);
-		public static void DestroyImmediate(Object obj) => Destroy(obj);
 		internal virtual void OnDestroyed() { destroyed = true; }
 		public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
 		public override string ToString() => name;
@@ -29,7 +28,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component => gameObject.GetComponentsInChildren<T>(includeInactive);
 		public Camera camera => GetComponent<Camera>();
 		public Animation animation => GetComponent<Animation>();
-		public Renderer renderer => GetComponent<Renderer>();
 		internal override void OnDestroyed() { base.OnDestroyed(); gameObject?.components.Remove(this); }
 	}
 
@@ -58,8 +56,6 @@ namespace UnityEngine
 			Engine.Step(co);
 			return co;
 		}
-		public void StopCoroutine(Coroutine co) { if (co != null) co.done = true; }
-		public void StopAllCoroutines() { foreach (var c in coroutines) c.done = true; }
 	}
 
 	public class GameObject : Object
@@ -85,7 +81,6 @@ namespace UnityEngine
 			foreach (var t in types) AddComponent(t);
 		}
 
-		public bool activeSelf => isActive;
 		public bool active { get => activeInHierarchy; set => SetActive(value); }
 		public bool activeInHierarchy => isActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public void SetActive(bool value) => isActive = value;
@@ -100,7 +95,6 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(t);
 			c.gameObject = this;
 			components.Add(c);
-			Engine.Added(c);
 			return c;
 		}
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -122,7 +116,6 @@ namespace UnityEngine
 		}
 		public Camera camera => GetComponent<Camera>();
 		public Animation animation => GetComponent<Animation>();
-		public Renderer renderer => GetComponent<Renderer>();
 
 		public static GameObject Find(string name)
 		{
@@ -168,11 +161,6 @@ namespace UnityEngine
 				value?.children.Add(this);
 			}
 		}
-		public void SetParent(Transform p) => parent = p;
-		public void SetParent(Transform p, bool worldPositionStays) => parent = p;
-		public Transform root => parentT == null ? this : parentT.root;
-		public int childCount => children.Count;
-		public Transform GetChild(int i) => children[i];
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 		public Transform Find(string path)
 		{
@@ -194,17 +182,6 @@ namespace UnityEngine
 		{
 			get => parentT == null ? localRotation : parentT.rotation * localRotation;
 			set => localRotation = value;
-		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-		public Vector3 lossyScale
-		{
-			get
-			{
-				var s = localScale;
-				if (parentT != null) { var p = parentT.lossyScale; s = new Vector3(s.x * p.x, s.y * p.y, s.z * p.z); }
-				return s;
-			}
 		}
 		public void LookAt(Vector3 target)
 		{
@@ -241,7 +218,6 @@ namespace UnityEngine
 			position = point + Camera.Rotate(q, position - point);
 			rotation = q * rotation;
 		}
-		public void Translate(Vector3 d) => localPosition += d;
 		public void Rotate(Vector3 e) => localRotation = localRotation * Quaternion.Euler(e);
 		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 	}
@@ -249,9 +225,6 @@ namespace UnityEngine
 	/// <summary>The frame loop that the host calls, and the scripted time.</summary>
 	public static class Engine
 	{
-		static readonly List<Component> pending = new List<Component>();
-		internal static void Added(Component c) { if (c is MonoBehaviour) pending.Add(c); }
-
 		static void Call(object o, string method)
 		{
 			var m = o.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null);
@@ -285,7 +258,6 @@ namespace UnityEngine
 		static bool Ready(object w)
 		{
 			if (w is WWW www) { www.Settle(); return www.isDone; }
-			if (w is WaitForSeconds s) return Time.time >= s.until;
 			if (w is Coroutine c) return c.done;
 			return true;
 		}
@@ -314,7 +286,6 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			GameObject.all.Clear();
-			pending.Clear();
 			Time.Reset();
 			Input.Reset();
 			Screen.Reset();
@@ -322,21 +293,12 @@ namespace UnityEngine
 		}
 	}
 
-	public class WaitForSeconds
-	{
-		internal float until;
-		public WaitForSeconds(float s) { until = Time.time + s; }
-	}
-
-	public class WaitForEndOfFrame { }
-
 	public static class Time
 	{
 		public const float FrameTime = 1f / 30f;
 		public static float time { get; private set; }
 		public static float deltaTime => FrameTime;
 		public static float realtimeSinceStartup => time;
-		public static float timeScale = 1f;
 		public static int frameCount { get; private set; }
 		internal static void Advance() { frameCount++; time = frameCount * FrameTime; }
 		internal static void Reset() { frameCount = 0; time = 0; }

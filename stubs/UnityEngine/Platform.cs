@@ -38,8 +38,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static readonly List<Touch> touches = new List<Touch>();
 		public static Vector3 mousePosition;
-		public static Vector3 acceleration;
-		public static bool multiTouchEnabled = true;
 
 		/// <summary>Holds or lets go a key, a mouse button ("mouse0") or a named button.</summary>
 		public static void Set(string name, bool down) { if (down) held.Add(name); else held.Remove(name); }
@@ -72,23 +70,15 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int b) => GetButtonDown("mouse" + b);
 		public static bool GetMouseButtonUp(int b) => GetButtonUp("mouse" + b);
 		public static float GetAxisRaw(string name) => axes.TryGetValue(name, out var v) ? v : 0f;
-		public static float GetAxis(string name) => GetAxisRaw(name);
 		public static int touchCount => touches.Count;
 		public static Touch GetTouch(int i) => touches[i];
-		public static bool anyKey => held.Count > 0;
 	}
 
 	public static class Screen
 	{
 		public static int width = 960, height = 640;
-		public static float dpi = 160;
-		public static bool fullScreen;
-		public static int sleepTimeout;
-		public static ScreenOrientation orientation;
 		internal static void Reset() { }
 	}
-
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 
 	public enum RuntimePlatform
 	{
@@ -100,28 +90,17 @@ namespace UnityEngine
 	{
 		/// <summary>The stand-in runs as a desktop player.</summary>
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
-		public static int targetFrameRate = -1;
-		public static bool runInBackground;
-		public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "game-data");
-		public static string dataPath = AppContext.BaseDirectory;
-		public static string temporaryCachePath = Path.GetTempPath();
 		public static bool isQuit { get; private set; }
-		public static string lastURL { get; private set; }
 		public static readonly List<string> openedURLs = new List<string>();
-		public static void OpenURL(string url) { lastURL = url; openedURLs.Add(url); }
+		public static void OpenURL(string url) => openedURLs.Add(url);
 		public static void Quit() => isQuit = true;
-		internal static void Reset() { isQuit = false; openedURLs.Clear(); lastURL = null; }
-		public static void LoadLevel(int level) { }
-		public static void LoadLevel(string name) { }
+		internal static void Reset() { isQuit = false; openedURLs.Clear(); }
 	}
 
 	public static class SystemInfo
 	{
 		public static string operatingSystem => Environment.OSVersion.ToString();
 		public static string graphicsDeviceName => "Stand-in renderer";
-		public static string deviceModel => Environment.MachineName;
-		public static string deviceUniqueIdentifier => Environment.MachineName;
-		public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20);
 	}
 
 	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
@@ -141,14 +120,6 @@ namespace UnityEngine
 		public static bool PlayFullScreenMovie(string path, Color bg, FullScreenMovieControlMode control) => PlayFullScreenMovie(path, bg, control, FullScreenMovieScalingMode.AspectFit);
 	}
 
-	public static class Debug
-	{
-		public static bool quiet = true;
-		public static void Log(object o) { if (!quiet) Console.Error.WriteLine(o); }
-		public static void LogWarning(object o) => Log(o);
-		public static void LogError(object o) => Log(o);
-	}
-
 	/// <summary>
 	/// Resources from a folder that the host names, where a PNG becomes a texture of its size and a
 	/// font file a font. A name that the folder lacks gets a blank placeholder of the kind that its
@@ -159,11 +130,9 @@ namespace UnityEngine
 	{
 		public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 		public const int PlaceholderSize = 64;
-		public static readonly List<string> loaded = new List<string>();
 
 		public static Object Load(string path)
 		{
-			loaded.Add(path);
 			var name = Path.GetFileName(path);
 			var dir = Path.Combine(root, Path.GetDirectoryName(path) ?? "");
 			var file = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").FirstOrDefault() : null;
@@ -196,7 +165,6 @@ namespace UnityEngine
 			try { Resources.root = Directory.Exists(dir) ? dir : Path.GetDirectoryName(dir); return Resources.Load(name); }
 			finally { Resources.root = saved; }
 		}
-		public Object LoadAsset(string name) => Load(name);
 		public void Unload(bool all) { }
 	}
 
@@ -239,8 +207,6 @@ namespace UnityEngine
 		internal void Settle() { try { task.Wait(TimeSpan.FromSeconds(30)); } catch (AggregateException) { } }
 		public float progress => isDone ? 1f : 0f;
 		public byte[] bytes { get { task.Wait(); return data ?? new byte[0]; } }
-		public string text => System.Text.Encoding.UTF8.GetString(bytes);
-		public int bytesDownloaded => data?.Length ?? 0;
 		public void Dispose() { }
 		public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
 	}

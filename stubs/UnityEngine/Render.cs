@@ -13,13 +13,10 @@ namespace UnityEngine
 	public enum TextureFormat { Alpha8 = 1, ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1 }
 
 	public class Camera : Behaviour
 	{
-		public static Camera main => GameObject.all.Where(g => g.tag == "MainCamera" && g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
 		public int cullingMask = -1;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Color backgroundColor;
@@ -77,10 +74,8 @@ namespace UnityEngine
 		public Color color = Color.white;
 	}
 
-	public class Shader : Object
-	{
-		public static Shader Find(string name) => new Shader { name = name };
-	}
+
+	public class Shader : Object { }
 
 	public class Material : Object
 	{
@@ -94,7 +89,6 @@ namespace UnityEngine
 		public Material(Material src) { shader = src.shader; mainTexture = src.mainTexture; color = src.color; name = src.name; }
 		public void SetColor(string prop, Color c) { props[prop] = c; if (prop == "_Color") color = c; }
 		public Color GetColor(string prop) => props.TryGetValue(prop, out var c) ? (Color)c : color;
-		public void SetFloat(string prop, float f) => props[prop] = f;
 		public bool HasProperty(string prop) => props.ContainsKey(prop) || prop == "_Color" || prop == "_MainTex";
 		public void SetTexture(string prop, Texture t) { props[prop] = t; if (prop == "_MainTex") mainTexture = t; }
 	}
@@ -110,8 +104,6 @@ namespace UnityEngine
 			get => materials.Length > 0 ? materials[0] : null;
 			set => materials = new[] { value };
 		}
-		public Material sharedMaterial { get => material; set => material = value; }
-		public Material[] sharedMaterials { get => materials; set => materials = value; }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -128,15 +120,12 @@ namespace UnityEngine
 		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; subMeshes.Clear(); }
 		public void SetTriangles(int[] tris, int submesh) { subMeshes[submesh] = tris; if (submesh == 0) triangles = tris; }
 		public int[] GetTriangles(int submesh) => subMeshes.TryGetValue(submesh, out var t) ? t : new int[0];
-		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
 	}
 
 	public class MeshFilter : Component
 	{
 		Mesh m;
 		public Mesh mesh { get => m ??= new Mesh(); set => m = value; }
-		public Mesh sharedMesh { get => mesh; set => mesh = value; }
 	}
 
 	public class Texture : Object
@@ -144,25 +133,18 @@ namespace UnityEngine
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
 		public FilterMode filterMode = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode;
 	}
-
-	public enum TextureWrapMode { Repeat, Clamp }
 
 	public class Texture2D : Texture
 	{
 		public TextureFormat format;
 		/// <summary>Set on the atlas of a font, whose uv cells name characters.</summary>
 		public bool isFontAtlas;
-		Color[] pixels;
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, false) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
 			this.width = width; this.height = height; this.format = format;
-			pixels = new Color[Math.Max(0, width * height)];
 		}
-		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-		public Color GetPixel(int x, int y) => x >= 0 && y >= 0 && x < width && y < height ? pixels[y * width + x] : Color.clear;
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 		// Reads the size from a PNG header; the pixels of the placeholder stay blank.
@@ -171,11 +153,9 @@ namespace UnityEngine
 			if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
 			width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
 			height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-			pixels = new Color[width * height];
 			return true;
 		}
 		public void ReadPixels(Rect source, int destX, int destY) { }
-		public byte[] EncodeToPNG() => new byte[0];
 	}
 
 	public struct CharacterInfo
@@ -184,7 +164,6 @@ namespace UnityEngine
 		public Rect uv;
 		public Rect vert;
 		public float width;
-		public int size;
 		public bool flipped;
 	}
 
@@ -197,12 +176,9 @@ namespace UnityEngine
 	{
 		public Material material;
 		public const float GlyphSize = 31f;
-		readonly HashSet<char> requested = new HashSet<char>();
 		public Font() { material = new Material((Shader)null) { name = "Font Material" }; material.mainTexture = new Texture2D(256, 256) { isFontAtlas = true }; }
-		public void RequestCharactersInTexture(string chars) { foreach (var c in chars) requested.Add(c); }
-		public void RequestCharactersInTexture(string chars, int size) => RequestCharactersInTexture(chars);
-		public void RequestCharactersInTexture(string chars, int size, FontStyle style) => RequestCharactersInTexture(chars);
-		public bool HasCharacter(char c) => c >= ' ';
+		/// <summary>The atlas holds every character already.</summary>
+		public void RequestCharactersInTexture(string chars) { }
 		public bool GetCharacterInfo(char c, out CharacterInfo info)
 		{
 			info = default;
@@ -210,20 +186,15 @@ namespace UnityEngine
 			float w = c < 256 || (c >= 0xff61 && c <= 0xff9f) ? GlyphSize / 2 : GlyphSize;
 			info.index = c;
 			info.width = w;
-			info.size = (int)GlyphSize;
 			info.vert = new Rect(0, 0, w, -GlyphSize);
 			info.uv = GlyphUv(c);
 			return true;
 		}
-		public bool GetCharacterInfo(char c, out CharacterInfo info, int size) => GetCharacterInfo(c, out info);
-		public bool GetCharacterInfo(char c, out CharacterInfo info, int size, FontStyle style) => GetCharacterInfo(c, out info);
 		/// <summary>The uv cell of a character: 256 columns of 256 rows, by its code.</summary>
 		public static Rect GlyphUv(char c) => new Rect((c % 256) / 256f, (c / 256) / 256f, 1 / 256f, 1 / 256f);
 		/// <summary>The character whose uv cell holds this point.</summary>
 		public static char GlyphAt(float u, float v) => (char)((int)Math.Floor(v * 256 + 1e-3) * 256 + (int)Math.Floor(u * 256 + 1e-3));
 	}
-
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
 	public class AnimationClip : Object
 	{
@@ -242,8 +213,6 @@ namespace UnityEngine
 		public bool enabled;
 		public WrapMode wrapMode;
 		public AnimationClip clip;
-		public AnimationBlendMode blendMode;
-		public float normalizedTime { get => length > 0 ? time / length : 0; set => time = value * length; }
 	}
 
 	/// <summary>Keeps named clips and which of them play; time runs with the frames.</summary>
@@ -263,16 +232,12 @@ namespace UnityEngine
 			}
 		}
 		public IEnumerator GetEnumerator() => states.Values.ToList().GetEnumerator();
-		public void AddClip(AnimationClip c, string name) { var s = this[name]; s.clip = c; s.length = c.length; }
-		public int GetClipCount() => states.Count;
 		public bool isPlaying => states.Values.Any(s => s.enabled);
 		public bool IsPlaying(string name) => states.TryGetValue(name, out var s) && s.enabled;
 		public bool Play() => clip != null && Play(clip.name);
 		public bool Play(string name) { Stop(); var s = this[name]; s.enabled = true; s.time = 0; s.weight = 1; return true; }
-		public bool Play(string name, PlayMode mode) => Play(name);
 		public void CrossFade(string name) => Play(name);
 		public void CrossFade(string name, float fade) => Play(name);
-		public void CrossFade(string name, float fade, PlayMode mode) => Play(name);
 		public void Blend(string name) { var s = this[name]; s.enabled = true; }
 		public void Blend(string name, float target) { var s = this[name]; s.enabled = true; s.weight = target; }
 		public void Blend(string name, float target, float fade) => Blend(name, target);
@@ -282,11 +247,9 @@ namespace UnityEngine
 			if (mode == QueueMode.PlayNow || !isPlaying) Play(name); else queued.Enqueue(name);
 			return this[name];
 		}
-		public AnimationState PlayQueued(string name, QueueMode mode, PlayMode pm) => PlayQueued(name, mode);
 		readonly Queue<string> queued = new Queue<string>();
 		public void Stop() { foreach (var s in states.Values) { s.enabled = false; s.time = 0; } }
 		public void Stop(string name) { if (states.TryGetValue(name, out var s)) { s.enabled = false; s.time = 0; } }
-		public void Sample() { }
 		public void Rewind(string name) { if (states.TryGetValue(name, out var s)) s.time = 0; }
 		public void Rewind() { foreach (var s in states.Values) s.time = 0; }
 		/// <summary>Runs the playing clips one frame on.</summary>
