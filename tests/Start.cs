@@ -34,6 +34,8 @@ public class Start
 		Assert.Contains("ＮＥＷ　ＧＡＭＥ", title);
 		Assert.Contains("ＣＯＵＮＴＩＮＵＥ", title);
 		Assert.Contains("ＬＯＡＤ　ＧＡＭＥ", title);
+		// The title asks the sound driver for its music.
+		Assert.Equal(0, Slb.SndDrv.play_no[Slb.AudioTable.CH_BGM]);
 		// The data and its hash landed on the chosen storage.
 		Assert.True(File.Exists(Binding.sdcard_path + "data00.bin"));
 		Assert.Equal(16, new FileInfo(Binding.sdcard_path + "data00_hs.bin").Length);
