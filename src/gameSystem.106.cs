@@ -27,10 +27,13 @@ public partial class gameSystem
 	public const int SCR_FLG_PLAYER_RIDE = KEY_DIR_23;
 	public const int SCR_FLG_MAP_MSG = 71;
 	public const int SCR_FLG_MINI_MAP_ON = 57;
-	// sys_save slots: the long-jump setting is sys_save[KEY_DIR_14] (33.cs).
-	public const int SYS_SAVE_LONG_JUMP = KEY_DIR_14;
-	public const int SYS_SAVE_ITEM_WINDOW_OFF = 30;
-	public const int SCR_HENSU_HELP_HP_BEGIN = 402;
+	// sys_save slots. select_btn_typ_get shows the select button on the same test that game_exec
+	// places the direction pad on: the pad setting above 1 (sys_save[KEY_DIR_14]) and no game
+	// controller in use (sys_save[KEY_DIR_17], set by xplay_ctrl).
+	public const int SYS_SAVE_ITEM_WINDOW_OFF = KEY_DIR_14;
+	public const int SYS_SAVE_LONG_JUMP = KEY_DIR_17;
+	// The value per party member that picks the poisoned face at 85 (scr_hensu[39 + i - 1], 003.cs).
+	public const int SCR_HENSU_HELP_HP_BEGIN = 39;
 	public const int PARAM_WEP_BLOCK = 99;
 
 	// The eight seed items.
