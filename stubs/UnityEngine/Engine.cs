@@ -12,7 +12,6 @@ namespace UnityEngine
 		public string name = "";
 		internal bool destroyed;
 		public static void Destroy(Object obj) { if (obj != null) obj.OnDestroyed(); }
-		public static void Destroy(Object obj, float t) => Destroy(obj);
 		internal virtual void OnDestroyed() { destroyed = true; }
 		public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
 		public override string ToString() => name;
@@ -76,10 +75,6 @@ namespace UnityEngine
 			components.Add(transform);
 			all.Add(this);
 		}
-		public GameObject(string name, params Type[] types) : this(name)
-		{
-			foreach (var t in types) AddComponent(t);
-		}
 
 		public bool active { get => activeInHierarchy; set => SetActive(value); }
 		public bool activeInHierarchy => isActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
@@ -99,7 +94,6 @@ namespace UnityEngine
 		}
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public T GetComponent<T>() where T : Component => components.OfType<T>().FirstOrDefault();
-		public Component GetComponent(Type t) => components.FirstOrDefault(t.IsInstanceOfType);
 		public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type);
 		public T[] GetComponentsInChildren<T>() where T : Component => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
@@ -119,17 +113,6 @@ namespace UnityEngine
 
 		public static GameObject Find(string name)
 		{
-			if (name.Contains('/'))
-			{
-				var parts = name.Trim('/').Split('/');
-				foreach (var root in all.Where(g => g.activeInHierarchy && g.transform.parent == null && g.name == parts[0]))
-				{
-					var t = root.transform.Find(string.Join("/", parts.Skip(1)));
-					if (parts.Length == 1) return root;
-					if (t != null) return t.gameObject;
-				}
-				return null;
-			}
 			return all.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
 
@@ -162,16 +145,6 @@ namespace UnityEngine
 			}
 		}
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-		public Transform Find(string path)
-		{
-			Transform t = this;
-			foreach (var part in path.Split('/'))
-			{
-				t = t.children.FirstOrDefault(c => c.gameObject.name == part);
-				if (t == null) return null;
-			}
-			return t;
-		}
 		// Positions and rotations add up along the parents; scale multiplies.
 		public Vector3 position
 		{
@@ -273,13 +246,6 @@ namespace UnityEngine
 				return;
 			}
 			co.done = true;
-		}
-
-		/// <summary>Sends a lifecycle message (OnApplicationPause, OnApplicationQuit, ...) to every behaviour that has it.</summary>
-		public static void Broadcast(string method, params object[] args)
-		{
-			foreach (var b in Behaviours().ToList())
-				b.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)?.Invoke(b, args);
 		}
 
 		/// <summary>Forgets every object: a new scene.</summary>
