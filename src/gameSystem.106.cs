@@ -282,30 +282,139 @@ public partial class gameSystem
 	private int L_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my) { throw new NotImplementedException("L_hit_chk"); }
 	private void btl_char_disp(GameLib app) { throw new NotImplementedException("btl_char_disp"); }
 	private void btl_main(GameLib app) { throw new NotImplementedException("btl_main"); }
-	private int btl_narabi_idx_get(GameLib app, int chr) { throw new NotImplementedException("btl_narabi_idx_get"); }
-	private int btl_narabi_idx_get2(GameLib app, int chr) { throw new NotImplementedException("btl_narabi_idx_get2"); }
+	/// <summary>The party place of character chr (scr_hensu[269..274]), 0 when it is not in the party.</summary>
+	private int btl_narabi_idx_get(GameLib app, int chr)
+	{
+		int idx = get_party_idx(app, chr);
+		return idx < 0 ? 0 : idx;
+	}
+	/// <summary>The party place of character chr, -1 when it is not in the party.</summary>
+	private int btl_narabi_idx_get2(GameLib app, int chr)
+	{
+		return get_party_idx(app, chr);
+	}
 	private void chr_skill_draw(GameLib app, int mode) { throw new NotImplementedException("chr_skill_draw"); }
-	private void draw_now_loading(GameLib app, int tim, int col) { throw new NotImplementedException("draw_now_loading"); }
-	private void eat_data_init(GameLib app) { throw new NotImplementedException("eat_data_init"); }
+	/// <summary>
+	/// The loading notice in the lower right corner, its brightness pulsing with col (50 to 100
+	/// percent, icade_col_par_get, which already follows the clock tim).
+	/// </summary>
+	private void draw_now_loading(GameLib app, int tim, int col)
+	{
+		int c = 255 * col / 100;
+		__setColor(app, c << 16 | c << 8 | c);
+		setHutiColor(app, 0);
+		_drawStringRight("Ｎｏｗ Ｌｏａｄｉｎｇ", GAME_WIDTH - 20, GAME_HEIGHT - 50);
+	}
+	/// <summary>Empties the queue of "effect worn off" notices (eat_keep_data) that gctrl_player_main posts to the script.</summary>
+	private void eat_data_init(GameLib app)
+	{
+		app.eat_keep_max = 0;
+	}
 	private void game_load(GameLib app, int no) { throw new NotImplementedException("game_load"); }
 	private int game_save(GameLib app, long time, int no) { throw new NotImplementedException("game_save"); }
 	private void gchr_hig_get(GameLib app, int num, int x, int y) { throw new NotImplementedException("gchr_hig_get"); }
 	private int get_item_icon(int item_no) { throw new NotImplementedException("get_item_icon"); }
 	private int get_now_world(GameLib app) { throw new NotImplementedException("get_now_world"); }
 	private int get_skill_icon(int skill_no) { throw new NotImplementedException("get_skill_icon"); }
-	private void have_item_list_add(GameLib app, int addr) { throw new NotImplementedException("have_item_list_add"); }
-	private int have_item_list_chk(GameLib app, int addr) { throw new NotImplementedException("have_item_list_chk"); }
-	private void have_item_list_init(GameLib app) { throw new NotImplementedException("have_item_list_init"); }
-	private void have_item_list_reset(GameLib app) { throw new NotImplementedException("have_item_list_reset"); }
+	/// <summary>Puts item addr at the end of the held list.</summary>
+	private void have_item_list_add(GameLib app, int addr)
+	{
+		app.have_item_list[app.have_item_list_max++] = (short)addr;
+	}
+	/// <summary>1 when item addr is in the held list.</summary>
+	private int have_item_list_chk(GameLib app, int addr)
+	{
+		return have_item_list_idx_get(app, addr, 0) != -1 ? 1 : 0;
+	}
+	/// <summary>The list of held items (numbers below 60 and from 286 up, as item_chk adds them) starts empty.</summary>
+	private void have_item_list_init(GameLib app)
+	{
+		app.have_item_list_max = 0;
+	}
+	/// <summary>Builds the held list again from the counts (scr_flg 660 + item, 600 + item - 286 from item 286), once an item has run out.</summary>
+	private void have_item_list_reset(GameLib app)
+	{
+		have_item_list_init(app);
+		for (int i = 0; i < 344; i++) {
+			if ((i < 60 || i >= 286) && (app.scr_flg[i < 286 ? 660 + i : 600 + i - 286] & 255) > 0) {
+				have_item_list_add(app, i);
+			}
+		}
+	}
 	private int heel_hp_damage_get(GameLib app, int mnd, int skl_no, int chr) { throw new NotImplementedException("heel_hp_damage_get"); }
 	private int hp_auto_heal(GameLib app) { throw new NotImplementedException("hp_auto_heal"); }
 	private void item_list_make(GameLib app, int grp) { throw new NotImplementedException("item_list_make"); }
-	private void key_buf_clear() { throw new NotImplementedException("key_buf_clear"); }
-	private void map_chr_img_set(GameLib app, int map) { throw new NotImplementedException("map_chr_img_set"); }
-	private void map_chr_img_set2(GameLib app, int map) { throw new NotImplementedException("map_chr_img_set2"); }
-	private int map_data_read(GameLib app, int kind, int idx, sbyte[] buff) { throw new NotImplementedException("map_data_read"); }
-	private void map_emy_tbl_get(GameLib app, int map, int pla) { throw new NotImplementedException("map_emy_tbl_get"); }
-	private void map_ex_ptn_tbl_get(GameLib app, int map, int pla) { throw new NotImplementedException("map_ex_ptn_tbl_get"); }
+	/// <summary>Drops the keys queued for the walk (the ring spc_key_buff, empty when its start and end meet).</summary>
+	private void key_buf_clear()
+	{
+		spc_key_st = spc_key_ed = 0;
+	}
+	/// <summary>The character sheets of map again: the old ones go first.</summary>
+	private void map_chr_img_set(GameLib app, int map)
+	{
+		map_chr_img_free(app);
+		map_chr_img_set2(app, map);
+	}
+	/// <summary>
+	/// Loads the character sheets ("chr_000" and on) into slots MAP_CHR_IMG_TOP and up, the slots
+	/// that chr_ptn_idx_tbl names; every map shares them.
+	/// </summary>
+	private void map_chr_img_set2(GameLib app, int map)
+	{
+		for (int i = 0; i < MAP_CHR_IMG_MAX; i++) {
+			image_set_png(app, string.Format("chr_{0:D3}", i), MAP_CHR_IMG_TOP + i);
+		}
+	}
+	/// <summary>
+	/// Reads record idx (numbered per map and place, gctrl_map_idx_get) of a map data kind into
+	/// buff: the data file "map{kind}_{idx:D3}". The size read, or -1 when there is no record.
+	/// Kinds: 0 chips, 1 overlay, 3 scroll stops, 4 in-map warps, 5 encounter areas, 6 heights.
+	/// </summary>
+	private int map_data_read(GameLib app, int kind, int idx, sbyte[] buff)
+	{
+		return file_read(string.Format("map{0}_{1:D3}", kind, idx), buff, 0, buff.Length);
+	}
+	/// <summary>
+	/// The encounter areas of a map place (map_emy_data, -1 none) from its kind 5 record: width,
+	/// height, then one signed byte a cell, row by row. Encounters run (map_emy_flg) only where the
+	/// place has an area.
+	/// </summary>
+	private void map_emy_tbl_get(GameLib app, int map, int pla)
+	{
+		int size = map_data_read(app, 5, gctrl_map_idx_get(app, map, pla), app.any_buff);
+		int w = size > 0 ? app.any_buff[0] & 255 : 0;
+		int h = size > 0 ? app.any_buff[1] & 255 : 0;
+		app.map_emy_flg = 0;
+		for (int x = 0; x < MAP_SIZE_X; x++) {
+			for (int y = 0; y < MAP_SIZE_Y; y++) {
+				app.map_emy_data[x][y] = (x < w && y < h) ? app.any_buff[2 + y * w + x] : (sbyte)-1;
+				if (app.map_emy_data[x][y] >= 0) {
+					app.map_emy_flg = 1;
+				}
+			}
+		}
+	}
+	/// <summary>
+	/// The overlay layers of a map place (map_ex_data over the ground, map_ex2_data on top, -1
+	/// none; map_ex_data_hit the walk class under an overlay tile) from its kind 1 record: width,
+	/// height, then per cell the overlay tile (255 none), the top tile (255 none) and the walk class
+	/// (u16 LE). A place without the record has no overlay.
+	/// </summary>
+	private void map_ex_ptn_tbl_get(GameLib app, int map, int pla)
+	{
+		int size = map_data_read(app, 1, gctrl_map_idx_get(app, map, pla), app.any_buff);
+		int w = size > 0 ? app.any_buff[0] & 255 : 0;
+		int h = size > 0 ? app.any_buff[1] & 255 : 0;
+		for (int x = 0; x < MAP_SIZE_X; x++) {
+			for (int y = 0; y < MAP_SIZE_Y; y++) {
+				int dat = 2 + (y * w + x) * 4;
+				bool on = x < w && y < h;
+				app.map_ex_data[x][y] = on ? app.any_buff[dat] : (sbyte)-1;
+				app.map_ex2_data[x][y] = on ? app.any_buff[dat + 1] : (sbyte)-1;
+				app.map_ex_data_hit[x][y] = on ? (short)((app.any_buff[dat + 2] & 255) | (app.any_buff[dat + 3] & 255) << 8) : (short)0;
+			}
+		}
+	}
 	private int map_floor_chk(GameLib app, int num, int x, int y, int muki, int mode) { throw new NotImplementedException("map_floor_chk"); }
 	private void map_name_draw(GameLib app, int idx, int x, int mode, int y) { throw new NotImplementedException("map_name_draw"); }
 	private int mov_hit_chk(GameLib app, int num, short x, short y, sbyte muki, int mode) { throw new NotImplementedException("mov_hit_chk"); }
@@ -316,12 +425,48 @@ public partial class gameSystem
 	private int player_num_get(GameLib app) { throw new NotImplementedException("player_num_get"); }
 	private int ply_jump_chk(GameLib app, short x, short y, sbyte muki) { throw new NotImplementedException("ply_jump_chk"); }
 	private void semi_auto_dat_set(GameLib app, int slot, int cmd, int arg) { throw new NotImplementedException("semi_auto_dat_set"); }
-	private void set_eat_data(GameLib app, int mode, int no) { throw new NotImplementedException("set_eat_data"); }
+	/// <summary>
+	/// Queues a notice for the script: mode 0 names item no, any other mode skill no (a negative
+	/// no names nothing). The queue holds eat_keep_data's six rows; a full queue drops the notice.
+	/// </summary>
+	private void set_eat_data(GameLib app, int mode, int no)
+	{
+		if (app.eat_keep_max < app.eat_keep_data.GetLength(0)) {
+			app.eat_keep_data[app.eat_keep_max, 0] = mode;
+			app.eat_keep_data[app.eat_keep_max, 1] = no;
+			app.eat_keep_max++;
+		}
+	}
 	private void top_msg_draw(GameLib app) { throw new NotImplementedException("top_msg_draw"); }
-	private void trophy_data_chk(GameLib app, int no) { throw new NotImplementedException("trophy_data_chk"); }
+	// The play record counters that earn a trophy: {counter, count reached, trophy bit}.
+	private static int[][] trophy_cnt_tbl = {
+		new int[] { 1097, 10000, 0 },	// steps walked
+		new int[] { 1105, 10, 1 },	// chests opened
+	};
+
+	/// <summary>Gives the trophy of each row of trophy_cnt_tbl whose counter no has reached its count.</summary>
+	private void trophy_data_chk(GameLib app, int no)
+	{
+		foreach (int[] row in trophy_cnt_tbl) {
+			if (row[0] == no && sint_get(app, app.scr_hensu, no) >= row[1]) {
+				trophy_set(app, 0, row[2]);
+			}
+		}
+	}
 	private void twitter_ctrl(GameLib app) { throw new NotImplementedException("twitter_ctrl"); }
 	private void twitter_req(GameLib app, int mode) { throw new NotImplementedException("twitter_req"); }
-	private void Update_Counter(GameLib app, int no, long add) { throw new NotImplementedException("Update_Counter"); }
+	/// <summary>
+	/// Adds to the play record counter at scr_hensu[no] (a two-short value, as sint_add keeps
+	/// it), capped at 99999999 as the gold record is, then checks the trophies that it earns.
+	/// </summary>
+	private void Update_Counter(GameLib app, int no, long add)
+	{
+		sint_add(app, app.scr_hensu, no, (int)add);
+		if (sint_get(app, app.scr_hensu, no) > 99999999) {
+			sint_set(app, app.scr_hensu, no, 99999999);
+		}
+		trophy_data_chk(app, no);
+	}
 	private int world_flg_ride_map_get(GameLib app, int ride) { throw new NotImplementedException("world_flg_ride_map_get"); }
 	private void world_flg_ride_map_set(GameLib app, int ride, int flg) { throw new NotImplementedException("world_flg_ride_map_set"); }
 	private short world_ride_pos_get(GameLib app, int ride, int xy) { throw new NotImplementedException("world_ride_pos_get"); }
