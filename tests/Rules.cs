@@ -89,6 +89,48 @@ public class Rules
 		Call("sys_key_ctrl_end");
 		Assert.Equal(0b0100L, gameSystem.sys_on_key_buff[0]);
 	}
+
+	[Fact]
+	public void a_tap_beyond_a_wall_routes_the_leader_round_it_cell_by_cell()
+	{
+		// 7 by 5 cells, chip 1 blocks (atrWlk[1] = 1): a wall down column 3 with a gap in the last row.
+		var app = new gameSystem.GameLib();
+		app.map_size_x = 7;
+		app.map_size_y = 5;
+		app.atrWlk[1] = 1;
+		for (int x = 0; x < 7; x++) {
+			app.map_data[x] = new int[5];
+			app.map_ex_data[x] = Enumerable.Repeat((sbyte)-1, 5).ToArray();
+			app.map_ex_data_hit[x] = new short[5];
+			for (int y = 0; y < 4; y++) if (x == 3) app.map_data[x][y] = 1;
+		}
+		var keep = sys.gameLibWork;
+		sys.gameLibWork = app;
+		try {
+			var route = sys.GSYS;
+			route.route_ctrl_init(0);
+			// The leader at cell (1, 1) taps cell (5, 1): the tapped cell is the target shown.
+			var shown = route.next_map_posi_get(60, 60, 300, 60, -1);
+			Assert.Equal((300, 60), (shown.x, shown.y));
+			Assert.Equal(1, route.route_ctrl_init(3));
+			// The leader takes each point handed out until the route ends at arrival.
+			int px = 60, py = 60, steps = 0, deepest = 0;
+			for (var p = route.next_map_posi_ctrl(px, py); p.x != -1; p = route.next_map_posi_ctrl(px, py)) {
+				Assert.Equal(60, Math.Abs(p.x - px) + Math.Abs(p.y - py));
+				Assert.True(app.map_data[p.x / 60][p.y / 60] < app.atrWlk[1]);
+				(px, py) = (p.x, p.y);
+				deepest = Math.Max(deepest, py / 60);
+				steps++;
+			}
+			Assert.Equal((300, 60), (px, py));
+			// Down to the gap in row 4, across and up again: 3 + 4 + 3 cells, the shortest way.
+			Assert.Equal(4, deepest);
+			Assert.Equal(10, steps);
+			Assert.Equal(0, route.route_ctrl_init(3));
+		} finally {
+			sys.gameLibWork = keep;
+		}
+	}
 }
 
 static class Game
