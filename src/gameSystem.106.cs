@@ -310,8 +310,6 @@ public partial class gameSystem
 	private void map_name_draw(GameLib app, int idx, int x, int mode, int y) { throw new NotImplementedException("map_name_draw"); }
 	private int mov_hit_chk(GameLib app, int num, short x, short y, sbyte muki, int mode) { throw new NotImplementedException("mov_hit_chk"); }
 	private void msg_bup_draw(GameLib app, int x, int y, int chr, int num, int face, int mouth, int tere, int cnt, int q) { throw new NotImplementedException("msg_bup_draw"); }
-	private void name_input_ctrl(GameLib app, int mode) { throw new NotImplementedException("name_input_ctrl"); }
-	private void name_input_draw(GameLib app, int mode) { throw new NotImplementedException("name_input_draw"); }
 	private void pad_chg_draw(GameLib app, int alpha) { throw new NotImplementedException("pad_chg_draw"); }
 	private int player_num_get(GameLib app) { throw new NotImplementedException("player_num_get"); }
 	private int ply_jump_chk(GameLib app, short x, short y, sbyte muki) { throw new NotImplementedException("ply_jump_chk"); }

@@ -89,6 +89,34 @@ public class Rules
 		Call("sys_key_ctrl_end");
 		Assert.Equal(0b0100L, gameSystem.sys_on_key_buff[0]);
 	}
+
+	[Fact]
+	public void name_entry_taps_two_kana_then_ok_names_the_member()
+	{
+		// As name_input_init leaves the script's entry for member 0 with no name: ひらがな page.
+		var app = new gameSystem.GameLib();
+		app.selGrp = 1;
+		app.name_input_mode = 3;
+		app.input_chr_no = 0;
+		Array.Fill(app.input_name, (short)-1);
+		app.scr_hensu[276] = 3;
+		app.scr_hensu[277] = 4;
+		// OK (key 45) on an empty name does nothing; key 14 is あ, key 19 か (second line); OK.
+		app.joyTrg = 1L << 45;
+		Call("name_input_ctrl", app, 0);
+		Assert.Equal(3, app.scr_hensu[276]);
+		foreach (long key in new[] { 1L << 14, 1L << 19, 1L << 45 })
+		{
+			app.joyTrg = key;
+			Call("name_input_ctrl", app, 0);
+		}
+		Assert.Equal("あか", app.ply_name_tbl[0]);
+		Assert.Equal(1, app.scr_hensu[276]);
+		// The saved codes read back the same name.
+		app.ply_name_tbl[0] = "";
+		Call("name_str_set", app, 0);
+		Assert.Equal("あか", app.ply_name_tbl[0]);
+	}
 }
 
 static class Game
