@@ -312,9 +312,26 @@ public partial class gameSystem
 	}
 	private void game_load(GameLib app, int no) { throw new NotImplementedException("game_load"); }
 	private int game_save(GameLib app, long time, int no) { throw new NotImplementedException("game_save"); }
-	private void gchr_hig_get(GameLib app, int num, int x, int y) { throw new NotImplementedException("gchr_hig_get"); }
+	/// <summary>
+	/// The heights under the corners of character num's box placed at x, y (top-left, top-right,
+	/// bottom-left, bottom-right, as chr_height_set keeps them); a corner off the map keeps its value.
+	/// </summary>
+	private void gchr_hig_get(GameLib app, int num, int x, int y)
+	{
+		for (int i = 0; i < 4; i++) {
+			int cx = (x + (i & 1) * (app.gchr_atr_size_x[num] - 1)) / 60;
+			int cy = (y + (i >> 1) * (app.gchr_atr_size_y[num] - 1)) / 60;
+			if (cx >= 0 && cx < app.map_size_x && cy >= 0 && cy < app.map_size_y) {
+				app.gchr_height[num][i] = (sbyte)(app.map_dat_height[cx][cy] & KEY_DIR_1);
+			}
+		}
+	}
 	private int get_item_icon(int item_no) { throw new NotImplementedException("get_item_icon"); }
-	private int get_now_world(GameLib app) { throw new NotImplementedException("get_now_world"); }
+	/// <summary>The world the party is on: its map is world &lt;&lt; 2 (place 0). The game has one world, map 0.</summary>
+	private int get_now_world(GameLib app)
+	{
+		return 0;
+	}
 	private int get_skill_icon(int skill_no) { throw new NotImplementedException("get_skill_icon"); }
 	/// <summary>Puts item addr at the end of the held list.</summary>
 	private void have_item_list_add(GameLib app, int addr)
@@ -416,11 +433,40 @@ public partial class gameSystem
 		}
 	}
 	private int map_floor_chk(GameLib app, int num, int x, int y, int muki, int mode) { throw new NotImplementedException("map_floor_chk"); }
-	private void map_name_draw(GameLib app, int idx, int x, int mode, int y) { throw new NotImplementedException("map_name_draw"); }
+	/// <summary>
+	/// The banner of the map's name (map_str[idx]) centred on x, y: a dark band that map_name_ctrl
+	/// slides in and out, the name in map_disp_col at map_name_alpha. mode 0 is the only one used.
+	/// </summary>
+	private void map_name_draw(GameLib app, int idx, int x, int mode, int y)
+	{
+		string str = japan ? map_str[idx] : e_map_str[idx];
+		int ww = get_str_width(str) + 80;
+		int hh = 40;
+		fillRectRGB(x - ww / 2, y, ww, hh, (app.map_name_alpha * 128 / 100) << 24, -1, 1);
+		__setColor(app, app.map_disp_col);
+		setHutiColor(app, 0);
+		drawString_sub(app, str, x, y + (hh - font_size) / 2, 1);
+	}
 	private int mov_hit_chk(GameLib app, int num, short x, short y, sbyte muki, int mode) { throw new NotImplementedException("mov_hit_chk"); }
 	private void msg_bup_draw(GameLib app, int x, int y, int chr, int num, int face, int mouth, int tere, int cnt, int q) { throw new NotImplementedException("msg_bup_draw"); }
-	private void pad_chg_draw(GameLib app, int alpha) { throw new NotImplementedException("pad_chg_draw"); }
-	private int player_num_get(GameLib app) { throw new NotImplementedException("player_num_get"); }
+	/// <summary>
+	/// The sign of the input device beside the light button, shown while key_pad_chg_draw says the
+	/// device changed; its art is not among the images (a blank placeholder), so nothing is drawn.
+	/// </summary>
+	private void pad_chg_draw(GameLib app, int alpha)
+	{
+	}
+	/// <summary>The number of party members: the filled places of scr_hensu[269..274], -1 marking an empty one.</summary>
+	private int player_num_get(GameLib app)
+	{
+		int num = 0;
+		for (int i = 0; i < 6; i++) {
+			if (app.scr_hensu[269 + i] != -1) {
+				num++;
+			}
+		}
+		return num;
+	}
 	private int ply_jump_chk(GameLib app, short x, short y, sbyte muki) { throw new NotImplementedException("ply_jump_chk"); }
 	private void semi_auto_dat_set(GameLib app, int slot, int cmd, int arg) { throw new NotImplementedException("semi_auto_dat_set"); }
 	/// <summary>
@@ -465,8 +511,34 @@ public partial class gameSystem
 		}
 		trophy_data_chk(app, no);
 	}
-	private int world_flg_ride_map_get(GameLib app, int ride) { throw new NotImplementedException("world_flg_ride_map_get"); }
-	private void world_flg_ride_map_set(GameLib app, int ride, int flg) { throw new NotImplementedException("world_flg_ride_map_set"); }
-	private short world_ride_pos_get(GameLib app, int ride, int xy) { throw new NotImplementedException("world_ride_pos_get"); }
-	private void world_ride_pos_set(GameLib app, int ride, int xy, int val) { throw new NotImplementedException("world_ride_pos_set"); }
+	/// <summary>
+	/// Whether a vehicle (1 ship, 2 airship, 3 rikka; 0 the world map button) is on the present
+	/// world: its flag, world_ride_map_flg_idx_tbl[world, ride].
+	/// </summary>
+	private int world_flg_ride_map_get(GameLib app, int ride)
+	{
+		return app.scr_flg[world_ride_map_flg_idx_tbl[get_now_world(app), ride]];
+	}
+	private void world_flg_ride_map_set(GameLib app, int ride, int flg)
+	{
+		app.scr_flg[world_ride_map_flg_idx_tbl[get_now_world(app), ride]] = (sbyte)flg;
+	}
+	/// <summary>
+	/// Where a vehicle (0 ship, 1 airship, 2 rikka) stands on the present world: x and y in pixels
+	/// in scr_hensu, the facing (xy 2) in scr_flg, at the places of world_ride_pos_idx_tbl.
+	/// </summary>
+	private short world_ride_pos_get(GameLib app, int ride, int xy)
+	{
+		int idx = world_ride_pos_idx_tbl[get_now_world(app) * 3 + ride, xy];
+		return xy < 2 ? app.scr_hensu[idx] : app.scr_flg[idx];
+	}
+	private void world_ride_pos_set(GameLib app, int ride, int xy, int val)
+	{
+		int idx = world_ride_pos_idx_tbl[get_now_world(app) * 3 + ride, xy];
+		if (xy < 2) {
+			app.scr_hensu[idx] = (short)val;
+		} else {
+			app.scr_flg[idx] = (sbyte)val;
+		}
+	}
 }

@@ -175,6 +175,7 @@ public partial class gameSystem{
 		app.worpMuki2         = 3;			// 炎が表示されている方向をここに専用で記録.(raku)
 		app.local_map_jmp     = 0;			// サブマップジャンプ.
 		app.chr_make_pos_typ  = 0;			// 0:通常位置に出現. 1:炎位置に出現.
+		bos_war_item_init(app);
 	}
 
 	// ==============================//.

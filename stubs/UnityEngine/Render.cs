@@ -170,13 +170,14 @@ namespace UnityEngine
 	/// <summary>
 	/// A font with fixed glyph metrics: every character is 31 units high and wide (half width for
 	/// one-byte characters), and its uv rectangle encodes the character code, so that the screen
-	/// can tell which glyph a drawn quad shows.
+	/// can tell which glyph a drawn quad shows. The atlas has 32 texels a cell, so a glyph cut at a
+	/// clip edge still shows its own cell.
 	/// </summary>
 	public class Font : Object
 	{
 		public Material material;
 		public const float GlyphSize = 31f;
-		public Font() { material = new Material((Shader)null) { name = "Font Material" }; material.mainTexture = new Texture2D(256, 256) { isFontAtlas = true }; }
+		public Font() { material = new Material((Shader)null) { name = "Font Material" }; material.mainTexture = new Texture2D(256 * 32, 256 * 32) { isFontAtlas = true }; }
 		/// <summary>The atlas holds every character already.</summary>
 		public void RequestCharactersInTexture(string chars) { }
 		public bool GetCharacterInfo(char c, out CharacterInfo info)

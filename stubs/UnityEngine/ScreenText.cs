@@ -33,13 +33,17 @@ namespace UnityEngine
 						if (p < mesh.colors.Length && mesh.colors[p].a <= 0) continue;
 						float u = 0, v = 0;
 						float x0 = float.MaxValue, y0 = float.MaxValue, x1 = float.MinValue, y1 = float.MinValue;
+						float v0 = float.MaxValue, v1 = float.MinValue;
 						for (int k = 0; k < 4; k++)
 						{
 							u += mesh.uv[p + k].x / 4; v += mesh.uv[p + k].y / 4;
+							v0 = Math.Min(v0, mesh.uv[p + k].y); v1 = Math.Max(v1, mesh.uv[p + k].y);
 							var pt = mesh.vertices[p + k];
 							x0 = Math.Min(x0, pt.x); y0 = Math.Min(y0, pt.y); x1 = Math.Max(x1, pt.x); y1 = Math.Max(y1, pt.y);
 						}
 						char c = Font.GlyphAt(u, v);
+						// A glyph cut by a clip edge: its quad is too thin to see, or its uv leaves the cell.
+						if (x1 - x0 < 1 || y1 - y0 < 1 || Font.GlyphAt(u, v0 + 1e-4f) != c || Font.GlyphAt(u, v1 - 1e-4f) != c) continue;
 						if (c <= ' ') continue;
 						glyphs.Add(new Glyph { x = x0, y = y0, w = x1 - x0, h = y1 - y0, c = c });
 					}
