@@ -66,15 +66,48 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// The quick save is slot 3 (game_save(app, time, 3)); slot n lies in record 2 + n, as the
-	/// save list reads it (save_item_make), and records 0 and 6 hold sys_save and kakin_hensu.
+	/// The quick save is slot 3 (game_save(app, time, 3)). Slots 0 to 5 lie in records 2, 3, 4,
+	/// 5, 7 and 8, as the save list reads them (save_item_make): records 0 and 6 hold sys_save and
+	/// kakin_hensu.
 	/// </summary>
 	public const int QUICK_SAVE_SLOT = 3;
+
+	private static int save_record_get(int no)
+	{
+		return no < 4 ? 2 + no : 3 + no;
+	}
 
 	/// <summary>1 when a quick save is there to continue from.</summary>
 	private int quick_save_chk(GameLib app)
 	{
-		return data_idx_load(app, app.any_buff, 2 + QUICK_SAVE_SLOT, 10000) > 0 ? 1 : 0;
+		return data_idx_load(app, app.any_buff, save_record_get(QUICK_SAVE_SLOT), 10000) > 0 ? 1 : 0;
+	}
+
+	/// <summary>
+	/// Saves the game in slot no: the play time (time, in ms) in scr_hensu[280..283] low word
+	/// first, its hours and the seconds within the hour in [284] and [285], the leader's place and
+	/// facing in [294], [295] and [1110]; then the record, 2000 bytes of scr_flg and 4000 shorts of
+	/// scr_hensu. A slot the player chose (not the quick save) is remembered in sys_save[4]. The
+	/// clock of the play time starts again from now. Above 0 when saved.
+	/// </summary>
+	private int game_save(GameLib app, long time, int no)
+	{
+		for (int i = 0; i < 4; i++) {
+			app.scr_hensu[280 + i] = (short)(time >> (i * 16));
+		}
+		app.scr_hensu[284] = (short)(time / 1000 / 3600);
+		app.scr_hensu[285] = (short)(time / 1000 % 3600);
+		app.startGameTime = currentTimeMillis();
+		app.scr_hensu[294] = app.gchr_x[app.plyIdx];
+		app.scr_hensu[295] = app.gchr_y[app.plyIdx];
+		app.scr_hensu[1110] = app.gchr_muki[app.plyIdx];
+		if (no != QUICK_SAVE_SLOT) {
+			app.sys_save[4] = (sbyte)(no < QUICK_SAVE_SLOT ? no : no - 1);
+			data_idx_save(app, app.sys_save, 0, 0, 256);
+		}
+		Buffer.BlockCopy(app.scr_flg, 0, app.any_buff, 0, 2000);
+		data_move_short2byte(app.any_buff, app.scr_hensu, 2000, 0, 4000);
+		return data_idx_save(app, app.any_buff, save_record_get(no), 0, 10000);
 	}
 
 	//---------------------------------------------------------------------
@@ -311,7 +344,6 @@ public partial class gameSystem
 		app.eat_keep_max = 0;
 	}
 	private void game_load(GameLib app, int no) { throw new NotImplementedException("game_load"); }
-	private int game_save(GameLib app, long time, int no) { throw new NotImplementedException("game_save"); }
 	/// <summary>
 	/// The heights under the corners of character num's box placed at x, y (top-left, top-right,
 	/// bottom-left, bottom-right, as chr_height_set keeps them); a corner off the map keeps its value.
