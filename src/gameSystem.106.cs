@@ -464,7 +464,21 @@ public partial class gameSystem
 			}
 		}
 	}
-	private int map_floor_chk(GameLib app, int num, int x, int y, int muki, int mode) { throw new NotImplementedException("map_floor_chk"); }
+	/// <summary>
+	/// The floor under character num at x, y: the floor banner's data (map_floor_num_get) follow the
+	/// present map place, and an event there is cancelled (nonzero) when that cell lies on another
+	/// height than the character stands on, facing muki. mode 2 is the only one used.
+	/// </summary>
+	private int map_floor_chk(GameLib app, int num, int x, int y, int muki, int mode)
+	{
+		map_floor_num_get(app, app.mapNum);
+		int cx = (x + app.gchr_atr_size_x[num] / 2) / 60;
+		int cy = (y + app.gchr_atr_size_y[num] / 2) / 60;
+		if (cx < 0 || cy < 0 || cx >= app.map_size_x || cy >= app.map_size_y) {
+			return 0;
+		}
+		return (app.map_dat_height[cx][cy] & KEY_DIR_1) != app.gchr_height[num][muki & 3] ? 1 : 0;
+	}
 	/// <summary>
 	/// The banner of the map's name (map_str[idx]) centred on x, y: a dark band that map_name_ctrl
 	/// slides in and out, the name in map_disp_col at map_name_alpha. mode 0 is the only one used.
@@ -479,8 +493,42 @@ public partial class gameSystem
 		setHutiColor(app, 0);
 		drawString_sub(app, str, x, y + (hh - font_size) / 2, 1);
 	}
-	private int mov_hit_chk(GameLib app, int num, short x, short y, sbyte muki, int mode) { throw new NotImplementedException("mov_hit_chk"); }
-	private void msg_bup_draw(GameLib app, int x, int y, int chr, int num, int face, int mouth, int tere, int cnt, int q) { throw new NotImplementedException("msg_bup_draw"); }
+	/// <summary>
+	/// What character num meets when its box moves to x, y: the walk class of the ground there
+	/// (below atrWlk[1]: it may enter), atrWlk[1] when a corner meets ground it cannot walk on or
+	/// leaves the map (land_hit_chk), or 8192 when a solid character stands in the way (chr_hit_chk2).
+	/// </summary>
+	private int mov_hit_chk(GameLib app, int num, short x, short y, sbyte muki, int mode)
+	{
+		if (land_hit_chk(app, num, x, y) == 0) {
+			return app.atrWlk[1];
+		}
+		if (chr_hit_chk2(app, num, x, y) != -1) {
+			return 8192;
+		}
+		return map_hit_get(app, num, (x + app.gchr_atr_size_x[num] / 2) / 60, (y + app.gchr_atr_size_y[num] / 2) / 60);
+	}
+	/// <summary>
+	/// A portrait beside the message: the body (pattern num of its bust sheet) at alpha q, the
+	/// speaker full and the others dimmed; over it the face colour (face, or the blush when tere)
+	/// and, while mouth is set, the mouth opening and closing with cnt, laid out as
+	/// menu_bup_draw_sub lays them (face_ptn_ofs_tbl, face_pos_tbl[chr]).
+	/// </summary>
+	private void msg_bup_draw(GameLib app, int x, int y, int chr, int num, int face, int mouth, int tere, int cnt, int q)
+	{
+		if (shared_data.all_img[app.all_idx[num]] == -1) {
+			return;
+		}
+		draw_ptn_sub2(app, num, x, y, 100, 100, 0, q, 100, 0, 0, 0, 0, 0, 0);
+		if (tere != 0 || face > 0) {
+			int c_idx = num + face_ptn_ofs_tbl[tere != 0 ? 4 + face : face - 1];
+			draw_ptn_sub2(app, c_idx, x + face_pos_tbl[chr][0], y + face_pos_tbl[chr][1], 100, 100, 0, q, 100, 0, 0, 0, 0, 0, 0);
+		}
+		if (mouth > 0 && cnt / 4 % 2 != 0) {
+			int m_idx = num + face_ptn_ofs_tbl[mouth];
+			draw_ptn_sub2(app, m_idx, x + face_pos_tbl[chr][2], y + face_pos_tbl[chr][3], 100, 100, 0, q, 100, 0, 0, 0, 0, 0, 0);
+		}
+	}
 	/// <summary>
 	/// The sign of the input device beside the light button, shown while key_pad_chg_draw says the
 	/// device changed; its art is not among the images (a blank placeholder), so nothing is drawn.
@@ -499,7 +547,27 @@ public partial class gameSystem
 		}
 		return num;
 	}
-	private int ply_jump_chk(GameLib app, short x, short y, sbyte muki) { throw new NotImplementedException("ply_jump_chk"); }
+	/// <summary>
+	/// After the leader has been stopped three times at x, y (walking towards muki): a jump down a
+	/// ledge. The cell ahead must be lower than where the leader stands (land_hit_chk stops a walk
+	/// onto another height), walkable and free; its place becomes the landing of action 10
+	/// (ply_act_mov_pos). 1 when the leader jumps.
+	/// </summary>
+	private int ply_jump_chk(GameLib app, short x, short y, sbyte muki)
+	{
+		int num = app.plyIdx;
+		int cx = app.gchr_x[num] / 60 + (muki == 0 ? 1 : muki == 2 ? -1 : 0);
+		int cy = app.gchr_y[num] / 60 + (muki == 3 ? 1 : muki == 1 ? -1 : 0);
+		if (cx < 0 || cy < 0 || cx >= app.map_size_x || cy >= app.map_size_y
+			|| (app.map_dat_height[cx][cy] & KEY_DIR_1) >= app.gchr_height[num][0]
+			|| map_hit_get(app, num, cx, cy) >= app.atrWlk[1]
+			|| squ_hit_chk(app, num, cx * 60, cy * 60, 0) >= 0) {
+			return 0;
+		}
+		app.ply_act_mov_pos[(num + 1) * 2] = (short)(cx * 60);
+		app.ply_act_mov_pos[(num + 1) * 2 + 1] = (short)(cy * 60);
+		return 1;
+	}
 	private void semi_auto_dat_set(GameLib app, int slot, int cmd, int arg) { throw new NotImplementedException("semi_auto_dat_set"); }
 	/// <summary>
 	/// Queues a notice for the script: mode 0 names item no, any other mode skill no (a negative
