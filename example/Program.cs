@@ -5,8 +5,9 @@
 //
 // A script line is "FRAME ACTION ...": "key NAME" presses a key for one frame, "hold NAME" and
 // "release NAME" press and let go, "tap X Y" touches the game screen (960 by 640, y down) for
-// two frames. Lines starting with # are comments. The saved data live in GAME_DATA_DIR
-// (default: game-data in the temporary folder); remove it for a first start.
+// six frames, as long as a finger rests on a tap. Lines starting with # are comments. The saved
+// data live in GAME_DATA_DIR (default: game-data in the temporary folder); remove it for a first
+// start.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -88,7 +89,7 @@ public static class Host
 			case "tap":
 				var pos = new Vector2(float.Parse(w[2]), Screen.height - float.Parse(w[3]));
 				Input.SetTouch(0, pos, TouchPhase.Began);
-				releases.Add((f + 2, () => Input.SetTouch(0, pos, TouchPhase.Ended)));
+				releases.Add((f + 6, () => Input.SetTouch(0, pos, TouchPhase.Ended)));
 				break;
 			default: throw new ArgumentException("unknown action: " + string.Join(" ", w));
 		}
