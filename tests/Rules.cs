@@ -91,6 +91,45 @@ public class Rules
 	}
 
 	[Fact]
+	public void a_step_is_stopped_by_a_wall_by_a_solid_character_and_by_the_map_edge()
+	{
+		// 7 by 5 cells with a wall down column 3; the leader (0) at cell (1, 1), a standing
+		// character (1) at cell (1, 3), both a cell wide.
+		var app = new gameSystem.GameLib();
+		app.map_size_x = 7;
+		app.map_size_y = 5;
+		app.atrWlk[1] = 1;
+		for (int x = 0; x < 7; x++) {
+			app.map_data[x] = new int[5];
+			app.map_dat_height[x] = new sbyte[5];
+			app.map_ex_data[x] = Enumerable.Repeat((sbyte)-1, 5).ToArray();
+			app.map_ex_data_hit[x] = new short[5];
+			if (x == 3) Array.Fill(app.map_data[x], 1);
+		}
+		for (int n = 0; n < 2; n++) {
+			app.gchr_height[n] = new sbyte[4];
+			app.gchr_atr_size_x[n] = app.gchr_atr_size_y[n] = 60;
+			app.gchr_flg[n] = 1;
+		}
+		app.gchr_x[0] = app.gchr_y[0] = 60;
+		app.gchr_x[1] = 60;
+		app.gchr_y[1] = 180;
+		app.eveChrCnt = 2;
+		app.ply_act_num = app.ply_sub_num = -1;
+		int Step(int x, int y) => (int)Call("mov_hit_chk", app, 0, (short)x, (short)y, (sbyte)0, 0);
+		// A free cell gives its walk class, below atrWlk[1]: the leader may enter.
+		Assert.Equal(0, Step(120, 60));
+		// A quarter step into the wall's column, and a step off the map, meet ground it cannot walk.
+		Assert.Equal(1, Step(135, 60));
+		Assert.Equal(1, Step(-15, 60));
+		// A quarter step into the standing character: 8192, which the walk turns into a talk or a push.
+		Assert.Equal(8192, Step(60, 135));
+		// A character of type 2 (walked into to talk) does not stand in the way.
+		app.gchr_char_type[1] = 2;
+		Assert.Equal(0, Step(60, 135));
+	}
+
+	[Fact]
 	public void a_tap_beyond_a_wall_routes_the_leader_round_it_cell_by_cell()
 	{
 		// 7 by 5 cells, chip 1 blocks (atrWlk[1] = 1): a wall down column 3 with a gap in the last row.

@@ -67,4 +67,68 @@ public class Start
 		Assert.Null(screens.Last().text);
 		Assert.False(File.Exists(Binding.sdcard_path + "data00.bin"));
 	}
+
+	static gameSystem.GameLib Game => Glb.Wk.game_system.gameLibWork;
+
+	[Fact]
+	public void J03_new_game_leads_through_the_difficulty_the_prologue_and_the_name_to_the_first_town()
+	{
+		NewPhone();
+		var screens = Run(1400, "new-game.txt");
+		Assert.Contains(screens, s => s.text.Contains("難易度を選択してください。"));
+		Assert.Contains(screens, s => s.text.Contains("海辺の小さな町に、一人の旅人がたどり着いた。"));
+		Assert.Contains(screens, s => s.text.StartsWith("名前を入力してください\nあか\n"));
+		Assert.Contains(screens, s => s.text.StartsWith("あか。そうだ、それが自分の名前だ。"));
+		Assert.Contains(screens, s => s.text == "ミナトの町");
+		Assert.Equal("あか", Game.ply_name_tbl[0]);
+		Assert.Equal(1, Game.scr_flg[140]);
+		Assert.Equal(1, Game.scr_hensu[299]);
+	}
+
+	[Fact]
+	public void J03_an_empty_name_is_refused()
+	{
+		NewPhone();
+		var script = File.ReadAllLines(Script("new-game.txt")).Where(l => !l.StartsWith("104") && !l.StartsWith("105")).Take(18).Append("1060 tap 684 587");
+		var screens = Host.Run(1200, script).ToArray();
+		Assert.StartsWith("名前を入力してください\nあ", screens.Last().text);
+		Assert.Equal("キャラ１", Game.ply_name_tbl[0]);
+	}
+
+	[Fact]
+	public void J05_the_leader_walks_round_the_wall_to_a_tapped_cell_onto_the_field_and_back()
+	{
+		NewPhone();
+		var screens = Run(1900, "walk.txt");
+		// The tapped cell (15, 11) lies beyond the wall of column 12, on the gate's row: the key that
+		// follows reaches the gate only from there, and the gate leads onto the field.
+		Assert.Contains(screens, s => s.text == "西の草原");
+		// One step back west: the town again, inside its gate, the view held at the map's right edge.
+		Assert.Equal(1, Game.scr_hensu[299]);
+		Assert.Equal((1440, 660), ((int)Game.gchr_x[Game.plyIdx], (int)Game.gchr_y[Game.plyIdx]));
+		Assert.Equal(26 * 60 - 960, Game.scr_x);
+	}
+
+	[Fact]
+	public void J06_the_girl_asks_and_each_answer_has_its_reply_and_is_remembered()
+	{
+		NewPhone();
+		var yes = Run(2050, "talk-yes.txt");
+		Assert.Contains(yes, s => s.text.StartsWith("町の娘\nようこそ、ミナトの町へ！\n見かけない顔ね。旅の人？"));
+		Assert.Contains(yes, s => s.text.StartsWith("はい\nいいえ"));
+		Assert.Contains(yes, s => s.text.Contains("ありがとう！　気をつけてね。"));
+		Assert.Contains(yes, s => s.text.EndsWith("また会えたね。\n草原はどうだった？"));
+		Assert.Equal((1, 0), (Game.scr_flg[102], Game.scr_flg[103]));
+		// The message history lists the lines shown, the opening's first.
+		var history = yes.Last().text.Split('\n');
+		Assert.Equal("……気がつくと、見知らぬ草原に立っていた。", history[0]);
+		Assert.Contains("ありがとう！　気をつけてね。", history);
+
+		NewPhone();
+		var no = Run(2050, "talk-no.txt");
+		Assert.Contains(no, s => s.text.Contains("そう……。無理はしないでね。"));
+		Assert.DoesNotContain(no, s => s.text.Contains("ありがとう！"));
+		Assert.Contains(no, s => s.text.EndsWith("気が変わったら、また声をかけてね。"));
+		Assert.Equal((0, 1), (Game.scr_flg[102], Game.scr_flg[103]));
+	}
 }
