@@ -110,6 +110,22 @@ public partial class gameSystem
 		return data_idx_save(app, app.any_buff, save_record_get(no), 0, 10000);
 	}
 
+	/// <summary>
+	/// Loads the game saved in slot no, the record as game_save writes it, and goes on with
+	/// load_set (the names, the map to load, the slot remembered unless it is the quick save). The
+	/// held item list is built again from the counts. An empty slot loads nothing.
+	/// </summary>
+	private void game_load(GameLib app, int no)
+	{
+		if (data_idx_load(app, app.any_buff, save_record_get(no), 10000) <= 0) {
+			return;
+		}
+		Buffer.BlockCopy(app.any_buff, 0, app.scr_flg, 0, 2000);
+		data_move_byte2short(app.scr_hensu, app.any_buff, 0, 2000, 4000);
+		have_item_list_reset(app);
+		load_set(app, no == QUICK_SAVE_SLOT);
+	}
+
 	//---------------------------------------------------------------------
 	// Names of the same thing that the callers use.
 
@@ -343,7 +359,6 @@ public partial class gameSystem
 	{
 		app.eat_keep_max = 0;
 	}
-	private void game_load(GameLib app, int no) { throw new NotImplementedException("game_load"); }
 	/// <summary>
 	/// The heights under the corners of character num's box placed at x, y (top-left, top-right,
 	/// bottom-left, bottom-right, as chr_height_set keeps them); a corner off the map keeps its value.
