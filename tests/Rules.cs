@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Xunit;
@@ -88,6 +89,45 @@ public class Rules
 		Assert.Equal(0b0010L, gameSystem.end_off_key);
 		Call("sys_key_ctrl_end");
 		Assert.Equal(0b0100L, gameSystem.sys_on_key_buff[0]);
+	}
+
+	[Fact]
+	public void a_saved_game_comes_back_whole_from_its_slot_record_with_its_play_time_and_place()
+	{
+		var dir = Path.Combine(Path.GetTempPath(), "game-save-" + Guid.NewGuid().ToString("N")) + "/";
+		Directory.CreateDirectory(dir);
+		Game.Set(sys, "mem_path", dir);
+		var app = sys.gameLibWork;
+		app.scr_flg[102] = 1;
+		app.scr_flg[1999] = -5;
+		app.scr_hensu[299] = 1;
+		app.scr_hensu[3999] = -1234;
+		app.gchr_x[0] = 1440;
+		app.gchr_y[0] = 660;
+		app.gchr_muki[0] = 2;
+		long time = (1 * 3600 + 2 * 60 + 5) * 1000L + 123;
+		Assert.True((int)Call("game_save", app, time, 4) > 0);
+		// Slot 4 lies in record 7, past record 6 (kakin_hensu); the quick save, slot 3, in record 5.
+		Assert.Equal(10000, new FileInfo(dir + "savedata7").Length);
+		Assert.False(File.Exists(dir + "savedata6"));
+		Call("game_save", app, time, 3);
+		Assert.True(File.Exists(dir + "savedata5"));
+
+		Array.Clear(app.scr_flg);
+		Array.Clear(app.scr_hensu);
+		Call("game_load", app, 4);
+		Assert.Equal((1, -5), (app.scr_flg[102], app.scr_flg[1999]));
+		Assert.Equal((1, -1234), (app.scr_hensu[299], app.scr_hensu[3999]));
+		// The play time, and its hours and seconds within the hour as the save list shows them.
+		Assert.Equal(time, (long)Call("get_game_time", app));
+		Assert.Equal((1, 125), (app.scr_hensu[284], app.scr_hensu[285]));
+		// The map loads next (phase 11), the leader where and as it stood.
+		Assert.Equal((1440, 660, 2), (app.scr_hensu[294], app.scr_hensu[295], app.scr_hensu[1110]));
+		Assert.Equal((11, 1), (app.gamPha, app.continue_flg));
+		// An empty slot loads nothing.
+		app.gamPha = 13;
+		Call("game_load", app, 0);
+		Assert.Equal(13, app.gamPha);
 	}
 
 	[Fact]

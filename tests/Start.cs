@@ -131,4 +131,17 @@ public class Start
 		Assert.Contains(no, s => s.text.EndsWith("気が変わったら、また声をかけてね。"));
 		Assert.Equal((0, 1), (Game.scr_flg[102], Game.scr_flg[103]));
 	}
+
+	[Fact]
+	public void J04_continue_brings_the_quick_save_back_to_its_map_and_place()
+	{
+		NewPhone();
+		Run(1850, "walk.txt");
+		var screens = Run(400, "continue.txt");
+		Assert.Contains(screens, s => s.text.Contains("ＣＯＵＮＴＩＮＵＥ"));
+		Assert.Contains(screens, s => s.text == "ミナトの町");
+		Assert.Equal(1, Game.scr_hensu[299]);
+		Assert.Equal((1440, 660), ((int)Game.gchr_x[Game.plyIdx], (int)Game.gchr_y[Game.plyIdx]));
+		Assert.Equal("あか", Game.ply_name_tbl[0]);
+	}
 }
