@@ -68,6 +68,34 @@ public class Start
 		Assert.False(File.Exists(Binding.sdcard_path + "data00.bin"));
 	}
 
+	[Fact]
+	public void J02_help_shows_topics_and_a_page_option_keeps_a_change_and_the_top_buttons_reach_the_plugin()
+	{
+		NewPhone();
+		var help = Run(660, "help.txt");
+		Assert.Contains(help, s => s.text.StartsWith("主人公の歩かせ方です。\n方向キーやパッドで歩きます。\n歩く   話す\n"));
+		// The page of 話す, scrolled to its last line.
+		Assert.Contains(help, s => s.text.StartsWith("町の人に向かって歩き、\nぶつかると話しかけます。"));
+		Assert.Contains(help, s => s.text.Contains("オプションの「メッセージの速さ」で\n変更できます。"));
+		Assert.Contains("ＨＥＬＰ   ＯＰＴＩＯＮ", help.Last().text);
+
+		NewPhone();
+		var option = Run(620, "option.txt");
+		Assert.Contains(option, s => s.text.StartsWith("ＢＧＭの音量を変更します。"));
+		Assert.Contains(option, s => s.text.Contains("メッセージの速さ   一瞬"));
+		Assert.Contains("ＨＥＬＰ   ＯＰＴＩＯＮ", option.Last().text);
+		Assert.Equal(2, File.ReadAllBytes(Binding.mem_path + "savedata0")[6]);
+		var again = Run(360, "option-again.txt");
+		Assert.Contains(again, s => s.text.Contains("メッセージの速さ   一瞬"));
+
+		NewPhone();
+		Binding.requests.Clear();
+		var contact = Run(560, "contact.txt");
+		Assert.Contains(Binding.requests, r => r.StartsWith("otoiawase_req "));
+		Assert.Contains(Binding.requests, r => r.StartsWith("jump_web_page2 "));
+		Assert.Contains("ＨＥＬＰ   ＯＰＴＩＯＮ", contact.Last().text);
+	}
+
 	static gameSystem.GameLib Game => Glb.Wk.game_system.gameLibWork;
 
 	[Fact]
