@@ -1,0 +1,84 @@
+# Assembles the event scripts of the shipped maps into src/data/mstr_NNN (format: the shared notes,
+# script-format.md): run it after a change here.
+import struct
+import os
+D=os.path.join(os.path.dirname(os.path.abspath(__file__)), '..', 'data') + '/'
+def L(n): return bytes([0xFF,0xFC,n])
+def R(n): return bytes([0xFC,n])
+def V(v): return struct.pack('<H', v & 0xffff)
+def T(s): return s.encode('cp932')
+def line(s): return T(s)+b'\x00'
+def op(code,*args): return bytes([code])+b''.join(args)
+JMP=lambda n: op(0x01,R(n))
+MSG=lambda n: op(0x02,R(n))
+SETH=lambda h,v: op(0x18,V(h),V(v))
+SETF=lambda f,v: op(0x17,V(f),V(v))
+IFH=lambda m,h,v,n: op(0x1A,V(m),V(h),V(v),R(n))   # m: 247 ==, 246 !=
+IFF=lambda f,v,n: op(0x19,V(f),V(v),R(n))
+ADDR=lambda w,n: op(0x20,R(w),R(n))
+SETHW=lambda h,w: op(0x18,V(h),R(w))
+def chr_rec(lead,image,facing,typemove,x,y,hp=1,w=1,h=1):
+    return bytes([lead,image,facing,typemove,x,y,hp,w,h,0,0,0,0,0,0,0])
+def warp_rec(x,y,dx,dy,dface,dmap,name):
+    return bytes([0xE6,0,0,0xD0,x,y,1,1,dx,dy,dface,dmap,0,0,name+1,0])
+
+# mstr_000: the loop that every map shares.
+common = (
+  L(0) + IFH(247,0,3,1) + IFH(247,0,2,2) + IFH(246,0,0,3) + b'\x00' + JMP(0) +
+  L(1) + JMP(110) +                       # map loaded: the map's own start
+  L(2) + JMP(102) +                       # an event: the map's dispatcher
+  L(3) + IFH(247,3,25,6) +                # an engine request
+  L(4) + SETF(22,0) + SETF(36,0) + SETH(3,0) + SETH(0,0) + JMP(0) +   # end of an event
+  L(6) + SETH(301,0) + JMP(4) +
+  L(5) + b'\x00\x00')
+open(D+'mstr_000','wb').write(common)
+
+def map_init(extra=b''):
+    return (L(110) + ADDR(5,100) + SETHW(1,5) + ADDR(5,101) + SETHW(15,5) + SETH(0,0) + extra + JMP(0))
+
+# Map 0: where a new game opens. The first time, the prologue; then the hero's name and the road to town.
+m0 = (map_init(IFF(100,1,112) + SETF(100,1) + SETH(90,1) + SETH(6,10)) +
+  L(112) + SETF(177,0) + b'\x00' + MSG(113) + JMP(0) +
+  L(100) + chr_rec(0xFF,1,3,0x00,10,7) + b'\xFE' +
+  L(101) + b'\xFE' +
+  L(102) + JMP(4) +
+  L(113) + line('……気がつくと、見知らぬ草原に立っていた。') + line('自分の名前は……') + T('\\K') +
+  T('\\G(G=4,P=0)\\K') + line('%n0A%。そうだ、それが自分の名前だ。') + line('東に町が見える。行ってみよう。') +
+  T('%H(260,1)%%F(71,1)%%t(0x04,X5,Y8,R)%') + T('\\E') +
+  L(199))
+open(D+'mstr_001','wb').write(m0)
+
+# Map 1: the town. Slot 0 the hero, slot 1 the shared warp slot, slot 2 the girl; the east gate leads to the field.
+m1 = (map_init() +
+  L(100) + chr_rec(0xFF,1,3,0x00,5,8) + chr_rec(0xFF,0,0,0xD0,0,0) + chr_rec(0xFF,2,3,0x20,8,5) +
+     warp_rec(25,11,1,10,0,2*4,2) + b'\xFE' +
+  L(101) + bytes([0xFF,5,0xED,2,0xFD,102]) + bytes([0xFF,6,0xED,2,0xFD,103]) +
+     bytes([0xFF,1,0xED,2]) + bytes([0xFF,3,0xED,1]) + b'\xFE' +
+  L(102) + IFH(247,3,1,103) + IFH(247,3,5,104) + IFH(247,3,6,105) + IFH(247,3,3,106) + JMP(4) +
+  L(103) + MSG(107) + JMP(4) +
+  L(104) + MSG(108) + JMP(4) +
+  L(105) + MSG(109) + JMP(4) +
+  L(106) + SETF(22,0) + SETF(36,0) + SETH(3,0) + SETH(0,0) + op(0x21,V(0)) + JMP(0) +
+  L(107) + T('%N007%%h002%') + line('ようこそ、ミナトの町へ！') + line('見かけない顔ね。旅の人？') + T('\\K') +
+           line('西の草原には魔物が出るの。') + line('気をつけて行ってくれる？') + T('\\K') +
+           T('\\P') + T('はい') + T('\\P') + b'\x00' + T('\\P') + T('いいえ') + T('\\P') + b'\x00' + T('\\U') +
+           T('\\4000') + b'\x00' + T('%U(102)%') + line('ありがとう！　気をつけてね。') + T('\\E') +
+           T('\\4001') + b'\x00' + T('%U(103)%') + line('そう……。無理はしないでね。') + T('\\E') +
+  L(108) + T('%N007%%h002%') + line('また会えたね。') + line('草原はどうだった？') + T('\\E') +
+  L(109) + T('%N007%%h002%') + line('気が変わったら、また声をかけてね。') + T('\\E') +
+  L(199))
+open(D+'mstr_002','wb').write(m1)
+
+# Map 2: the field. Slot 0 the hero, slot 1 the warp slot; the west edge leads back to the town gate.
+m2 = (map_init() +
+  L(100) + chr_rec(0xFF,1,0,0x00,1,10) + chr_rec(0xFF,0,0,0xD0,0,0) +
+     warp_rec(0,10,24,11,2,1*4,1) + b'\xFE' +
+  L(101) + bytes([0xFF,3,0xED,1]) + b'\xFE' +
+  L(102) + IFH(247,3,3,106) + JMP(4) +
+  L(106) + SETF(22,0) + SETF(36,0) + SETH(3,0) + SETH(0,0) + op(0x21,V(0)) + JMP(0) +
+  L(199))
+open(D+'mstr_003','wb').write(m2)
+for n in ['mstr_000','mstr_001','mstr_002','mstr_003']:
+    b=open(D+n,'rb').read()
+    # no accidental label marker other than the real ones
+    print(n,len(b))
