@@ -161,15 +161,42 @@ public class Start
 	}
 
 	[Fact]
-	public void J04_continue_brings_the_quick_save_back_to_its_map_and_place()
+	public void J04_continue_and_load_bring_the_saved_game_back_to_its_map_and_place()
 	{
 		NewPhone();
 		Run(1850, "walk.txt");
+		// Only the quick save exists: LOAD GAME is greyed and a tap on it opens nothing.
+		var refused = Host.Run(300, new[] { "150 tap 480 320", "200 tap 803 434", "220 tap 803 434" }).ToArray();
+		Assert.DoesNotContain(refused, s => s.text.Contains("ロードをする"));
+		Assert.Equal(7, Game.gamPha);
 		var screens = Run(400, "continue.txt");
-		Assert.Contains(screens, s => s.text.Contains("ＣＯＵＮＴＩＮＵＥ"));
 		Assert.Contains(screens, s => s.text == "ミナトの町");
 		Assert.Equal(1, Game.scr_hensu[299]);
 		Assert.Equal((1440, 660), ((int)Game.gchr_x[Game.plyIdx], (int)Game.gchr_y[Game.plyIdx]));
 		Assert.Equal("あか", Game.ply_name_tbl[0]);
+
+		NewPhone();
+		Run(1650, "save.txt");
+		var loaded = Run(800, "load.txt");
+		Assert.Contains(loaded, s => s.text.Contains("ロードをする"));
+		Assert.Contains(loaded, s => s.text == "ミナトの町");
+		// The girl stands only in the town: her talk starts.
+		Assert.EndsWith("見かけない顔ね。旅の人？", loaded.Last().text);
+	}
+
+	[Fact]
+	public void J17_the_menus_on_the_map_save_the_game_open_help_and_options_and_go_back_to_the_title()
+	{
+		NewPhone();
+		var save = Run(1650, "save.txt");
+		Assert.Contains(save, s => s.text.Contains("セーブをする"));
+		Assert.Contains(save, s => s.text.Contains("データ．１にセーブしました｡"));
+		Assert.Equal(10000, new FileInfo(Binding.mem_path + "savedata2").Length);
+
+		var menus = Run(1800, "system.txt");
+		Assert.Contains(menus, s => s.text.Contains("歩く   話す"));
+		Assert.Contains(menus, s => s.text.Contains("ＢＧＭの音量"));
+		Assert.Contains(menus, s => s.text.StartsWith("タイトル画面に戻りますか？"));
+		Assert.Equal(7, Game.gamPha);
 	}
 }

@@ -36,9 +36,11 @@ open(D+'mstr_000','wb').write(common)
 def map_init(extra=b''):
     return (L(110) + ADDR(5,100) + SETHW(1,5) + ADDR(5,101) + SETHW(15,5) + SETH(0,0) + extra + JMP(0))
 
-# Map 0: where a new game opens. The first time, the prologue; then the hero's name and the road to town.
+# Map 0: where a new game opens. The first time, the prologue (scr_hensu[90] set takes it straight
+# back to the map, and is cleared there: it marks cleared games); then the hero's name and the road
+# to town.
 m0 = (map_init(IFF(100,1,112) + SETF(100,1) + SETH(90,1) + SETH(6,10)) +
-  L(112) + SETF(177,0) + b'\x00' + MSG(113) + JMP(0) +
+  L(112) + SETH(90,0) + SETF(177,0) + b'\x00' + MSG(113) + JMP(0) +
   L(100) + chr_rec(0xFF,1,3,0x00,10,7) + b'\xFE' +
   L(101) + b'\xFE' +
   L(102) + JMP(4) +
