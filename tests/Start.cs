@@ -185,13 +185,20 @@ public class Start
 	}
 
 	[Fact]
-	public void J17_the_menus_on_the_map_save_the_game_open_help_and_options_and_go_back_to_the_title()
+	public void J17_the_menus_on_the_map_save_and_load_the_game_open_help_and_options_and_go_back_to_the_title()
 	{
 		NewPhone();
 		var save = Run(1650, "save.txt");
 		Assert.Contains(save, s => s.text.Contains("セーブをする"));
 		Assert.Contains(save, s => s.text.Contains("データ．１にセーブしました｡"));
 		Assert.Equal(10000, new FileInfo(Binding.mem_path + "savedata2").Length);
+
+		var load = Run(900, "load-in-game.txt");
+		int list = Array.FindIndex(load, s => s.text.Contains("ロードをする"));
+		Assert.True(list > 0);
+		// The slot's map loads again after the list, and the menu is closed.
+		Assert.Contains(load.Skip(list), s => s.text == "Ｎｏｗ Ｌｏａｄｉｎｇ");
+		Assert.Equal((13, 0, 1), (Game.gamPha, Game.mnuFlg, (int)Game.scr_hensu[299]));
 
 		var menus = Run(1800, "system.txt");
 		Assert.Contains(menus, s => s.text.Contains("歩く   話す"));
