@@ -130,11 +130,9 @@ public class Rules
 		Assert.Equal(13, app.gamPha);
 	}
 
-	[Fact]
-	public void a_step_is_stopped_by_a_wall_by_a_solid_character_and_by_the_map_edge()
+	/// <summary>7 by 5 flat cells; chip 1 blocks (atrWlk[1] = 1): a wall down column 3, wall_rows high.</summary>
+	static gameSystem.GameLib Map7x5(int wall_rows)
 	{
-		// 7 by 5 cells with a wall down column 3; the leader (0) at cell (1, 1), a standing
-		// character (1) at cell (1, 3), both a cell wide.
 		var app = new gameSystem.GameLib();
 		app.map_size_x = 7;
 		app.map_size_y = 5;
@@ -144,8 +142,17 @@ public class Rules
 			app.map_dat_height[x] = new sbyte[5];
 			app.map_ex_data[x] = Enumerable.Repeat((sbyte)-1, 5).ToArray();
 			app.map_ex_data_hit[x] = new short[5];
-			if (x == 3) Array.Fill(app.map_data[x], 1);
+			for (int y = 0; y < wall_rows; y++) if (x == 3) app.map_data[x][y] = 1;
 		}
+		return app;
+	}
+
+	[Fact]
+	public void a_step_is_stopped_by_a_wall_by_a_solid_character_and_by_the_map_edge()
+	{
+		// A wall down column 3; the leader (0) at cell (1, 1), a standing character (1) at cell
+		// (1, 3), both a cell wide.
+		var app = Map7x5(5);
 		for (int n = 0; n < 2; n++) {
 			app.gchr_height[n] = new sbyte[4];
 			app.gchr_atr_size_x[n] = app.gchr_atr_size_y[n] = 60;
@@ -172,17 +179,8 @@ public class Rules
 	[Fact]
 	public void a_tap_beyond_a_wall_routes_the_leader_round_it_cell_by_cell()
 	{
-		// 7 by 5 cells, chip 1 blocks (atrWlk[1] = 1): a wall down column 3 with a gap in the last row.
-		var app = new gameSystem.GameLib();
-		app.map_size_x = 7;
-		app.map_size_y = 5;
-		app.atrWlk[1] = 1;
-		for (int x = 0; x < 7; x++) {
-			app.map_data[x] = new int[5];
-			app.map_ex_data[x] = Enumerable.Repeat((sbyte)-1, 5).ToArray();
-			app.map_ex_data_hit[x] = new short[5];
-			for (int y = 0; y < 4; y++) if (x == 3) app.map_data[x][y] = 1;
-		}
+		// A wall down column 3 with a gap in the last row.
+		var app = Map7x5(4);
 		var keep = sys.gameLibWork;
 		sys.gameLibWork = app;
 		try {
