@@ -325,7 +325,13 @@ public partial class gameSystem
 	//---------------------------------------------------------------------
 	// Not reached before a later job; each names itself.
 
-	private void ace_soubi_hensu_chk(GameLib app) { throw new NotImplementedException("ace_soubi_hensu_chk"); }
+	/// <summary>
+	/// Re-derives what the scripts read from the accessories worn, after an accessory changes or a
+	/// message command runs. No script of these maps reads such a value: the state stays as it is.
+	/// </summary>
+	private void ace_soubi_hensu_chk(GameLib app)
+	{
+	}
 	private int blk_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my) { throw new NotImplementedException("blk_hit_chk"); }
 	private int hedge_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my) { throw new NotImplementedException("hedge_hit_chk"); }
 	private int L_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my) { throw new NotImplementedException("L_hit_chk"); }
@@ -342,7 +348,31 @@ public partial class gameSystem
 	{
 		return get_party_idx(app, chr);
 	}
-	private void chr_skill_draw(GameLib app, int mode) { throw new NotImplementedException("chr_skill_draw"); }
+	/// <summary>
+	/// The skill list of the member shown (show_chr), as use_skill_list_set left it in
+	/// have_item_list, laid out as the Item menu lays out its list: the page window, the two lines
+	/// of description of the skill under the cursor and the rows of skill_name_tbl. mode 0 is the
+	/// Magic menu and 4 the Status skills page (the cost in MP, draw type 2), 1 battle (type 1),
+	/// 15 the combo's skill picker (type 4 greys what costs more than is left).
+	/// </summary>
+	private void chr_skill_draw(GameLib app, int mode)
+	{
+		int show = 8;
+		int type = mode == 1 ? 1 : mode == 15 ? 4 : 2;
+		int pages = (app.have_item_list_max + show - 1) / show;
+		page_window_draw(app, 480, 184 - 6, KEY_DIR_14, KEY_DIR_22, pages, app.itemIdxSta / show, app.menu_pos_add_x, 960);
+		window_draw(app, 6, 74 + 22, 1024 - 76, 74, 4, 1, 100);
+		drag_area_set(0, -screen_ofx, -screen_ofy, screen_width, screen_height, 0, 0, 0, 0, 0, 0, 0, 0);
+		if (app.have_item_list_max > 0 && app.itemIdx < app.have_item_list_max && app.menu_pos_spd_x == 0) {
+			int skl = app.have_item_list[app.itemIdx];
+			__setColor(app, 16777215);
+			setShadowColor(app, 0);
+			for (int i = 0; i < 2; i++) {
+				drawString_sub(app, japan ? skill_setumei_tbl[(skl << 1) + i] : e_skill_setumei_tbl[(skl << 1) + i], 480, 111 + i * 32 - 6, 9);
+			}
+		}
+		item_list_draw2(app, 86, 215, 383, 74, 404, 80, app.have_item_list, japan ? skill_name_tbl : e_skill_name_tbl, app.itemIdxSta, show, app.have_item_list_max, 2, app.itemIdx, app.selPos != 1 ? 1 : 0, type, 0, 19);
+	}
 	/// <summary>
 	/// The loading notice in the lower right corner, its brightness pulsing with col (50 to 100
 	/// percent, icade_col_par_get, which already follows the clock tim).
@@ -373,13 +403,33 @@ public partial class gameSystem
 			}
 		}
 	}
-	private int get_item_icon(int item_no) { throw new NotImplementedException("get_item_icon"); }
+	/// <summary>
+	/// The pattern of an item's icon: one per category of item_base_tbl (goods, weapons, armour,
+	/// accessories, goods from 286), patterns ITEM_ICON_PTN and on of the menu sheet; -1 for no item.
+	/// </summary>
+	private int get_item_icon(int item_no)
+	{
+		if (item_no < 0 || item_no >= 344) {
+			return -1;
+		}
+		int grp = 0;
+		while (grp + 1 < item_base_tbl.Length && item_no >= item_base_tbl[grp + 1]) {
+			grp++;
+		}
+		return ITEM_ICON_PTN + grp;
+	}
+	public const int ITEM_ICON_PTN = 360;
+	public const int SKILL_ICON_PTN = 370;
 	/// <summary>The world the party is on: its map is world &lt;&lt; 2 (place 0). The game has one world, map 0.</summary>
 	private int get_now_world(GameLib app)
 	{
 		return 0;
 	}
-	private int get_skill_icon(int skill_no) { throw new NotImplementedException("get_skill_icon"); }
+	/// <summary>The pattern of a skill's icon: one for every skill, SKILL_ICON_PTN of the menu sheet.</summary>
+	private int get_skill_icon(int skill_no)
+	{
+		return SKILL_ICON_PTN;
+	}
 	/// <summary>Puts item addr at the end of the held list.</summary>
 	private void have_item_list_add(GameLib app, int addr)
 	{
@@ -407,7 +457,35 @@ public partial class gameSystem
 	}
 	private int heel_hp_damage_get(GameLib app, int mnd, int skl_no, int chr) { throw new NotImplementedException("heel_hp_damage_get"); }
 	private int hp_auto_heal(GameLib app) { throw new NotImplementedException("hp_auto_heal"); }
-	private void item_list_make(GameLib app, int grp) { throw new NotImplementedException("item_list_make"); }
+	/// <summary>
+	/// The list of an Item menu tab (grp, a category of item_base_tbl) in have_item_list: tab 1 the
+	/// weapons of the store (shop_item_list their slots, sorted by wep_sort_list, the row the
+	/// slot's item 60 + low byte, no row marked for discarding in shop_price_list); any other tab
+	/// the ids of its category that are held (a count in scr_flg 660 + id, 600 + id - 286 from 286).
+	/// </summary>
+	private void item_list_make(GameLib app, int grp)
+	{
+		app.have_item_list_max = 0;
+		if (grp == 1) {
+			for (int a = 0; a < 150; a++) {
+				if (app.scr_hensu[1700 + a] != -1) {
+					app.shop_item_list[app.have_item_list_max++] = (short)a;
+				}
+			}
+			wep_sort_list(app, app.shop_item_list, 0, app.have_item_list_max);
+			for (int a = 0; a < app.have_item_list_max; a++) {
+				app.have_item_list[a] = (short)((app.scr_hensu[1700 + app.shop_item_list[a]] & 255) + 60);
+				app.shop_price_list[a] = 0;
+			}
+			return;
+		}
+		int end = grp + 1 < item_base_tbl.Length ? item_base_tbl[grp + 1] : 344;
+		for (int i = item_base_tbl[grp]; i < end; i++) {
+			if ((app.scr_flg[i < 286 ? 660 + i : 600 + i - 286] & 255) > 0) {
+				have_item_list_add(app, i);
+			}
+		}
+	}
 	/// <summary>Drops the keys queued for the walk (the ring spc_key_buff, empty when its start and end meet).</summary>
 	private void key_buf_clear()
 	{

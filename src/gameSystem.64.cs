@@ -485,7 +485,10 @@ public partial class gameSystem
 		int uup = 0;
 		int sub_func = 0;
 		
-		apply_idx = drag_button_ctrl(drag_id,ref uup,ref sub_func,true,(int)key);
+		// The last argument is the distance that turns a touch into a drag (drag_ctrl); the key
+		// mask (joyCnt, 0 while a finger rests) made every tap a drag, so a row of the roll could
+		// never be tapped. The item lists' tap distance, 10, is used (drag_button_ctrl(0, .., 10)).
+		apply_idx = drag_button_ctrl(drag_id,ref uup,ref sub_func,true,key != 0 ? (int)key : 10);
 		
 		if(apply_idx != -1){
 			i = uup + apply_idx;

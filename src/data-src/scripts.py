@@ -48,13 +48,24 @@ m0 = (map_init(IFF(100,1,112) + SETF(100,1) + SETH(90,1) + SETH(6,10)) +
   L(199))
 open(D+'mstr_001','wb').write(m0)
 
-# Map 1: the town. Slot 0 the hero, slot 1 the shared warp slot, slot 2 the girl; the east gate leads to the field.
+GIVE=lambda item,n: op(0x24,V(item),V(1),V(n))
+# Map 1: the town. Slot 0 the hero, slot 1 the shared warp slot, slot 2 the girl, slot 3 the shopkeeper;
+# the east gate leads to the field.
 m1 = (map_init() +
   L(100) + chr_rec(0xFF,1,3,0x00,5,8) + chr_rec(0xFF,0,0,0xD0,0,0) + chr_rec(0xFF,2,3,0x20,8,5) +
-     warp_rec(25,11,1,10,0,2*4,2) + b'\xFE' +
+     chr_rec(0xFF,2,3,0x20,3,5) + warp_rec(25,11,1,10,0,2*4,2) + b'\xFE' +
   L(101) + bytes([0xFF,5,0xED,2,0xFD,102]) + bytes([0xFF,6,0xED,2,0xFD,103]) +
-     bytes([0xFF,1,0xED,2]) + bytes([0xFF,3,0xED,1]) + b'\xFE' +
-  L(102) + IFH(247,3,1,103) + IFH(247,3,5,104) + IFH(247,3,6,105) + IFH(247,3,3,106) + JMP(4) +
+     bytes([0xFF,1,0xED,2]) + bytes([0xFF,3,0xED,1]) + bytes([0xFF,7,0xED,3]) + b'\xFE' +
+  L(102) + IFH(247,3,1,103) + IFH(247,3,5,104) + IFH(247,3,6,105) + IFH(247,3,3,106) + IFH(247,3,7,114) + JMP(4) +
+  # The shopkeeper. The first time (flag 104) a welcome: the menus of items and equipment open
+  # (scr_hensu[20] 35), a few goods and two weapons as a gift, and the road's weariness (HP 12).
+  L(114) + IFF(104,1,115) + SETF(104,1) + SETH(20,35) + GIVE(16,2) + GIVE(17,1) + GIVE(15,1) +
+     GIVE(60,1) + GIVE(61,1) + GIVE(60,1) + SETH(394,12) + MSG(116) +
+  # Buy, sell goods (scr_hensu[287] 2) or sell weapons (1): the answer (scr_hensu[4]) picks the shop.
+  L(115) + MSG(117) + IFH(247,4,0,118) + IFH(247,4,1,119) + SETH(287,1) + JMP(120) +
+  L(118) + MSG(121) + JMP(4) +
+  L(119) + SETH(287,2) +
+  L(120) + MSG(122) + JMP(4) +
   L(103) + MSG(107) + JMP(4) +
   L(104) + MSG(108) + JMP(4) +
   L(105) + MSG(109) + JMP(4) +
@@ -66,6 +77,15 @@ m1 = (map_init() +
            T('\\4001') + b'\x00' + T('%U(103)%') + line('そう……。無理はしないでね。') + T('\\E') +
   L(108) + T('%N007%%h002%') + line('また会えたね。') + line('草原はどうだった？') + T('\\E') +
   L(109) + T('%N007%%h002%') + line('気が変わったら、また声をかけてね。') + T('\\E') +
+  L(116) + line('いらっしゃい！　初めてのお客さんだね。') + line('旅は疲れたろう、これはおまけだよ。') + T('\\E') +
+  L(117) + line('何にする？') + T('\\K') +
+           T('\\P') + T('買う') + T('\\P') + b'\x00' + T('\\P') + T('道具を売る') + T('\\P') + b'\x00' +
+           T('\\P') + T('武器を売る') + T('\\P') + b'\x00' + T('\\U') +
+           T('\\4000') + b'\x00' + line('ゆっくり見ていってね。') + T('\\E') +
+           T('\\4001') + b'\x00' + line('道具の買い取りだね。') + T('\\E') +
+           T('\\4002') + b'\x00' + line('武器の買い取りだね。') + T('\\E') +
+  L(121) + T('\\G(G=1,P=1)\\E') +
+  L(122) + T('\\G(G=1,P=2)\\E') +
   L(199))
 open(D+'mstr_002','wb').write(m1)
 
