@@ -238,6 +238,53 @@ public class Rules
 		Call("name_str_set", app, 0);
 		Assert.Equal("あか", app.ply_name_tbl[0]);
 	}
+
+	[Fact]
+	public void a_tab_lists_the_held_goods_of_its_category_counts_stop_at_99_and_the_last_one_used_leaves_the_list()
+	{
+		var app = new gameSystem.GameLib();
+		app.item_chk_cnt = 2;
+		Call("item_chk", app, 16, 1);
+		app.item_chk_cnt = 1;
+		Call("item_chk", app, 290, 1);
+		Call("item_chk", app, 17, 1);
+		// Tab 0 lists goods below 60 held, in id order; tab 4 the goods from 286 (counts at 600 + id - 286).
+		Call("item_list_make", app, 0);
+		Assert.Equal(new short[] { 16, 17 }, app.have_item_list.Take(app.have_item_list_max));
+		Call("item_list_make", app, 4);
+		Assert.Equal(new short[] { 290 }, app.have_item_list.Take(app.have_item_list_max));
+		Assert.Equal(1, app.scr_flg[600 + 4]);
+		// A count stops at 99.
+		app.item_chk_cnt = 120;
+		Call("item_chk", app, 16, 1);
+		Assert.Equal(99, app.scr_flg[660 + 16]);
+		// The last 17 taken: the held list is built again without it.
+		Call("have_item_list_reset", app);
+		app.item_chk_cnt = 1;
+		Call("item_chk", app, 17, 0);
+		Assert.Equal(new short[] { 16, 290 }, app.have_item_list.Take(app.have_item_list_max));
+	}
+
+	[Fact]
+	public void the_shop_sells_what_its_bit_names_and_buys_goods_back_at_half_price_but_not_the_unsellable()
+	{
+		var app = sys.gameLibWork;
+		Array.Clear(app.scr_flg);
+		Array.Clear(app.scr_hensu);
+		app.scr_hensu[269] = 0;
+		for (int i = 270; i < 275; i++) app.scr_hensu[i] = -1;
+		Call("shop_menu_make", app, 1, 0);
+		Assert.Equal(new short[] { 16, 17 }, app.shop_item_list.Take(app.mnuMax));
+		Assert.Equal(new[] { 10, 50 }, app.shop_price_list.Take(app.mnuMax).Select(p => (int)p));
+		Assert.Equal(new[] { "小ドーナッツ", "大ドーナッツ" }, app.menu_one_page_data.Take(app.mnuMax));
+		// Selling goods (scr_hensu[287] 2): half the price; a negative price (good 15) is -1, refused.
+		app.scr_flg[660 + 15] = 1;
+		app.scr_flg[660 + 17] = 3;
+		app.scr_hensu[287] = 2;
+		Call("shop_menu_make", app, 2, 0);
+		Assert.Equal(new short[] { 15, 17 }, app.shop_item_list.Take(app.mnuMax));
+		Assert.Equal(new[] { -1, 25 }, app.shop_price_list.Take(app.mnuMax).Select(p => (int)p));
+	}
 }
 
 static class Game

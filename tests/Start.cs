@@ -172,4 +172,68 @@ public class Start
 		Assert.Equal((1440, 660), ((int)Game.gchr_x[Game.plyIdx], (int)Game.gchr_y[Game.plyIdx]));
 		Assert.Equal("あか", Game.ply_name_tbl[0]);
 	}
+
+	/// <summary>The weapons in the store (scr_hensu[1700..1849], -1 a free slot).</summary>
+	static int WeaponsHeld() => Enumerable.Range(1700, 150).Count(i => Game.scr_hensu[i] != -1);
+
+	[Fact]
+	public void J09_the_shopkeeper_sells_goods_buys_goods_and_a_weapon_and_refuses_what_cannot_be_sold()
+	{
+		NewPhone();
+		var screens = Run(3150, "shop.txt");
+		Assert.Contains(screens, s => s.text.Contains("小ドーナッツ   １０Ｇ   大ドーナッツ   ５０Ｇ"));
+		Assert.Contains(screens, s => s.text.Contains("いくつ購入しますか？"));
+		// Five 大ドーナッツ bought: 300 G less 250.
+		var bought = Array.FindIndex(screens, s => s.text.Contains("購入しました。"));
+		Assert.True(bought > 0);
+		Assert.Contains("所持金   ３００Ｇ", screens[bought - 1].text);
+		Assert.Contains("所持金   ５０Ｇ", screens[bought].text);
+		Assert.Contains(screens, s => s.text.Contains("このアイテムは売却できません！"));
+		// A good sold for half its price (5 G), a weapon for half of 100.
+		Assert.Equal(2, screens.Count(s => s.text.Contains("売却しました。")));
+		Assert.Contains(screens, s => s.text.Contains("売却しました。") && s.text.Contains("所持金   ５５Ｇ"));
+		Assert.Contains(screens, s => s.text.Contains("売却しました。") && s.text.Contains("所持金   １０５Ｇ"));
+		Assert.Equal(105, Game.scr_hensu[308]);
+		Assert.Equal((1, 6, 1), (Game.scr_flg[660 + 16], Game.scr_flg[660 + 17], Game.scr_flg[660 + 15]));
+		Assert.Equal(2, WeaponsHeld());
+		// The shop is left and the event is over.
+		Assert.Equal((0, 0, 0), (Game.scr_hensu[301], Game.scr_hensu[3], (int)Game.scr_flg[22]));
+	}
+
+	[Fact]
+	public void J10_a_healing_good_raises_hp_until_it_is_used_up_full_hp_is_refused_and_a_weapon_is_discarded()
+	{
+		NewPhone();
+		var screens = Run(2600, "items.txt");
+		Assert.Contains(screens, s => s.text.StartsWith("食べられない硬い飴。\nげんこつ飴   １   小ドーナッツ   ２\n大ドーナッツ   １"));
+		// HP 12, then 42 with one 小ドーナッツ left, then 52 (the most) and none left.
+		Assert.Contains(screens, s => s.text.Contains("小ドーナッツ   １") && s.text.Contains("ＨＰ   ４２"));
+		Assert.Contains(screens, s => s.text.Contains("小ドーナッツを使い切りました｡") && s.text.Contains("ＨＰ   ５２"));
+		Assert.Contains(screens, s => s.text.Contains("すでに最大値なので使用できません！"));
+		Assert.Contains(screens, s => s.text.Contains("武器を捨てました。"));
+		// The refusal lies over the weapon rows: the screen reader reads their glyphs interleaved.
+		Assert.Contains(screens, s => s.text.Contains("イテムは捨てられませ"));
+		Assert.Equal(52, Game.scr_hensu[394]);
+		Assert.Equal((0, 1), (Game.scr_flg[660 + 16], Game.scr_flg[660 + 17]));
+		Assert.Equal(2, WeaponsHeld());
+	}
+
+	[Fact]
+	public void J11_the_armour_taken_off_and_put_on_again_moves_def_by_its_value_and_status_shows_its_pages()
+	{
+		NewPhone();
+		var screens = Run(2350, "equip.txt");
+		Assert.Contains(screens, s => s.text.Contains("ＡＴＫ   １８   ＤＥＦ   １１") && s.text.Contains("武器"));
+		Assert.Contains(screens, s => s.text.Contains("装備を外す"));
+		// DEF 11 with the armour of DEF 5 (amr_def_tbl), 6 without it, 11 again.
+		var off = Array.FindIndex(screens, s => s.text.Contains("ＤＥＦ   ６   "));
+		Assert.True(off > 0);
+		Assert.Contains(screens.Skip(off), s => s.text.Contains("ＡＴＫ   １８   ＤＥＦ   １１   "));
+		Assert.Equal(172, Game.scr_hensu[522]);
+		Assert.Equal(0, Game.scr_flg[660 + 172]);
+		// Status: the first page, the profile page and the trust page.
+		Assert.Contains(screens, s => s.text.Contains("Ｌｖ   ２\nＮＥＸＴ   ３０") && s.text.Contains("ＤＥＦ   １１"));
+		Assert.Contains(screens, s => s.text.Contains("◆出身"));
+		Assert.Contains(screens, s => s.text.StartsWith("あか\nトラストチャージ"));
+	}
 }
