@@ -58,6 +58,10 @@ public class GSYS
 		if (obj.GetComponent<Animation>() == null) {
 			obj.AddComponent<Animation>();
 		}
+		// A model without art still has its default clip, as every model of the game has.
+		if (obj.GetComponent<Animation>().clip == null) {
+			obj.GetComponent<Animation>().clip = new AnimationClip { name = name };
+		}
 		cobj_data_obj[no] = obj;
 		gobj3d_tbl[no] = obj;
 		keep_read_fbx_name[no] = name;

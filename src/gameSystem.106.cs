@@ -329,8 +329,6 @@ public partial class gameSystem
 	private int blk_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my) { throw new NotImplementedException("blk_hit_chk"); }
 	private int hedge_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my) { throw new NotImplementedException("hedge_hit_chk"); }
 	private int L_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my) { throw new NotImplementedException("L_hit_chk"); }
-	private void btl_char_disp(GameLib app) { throw new NotImplementedException("btl_char_disp"); }
-	private void btl_main(GameLib app) { throw new NotImplementedException("btl_main"); }
 	/// <summary>The party place of character chr (scr_hensu[269..274]), 0 when it is not in the party.</summary>
 	private int btl_narabi_idx_get(GameLib app, int chr)
 	{
@@ -583,7 +581,6 @@ public partial class gameSystem
 		app.ply_act_mov_pos[(num + 1) * 2 + 1] = (short)(cy * 60);
 		return 1;
 	}
-	private void semi_auto_dat_set(GameLib app, int slot, int cmd, int arg) { throw new NotImplementedException("semi_auto_dat_set"); }
 	/// <summary>
 	/// Queues a notice for the script: mode 0 names item no, any other mode skill no (a negative
 	/// no names nothing). The queue holds eat_keep_data's six rows; a full queue drops the notice.

@@ -4,7 +4,8 @@ using UnityEngine.UI;
 
 public partial class gameSystem
 {
-	public byte[] cobj_ani_type = {5, 0, 2, 3, 0, 7, 7, 7, 7, 7}; //戦闘アニメ
+	/// <summary>The motion playing on each model slot (GSYS.OBJ_MAX of them; enemies from slot KEY_DIR_SC_DN).</summary>
+	public byte[] cobj_ani_type = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(new byte[] {5, 0, 2, 3, 0, 7, 7, 7, 7, 7}, new byte[GSYS.OBJ_MAX - 10])); //戦闘アニメ
 	public static bool japan = true;
 
 	private short[][] takara_tbl = {

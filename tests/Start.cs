@@ -206,4 +206,21 @@ public class Start
 		Assert.Contains(menus, s => s.text.StartsWith("タイトル画面に戻りますか？"));
 		Assert.Equal(7, Game.gamPha);
 	}
+
+	[Fact]
+	public void J18_walking_in_the_field_s_encounter_area_starts_a_battle_with_the_party_s_commands_and_the_attack_s_target()
+	{
+		NewPhone();
+		var screens = Run(1950, "battle.txt");
+		Assert.Contains(screens, s => s.text == "西の草原");
+		// The party's turn: its status and the semi-auto line of its command.
+		Assert.Contains(screens, s => s.text.StartsWith("ＨＰ   ５２\nＭＰ   １１\nＢＧ   ３\n通常攻撃"));
+		// The field's group, one or two of monster 30 from set1_022 (HP 12 a piece, x100 below id 30 only).
+		Assert.Equal(34, Game.gamPha);
+		Assert.Equal(30, Game.now_monster_group_tbl[0]);
+		Assert.Equal(12, Game.btl_chr_hp_max[Game.btl_ply_max]);
+		// The Attack window opened the enemy target (phase 7).
+		Assert.Equal(7, Game.btl_pha);
+		Assert.Equal(1, Game.btl_com_dat);
+	}
 }

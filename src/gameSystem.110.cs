@@ -1,0 +1,291 @@
+/*
+ * The battle's own loop, missing from the first commit and written from its callers and the phases
+ * that the other parts set and read (shared notes, battle-flow): btl_main moves btl_pha once a frame
+ * while pha_btl (gamPha 34) draws; btl_char_disp places and draws the fighters; the enemy's choice
+ * comes from its think row. Phases: 0 entry, 5 between actions (the turn clock, the next actor, the
+ * end checks), 2 the party's commands, 7 the enemy target, 4 the action, KEY_DIR_18 its end, 19 the
+ * results; the end of a battle is gamPha KEY_DIR_ASTER (47).
+ */
+using System;
+using UnityEngine;
+
+public partial class gameSystem
+{
+	// The command windows of btl_cock_draw, by index into b_key_tbl[0] (its win_tbl order).
+	const int BTL_WIN_ATTACK = 0;
+	const int BTL_WIN_SKILL = 2;
+	const int BTL_WIN_ITEM = 1;
+	const int BTL_WIN_DEFEND = 6;
+
+	/// <summary>
+	/// One frame of the battle's logic (pha_btl calls it while no start banner shows): counts the
+	/// entry and the menu timers down and moves btl_pha.
+	/// </summary>
+	private void btl_main(GameLib app)
+	{
+		int i;
+		int h;
+		if (app.btl_start_mov) {
+			if (app.btl_start_mov_wait > 0) {
+				app.btl_start_mov_wait--;
+			}
+			else {
+				app.btl_start_mov = false;
+			}
+		}
+		if (app.command_ini_wait_time > 0) {
+			app.command_ini_wait_time--;
+		}
+		switch (app.btl_pha) {
+		case 0:
+			if (!app.btl_start_mov) {
+				app.btl_pha = 5;
+			}
+			break;
+		case 5:
+			if (app.btldeathTime > 0) {
+				app.btldeathTime--;
+				break;
+			}
+			if (btl_emy_alive_num(app) == 0) {
+				bskill_bonus(app);
+				app.result_start_flg = true;
+				btl_pha_result_ini_set(app);
+				for (i = 0; i < app.btl_ply_max; i++) {
+					if (app.btl_chr_hp[i] > 0) {
+						exp_dat_set(app, i, app.btl_get_exp + app.btl_get_exp_bonus);
+					}
+				}
+				app.btlaniTime = 30;
+				break;
+			}
+			for (i = 0; i < app.btl_ply_max; i++) {
+				if (app.btl_chr_hp[i] > 0) {
+					break;
+				}
+			}
+			if (i == app.btl_ply_max) {
+				app.zenmetu_flg = true;
+				app.battle_end_flg = true;
+				app.gamPha = KEY_DIR_24;
+				break;
+			}
+			if (!app.act_chr_flg) {
+				que_tbl_move_chk(app);
+				break;
+			}
+			btl_data_ini(app);
+			h = app.btl_act_que_tbl[0];
+			if (h < app.btl_ply_max) {
+				if (app.btl_auto_flg || berserker_chk(app, h) != 0) {
+					auto_brain_set(app, h);
+				}
+				else {
+					semi_auto_msg_get(app, h);
+					app.selBtl = 0;
+					app.selBtlBk = 0;
+					app.btl_pha = 2;
+				}
+			}
+			else {
+				btl_emy_think(app, h);
+			}
+			break;
+		case 2:
+			btl_command_ctrl(app);
+			break;
+		case 7:
+			btl_emy_tag_ctrl(app);
+			break;
+		case 4:
+			if (app.btlaniTime > 0) {
+				app.btlaniTime--;
+			}
+			for (i = 0; i < app.tag_set_idx_max && i < app.btl_tag_set_tbl.Length; i++) {
+				if (app.btl_tag_set_tbl[i] != -1 && app.btl_pha == 4) {
+					btl_efe_draw(app, app.btl_tag_set_tbl[i]);
+				}
+			}
+			break;
+		case KEY_DIR_18:
+			for (i = 0; i < app.btl_chr_max; i++) {
+				if (dam_draw_now_chk(app, i, 0) != 0) {
+					return;
+				}
+			}
+			h = app.btl_act_que_tbl[0];
+			btl_act_end(app, 0);
+			app.btl_act_que_time_cnt[h] = app.btl_act_stn_time * KEY_DIR_6;
+			btl_que_chr_sort(app, h);
+			app.act_chr_flg = false;
+			for (i = app.btl_ply_max; i < app.btl_chr_max; i++) {
+				if (app.btl_chr_hp[i] <= 0 && (app.btl_chr_flg[i] & 0x20) == 0) {
+					app.btl_chr_flg[i] |= 0x20;
+					app.btldeathTime = 7;
+				}
+			}
+			break;
+		case 19:
+			app.cptDrw |= 2048;
+			if (app.btlaniTime > 0) {
+				app.btlaniTime--;
+				break;
+			}
+			if ((app.joyTrg & (_KEY_DIR_0 | _KEY_DIR_SELECT)) != 0) {
+				app.cptDrw &= ~2048;
+				app.btl_end_flg = true;
+				app.battle_end_flg = true;
+				app.gamPha = KEY_DIR_ASTER;
+			}
+			break;
+		}
+	}
+
+	/// <summary>The enemies still standing (hp above 0, not a chest or a rock of the field).</summary>
+	private int btl_emy_alive_num(GameLib app)
+	{
+		int i;
+		int num = 0;
+		for (i = app.btl_ply_max; i < app.btl_chr_max; i++) {
+			if (app.btl_chr_hp[i] > 0 && (app.btl_chr_flg[i] & (8 | 16 | 0x20000)) == 0) {
+				num++;
+			}
+		}
+		return num;
+	}
+
+	/// <summary>
+	/// Phase 2, the party's turn: a tap on a command window (btl_cock_draw's touch keys,
+	/// b_key_tbl[0]) picks it. Attack goes to the enemy target (7), Defend ends the turn (5).
+	/// </summary>
+	private void btl_command_ctrl(GameLib app)
+	{
+		int i;
+		for (i = 0; i < 8; i++) {
+			if ((app.joyTrg & (1L << b_key_tbl[0][i])) != 0) {
+				break;
+			}
+		}
+		if (i == 8) {
+			return;
+		}
+		app.selBtl = (sbyte)i;
+		app.selBtlBk = (sbyte)i;
+		switch (i) {
+		case BTL_WIN_ATTACK:
+			app.btl_com_dat = 1;
+			app.skillIdxSta = 0;
+			fast_tag_set(app, 1);
+			app.btl_pha = 7;
+			break;
+		case BTL_WIN_DEFEND:
+			semi_auto_dat_set(app, app.btl_act_que_tbl[0], 6, 0);
+			def_action_set(app);
+			btl_act_end(app, 0);
+			app.btl_act_que_time_cnt[app.btl_act_que_tbl[0]] = app.btl_act_stn_time * KEY_DIR_6;
+			btl_que_chr_sort(app, app.btl_act_que_tbl[0]);
+			app.act_chr_flg = false;
+			break;
+		}
+	}
+
+	/// <summary>
+	/// Phase 7, the enemy target of an attack: a tap on an enemy (its key KEY_DIR_5 + area - 4)
+	/// attacks it; Cancel goes back to the commands.
+	/// </summary>
+	private void btl_emy_tag_ctrl(GameLib app)
+	{
+		int i;
+		int tag;
+		if ((app.joyTrg & _KEY_DIR_CANCEL) != 0) {
+			app.btl_pha = 2;
+			return;
+		}
+		for (i = 0; i < 6; i++) {
+			tag = area_emy_idx_get(app, b_chk_area[i]);
+			if (tag >= 0 && tag < app.btl_chr_max && app.btl_chr_hp[tag] > 0 && (app.joyTrg & (1L << (KEY_DIR_5 + b_chk_area[i] - 4))) != 0) {
+				app.selUse = tag;
+				semi_auto_dat_set(app, app.btl_act_que_tbl[0], 0, 0);
+				btl_attack_dat_set(app);
+				app.Attack_Target = (short)nor_atk_tag_set(app, app.btl_act_que_tbl[0], tag);
+				return;
+			}
+		}
+	}
+
+	/// <summary>
+	/// The enemy at the head of the queue chooses its action from its think row
+	/// (btl_mon_thk_tbl[btl_mst_thk]): entries of six from 1, -1 ends the row; the first entry whose
+	/// chance (its first value, percent) comes up is taken. A plain attack needs no more; the target
+	/// is a standing party member, chosen at random.
+	/// </summary>
+	private void btl_emy_think(GameLib app, int h)
+	{
+		int i;
+		int n = 0;
+		int tag = -1;
+		short[] row = btl_mon_thk_tbl[app.btl_mst_thk[h - app.btl_ply_max]];
+		for (i = 1; i + 5 < row.Length && row[i] != -1; i += 6) {
+			if (srnd(app) % 100 < row[i]) {
+				break;
+			}
+		}
+		for (i = 0; i < app.btl_ply_max; i++) {
+			if (app.btl_chr_hp[i] > 0) {
+				n++;
+			}
+		}
+		n = n > 0 ? srnd(app) % n : 0;
+		for (i = 0; i < app.btl_ply_max; i++) {
+			if (app.btl_chr_hp[i] > 0 && n-- == 0) {
+				tag = i;
+				break;
+			}
+		}
+		app.skillIdxSta = 0;
+		app.startbtlaniTime = (sbyte)KEY_DIR_1;
+		app.btlaniTime = (sbyte)KEY_DIR_1;
+		app.atk_btl_wait = 5;
+		app.btl_com_dat = 1;
+		app.btl_effect = 13;
+		app.btl_pha = 4;
+		app.btl_chr_flg[h] |= 2;
+		app.selUse = tag;
+		app.Attack_Target = (short)nor_atk_tag_set(app, h, tag);
+	}
+
+	/// <summary>
+	/// Places every fighter on the screen (btl_chr_2d_pos_set: the points that the cursors and the
+	/// damage numbers use) and asks for the models of the party and of the standing enemies.
+	/// </summary>
+	private void btl_char_disp(GameLib app)
+	{
+		int i;
+		for (i = 0; i < app.btl_chr_max; i++) {
+			if (i < app.btl_ply_max) {
+				btl_chr_2d_pos_set(app, i, app.scr_hensu[269 + i]);
+				if (GSYS.cobj_data_obj[app.scr_hensu[269 + i]] != null) {
+					g3d_req(GSYS.cobj_data_obj[app.scr_hensu[269 + i]]);
+				}
+			}
+			else {
+				btl_chr_2d_pos_set(app, i, KEY_DIR_SC_DN + i - app.btl_ply_max);
+				if (app.btl_chr_hp[i] > 0 && GSYS.cobj_data_obj[KEY_DIR_SC_DN + i - app.btl_ply_max] != null) {
+					g3d_req(GSYS.cobj_data_obj[KEY_DIR_SC_DN + i - app.btl_ply_max]);
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Keeps the command that party slot chose, as semi-auto battle repeats it: scr_hensu[984 + c]
+	/// the command (0 attack, 1 skill, 2 combo, 4 magic, 5 item, 6 guard, 8 flee), scr_hensu[992 + c]
+	/// its argument (semi_auto_msg_get reads both).
+	/// </summary>
+	private void semi_auto_dat_set(GameLib app, int slot, int cmd, int arg)
+	{
+		int c = app.scr_hensu[269 + slot];
+		app.scr_hensu[984 + c] = (short)cmd;
+		app.scr_hensu[992 + c] = (short)arg;
+	}
+}
