@@ -38,6 +38,9 @@ public partial class gameSystem
 		}
 		switch (app.btl_pha) {
 		case 0:
+			// The reward rates start at 1, as the short-cut start sets them (btl_pha_result_ini_set
+			// multiplies by their sum less one).
+			app.get_exp_late = app.get_gold_late = app.get_exp_late2 = app.get_gold_late2 = 1;
 			if (!app.btl_start_mov) {
 				app.btl_pha = 5;
 			}

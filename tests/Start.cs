@@ -272,10 +272,10 @@ public class Start
 	}
 
 	[Fact]
-	public void J18_walking_in_the_field_s_encounter_area_starts_a_battle_with_the_party_s_commands_and_the_attack_s_target()
+	public void J18_walking_in_the_field_s_encounter_area_starts_a_battle_that_an_attack_wins()
 	{
 		NewPhone();
-		var screens = Run(1950, "battle.txt");
+		var screens = Run(1925, "battle.txt");
 		Assert.Contains(screens, s => s.text == "西の草原");
 		// The party's turn: its status and the semi-auto line of its command.
 		Assert.Contains(screens, s => s.text.StartsWith("ＨＰ   ５２\nＭＰ   １１\nＢＧ   ３\n通常攻撃"));
@@ -286,5 +286,12 @@ public class Start
 		// The Attack window opened the enemy target (phase 7).
 		Assert.Equal(7, Game.btl_pha);
 		Assert.Equal(1, Game.btl_com_dat);
+
+		// The enemy tapped: the attack fells it, the results, and the field again with what was won.
+		NewPhone();
+		var won = Run(2500, "battle.txt");
+		Assert.Contains(won, s => s.text.StartsWith("ＲＥＳＵＬＴ ＥＸＰ"));
+		Assert.Equal((13, 2), (Game.gamPha, (int)Game.scr_hensu[299]));
+		Assert.Equal(300 + 5, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
 	}
 }
