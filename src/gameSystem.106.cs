@@ -453,7 +453,19 @@ public partial class gameSystem
 			}
 		}
 	}
-	private int heel_hp_damage_get(GameLib app, int mnd, int skl_no, int chr) { throw new NotImplementedException("heel_hp_damage_get"); }
+	/// <summary>
+	/// The HP that healing skill skl_no gives when the member in party place chr casts it with mnd
+	/// (its INT: base, equipment and bonus, or in battle btl_chr_mnd + btl_chr_mnd2): the skill's
+	/// power (skill_data_tbl column 7) plus mnd; 0 for a skill without power. The Magic menu adds it
+	/// to the target's HP (capped at its max), the battle's AI compares it with the HP lost.
+	/// </summary>
+	private int heel_hp_damage_get(GameLib app, int mnd, int skl_no, int chr)
+	{
+		if (skl_no < 0 || skl_no >= skill_data_tbl.Length || skill_data_tbl[skl_no][7] <= 0) {
+			return 0;
+		}
+		return skill_data_tbl[skl_no][7] + mnd;
+	}
 	private int hp_auto_heal(GameLib app) { throw new NotImplementedException("hp_auto_heal"); }
 	/// <summary>
 	/// The list of an Item menu tab (grp, a category of item_base_tbl) in have_item_list: tab 1 the

@@ -294,4 +294,20 @@ public class Start
 		Assert.Equal((13, 2), (Game.gamPha, (int)Game.scr_hensu[299]));
 		Assert.Equal(300 + 5, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
 	}
+	[Fact]
+	public void J12_heal_refuses_full_hp_raises_hp_by_power_and_int_spends_mp_and_is_refused_without_mp()
+	{
+		NewPhone();
+		var screens = Run(2500, "magic.txt");
+		// The hero's list: ヒール and its cost; at full HP it is refused and nothing is spent.
+		Assert.Contains(screens, s => s.text.StartsWith("味方ひとりのＨＰを回復する。\n消費ＭＰ３\nヒール   ＭＰ ３"));
+		Assert.Contains(screens, s => s.text.Contains("すでに最大値なので使用できません！") && s.text.Contains("ＨＰ   ５２\nＭＰ   １１"));
+		// Hurt: 10 + INT 8 a cast, 3 MP each, capped at the most.
+		Assert.Contains(screens, s => s.text.Contains("ＨＰ   ３０\nＭＰ   ８"));
+		Assert.Contains(screens, s => s.text.Contains("ＨＰ   ４８\nＭＰ   ５"));
+		Assert.Contains(screens, s => s.text.Contains("ＭＰが足りなくなりました。") && s.text.Contains("ＨＰ   ５２\nＭＰ   ２"));
+		// With 2 MP the skill asks for no target.
+		Assert.DoesNotContain(screens.Where(s => s.frame >= 2340), s => s.text.Contains("誰に使いますか？"));
+		Assert.Equal((52, 2), ((int)Game.scr_hensu[394], (int)Game.scr_hensu[410]));
+	}
 }
