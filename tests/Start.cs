@@ -294,6 +294,7 @@ public class Start
 		Assert.Equal((13, 2), (Game.gamPha, (int)Game.scr_hensu[299]));
 		Assert.Equal(300 + 5, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
 	}
+
 	[Fact]
 	public void J12_heal_refuses_full_hp_raises_hp_by_power_and_int_spends_mp_and_is_refused_without_mp()
 	{
@@ -309,5 +310,23 @@ public class Start
 		// With 2 MP the skill asks for no target.
 		Assert.DoesNotContain(screens.Where(s => s.frame >= 2340), s => s.text.Contains("誰に使いますか？"));
 		Assert.Equal((52, 2), ((int)Game.scr_hensu[394], (int)Game.scr_hensu[410]));
+	}
+
+	[Fact]
+	public void J13_the_girl_joins_the_formation_swaps_and_moves_a_row_and_the_tactics_change_for_all_and_one()
+	{
+		NewPhone();
+		var screens = Run(2650, "formation.txt");
+		Assert.Contains(screens, s => s.text.Contains("……やっぱり、わたしも一緒に行く！"));
+		Assert.Contains(screens, s => s.text.StartsWith("移動させたいキャラを選んでください。\nリーダー\nあか\nリーダー性能"));
+		Assert.Contains(screens, s => s.text.StartsWith("移動させたい場所を選んでください。"));
+		Assert.Contains(screens, s => s.text.StartsWith("移動させたいキャラを選んでください。\nリーダー\nキャラ２"));
+		// The girl (1) leads, the hero (0) second in the back row.
+		Assert.Equal((1, 0, -1), ((int)Game.scr_hensu[269], (int)Game.scr_hensu[270], (int)Game.scr_hensu[271]));
+		Assert.Equal((1, 0), ((int)Game.scr_hensu[538], (int)Game.scr_hensu[539]));
+		// Tactics: 殴りに専念しろ！ (2) for both, 全力で戦え！ (0) for all at once, then the hero's alone (3).
+		Assert.Contains(screens, s => s.text.Contains("殴キりャにラ専２念しろ！"));
+		Assert.Contains(screens, s => s.text.Contains("攻全撃力：で◎戦　え魔！"));
+		Assert.Equal((3, 0), ((int)Game.scr_hensu[1013], (int)Game.scr_hensu[1014]));
 	}
 }
