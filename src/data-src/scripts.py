@@ -60,9 +60,10 @@ m1 = (map_init() +
      bytes([0xFF,1,0xED,2]) + bytes([0xFF,3,0xED,1]) + bytes([0xFF,7,0xED,3]) + b'\xFE' +
   L(102) + IFH(247,3,1,103) + IFH(247,3,5,104) + IFH(247,3,6,105) + IFH(247,3,3,106) + IFH(247,3,7,114) + JMP(4) +
   # The shopkeeper. The first time (flag 104) a welcome: the menus of items and equipment open
-  # (scr_hensu[20] 35), a few goods and two weapons as a gift, and the road's weariness (HP 12).
+  # (scr_hensu[20] 35), a few goods and two weapons as a gift, and the road's weariness (HP 12); the
+  # sub-quest 98 (flag 498, ドーナッツの味見) opens in the Memo.
   L(114) + IFF(104,1,115) + SETF(104,1) + SETH(20,35) + GIVE(16,2) + GIVE(17,1) + GIVE(15,1) +
-     GIVE(60,1) + GIVE(61,1) + GIVE(60,1) + SETH(394,12) + MSG(116) +
+     GIVE(60,1) + GIVE(61,1) + GIVE(60,1) + SETH(394,12) + SETF(498,1) + MSG(116) +
   # Buy, sell goods (scr_hensu[287] 2) or sell weapons (1): the answer (scr_hensu[4]) picks the shop.
   L(115) + MSG(117) + IFH(247,4,0,118) + IFH(247,4,1,119) + SETH(287,1) + JMP(120) +
   L(118) + MSG(121) + JMP(4) +
@@ -72,10 +73,11 @@ m1 = (map_init() +
   L(104) + MSG(108) + JMP(4) +
   L(105) + MSG(109) + JMP(4) +
   L(106) + SETF(22,0) + SETF(36,0) + SETH(3,0) + SETH(0,0) + op(0x21,V(0)) + JMP(0) +
+  # Her yes sets flag 102 and opens the story quest 0 (flag 400, 西の草原へ) in the Memo.
   L(107) + T('%N007%%h002%') + line('ようこそ、ミナトの町へ！') + line('見かけない顔ね。旅の人？') + T('\\K') +
            line('西の草原には魔物が出るの。') + line('気をつけて行ってくれる？') + T('\\K') +
            T('\\P') + T('はい') + T('\\P') + b'\x00' + T('\\P') + T('いいえ') + T('\\P') + b'\x00' + T('\\U') +
-           T('\\4000') + b'\x00' + T('%U(102)%') + line('ありがとう！　気をつけてね。') + T('\\E') +
+           T('\\4000') + b'\x00' + T('%U(102)%%U(400)%') + line('ありがとう！　気をつけてね。') + T('\\E') +
            T('\\4001') + b'\x00' + T('%U(103)%') + line('そう……。無理はしないでね。') + T('\\E') +
   # Talked to again after her yes, she joins the party (%c(CON=1)%: character 1 in the first free place).
   L(108) + T('%N007%%h002%') + line('また会えたね。') + line('草原はどうだった？') + T('\\K') +
