@@ -283,6 +283,16 @@ public class Rules
 		Assert.Equal(new short[] { 15, 17 }, app.shop_item_list.Take(app.mnuMax));
 		Assert.Equal(new[] { -1, 25 }, app.shop_price_list.Take(app.mnuMax).Select(p => (int)p));
 	}
+
+	[Fact]
+	public void a_heal_is_the_skill_s_power_plus_the_caster_s_int_and_a_skill_without_power_heals_nothing()
+	{
+		var app = new gameSystem.GameLib();
+		// ヒール (skill 1): power 10; INT 8 gives 18, as the Magic menu's casts show.
+		Assert.Equal(18, (int)Call("heel_hp_damage_get", app, 8, 1, 0));
+		Assert.Equal(10, (int)Call("heel_hp_damage_get", app, 0, 1, 0));
+		Assert.Equal(0, (int)Call("heel_hp_damage_get", app, 8, 0, 0));
+	}
 }
 
 static class Game
@@ -307,5 +317,4 @@ static class Game
 	{
 		try { return m.Invoke(target, args); }
 		catch (TargetInvocationException e) { throw e.InnerException; }
-	}
-}
+	}}
