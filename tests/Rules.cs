@@ -293,6 +293,22 @@ public class Rules
 		Assert.Equal(10, (int)Call("heel_hp_damage_get", app, 0, 1, 0));
 		Assert.Equal(0, (int)Call("heel_hp_damage_get", app, 8, 0, 0));
 	}
+
+	[Fact]
+	public void the_quest_log_lists_opened_story_quests_in_its_first_tab_and_sub_quests_in_the_second()
+	{
+		var app = new gameSystem.GameLib();
+		app.scr_flg = new sbyte[app.scr_flg?.Length > 0 ? app.scr_flg.Length : 4000];
+		app.have_item_list = new short[400];
+		Call("set_quest_list", app, 0);
+		Assert.Equal(0, app.have_item_list_max);
+		app.scr_flg[400] = 1;
+		app.scr_flg[400 + 98] = 2;
+		Call("set_quest_list", app, 0);
+		Assert.Equal(new short[] { 0 }, app.have_item_list.Take(app.have_item_list_max));
+		Call("set_quest_list", app, 1);
+		Assert.Equal(new short[] { 98 }, app.have_item_list.Take(app.have_item_list_max));
+	}
 }
 
 static class Game
@@ -317,4 +333,5 @@ static class Game
 	{
 		try { return m.Invoke(target, args); }
 		catch (TargetInvocationException e) { throw e.InnerException; }
-	}}
+	}
+}
