@@ -298,8 +298,6 @@ public class Rules
 	public void the_quest_log_lists_opened_story_quests_in_its_first_tab_and_sub_quests_in_the_second()
 	{
 		var app = new gameSystem.GameLib();
-		app.scr_flg = new sbyte[app.scr_flg?.Length > 0 ? app.scr_flg.Length : 4000];
-		app.have_item_list = new short[400];
 		Call("set_quest_list", app, 0);
 		Assert.Equal(0, app.have_item_list_max);
 		app.scr_flg[400] = 1;
