@@ -134,6 +134,11 @@ public partial class gameSystem
 				app.btlaniTime--;
 				break;
 			}
+			// btl_draw_result plays the level-ups (lvup_cnt, and the skills that they teach go to
+			// btl_get_skill); once they are done, the learned skills slide in one a tap.
+			if (btl_result_skill_ctrl(app) != 0) {
+				break;
+			}
 			if ((app.joyTrg & (_KEY_DIR_0 | _KEY_DIR_SELECT)) != 0) {
 				app.cptDrw &= ~2048;
 				app.btl_end_flg = true;
@@ -142,6 +147,40 @@ public partial class gameSystem
 			}
 			break;
 		}
+	}
+
+	/// <summary>
+	/// The results' learned skills (btl_draw_result draws them for a member flagged
+	/// SYS_KEY_BUTTON_MOVE_END: the one at get_skill_tbl_idx once lvup_ani[0] reaches 8, the one
+	/// before it while it slides). Waits while a level-up plays; then each member with a new skill
+	/// gets the flag and its slide, and a tap shows the next one. Returns 1 while the results
+	/// must stay (a level-up playing, a slide running, or a tap taken for the next skill).
+	/// </summary>
+	private int btl_result_skill_ctrl(GameLib app)
+	{
+		int i;
+		int ret = 0;
+		for (i = 0; i < app.btl_ply_max; i++) {
+			if (app.lvup_cnt[0][i] > 0) {
+				return 1;
+			}
+		}
+		for (i = 0; i < app.btl_ply_max; i++) {
+			if (now_get_skill_max(app, i) == 0) {
+				continue;
+			}
+			app.btl_chr_flg[i] |= SYS_KEY_BUTTON_MOVE_END;
+			if (app.lvup_ani[0][i] < 8) {
+				app.lvup_ani[0][i]++;
+				ret = 1;
+			}
+			else if (app.get_skill_tbl_idx[i] + 1 < now_get_skill_max(app, i) && (app.joyTrg & (_KEY_DIR_0 | _KEY_DIR_SELECT)) != 0) {
+				app.get_skill_tbl_idx[i]++;
+				app.lvup_ani[0][i] = 0;
+				ret = 1;
+			}
+		}
+		return ret;
 	}
 
 	/// <summary>The enemies still standing (hp above 0, not a chest or a rock of the field).</summary>
@@ -254,7 +293,32 @@ public partial class gameSystem
 		app.btl_pha = 4;
 		app.btl_chr_flg[h] |= 2;
 		app.selUse = tag;
-		app.Attack_Target = (short)nor_atk_tag_set(app, h, tag);
+		app.Attack_Target = (short)btl_emy_atk_tag_set(app, h, tag);
+	}
+
+	/// <summary>
+	/// The enemy's plain attack on a party slot: nor_atk_tag_set without the party's model
+	/// motions and walk (those address the party's objects): the target, the hit roll and the
+	/// hit effect that btl_efe_draw waits on. Returns the target.
+	/// </summary>
+	private int btl_emy_atk_tag_set(GameLib app, int act_chr_idx, int tag_idx)
+	{
+		int i;
+		btl_target_reset(app);
+		if ((app.btl_chr_stat[act_chr_idx] & (int)btl_stat_flag.BSTAT_KONRAN) != 0) {
+			tag_idx = (short)konran_skl_tag_chk(app, act_chr_idx, tag_idx, 0);
+		}
+		skl_target_set(app, tag_idx, 0);
+		app.atk_btl_wait = 0;
+		for (i = 0; i < app.tag_set_idx_max; i++) {
+			if (app.btl_tag_set_tbl[i] != -1) {
+				atk_hit_chk(app, act_chr_idx, app.btl_tag_set_tbl[i], 0);
+				app.nor_atk_hit_flg[app.btl_tag_set_tbl[i]] = app.attack_hit_flg;
+				app.battle_efe_idx = (short)btl_nor_atk_efe_set(app, act_chr_idx, app.btl_tag_set_tbl[i] + 1, 0);
+				srnd(app);
+			}
+		}
+		return tag_idx;
 	}
 
 	/// <summary>

@@ -279,10 +279,10 @@ public class Start
 		Assert.Contains(screens, s => s.text == "西の草原");
 		// The party's turn: its status and the semi-auto line of its command.
 		Assert.Contains(screens, s => s.text.StartsWith("ＨＰ   ５２\nＭＰ   １１\nＢＧ   ３\n通常攻撃"));
-		// The field's group, one or two of monster 30 from set1_022 (HP 12 a piece, x100 below id 30 only).
+		// The field's group, one or two of monster 30 from set1_022 (HP 200 a piece, x100 below id 30 only).
 		Assert.Equal(34, Game.gamPha);
 		Assert.Equal(30, Game.now_monster_group_tbl[0]);
-		Assert.Equal(12, Game.btl_chr_hp_max[Game.btl_ply_max]);
+		Assert.Equal(200, Game.btl_chr_hp_max[Game.btl_ply_max]);
 		// The Attack window opened the enemy target (phase 7).
 		Assert.Equal(7, Game.btl_pha);
 		Assert.Equal(1, Game.btl_com_dat);
@@ -290,7 +290,17 @@ public class Start
 		// The enemy tapped: the attack fells it, the results, and the field again with what was won.
 		NewPhone();
 		var won = Run(2500, "battle.txt");
-		Assert.Contains(won, s => s.text.StartsWith("ＲＥＳＵＬＴ ＥＸＰ"));
+		// The monster stands the first attack and strikes back from its think row: the party's HP
+		// falls, and the party's command line comes again for a second turn.
+		var hit = Array.FindIndex(won, s => s.text.StartsWith("ＨＰ   ４６\nＭＰ   １１\nＢＧ   ３"));
+		Assert.True(hit > 0);
+		Assert.Contains(won.Skip(hit), s => s.text.Contains("通常攻撃"));
+		// The results: 40 EXP passes the 30 to the next level, the level up restores HP, and the
+		// level teaches the sword's first skill.
+		Assert.Contains(won, s => s.text.StartsWith("ＲＥＳＵＬＴ ＥＸＰ   ４０"));
+		Assert.Contains(won, s => s.text.Contains("あか   Ｌｖ． ３ ＮＥＸＴ   ６０") && s.text.Contains("レベルＵＰ！   ＨＰ ６４"));
+		Assert.Contains(won, s => s.text.Contains("疾") && s.text.Contains("風斬りを習得！"));
+		Assert.Equal(2, (int)Game.scr_hensu[738]);
 		Assert.Equal((13, 2), (Game.gamPha, (int)Game.scr_hensu[299]));
 		Assert.Equal(300 + 5, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
 	}
