@@ -97,6 +97,16 @@ public partial class gameSystem
 		case 2:
 			btl_command_ctrl(app);
 			break;
+		case KEY_DIR_MOVE:
+			btl_escape_ctrl(app);
+			break;
+		case 16:
+			// The escape is over (btl_escape_set's countdown faded the party out): the battle
+			// ends without results.
+			app.btl_end_flg = true;
+			app.battle_end_flg = true;
+			app.gamPha = KEY_DIR_ASTER;
+			break;
 		case 7:
 			btl_emy_tag_ctrl(app);
 			break;
@@ -116,11 +126,7 @@ public partial class gameSystem
 					return;
 				}
 			}
-			h = app.btl_act_que_tbl[0];
-			btl_act_end(app, 0);
-			app.btl_act_que_time_cnt[h] = app.btl_act_stn_time * KEY_DIR_6;
-			btl_que_chr_sort(app, h);
-			app.act_chr_flg = false;
+			btl_turn_end(app, app.btl_act_que_tbl[0]);
 			for (i = app.btl_ply_max; i < app.btl_chr_max; i++) {
 				if (app.btl_chr_hp[i] <= 0 && (app.btl_chr_flg[i] & 0x20) == 0) {
 					app.btl_chr_flg[i] |= 0x20;
@@ -209,6 +215,11 @@ public partial class gameSystem
 			}
 		}
 		if (i == 8) {
+			// The flee button (b_key_tbl[1][0], drawn while btl_esc_flg allows it) asks first.
+			if (app.btl_esc_flg && (app.joyTrg & (1L << b_key_tbl[1][0])) != 0) {
+				app.genFlg &= ~1;
+				app.btl_pha = KEY_DIR_MOVE;
+			}
 			return;
 		}
 		app.selBtl = (sbyte)i;
@@ -223,11 +234,46 @@ public partial class gameSystem
 		case BTL_WIN_DEFEND:
 			semi_auto_dat_set(app, app.btl_act_que_tbl[0], 6, 0);
 			def_action_set(app);
-			btl_act_end(app, 0);
-			app.btl_act_que_time_cnt[app.btl_act_que_tbl[0]] = app.btl_act_stn_time * KEY_DIR_6;
-			btl_que_chr_sort(app, app.btl_act_que_tbl[0]);
-			app.act_chr_flg = false;
+			btl_turn_end(app, app.btl_act_que_tbl[0]);
 			break;
+		}
+	}
+
+	/// <summary>
+	/// The actor's turn is over: btl_act_end (back to 5), its clock full again
+	/// (btl_act_stn_time * KEY_DIR_6) and its place in the queue, and the next actor is awaited.
+	/// </summary>
+	private void btl_turn_end(GameLib app, int h)
+	{
+		btl_act_end(app, 0);
+		app.btl_act_que_time_cnt[h] = app.btl_act_stn_time * KEY_DIR_6;
+		btl_que_chr_sort(app, h);
+		app.act_chr_flg = false;
+	}
+
+	/// <summary>
+	/// Phase KEY_DIR_MOVE (49), the flee confirm that btl_cock_draw shows (戦闘から離脱しますか？,
+	/// its buttons keys KEY_DIR_4 yes and KEY_DIR_4 + 1 no): yes runs btl_escape_set, called again
+	/// every frame while the actor carries its outcome (8 escaped, 16 cut off) until it moves the
+	/// phase (16 the escape done, 5 cut off: the turn is lost); no or Cancel goes back to 2.
+	/// </summary>
+	private void btl_escape_ctrl(GameLib app)
+	{
+		int h = app.btl_act_que_tbl[0];
+		if ((app.btl_chr_flg[h] & 24) == 0) {
+			if ((app.joyTrg & (1L << KEY_DIR_4)) != 0) {
+				semi_auto_dat_set(app, h, 8, 0);
+			}
+			else {
+				if ((app.joyTrg & ((1L << (KEY_DIR_4 + 1)) | _KEY_DIR_CANCEL)) != 0) {
+					app.btl_pha = 2;
+				}
+				return;
+			}
+		}
+		btl_escape_set(app, 0);
+		if (app.btl_pha == 5) {
+			btl_turn_end(app, h);
 		}
 	}
 

@@ -304,4 +304,18 @@ public class Start
 		Assert.Equal((13, 2), (Game.gamPha, (int)Game.scr_hensu[299]));
 		Assert.Equal(300 + 5, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
 	}
+
+	[Fact]
+	public void J19_the_flee_button_and_yes_end_the_battle_with_nothing_won()
+	{
+		NewPhone();
+		var screens = Run(2300, "escape.txt");
+		Assert.Contains(screens, s => s.text.Contains("戦闘から離脱しますか？\nはい   いいえ"));
+		Assert.Contains(screens, s => s.text.StartsWith("あかは逃げ出した"));
+		Assert.DoesNotContain(screens, s => s.text.Contains("ＲＥＳＵＬＴ"));
+		// Back on the field, the gold and the level as they were.
+		Assert.Equal((13, 2), (Game.gamPha, (int)Game.scr_hensu[299]));
+		Assert.Equal(300, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
+		Assert.Equal(1, (int)Game.scr_hensu[738]);
+	}
 }
