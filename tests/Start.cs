@@ -318,4 +318,27 @@ public class Start
 		Assert.Equal(300, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
 		Assert.Equal(1, (int)Game.scr_hensu[738]);
 	}
+
+	[Fact]
+	public void J19_a_defeat_shows_the_game_over_menu_whose_retry_fights_again_and_title_leaves()
+	{
+		NewPhone();
+		var screens = Run(2300, "defeat.txt");
+		// The field's east part: its group is one of the strong monster 31, faster and stronger.
+		Assert.Equal(31, Game.now_monster_group_tbl[0]);
+		var lost = Array.FindIndex(screens, s => s.text.StartsWith("ＨＰ   ０"));
+		Assert.True(lost > 0);
+		var over = Array.FindIndex(screens, s => s.text == "ゲームオーバー\n復活する（１００ＡＣＰ）\nリトライ\nタイトルへ戻る\n現在の所持ＡＣＰ：0");
+		Assert.True(over > lost);
+		var retry = Array.FindIndex(screens, s => s.text.StartsWith("この戦闘の始めから再挑戦します。\nよろしいですか？\nはい\nいいえ"));
+		Assert.True(retry > over);
+		// The retry starts the same battle: the party's full HP again, then the second defeat.
+		var again = Array.FindIndex(screens, retry, s => s.text.StartsWith("ＨＰ   ５２"));
+		Assert.True(again > retry);
+		var over2 = Array.FindIndex(screens, again, s => s.text.StartsWith("ゲームオーバー\n復活する"));
+		Assert.True(over2 > again);
+		var title = Array.FindIndex(screens, over2, s => s.text.StartsWith("タイトルへ戻ります。\nよろしいですか？"));
+		Assert.True(title > over2);
+		Assert.Contains("ＮＥＷ　ＧＡＭＥ", screens.Last().text);
+	}
 }
