@@ -301,12 +301,21 @@ public class Start
 		Assert.Contains(won, s => s.text.Contains("あか   Ｌｖ． ３ ＮＥＸＴ   ６０") && s.text.Contains("レベルＵＰ！   ＨＰ ６４"));
 		Assert.Contains(won, s => s.text.Contains("疾") && s.text.Contains("風斬りを習得！"));
 		Assert.Equal(2, (int)Game.scr_hensu[738]);
+
+		// Defend: the party's next turn shows the kept command 防御, and the battle goes on to a win.
+		NewPhone();
+		var defend = Run(2500, "defend.txt");
+		var guard = Array.FindIndex(defend, s => s.text.StartsWith("ＨＰ   ５２\nＭＰ   １１\nＢＧ   ３\n防御"));
+		Assert.True(guard > 0);
+		Assert.Contains(defend.Skip(guard), s => s.text.Contains("通常攻撃"));
+		Assert.Contains(defend.Skip(guard), s => s.text.StartsWith("ＲＥＳＵＬＴ ＥＸＰ   ４０"));
+		Assert.Equal(13, Game.gamPha);
 		Assert.Equal((13, 2), (Game.gamPha, (int)Game.scr_hensu[299]));
 		Assert.Equal(300 + 5, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
 	}
 
 	[Fact]
-	public void J19_the_flee_button_and_yes_end_the_battle_with_nothing_won()
+	public void J19_an_escape_ends_the_battle_with_nothing_won_and_a_defeat_shows_the_game_over_menu_whose_retry_fights_again_and_title_leaves()
 	{
 		NewPhone();
 		var screens = Run(2300, "escape.txt");
@@ -317,13 +326,10 @@ public class Start
 		Assert.Equal((13, 2), (Game.gamPha, (int)Game.scr_hensu[299]));
 		Assert.Equal(300, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
 		Assert.Equal(1, (int)Game.scr_hensu[738]);
-	}
 
-	[Fact]
-	public void J19_a_defeat_shows_the_game_over_menu_whose_retry_fights_again_and_title_leaves()
-	{
+		// A defeat: the game over menu, whose retry fights again and whose title leaves.
 		NewPhone();
-		var screens = Run(2300, "defeat.txt");
+		screens = Run(2300, "defeat.txt");
 		// The field's east part: its group is one of the strong monster 31, faster and stronger.
 		Assert.Equal(31, Game.now_monster_group_tbl[0]);
 		var lost = Array.FindIndex(screens, s => s.text.StartsWith("ＨＰ   ０"));
