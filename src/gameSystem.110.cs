@@ -16,6 +16,7 @@ public partial class gameSystem
 	const int BTL_WIN_SKILL = 2;
 	const int BTL_WIN_ITEM = 1;
 	const int BTL_WIN_DEFEND = 6;
+	const int BTL_WIN_AUTO = 7;
 
 	/// <summary>
 	/// One frame of the battle's logic (pha_btl calls it while no start banner shows): counts the
@@ -35,6 +36,13 @@ public partial class gameSystem
 		}
 		if (app.command_ini_wait_time > 0) {
 			app.command_ini_wait_time--;
+		}
+		// Auto battle: a tap anywhere (btl_cock_draw's whole-screen key KEY_DIR_4) gives the
+		// commands back from the next turn of the party.
+		if (app.btl_auto_flg && (app.joyTrg & (1L << KEY_DIR_4)) != 0 && app.btl_pha != KEY_DIR_MOVE) {
+			app.btl_auto_flg = false;
+			app.btl_auto_flg_keep = false;
+			app.btl_auto_flg_chg_chk_flg = true;
 		}
 		switch (app.btl_pha) {
 		case 0:
@@ -230,6 +238,13 @@ public partial class gameSystem
 			app.skillIdxSta = 0;
 			fast_tag_set(app, 1);
 			app.btl_pha = 7;
+			break;
+		case BTL_WIN_AUTO:
+			// Auto battle: this turn and the party's next ones are chosen by auto_brain_set.
+			app.btl_auto_flg = true;
+			app.btl_auto_flg_keep = true;
+			app.btl_auto_flg_chg_chk_flg = false;
+			auto_brain_set(app, app.btl_act_que_tbl[0]);
 			break;
 		case BTL_WIN_DEFEND:
 			semi_auto_dat_set(app, app.btl_act_que_tbl[0], 6, 0);

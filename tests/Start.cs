@@ -315,7 +315,7 @@ public class Start
 	}
 
 	[Fact]
-	public void J19_an_escape_ends_the_battle_with_nothing_won_and_a_defeat_shows_the_game_over_menu_whose_retry_fights_again_and_title_leaves()
+	public void J19_an_escape_ends_the_battle_with_nothing_won_auto_battle_wins_by_itself_and_a_defeat_shows_the_game_over_menu_whose_retry_fights_again_and_title_leaves()
 	{
 		NewPhone();
 		var screens = Run(2300, "escape.txt");
@@ -326,6 +326,16 @@ public class Start
 		Assert.Equal((13, 2), (Game.gamPha, (int)Game.scr_hensu[299]));
 		Assert.Equal(300, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
 		Assert.Equal(1, (int)Game.scr_hensu[738]);
+
+		// Auto battle: after the auto window no command is asked again; the enemy's hit, the win.
+		NewPhone();
+		var auto = Run(2300, "auto.txt");
+		var first = Array.FindIndex(auto, s => s.text.Contains("通常攻撃"));
+		var won = Array.FindIndex(auto, s => s.text.StartsWith("ＲＥＳＵＬＴ ＥＸＰ   ４０"));
+		Assert.True(first > 0 && won > first);
+		Assert.DoesNotContain(auto.Skip(first + 1).Take(won - first), s => s.text.Contains("通常攻撃"));
+		Assert.Contains(auto.Take(won), s => s.text.StartsWith("ＨＰ   ４６"));
+		Assert.Equal(13, Game.gamPha);
 
 		// A defeat: the game over menu, whose retry fights again and whose title leaves.
 		NewPhone();
