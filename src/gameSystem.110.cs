@@ -16,6 +16,7 @@ public partial class gameSystem
 	const int BTL_WIN_SKILL = 2;
 	const int BTL_WIN_ITEM = 1;
 	const int BTL_WIN_DEFEND = 6;
+	const int BTL_WIN_AUTO = 7;
 
 	/// <summary>
 	/// One frame of the battle's logic (pha_btl calls it while no start banner shows): counts the
@@ -35,6 +36,13 @@ public partial class gameSystem
 		}
 		if (app.command_ini_wait_time > 0) {
 			app.command_ini_wait_time--;
+		}
+		// Auto battle: a tap anywhere (btl_cock_draw's whole-screen key KEY_DIR_4) gives the
+		// commands back from the next turn of the party.
+		if (app.btl_auto_flg && (app.joyTrg & (1L << KEY_DIR_4)) != 0 && app.btl_pha != KEY_DIR_MOVE) {
+			app.btl_auto_flg = false;
+			app.btl_auto_flg_keep = false;
+			app.btl_auto_flg_chg_chk_flg = true;
 		}
 		switch (app.btl_pha) {
 		case 0:
@@ -97,6 +105,16 @@ public partial class gameSystem
 		case 2:
 			btl_command_ctrl(app);
 			break;
+		case KEY_DIR_MOVE:
+			btl_escape_ctrl(app);
+			break;
+		case 16:
+			// The escape is over (btl_escape_set's countdown faded the party out): the battle
+			// ends without results.
+			app.btl_end_flg = true;
+			app.battle_end_flg = true;
+			app.gamPha = KEY_DIR_ASTER;
+			break;
 		case 7:
 			btl_emy_tag_ctrl(app);
 			break;
@@ -116,11 +134,7 @@ public partial class gameSystem
 					return;
 				}
 			}
-			h = app.btl_act_que_tbl[0];
-			btl_act_end(app, 0);
-			app.btl_act_que_time_cnt[h] = app.btl_act_stn_time * KEY_DIR_6;
-			btl_que_chr_sort(app, h);
-			app.act_chr_flg = false;
+			btl_turn_end(app, app.btl_act_que_tbl[0]);
 			for (i = app.btl_ply_max; i < app.btl_chr_max; i++) {
 				if (app.btl_chr_hp[i] <= 0 && (app.btl_chr_flg[i] & 0x20) == 0) {
 					app.btl_chr_flg[i] |= 0x20;
@@ -134,6 +148,11 @@ public partial class gameSystem
 				app.btlaniTime--;
 				break;
 			}
+			// btl_draw_result plays the level-ups (lvup_cnt, and the skills that they teach go to
+			// btl_get_skill); once they are done, the learned skills slide in one a tap.
+			if (btl_result_skill_ctrl(app) != 0) {
+				break;
+			}
 			if ((app.joyTrg & (_KEY_DIR_0 | _KEY_DIR_SELECT)) != 0) {
 				app.cptDrw &= ~2048;
 				app.btl_end_flg = true;
@@ -142,6 +161,40 @@ public partial class gameSystem
 			}
 			break;
 		}
+	}
+
+	/// <summary>
+	/// The results' learned skills (btl_draw_result draws them for a member flagged
+	/// SYS_KEY_BUTTON_MOVE_END: the one at get_skill_tbl_idx once lvup_ani[0] reaches 8, the one
+	/// before it while it slides). Waits while a level-up plays; then each member with a new skill
+	/// gets the flag and its slide, and a tap shows the next one. Returns 1 while the results
+	/// must stay (a level-up playing, a slide running, or a tap taken for the next skill).
+	/// </summary>
+	private int btl_result_skill_ctrl(GameLib app)
+	{
+		int i;
+		int ret = 0;
+		for (i = 0; i < app.btl_ply_max; i++) {
+			if (app.lvup_cnt[0][i] > 0) {
+				return 1;
+			}
+		}
+		for (i = 0; i < app.btl_ply_max; i++) {
+			if (now_get_skill_max(app, i) == 0) {
+				continue;
+			}
+			app.btl_chr_flg[i] |= SYS_KEY_BUTTON_MOVE_END;
+			if (app.lvup_ani[0][i] < 8) {
+				app.lvup_ani[0][i]++;
+				ret = 1;
+			}
+			else if (app.get_skill_tbl_idx[i] + 1 < now_get_skill_max(app, i) && (app.joyTrg & (_KEY_DIR_0 | _KEY_DIR_SELECT)) != 0) {
+				app.get_skill_tbl_idx[i]++;
+				app.lvup_ani[0][i] = 0;
+				ret = 1;
+			}
+		}
+		return ret;
 	}
 
 	/// <summary>The enemies still standing (hp above 0, not a chest or a rock of the field).</summary>
@@ -170,6 +223,11 @@ public partial class gameSystem
 			}
 		}
 		if (i == 8) {
+			// The flee button (b_key_tbl[1][0], drawn while btl_esc_flg allows it) asks first.
+			if (app.btl_esc_flg && (app.joyTrg & (1L << b_key_tbl[1][0])) != 0) {
+				app.genFlg &= ~1;
+				app.btl_pha = KEY_DIR_MOVE;
+			}
 			return;
 		}
 		app.selBtl = (sbyte)i;
@@ -181,14 +239,56 @@ public partial class gameSystem
 			fast_tag_set(app, 1);
 			app.btl_pha = 7;
 			break;
+		case BTL_WIN_AUTO:
+			// Auto battle: this turn and the party's next ones are chosen by auto_brain_set.
+			app.btl_auto_flg = true;
+			app.btl_auto_flg_keep = true;
+			app.btl_auto_flg_chg_chk_flg = false;
+			auto_brain_set(app, app.btl_act_que_tbl[0]);
+			break;
 		case BTL_WIN_DEFEND:
 			semi_auto_dat_set(app, app.btl_act_que_tbl[0], 6, 0);
 			def_action_set(app);
-			btl_act_end(app, 0);
-			app.btl_act_que_time_cnt[app.btl_act_que_tbl[0]] = app.btl_act_stn_time * KEY_DIR_6;
-			btl_que_chr_sort(app, app.btl_act_que_tbl[0]);
-			app.act_chr_flg = false;
+			btl_turn_end(app, app.btl_act_que_tbl[0]);
 			break;
+		}
+	}
+
+	/// <summary>
+	/// The actor's turn is over: btl_act_end (back to 5), its clock full again
+	/// (btl_act_stn_time * KEY_DIR_6) and its place in the queue, and the next actor is awaited.
+	/// </summary>
+	private void btl_turn_end(GameLib app, int h)
+	{
+		btl_act_end(app, 0);
+		app.btl_act_que_time_cnt[h] = app.btl_act_stn_time * KEY_DIR_6;
+		btl_que_chr_sort(app, h);
+		app.act_chr_flg = false;
+	}
+
+	/// <summary>
+	/// Phase KEY_DIR_MOVE (49), the flee confirm that btl_cock_draw shows (戦闘から離脱しますか？,
+	/// its buttons keys KEY_DIR_4 yes and KEY_DIR_4 + 1 no): yes runs btl_escape_set, called again
+	/// every frame while the actor carries its outcome (8 escaped, 16 cut off) until it moves the
+	/// phase (16 the escape done, 5 cut off: the turn is lost); no or Cancel goes back to 2.
+	/// </summary>
+	private void btl_escape_ctrl(GameLib app)
+	{
+		int h = app.btl_act_que_tbl[0];
+		if ((app.btl_chr_flg[h] & 24) == 0) {
+			if ((app.joyTrg & (1L << KEY_DIR_4)) != 0) {
+				semi_auto_dat_set(app, h, 8, 0);
+			}
+			else {
+				if ((app.joyTrg & ((1L << (KEY_DIR_4 + 1)) | _KEY_DIR_CANCEL)) != 0) {
+					app.btl_pha = 2;
+				}
+				return;
+			}
+		}
+		btl_escape_set(app, 0);
+		if (app.btl_pha == 5) {
+			btl_turn_end(app, h);
 		}
 	}
 
@@ -254,7 +354,32 @@ public partial class gameSystem
 		app.btl_pha = 4;
 		app.btl_chr_flg[h] |= 2;
 		app.selUse = tag;
-		app.Attack_Target = (short)nor_atk_tag_set(app, h, tag);
+		app.Attack_Target = (short)btl_emy_atk_tag_set(app, h, tag);
+	}
+
+	/// <summary>
+	/// The enemy's plain attack on a party slot: nor_atk_tag_set without the party's model
+	/// motions and walk (those address the party's objects): the target, the hit roll and the
+	/// hit effect that btl_efe_draw waits on. Returns the target.
+	/// </summary>
+	private int btl_emy_atk_tag_set(GameLib app, int act_chr_idx, int tag_idx)
+	{
+		int i;
+		btl_target_reset(app);
+		if ((app.btl_chr_stat[act_chr_idx] & (int)btl_stat_flag.BSTAT_KONRAN) != 0) {
+			tag_idx = (short)konran_skl_tag_chk(app, act_chr_idx, tag_idx, 0);
+		}
+		skl_target_set(app, tag_idx, 0);
+		app.atk_btl_wait = 0;
+		for (i = 0; i < app.tag_set_idx_max; i++) {
+			if (app.btl_tag_set_tbl[i] != -1) {
+				atk_hit_chk(app, act_chr_idx, app.btl_tag_set_tbl[i], 0);
+				app.nor_atk_hit_flg[app.btl_tag_set_tbl[i]] = app.attack_hit_flg;
+				app.battle_efe_idx = (short)btl_nor_atk_efe_set(app, act_chr_idx, app.btl_tag_set_tbl[i] + 1, 0);
+				srnd(app);
+			}
+		}
+		return tag_idx;
 	}
 
 	/// <summary>

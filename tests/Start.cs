@@ -279,10 +279,10 @@ public class Start
 		Assert.Contains(screens, s => s.text == "西の草原");
 		// The party's turn: its status and the semi-auto line of its command.
 		Assert.Contains(screens, s => s.text.StartsWith("ＨＰ   ５２\nＭＰ   １１\nＢＧ   ３\n通常攻撃"));
-		// The field's group, one or two of monster 30 from set1_022 (HP 12 a piece, x100 below id 30 only).
+		// The field's group, one or two of monster 30 from set1_022 (HP 200 a piece, x100 below id 30 only).
 		Assert.Equal(34, Game.gamPha);
 		Assert.Equal(30, Game.now_monster_group_tbl[0]);
-		Assert.Equal(12, Game.btl_chr_hp_max[Game.btl_ply_max]);
+		Assert.Equal(200, Game.btl_chr_hp_max[Game.btl_ply_max]);
 		// The Attack window opened the enemy target (phase 7).
 		Assert.Equal(7, Game.btl_pha);
 		Assert.Equal(1, Game.btl_com_dat);
@@ -290,7 +290,26 @@ public class Start
 		// The enemy tapped: the attack fells it, the results, and the field again with what was won.
 		NewPhone();
 		var won = Run(2500, "battle.txt");
-		Assert.Contains(won, s => s.text.StartsWith("ＲＥＳＵＬＴ ＥＸＰ"));
+		// The monster stands the first attack and strikes back from its think row: the party's HP
+		// falls, and the party's command line comes again for a second turn.
+		var hit = Array.FindIndex(won, s => s.text.StartsWith("ＨＰ   ４６\nＭＰ   １１\nＢＧ   ３"));
+		Assert.True(hit > 0);
+		Assert.Contains(won.Skip(hit), s => s.text.Contains("通常攻撃"));
+		// The results: 40 EXP passes the 30 to the next level, the level up restores HP, and the
+		// level teaches the sword's first skill.
+		Assert.Contains(won, s => s.text.StartsWith("ＲＥＳＵＬＴ ＥＸＰ   ４０"));
+		Assert.Contains(won, s => s.text.Contains("あか   Ｌｖ． ３ ＮＥＸＴ   ６０") && s.text.Contains("レベルＵＰ！   ＨＰ ６４"));
+		Assert.Contains(won, s => s.text.Contains("疾") && s.text.Contains("風斬りを習得！"));
+		Assert.Equal(2, (int)Game.scr_hensu[738]);
+
+		// Defend: the party's next turn shows the kept command 防御, and the battle goes on to a win.
+		NewPhone();
+		var defend = Run(2500, "defend.txt");
+		var guard = Array.FindIndex(defend, s => s.text.StartsWith("ＨＰ   ５２\nＭＰ   １１\nＢＧ   ３\n防御"));
+		Assert.True(guard > 0);
+		Assert.Contains(defend.Skip(guard), s => s.text.Contains("通常攻撃"));
+		Assert.Contains(defend.Skip(guard), s => s.text.StartsWith("ＲＥＳＵＬＴ ＥＸＰ   ４０"));
+		Assert.Equal(13, Game.gamPha);
 		Assert.Equal((13, 2), (Game.gamPha, (int)Game.scr_hensu[299]));
 		Assert.Equal(300 + 5, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
 	}
@@ -342,5 +361,49 @@ public class Start
 		Assert.Contains(screens, s => s.text.Contains("スキル使用回数   １\nアイテム使用回数   ０"));
 		Assert.Equal(1, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 1101));
 		Assert.Contains(screens, s => s.text.Contains("武器強化回数   ０") && s.text.Contains("開けた宝箱   ０／ ０"));
+	}
+
+	[Fact]
+	public void J19_an_escape_ends_the_battle_with_nothing_won_auto_battle_wins_by_itself_and_a_defeat_shows_the_game_over_menu_whose_retry_fights_again_and_title_leaves()
+	{
+		NewPhone();
+		var screens = Run(2300, "escape.txt");
+		Assert.Contains(screens, s => s.text.Contains("戦闘から離脱しますか？\nはい   いいえ"));
+		Assert.Contains(screens, s => s.text.StartsWith("あかは逃げ出した"));
+		Assert.DoesNotContain(screens, s => s.text.Contains("ＲＥＳＵＬＴ"));
+		// Back on the field, the gold and the level as they were.
+		Assert.Equal((13, 2), (Game.gamPha, (int)Game.scr_hensu[299]));
+		Assert.Equal(300, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
+		Assert.Equal(1, (int)Game.scr_hensu[738]);
+
+		// Auto battle: after the auto window no command is asked again; the enemy's hit, the win.
+		NewPhone();
+		var auto = Run(2300, "auto.txt");
+		var first = Array.FindIndex(auto, s => s.text.Contains("通常攻撃"));
+		var won = Array.FindIndex(auto, s => s.text.StartsWith("ＲＥＳＵＬＴ ＥＸＰ   ４０"));
+		Assert.True(first > 0 && won > first);
+		Assert.DoesNotContain(auto.Skip(first + 1).Take(won - first), s => s.text.Contains("通常攻撃"));
+		Assert.Contains(auto.Take(won), s => s.text.StartsWith("ＨＰ   ４６"));
+		Assert.Equal(13, Game.gamPha);
+
+		// A defeat: the game over menu, whose retry fights again and whose title leaves.
+		NewPhone();
+		screens = Run(2300, "defeat.txt");
+		// The field's east part: its group is one of the strong monster 31, faster and stronger.
+		Assert.Equal(31, Game.now_monster_group_tbl[0]);
+		var lost = Array.FindIndex(screens, s => s.text.StartsWith("ＨＰ   ０"));
+		Assert.True(lost > 0);
+		var over = Array.FindIndex(screens, s => s.text == "ゲームオーバー\n復活する（１００ＡＣＰ）\nリトライ\nタイトルへ戻る\n現在の所持ＡＣＰ：0");
+		Assert.True(over > lost);
+		var retry = Array.FindIndex(screens, s => s.text.StartsWith("この戦闘の始めから再挑戦します。\nよろしいですか？\nはい\nいいえ"));
+		Assert.True(retry > over);
+		// The retry starts the same battle: the party's full HP again, then the second defeat.
+		var again = Array.FindIndex(screens, retry, s => s.text.StartsWith("ＨＰ   ５２"));
+		Assert.True(again > retry);
+		var over2 = Array.FindIndex(screens, again, s => s.text.StartsWith("ゲームオーバー\n復活する"));
+		Assert.True(over2 > again);
+		var title = Array.FindIndex(screens, over2, s => s.text.StartsWith("タイトルへ戻ります。\nよろしいですか？"));
+		Assert.True(title > over2);
+		Assert.Contains("ＮＥＷ　ＧＡＭＥ", screens.Last().text);
 	}
 }
