@@ -682,7 +682,8 @@ public partial class gameSystem
 	private void trophy_data_chk(GameLib app, int no)
 	{
 		foreach (int[] row in trophy_cnt_tbl) {
-			if (row[0] == no && sint_get(app, app.scr_hensu, no) >= row[1]) {
+			int v = no == 1009 || no == 1039 || no == 1105 ? app.scr_hensu[no] : sint_get(app, app.scr_hensu, no);
+			if (row[0] == no && v >= row[1]) {
 				trophy_set(app, 0, row[2]);
 			}
 		}
@@ -690,11 +691,18 @@ public partial class gameSystem
 	private void twitter_ctrl(GameLib app) { throw new NotImplementedException("twitter_ctrl"); }
 	private void twitter_req(GameLib app, int mode) { throw new NotImplementedException("twitter_req"); }
 	/// <summary>
-	/// Adds to the play record counter at scr_hensu[no] (a two-short value, as sint_add keeps
-	/// it), capped at 99999999 as the gold record is, then checks the trophies that it earns.
+	/// Adds to the play record counter at scr_hensu[no], then checks the trophies that it earns.
+	/// The counters that the records page reads as one short (1009, 1039, 1105: its pointer_conv_tbl
+	/// mode 0; scr_hensu[1106] is the mini map's work) stay one short, capped at 32767; the others
+	/// are two-short values, as sint_add keeps them, capped at 99999999 as the gold record is.
 	/// </summary>
 	private void Update_Counter(GameLib app, int no, long add)
 	{
+		if (no == 1009 || no == 1039 || no == 1105) {
+			app.scr_hensu[no] = (short)Math.Min(32767, app.scr_hensu[no] + add);
+			trophy_data_chk(app, no);
+			return;
+		}
 		sint_add(app, app.scr_hensu, no, (int)add);
 		if (sint_get(app, app.scr_hensu, no) > 99999999) {
 			sint_set(app, app.scr_hensu, no, 99999999);

@@ -294,4 +294,19 @@ public class Start
 		Assert.Equal((13, 2), (Game.gamPha, (int)Game.scr_hensu[299]));
 		Assert.Equal(300 + 5, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
 	}
+	[Fact]
+	public void J07_the_field_s_chest_pays_its_goods_once_and_shows_open_afterwards()
+	{
+		NewPhone();
+		var screens = Run(2150, "chest.txt");
+		var paid = Array.FindIndex(screens, s => s.text.StartsWith("宝箱を開けた！\n") && s.text.EndsWith("ドーナッツを手に入れた！"));
+		Assert.True(paid > 0);
+		// Walked into again, the open chest says nothing: no second message.
+		Assert.DoesNotContain(screens.Skip(paid + 1), s => s.text.StartsWith("宝箱"));
+		// Two of good 16, the chest's bit (map 2: scr_hensu[323], first bit), the chests counter, the open image.
+		Assert.Equal(2, Game.scr_flg[660 + 16]);
+		Assert.Equal(1, Game.scr_hensu[319 + 2 * 2]);
+		Assert.Equal(1, Game.scr_hensu[1105]);
+		Assert.Equal(57, Game.gchr_image_num[2]);
+	}
 }

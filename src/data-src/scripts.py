@@ -92,12 +92,18 @@ m1 = (map_init() +
 open(D+'mstr_002','wb').write(m1)
 
 # Map 2: the field. Slot 0 the hero, slot 1 the warp slot; the west edge leads back to the town gate.
+# Slot 2 a treasure chest (image 56, type 2: walked into) two cells east of the way in: its
+# record pays two of good 16 (kind 0, 小ドーナッツ) through op 27 once; its bit (scr_hensu[323] bit 1) shows
+# it open, and the open chest (gchr_flg 0x20000000, tbx_open_set) is not talked to again.
 m2 = (map_init() +
-  L(100) + chr_rec(0xFF,1,0,0x00,1,10) + chr_rec(0xFF,0,0,0xD0,0,0) +
+  L(100) + chr_rec(0xFF,1,0,0x00,1,10) + chr_rec(0xFF,0,0,0xD0,0,0) + chr_rec(0xFF,56,3,0x20,3,10) +
      warp_rec(0,10,24,11,2,1*4,1) + b'\xFE' +
-  L(101) + bytes([0xFF,3,0xED,1]) + b'\xFE' +
-  L(102) + IFH(247,3,3,106) + JMP(4) +
+  L(101) + bytes([0xFF,3,0xED,1]) + bytes([0xFF,8,0xED,2,0xEC,0,16,2]) + b'\xFE' +
+  L(102) + IFH(247,3,3,106) + IFH(247,3,8,107) + JMP(4) +
   L(106) + SETF(22,0) + SETF(36,0) + SETH(3,0) + SETH(0,0) + op(0x21,V(0)) + JMP(0) +
+  # op 27 only tests the goods (item_chk mode 3) and leaves their number in work 5: op 24 gives them.
+  L(107) + op(0x27,R(5)) + op(0x24,R(5),V(1),V(2)) + MSG(109) + JMP(4) +
+  L(109) + line('宝箱を開けた！') + line('%w0%を手に入れた！') + T('\\E') +
   L(199))
 open(D+'mstr_003','wb').write(m2)
 for n in ['mstr_000','mstr_001','mstr_002','mstr_003']:
