@@ -47,8 +47,17 @@ int atr = (int)get_atr_data(app, (int)x * 60, (int)y * 60);
 return atr;
 }
 }
+/// <summary>
+/// The attribute that the facing checks read for the 60-pixel cell at pixel (x,y): 128 (a bit of
+/// talk_chk's mask 170) while a live character other than the leader stands there, else 0. Reading
+/// chosen: nothing else in the code writes such a layer, and without a bit here no faced character
+/// (a block to push, a rock to lift) is ever found by the select key's check (talk_chk modes 1, 2).
+/// </summary>
 private short get_atr_data(GameLib app, int x, int y)
 {
+if (chr_idx_search(app, app.plyIdx, (short)x, (short)y, 1) != -1) {
+return 128;
+}
 return 0;
 }
 /// <summary>

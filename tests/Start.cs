@@ -309,4 +309,14 @@ public class Start
 		Assert.Equal(1, Game.scr_hensu[1105]);
 		Assert.Equal(57, Game.gchr_image_num[2]);
 	}
+	[Fact]
+	public void J07_the_field_s_block_pushed_a_cell_down_lets_the_leader_onto_its_cell()
+	{
+		NewPhone();
+		var screens = Run(1800, "block.txt");
+		Assert.Contains(screens, s => s.text == "西の草原");
+		// The block (slot 3) from cell (2,11) to (2,12); the leader (slot 0) on (2,11).
+		Assert.Equal((2 * 60, 12 * 60), ((int)Game.gchr_x[3], (int)Game.gchr_y[3]));
+		Assert.Equal((2 * 60, 11 * 60), ((int)Game.gchr_x[0], (int)Game.gchr_y[0]));
+	}
 }

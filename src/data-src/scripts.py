@@ -95,8 +95,10 @@ open(D+'mstr_002','wb').write(m1)
 # Slot 2 a treasure chest (image 56, type 2: walked into) two cells east of the way in: its
 # record pays two of good 16 (kind 0, 小ドーナッツ) through op 27 once; its bit (scr_hensu[323] bit 1) shows
 # it open, and the open chest (gchr_flg 0x20000000, tbx_open_set) is not talked to again.
+# Slot 3 a block (type 4, facing down: a block faced 0 is not pushed) below the cell before the chest.
 m2 = (map_init() +
   L(100) + chr_rec(0xFF,1,0,0x00,1,10) + chr_rec(0xFF,0,0,0xD0,0,0) + chr_rec(0xFF,56,3,0x20,3,10) +
+     chr_rec(0xFF,0,3,0x40,2,11) +
      warp_rec(0,10,24,11,2,1*4,1) + b'\xFE' +
   L(101) + bytes([0xFF,3,0xED,1]) + bytes([0xFF,8,0xED,2,0xEC,0,16,2]) + b'\xFE' +
   L(102) + IFH(247,3,3,106) + IFH(247,3,8,107) + JMP(4) +
