@@ -319,4 +319,16 @@ public class Start
 		Assert.Equal((2 * 60, 12 * 60), ((int)Game.gchr_x[3], (int)Game.gchr_y[3]));
 		Assert.Equal((2 * 60, 11 * 60), ((int)Game.gchr_x[0], (int)Game.gchr_y[0]));
 	}
+	[Fact]
+	public void J08_the_world_map_from_the_field_shows_its_points_with_their_names_and_goes_back()
+	{
+		NewPhone();
+		var screens = Run(1900, "world-map.txt");
+		// The world map (phase 41): the field's and the town's names at their points.
+		var map = Array.FindIndex(screens, s => s.text == "西の草原ミナトの町");
+		Assert.True(map > 0);
+		// The back key: the field again (phase 13, map 2), the map's picture freed.
+		Assert.Contains(screens.Skip(map + 1), s => s.text == "");
+		Assert.Equal((13, 2), (Game.gamPha, (int)Game.scr_hensu[299]));
+	}
 }

@@ -96,7 +96,9 @@ open(D+'mstr_002','wb').write(m1)
 # record pays two of good 16 (kind 0, 小ドーナッツ) through op 27 once; its bit (scr_hensu[323] bit 1) shows
 # it open, and the open chest (gchr_flg 0x20000000, tbx_open_set) is not talked to again.
 # Slot 3 a block (type 4, facing down: a block faced 0 is not pushed) below the cell before the chest.
-m2 = (map_init() +
+# Its start turns the world map button on (scr_flg[138], world_flg_ride_map_get(0)) and marks the
+# world map's two points, the town and the field (bits 1 and 2 of scr_hensu[312]).
+m2 = (map_init(SETF(138,1) + SETH(312,3)) +
   L(100) + chr_rec(0xFF,1,0,0x00,1,10) + chr_rec(0xFF,0,0,0xD0,0,0) + chr_rec(0xFF,56,3,0x20,3,10) +
      chr_rec(0xFF,0,3,0x40,2,11) +
      warp_rec(0,10,24,11,2,1*4,1) + b'\xFE' +
