@@ -331,4 +331,23 @@ public class Start
 		Assert.Contains(screens.Skip(map + 1), s => s.text == "");
 		Assert.Equal((13, 2), (Game.gamPha, (int)Game.scr_hensu[299]));
 	}
+	[Fact]
+	public void J08_the_return_item_lists_the_visited_town_and_sets_down_by_it_on_the_world()
+	{
+		NewPhone();
+		var screens = Run(2500, "return-item.txt");
+		// The world (map 0) reached from the field; the goods tab holds the return item.
+		Assert.Contains(screens, s => s.text.StartsWith("トッパの丸パン   １"));
+		// Its towns list and the confirm.
+		var ask = Array.FindIndex(screens, s => s.text.Contains("ミナトの町へ移動しますか？") && s.text.Contains("はい   いいえ"));
+		Assert.True(ask > 0);
+		Assert.Contains(screens.Take(ask), s => s.text.StartsWith("ミナトの町\n"));
+		Assert.Contains(screens.Skip(ask), s => s.text == "Ｎｏｗ Ｌｏａｄｉｎｇ");
+		// Set down on the world at the town's jump cell (12,5), facing down, the item used up.
+		Assert.Equal((13, 0), (Game.gamPha, (int)Game.scr_hensu[299]));
+		// (The world is map 0, the looping opening map: there the leader's y runs on by itself from
+		// the arrival, before and after the item, so the placement is read where it was made.)
+		Assert.Equal((12 * 60, 5 * 60), ((int)Game.gchr_x[Game.plyIdx], (int)Game.gchr_make_y[Game.plyIdx]));
+		Assert.Equal(0, Game.scr_flg[660 + 18]);
+	}
 }

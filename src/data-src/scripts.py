@@ -40,7 +40,11 @@ def map_init(extra=b''):
 # back to the map, and is cleared there: it marks cleared games); then the hero's name and the road
 # to town.
 m0 = (map_init(IFF(100,1,112) + SETF(100,1) + SETH(90,1) + SETH(6,10)) +
-  L(112) + SETH(90,0) + SETF(177,0) + b'\x00' + MSG(113) + JMP(0) +
+  L(112) + IFF(105,1,114) + SETH(90,0) + SETF(177,0) + b'\x00' + MSG(113) + JMP(0) +
+  # Come from the field's world exit (flag 105): the map is the world (scr_hensu[299] 0, where
+  # the return item works) and the prologue stays away; scr_flg[139] keeps the world's clouds
+  # (map_top_obj_draw, top_obj_make_tbl without values) off.
+  L(114) + SETF(139,1) + JMP(0) +
   L(100) + chr_rec(0xFF,1,3,0x00,10,7) + b'\xFE' +
   L(101) + b'\xFE' +
   L(102) + JMP(4) +
@@ -101,9 +105,13 @@ open(D+'mstr_002','wb').write(m1)
 m2 = (map_init(SETF(138,1) + SETH(312,3)) +
   L(100) + chr_rec(0xFF,1,0,0x00,1,10) + chr_rec(0xFF,0,0,0xD0,0,0) + chr_rec(0xFF,56,3,0x20,3,10) +
      chr_rec(0xFF,0,3,0x40,2,11) +
-     warp_rec(0,10,24,11,2,1*4,1) + b'\xFE' +
-  L(101) + bytes([0xFF,3,0xED,1]) + bytes([0xFF,8,0xED,2,0xEC,0,16,2]) + b'\xFE' +
-  L(102) + IFH(247,3,3,106) + IFH(247,3,8,107) + JMP(4) +
+     warp_rec(0,10,24,11,2,1*4,1) + warp_rec(4,9,5,7,0,0,-1) + b'\xFE' +
+  L(101) + bytes([0xFF,9,0xED,1,0xE7,0,4,9]) + bytes([0xFF,3,0xED,1]) + bytes([0xFF,8,0xED,2,0xEC,0,16,2]) + b'\xFE' +
+  L(102) + IFH(247,3,3,106) + IFH(247,3,8,107) + IFH(247,3,9,115) + JMP(4) +
+  # The world exit (cell 4,9, kind 9): the way to map 0 as the world, the menus of items opened
+  # (scr_hensu[20] 35) and good 18 given, the return item (item_dat_tbl kind 43).
+  L(115) + SETF(105,1) + SETH(20,35) + GIVE(18,1) + SETF(22,0) + SETF(36,0) + SETH(3,0) + SETH(0,0) +
+     op(0x21,V(0)) + JMP(0) +
   L(106) + SETF(22,0) + SETF(36,0) + SETH(3,0) + SETH(0,0) + op(0x21,V(0)) + JMP(0) +
   # op 27 only tests the goods (item_chk mode 3) and leaves their number in work 5: op 24 gives them.
   L(107) + op(0x27,R(5)) + op(0x24,R(5),V(1),V(2)) + MSG(109) + JMP(4) +
