@@ -283,6 +283,29 @@ public class Rules
 		Assert.Equal(new short[] { 15, 17 }, app.shop_item_list.Take(app.mnuMax));
 		Assert.Equal(new[] { -1, 25 }, app.shop_price_list.Take(app.mnuMax).Select(p => (int)p));
 	}
+
+	[Fact]
+	public void the_ride_slots_keep_each_vehicle_s_place_and_shown_flag_where_the_game_reads_them()
+	{
+		var app = new gameSystem.GameLib();
+		// Ship (0): x, y in scr_hensu 253/254, facing in scr_flg 39; airship (1): 93/94, flag 40;
+		// rikka (2): 95/96, flag 31.
+		Call("world_ride_pos_set", app, 0, 0, 1200);
+		Call("world_ride_pos_set", app, 0, 1, 660);
+		Call("world_ride_pos_set", app, 0, 2, 3);
+		Call("world_ride_pos_set", app, 1, 0, 300);
+		Call("world_ride_pos_set", app, 2, 1, 420);
+		Assert.Equal((1200, 660, 3), (app.scr_hensu[253], app.scr_hensu[254], app.scr_flg[39]));
+		Assert.Equal((300, 420), (app.scr_hensu[93], app.scr_hensu[96]));
+		Assert.Equal((short)660, Call("world_ride_pos_get", app, 0, 1));
+		Assert.Equal((short)3, Call("world_ride_pos_get", app, 0, 2));
+		// Shown flags: 0 the world map button (scr_flg 138), 1 ship 54, 2 airship 58, 3 rikka 65.
+		Call("world_flg_ride_map_set", app, 2, 1);
+		Call("world_flg_ride_map_set", app, 0, 1);
+		Assert.Equal((1, 1, 0), (app.scr_flg[58], app.scr_flg[138], app.scr_flg[54]));
+		Assert.Equal(1, Call("world_flg_ride_map_get", app, 2));
+		Assert.Equal(0, Call("world_flg_ride_map_get", app, 3));
+	}
 }
 
 static class Game
