@@ -360,7 +360,7 @@ public class Start
 		// The record page: the skill cast counts (1101), the second page ends with the chests found of none.
 		Assert.Contains(screens, s => s.text.Contains("スキル使用回数   １\nアイテム使用回数   ０"));
 		Assert.Equal(1, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 1101));
-		Assert.Contains(screens, s => s.text.Contains("武器強化回数   ０") && s.text.Contains("開けた宝箱   ０／ ０"));
+		Assert.Contains(screens, s => s.text.Contains("武器強化回数   ０") && s.text.Contains("開けた宝箱   ０／ １"));
 	}
 
 	[Fact]
@@ -405,5 +405,62 @@ public class Start
 		var title = Array.FindIndex(screens, over2, s => s.text.StartsWith("タイトルへ戻ります。\nよろしいですか？"));
 		Assert.True(title > over2);
 		Assert.Contains("ＮＥＷ　ＧＡＭＥ", screens.Last().text);
+	}
+
+	[Fact]
+	public void J07_the_field_s_chest_pays_its_goods_once_and_shows_open_afterwards()
+	{
+		NewPhone();
+		var screens = Run(2150, "chest.txt");
+		var paid = Array.FindIndex(screens, s => s.text.StartsWith("宝箱を開けた！\n") && s.text.EndsWith("ドーナッツを手に入れた！"));
+		Assert.True(paid > 0);
+		// Walked into again, the open chest says nothing: no second message.
+		Assert.DoesNotContain(screens.Skip(paid + 1), s => s.text.StartsWith("宝箱"));
+		// Two of good 16, the chest's bit (map 2: scr_hensu[323], first bit), the chests counter, the open image.
+		Assert.Equal(2, Game.scr_flg[660 + 16]);
+		Assert.Equal(1, Game.scr_hensu[319 + 2 * 2]);
+		Assert.Equal(1, Game.scr_hensu[1105]);
+		Assert.Equal(57, Game.gchr_image_num[2]);
+	}
+	[Fact]
+	public void J07_the_field_s_block_pushed_a_cell_down_lets_the_leader_onto_its_cell()
+	{
+		NewPhone();
+		var screens = Run(1800, "block.txt");
+		Assert.Contains(screens, s => s.text == "西の草原");
+		// The block (slot 3) from cell (2,11) to (2,12); the leader (slot 0) on (2,11).
+		Assert.Equal((2 * 60, 12 * 60), ((int)Game.gchr_x[3], (int)Game.gchr_y[3]));
+		Assert.Equal((2 * 60, 11 * 60), ((int)Game.gchr_x[0], (int)Game.gchr_y[0]));
+	}
+	[Fact]
+	public void J08_the_world_map_from_the_field_shows_its_points_with_their_names_and_goes_back()
+	{
+		NewPhone();
+		var screens = Run(1900, "world-map.txt");
+		// The world map (phase 41): the field's and the town's names at their points.
+		var map = Array.FindIndex(screens, s => s.text == "西の草原ミナトの町");
+		Assert.True(map > 0);
+		// The back key: the field again (phase 13, map 2), the map's picture freed.
+		Assert.Contains(screens.Skip(map + 1), s => s.text == "");
+		Assert.Equal((13, 2), (Game.gamPha, (int)Game.scr_hensu[299]));
+	}
+	[Fact]
+	public void J08_the_return_item_lists_the_visited_town_and_sets_down_by_it_on_the_world()
+	{
+		NewPhone();
+		var screens = Run(2500, "return-item.txt");
+		// The world (map 0) reached from the field; the goods tab holds the return item.
+		Assert.Contains(screens, s => s.text.StartsWith("トッパの丸パン   １"));
+		// Its towns list and the confirm.
+		var ask = Array.FindIndex(screens, s => s.text.Contains("ミナトの町へ移動しますか？") && s.text.Contains("はい   いいえ"));
+		Assert.True(ask > 0);
+		Assert.Contains(screens.Take(ask), s => s.text.StartsWith("ミナトの町\n"));
+		Assert.Contains(screens.Skip(ask), s => s.text == "Ｎｏｗ Ｌｏａｄｉｎｇ");
+		// Set down on the world at the town's jump cell (12,5), facing down, the item used up.
+		Assert.Equal((13, 0), (Game.gamPha, (int)Game.scr_hensu[299]));
+		// (The world is map 0, the looping opening map: there the leader's y runs on by itself from
+		// the arrival, before and after the item, so the placement is read where it was made.)
+		Assert.Equal((12 * 60, 5 * 60), ((int)Game.gchr_x[Game.plyIdx], (int)Game.gchr_make_y[Game.plyIdx]));
+		Assert.Equal(0, Game.scr_flg[660 + 18]);
 	}
 }

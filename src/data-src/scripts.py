@@ -40,7 +40,11 @@ def map_init(extra=b''):
 # back to the map, and is cleared there: it marks cleared games); then the hero's name and the road
 # to town.
 m0 = (map_init(IFF(100,1,112) + SETF(100,1) + SETH(90,1) + SETH(6,10)) +
-  L(112) + SETH(90,0) + SETF(177,0) + b'\x00' + MSG(113) + JMP(0) +
+  L(112) + IFF(105,1,114) + SETH(90,0) + SETF(177,0) + b'\x00' + MSG(113) + JMP(0) +
+  # Come from the field's world exit (flag 105): the map is the world (scr_hensu[299] 0, where
+  # the return item works) and the prologue stays away; scr_flg[139] keeps the world's clouds
+  # (map_top_obj_draw, top_obj_make_tbl without values) off.
+  L(114) + SETF(139,1) + JMP(0) +
   L(100) + chr_rec(0xFF,1,3,0x00,10,7) + b'\xFE' +
   L(101) + b'\xFE' +
   L(102) + JMP(4) +
@@ -96,12 +100,26 @@ m1 = (map_init() +
 open(D+'mstr_002','wb').write(m1)
 
 # Map 2: the field. Slot 0 the hero, slot 1 the warp slot; the west edge leads back to the town gate.
-m2 = (map_init() +
-  L(100) + chr_rec(0xFF,1,0,0x00,1,10) + chr_rec(0xFF,0,0,0xD0,0,0) +
-     warp_rec(0,10,24,11,2,1*4,1) + b'\xFE' +
-  L(101) + bytes([0xFF,3,0xED,1]) + b'\xFE' +
-  L(102) + IFH(247,3,3,106) + JMP(4) +
+# Slot 2 a treasure chest (image 56, type 2: walked into) two cells east of the way in: its
+# record pays two of good 16 (kind 0, 小ドーナッツ) through op 27 once; its bit (scr_hensu[323] bit 1) shows
+# it open, and the open chest (gchr_flg 0x20000000, tbx_open_set) is not talked to again.
+# Slot 3 a block (type 4, facing down: a block faced 0 is not pushed) below the cell before the chest.
+# Its start turns the world map button on (scr_flg[138], world_flg_ride_map_get(0)) and marks the
+# world map's two points, the town and the field (bits 1 and 2 of scr_hensu[312]).
+m2 = (map_init(SETF(138,1) + SETH(312,3)) +
+  L(100) + chr_rec(0xFF,1,0,0x00,1,10) + chr_rec(0xFF,0,0,0xD0,0,0) + chr_rec(0xFF,56,3,0x20,3,10) +
+     chr_rec(0xFF,0,3,0x40,2,11) +
+     warp_rec(0,10,24,11,2,1*4,1) + warp_rec(4,9,5,7,0,0,-1) + b'\xFE' +
+  L(101) + bytes([0xFF,9,0xED,1,0xE7,0,4,9]) + bytes([0xFF,3,0xED,1]) + bytes([0xFF,8,0xED,2,0xEC,0,16,2]) + b'\xFE' +
+  L(102) + IFH(247,3,3,106) + IFH(247,3,8,107) + IFH(247,3,9,115) + JMP(4) +
+  # The world exit (cell 4,9, kind 9): the way to map 0 as the world, the menus of items opened
+  # (scr_hensu[20] 35) and good 18 given, the return item (item_dat_tbl kind 43).
+  L(115) + SETF(105,1) + SETH(20,35) + GIVE(18,1) + SETF(22,0) + SETF(36,0) + SETH(3,0) + SETH(0,0) +
+     op(0x21,V(0)) + JMP(0) +
   L(106) + SETF(22,0) + SETF(36,0) + SETH(3,0) + SETH(0,0) + op(0x21,V(0)) + JMP(0) +
+  # op 27 only tests the goods (item_chk mode 3) and leaves their number in work 5: op 24 gives them.
+  L(107) + op(0x27,R(5)) + op(0x24,R(5),V(1),V(2)) + MSG(109) + JMP(4) +
+  L(109) + line('宝箱を開けた！') + line('%w0%を手に入れた！') + T('\\E') +
   L(199))
 open(D+'mstr_003','wb').write(m2)
 for n in ['mstr_000','mstr_001','mstr_002','mstr_003']:
