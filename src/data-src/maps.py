@@ -11,8 +11,9 @@ def kind0(idx,grid):
     open(D+'map6_%03d'%idx,'wb').write(bytes([W,H])+bytes([0x11]*((n+1)//2)))
 def box(W,H):
     return ['#'*W]+['#'+'.'*(W-2)+'#' for _ in range(H-2)]+['#'*W]
-# map 0: the opening (a looping map)
-kind0(0,['.'*20 for _ in range(14)])
+# map 0: the opening and the world (a looping map: larger than the screen and its wrap margin, or the
+# leader drifts)
+kind0(0,['.'*40 for _ in range(30)])
 # map 1: the town, larger than the screen, with a wall inside
 g=[list(r) for r in box(26,16)]
 for y in range(3,12): g[y][12]='#'
