@@ -463,4 +463,19 @@ public class Start
 		Assert.Equal((12 * 60, 5 * 60), ((int)Game.gchr_x[Game.plyIdx], (int)Game.gchr_make_y[Game.plyIdx]));
 		Assert.Equal(0, Game.scr_flg[660 + 18]);
 	}
+
+	[Fact]
+	public void J14_a_material_weapon_fused_into_a_base_leaves_the_store_and_the_favourite_list_opens()
+	{
+		NewPhone();
+		var screens = Run(2400, "customize.txt");
+		Assert.Contains(screens, s => s.text.StartsWith("武器の強化   付与効果の移植   お気に入り設定\n誰をカスタマイズしますか？"));
+		Assert.Contains(screens, s => s.text.Contains("素材となる武器を選択してください（複数可）"));
+		// The confirm's answers: No on the left, Yes on the right (the one the script taps).
+		Assert.Contains(screens, s => s.text.Contains("（素材武器は合成してしまうと消えてしまいます）") && s.text.Contains("いいえ   はい"));
+		Assert.Contains(screens, s => s.text.Contains("合成しました。"));
+		Assert.Contains(screens, s => s.text.StartsWith("お気に入り武器"));
+		// The welcome's three stored weapons less the material.
+		Assert.Equal(2, WeaponsHeld());
+	}
 }
