@@ -118,6 +118,15 @@ public partial class gameSystem
 		case 7:
 			btl_emy_tag_ctrl(app);
 			break;
+		case 8:
+			// The Item list (menu_item_ctrl, drawn under the cockpit while cptDrw 4 is asked for
+			// each frame): a good usable in battle moves to its ally target (6).
+			app.cptDrw |= 4;
+			menu_ctrl(app);
+			break;
+		case 6:
+			btl_ply_tag_ctrl(app);
+			break;
 		case 4:
 			if (app.btlaniTime > 0) {
 				app.btlaniTime--;
@@ -239,6 +248,14 @@ public partial class gameSystem
 			fast_tag_set(app, 1);
 			app.btl_pha = 7;
 			break;
+		case BTL_WIN_ITEM:
+			// The Item list, drawn under the cockpit (cptDrw 4, item_show_mode 1 menu_item_draw).
+			kill_menu_all();
+			app.item_show_mode = 1;
+			menu_item_init(app);
+			app.mnuFlg |= KEY_DIR_2;
+			app.btl_pha = 8;
+			break;
 		case BTL_WIN_AUTO:
 			// Auto battle: this turn and the party's next ones are chosen by auto_brain_set.
 			app.btl_auto_flg = true;
@@ -314,6 +331,38 @@ public partial class gameSystem
 				return;
 			}
 		}
+	}
+
+	/// <summary>
+	/// Phase 6, the ally target of a good (menu_item_ctrl kept its row in itemIdxKeep): a tap on
+	/// a party member (btl_cock_draw's keys KEY_DIR_0 + slot, the portraits at the right) uses it
+	/// on that member (btl_item_use_dat_set, mode 1: its heal; the semi-auto command 5 keeps the
+	/// good); Cancel goes back to the list (8).
+	/// </summary>
+	private void btl_ply_tag_ctrl(GameLib app)
+	{
+		int i;
+		if ((app.joyTrg & _KEY_DIR_CANCEL) != 0) {
+			app.ret_btl_pha_idx = 0;
+			app.btl_pha = 8;
+			return;
+		}
+		for (i = 0; i < app.btl_ply_max; i++) {
+			if (app.btl_chr_hp[i] > 0 && (app.joyTrg & (1L << (KEY_DIR_0 + i))) != 0) {
+				break;
+			}
+		}
+		if (i == app.btl_ply_max) {
+			return;
+		}
+		app.selUse = i;
+		app.ret_btl_pha_idx = 0;
+		kill_menu_all();
+		app.mnuFlg = 0;
+		app.cptDrw &= ~4;
+		app.skillIdxSta = 0;
+		semi_auto_dat_set(app, app.btl_act_que_tbl[0], 5, app.have_item_list[app.itemIdxKeep]);
+		btl_item_use_dat_set(app, app.itemIdxKeep, 1, i);
 	}
 
 	/// <summary>

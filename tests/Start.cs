@@ -312,6 +312,18 @@ public class Start
 		Assert.Equal(13, Game.gamPha);
 		Assert.Equal((13, 2), (Game.gamPha, (int)Game.scr_hensu[299]));
 		Assert.Equal(300 + 5, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
+
+		// Item: after the shopkeeper's welcome (HP 12) the same encounter; the Item window lists the
+		// goods, a 小ドーナッツ on the hero (phase 6) heals 30 (ＨＰ １２ to ４２), one of the two is left,
+		// and the party's next turn shows the kept command 小ドーナッツ.
+		NewPhone();
+		var item = Run(3200, "battle-item.txt");
+		var list = Array.FindIndex(item, s => s.text.StartsWith("ＨＰ   １２\nＭＰ   １１\nＢＧ   ３\n") && s.text.Contains("げんこつ飴   １   小ドーナッツ   ２"));
+		Assert.True(list > 0);
+		var healed = Array.FindIndex(item, s => s.text.StartsWith("ＨＰ   ４２\nＭＰ   １１\nＢＧ   ３\n小ドーナッツ"));
+		Assert.True(healed > list);
+		Assert.Contains(item.Skip(healed), s => s.text.StartsWith("ＨＰ   ３６\nＭＰ   １１\nＢＧ   ３\n小ドーナッツ"));
+		Assert.Equal(1, (int)Game.scr_flg[660 + 16]);
 	}
 
 	[Fact]
