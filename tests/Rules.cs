@@ -148,6 +148,46 @@ public class Rules
 	}
 
 	[Fact]
+	public void goods_counts_stop_at_99_and_the_held_list_drops_the_last_one_used()
+	{
+		var app = sys.gameLibWork;
+		Array.Clear(app.scr_flg);
+		Call("have_item_list_init", app);
+		// 小ドーナッツ (16): 98 held, five more stop at 99; 大ドーナッツ (17): one.
+		app.scr_flg[660 + 16] = 98;
+		app.item_chk_cnt = 5;
+		Call("item_chk", app, 16, 1);
+		Assert.Equal(99, app.scr_flg[660 + 16]);
+		Call("item_chk", app, 17, 1);
+		Assert.Equal(new short[] { 16, 17 }, app.have_item_list.Take(app.have_item_list_max));
+		// The last 大ドーナッツ used: the held list is built again without it.
+		Call("item_chk", app, 17, 0);
+		Assert.Equal(0, app.scr_flg[660 + 17]);
+		Assert.Equal(new short[] { 16 }, app.have_item_list.Take(app.have_item_list_max));
+	}
+
+	[Fact]
+	public void the_equip_list_offers_a_member_only_what_column_3_of_item_dat_tbl_allows_it()
+	{
+		var app = sys.gameLibWork;
+		Array.Clear(app.scr_flg);
+		Array.Fill(app.scr_hensu, (short)-1, 514, 8 * 4);
+		var items = (int[][])typeof(gameSystem).GetField("item_dat_tbl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sys);
+		var keep = items[173];
+		try {
+			// Two armours held: 172 for everyone, 173 (here) for member 0 alone.
+			items[173] = new[] { 2, 0, 0, 1 };
+			app.scr_flg[660 + 172] = app.scr_flg[660 + 173] = 1;
+			Call("soubi_list_set", app, 0, 1);
+			Assert.Equal(new short[] { 172, 173 }, app.have_item_list.Take(app.have_item_list_max));
+			Call("soubi_list_set", app, 1, 1);
+			Assert.Equal(new short[] { 172 }, app.have_item_list.Take(app.have_item_list_max));
+		} finally {
+			items[173] = keep;
+		}
+	}
+
+	[Fact]
 	public void a_step_is_stopped_by_a_wall_by_a_solid_character_and_by_the_map_edge()
 	{
 		// A wall down column 3; the leader (0) at cell (1, 1), a standing character (1) at cell
