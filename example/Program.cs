@@ -2,6 +2,7 @@
 // scripted input, and prints the text on the screen whenever it changes.
 //
 //   dotnet run --project example -- FRAMES [SCRIPT]
+//   dotnet run --project example -- effects SCRIPT    (the battle effect components: Effects.cs)
 //
 // A script line is "FRAME ACTION ...": "key NAME" presses a key for one frame, "hold NAME" and
 // "release NAME" press and let go, "tap X Y" touches the game screen (960 by 640, y down) for
@@ -17,6 +18,11 @@ static class Program
 {
 	static int Main(string[] args)
 	{
+		if (args.Length > 1 && args[0] == "effects")
+		{
+			foreach (var line in Effects.Run(File.ReadAllLines(args[1]))) Console.WriteLine(line);
+			return 0;
+		}
 		int frames = args.Length > 0 ? int.Parse(args[0]) : 300;
 		var script = args.Length > 1 ? File.ReadAllLines(args[1]) : new string[0];
 		foreach (var (frame, text) in Host.Run(frames, script))

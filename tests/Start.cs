@@ -490,4 +490,25 @@ public class Start
 		// The welcome's three stored weapons less the material.
 		Assert.Equal(2, WeaponsHeld());
 	}
+
+	[Fact]
+	public void J24_the_effect_components_move_to_each_step_s_target_over_its_time_and_back()
+	{
+		NewPhone();
+		var lines = Effects.Run(File.ReadAllLines(Script("title.txt"))).ToList();
+		// Each component halfway through a step, and its last values: the end of its table.
+		foreach (var (mid, end) in new[] {
+			("cam_set t=0.4 cam (0.8, 2.2, -5.5) rot (18.0, 0.0, 0.0) fov 35.0", "cam_set t=1.4 cam (0.0, 3.0, -8.0) rot (20.6, 0.0, 0.0) fov 40.0"),
+			("cam_set2 t=1.0 cam (2.0, 2.5, -6.0) rot (17.8, 337.3, 359.4) fov 37.5", "cam_set2 t=1.2 cam (0.0, 3.0, -8.0) rot (20.6, 0.0, 0.0) fov 40.0"),
+			("chr_mov t=0.2 pos (1.0, 0.0, 0.0)", "chr_mov t=1.2 pos (1.5, 0.0, 0.0)"),
+			("chr_rot t=0.2 rot (0.0, 45.0, 0.0)", "chr_rot t=1.2 rot (0.0, 0.0, 0.0)"),
+			("chr_scale t=1.0 scale (1.2, 1.2, 1.2)", "chr_scale t=1.2 scale (1.0, 1.0, 1.0)"),
+			("col_set t=0.2 tint RGBA(0.750, 0.375, 0.250, 0.750)", "col_set t=1.2 tint RGBA(0.502, 0.502, 0.502, 0.000)"),
+			("motion t=1.0 motion00 weight 0.58 speed 1.0, motion05 weight 1.00 speed 2.0", "motion t=1.2 motion00 weight 1.00 speed 1.0"),
+			("clear t=0.0 Main Camera (Skybox) colour RGBA(0.000, 0.000, 0.000, 1.000) depth 1", "clear t=0.0 Main Camera (Skybox) colour RGBA(0.000, 0.000, 0.000, 1.000) depth 1, ef_clear (Depth) colour RGBA(0.000, 0.000, 0.000, 1.000) depth 1") })
+		{
+			Assert.Contains(lines, l => l.StartsWith(mid));
+			Assert.Equal(end, lines.Last(l => l.StartsWith(end.Split(' ')[0] + " t=")));
+		}
+	}
 }

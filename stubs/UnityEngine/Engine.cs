@@ -223,7 +223,13 @@ namespace UnityEngine
 					if (!co.done && Ready(co.waiting)) Step(co);
 				b.coroutines.RemoveAll(c => c.done);
 			}
-			foreach (var b in Behaviours().Where(b => b.enabled && b.started && !b.destroyed && b.GetComponent<Camera>() != null).ToList()) Call(b, "OnPreRender");
+			GL.clears.Clear();
+			foreach (var b in Behaviours().Where(b => b.enabled && b.started && !b.destroyed && b.GetComponent<Camera>() != null).ToList())
+			{
+				Camera.current = b.GetComponent<Camera>();
+				Call(b, "OnPreRender");
+				Camera.current = null;
+			}
 			Time.Advance();
 			Input.NextFrame();
 		}

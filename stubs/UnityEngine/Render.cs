@@ -32,6 +32,8 @@ namespace UnityEngine
 		public float far { get => farClipPlane; set => farClipPlane = value; }
 		public bool useOcclusionCulling = true;
 		public Matrix4x4 worldToCameraMatrix;
+		/// <summary>The camera that is rendering: set around its OnPreRender.</summary>
+		public static Camera current { get; internal set; }
 		float aspect => (float)pixelWidth / Math.Max(1, pixelHeight);
 		float tanHalf => (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 		/// <summary>Viewport x and y from 0 to 1, and z the distance in front of the camera.</summary>
@@ -214,6 +216,15 @@ namespace UnityEngine
 		public bool enabled;
 		public WrapMode wrapMode;
 		public AnimationClip clip;
+		// A fade under way: the weight that it moves to, by how much a second, and whether the clip
+		// stops when it gets there (a cross-fade's clips fading out).
+		internal float fadeTo, fadeRate;
+		internal bool fadeStops;
+		internal void Fade(float to, float length, bool stops)
+		{
+			fadeTo = to; fadeStops = stops;
+			fadeRate = length > 0 ? Math.Abs(to - weight) / length : float.MaxValue;
+		}
 	}
 
 	/// <summary>Keeps named clips and which of them play; time runs with the frames.</summary>
@@ -238,10 +249,18 @@ namespace UnityEngine
 		public bool Play() => clip != null && Play(clip.name);
 		public bool Play(string name) { Stop(); var s = this[name]; s.enabled = true; s.time = 0; s.weight = 1; return true; }
 		public void CrossFade(string name) => Play(name);
-		public void CrossFade(string name, float fade) => Play(name);
-		public void Blend(string name) { var s = this[name]; s.enabled = true; }
-		public void Blend(string name, float target) { var s = this[name]; s.enabled = true; s.weight = target; }
-		public void Blend(string name, float target, float fade) => Blend(name, target);
+		// The clip fades in to full weight over the fade time, the others playing fade out and stop.
+		public void CrossFade(string name, float fade)
+		{
+			foreach (var o in states.Values.Where(o => o.enabled && o.name != name)) o.Fade(0, fade, true);
+			var s = this[name];
+			s.enabled = true;
+			s.Fade(1, fade, false);
+		}
+		public void Blend(string name) => Blend(name, 1f, 0.3f);
+		public void Blend(string name, float target) => Blend(name, target, 0.3f);
+		// The clip's weight moves to the target over the fade time; the others are left alone.
+		public void Blend(string name, float target, float fade) { var s = this[name]; s.enabled = true; s.Fade(target, fade, false); }
 		public AnimationState PlayQueued(string name) => PlayQueued(name, QueueMode.CompleteOthers);
 		public AnimationState PlayQueued(string name, QueueMode mode)
 		{
@@ -249,8 +268,8 @@ namespace UnityEngine
 			return this[name];
 		}
 		readonly Queue<string> queued = new Queue<string>();
-		public void Stop() { foreach (var s in states.Values) { s.enabled = false; s.time = 0; } }
-		public void Stop(string name) { if (states.TryGetValue(name, out var s)) { s.enabled = false; s.time = 0; } }
+		public void Stop() { foreach (var s in states.Values) { s.enabled = false; s.time = 0; s.weight = 0; s.fadeRate = 0; } }
+		public void Stop(string name) { if (states.TryGetValue(name, out var s)) { s.enabled = false; s.time = 0; s.weight = 0; s.fadeRate = 0; } }
 		public void Rewind(string name) { if (states.TryGetValue(name, out var s)) s.time = 0; }
 		public void Rewind() { foreach (var s in states.Values) s.time = 0; }
 		/// <summary>Runs the playing clips one frame on.</summary>
@@ -259,6 +278,12 @@ namespace UnityEngine
 			foreach (var s in states.Values.Where(s => s.enabled).ToList())
 			{
 				s.time += Time.deltaTime * s.speed;
+				if (s.fadeRate > 0)
+				{
+					float step = s.fadeRate * Time.deltaTime;
+					s.weight = Math.Abs(s.fadeTo - s.weight) <= step ? s.fadeTo : s.weight + Math.Sign(s.fadeTo - s.weight) * step;
+					if (s.weight == s.fadeTo) { s.fadeRate = 0; if (s.fadeStops) { Stop(s.name); continue; } }
+				}
 				var mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
 				if (s.time >= s.length && mode != WrapMode.Loop && mode != WrapMode.ClampForever && mode != WrapMode.PingPong)
 				{
@@ -269,9 +294,14 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>Keeps the clears of this frame: the camera about to render, the colour and the depth it was cleared to.</summary>
 	public static class GL
 	{
-		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
-		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth) { }
+		public static readonly List<(Camera camera, Color? color, float? depth)> clears = new List<(Camera, Color?, float?)>();
+		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) => Clear(clearDepth, clearColor, backgroundColor, 1f);
+		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth)
+		{
+			clears.Add((Camera.current, clearColor ? backgroundColor : (Color?)null, clearDepth ? depth : (float?)null));
+		}
 	}
 }
