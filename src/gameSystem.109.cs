@@ -61,7 +61,6 @@ public partial class gameSystem
 			}
 			else if (mode == 1)
 			{
-				shared_data.key_spr_not_draw = 0;
 				app.bcombo_name_end = 1;
 			}
 			return;
@@ -195,9 +194,11 @@ public partial class gameSystem
 				return;
 			}
 			snd_req_sub(app, 22, 1);
-			shared_data.key_spr_not_draw = 0;
 			if (mode == 0)
 			{
+				// The field's buttons come back; a combo's name returns to the menu, which keeps
+				// them hidden.
+				shared_data.key_spr_not_draw = 0;
 				app.ply_name_tbl[app.input_chr_no] = name_input_str_get(app);
 				name_data_set(app, app.ply_name_tbl[app.input_chr_no], app.input_chr_no);
 				app.scr_hensu[276] = 1;

@@ -347,6 +347,30 @@ public class Rules
 		Call("set_quest_list", app, 1);
 		Assert.Equal(new short[] { 98 }, app.have_item_list.Take(app.have_item_list_max));
 	}
+
+	[Fact]
+	public void a_combo_part_is_taken_only_while_its_cost_fits_in_what_the_limit_leaves()
+	{
+		// The skill picker (phase 4) of member 0's combo: two ヒール (cost 2 each) of the limit 5.
+		var app = new gameSystem.GameLib();
+		app.bcombo_menu_pha = 4;
+		app.now_max_cost = 5;
+		app.bcombo_skl_keep_tbl = new short[] { 1, 1, -1, -1, -1 };
+		app.have_item_list[0] = 1;
+		app.have_item_list_max = 1;
+		app.selSys = 1;
+		app.joyTrg = 1024;
+		// A third part: 1 left, refused.
+		app.selCurPos = 2;
+		Call("menu_bcombo_ctrl", app);
+		Assert.Equal((4, -1), ((int)app.bcombo_menu_pha, (int)app.bcombo_skl_keep_tbl[2]));
+		// In place of the second: its own cost counts as left (3), taken.
+		app.bcombo_skl_keep_tbl[1] = 61;
+		app.selCurPos = 1;
+		Call("menu_bcombo_ctrl", app);
+		Assert.Equal((1, 1), ((int)app.bcombo_menu_pha, (int)app.bcombo_skl_keep_tbl[1]));
+		Assert.Equal(4, Call("combo_cost_get", app, 0, -1));
+	}
 }
 
 static class Game

@@ -490,4 +490,23 @@ public class Start
 		// The welcome's three stored weapons less the material.
 		Assert.Equal(2, WeaponsHeld());
 	}
+
+	[Fact]
+	public void J15_a_combo_of_two_parts_within_its_cost_is_named_renamed_and_deleted_and_one_part_is_refused()
+	{
+		NewPhone();
+		var screens = Run(3150, "combo.txt");
+		// Locked until the girl's joining raises scr_hensu[21] to 50.
+		Assert.Equal(50, (int)Game.scr_hensu[21]);
+		Assert.Contains(screens, s => s.text.Contains("必ず２つ以上セットして下さい") && s.text.Contains("合計コスト数：２／５"));
+		Assert.Contains(screens, s => s.text.StartsWith("ビートコンボの名前を入力してください\nかさ"));
+		Assert.Contains(screens, s => s.text.Contains("かさ\n未登録\n消費ＢＧ：４") && s.text.Contains("ヒール   ＋   ヒール"));
+		// Edited: a third ヒール is more than the 1 left of the limit 5; the name becomes かた.
+		Assert.Contains(screens, s => s.text.Contains("残りコスト：１"));
+		Assert.Contains(screens, s => s.text.Contains("かた\n未登録\n消費ＢＧ：４"));
+		// Deleted: the slot's parts and name are cleared.
+		Assert.Contains(screens, s => s.text.Contains("削除しますか？"));
+		Assert.Equal("既存ビートコンボの削除が行えます。\n未登録\nＬＯＣＫ\nＬＯＣＫ   ＬＯＣＫ", screens.Last().text);
+		Assert.All(Enumerable.Range(3530, 5), i => Assert.Equal(-1, Game.scr_hensu[i]));
+	}
 }

@@ -74,7 +74,9 @@ m1 = (map_init() +
   L(119) + SETH(287,2) +
   L(120) + MSG(122) + JMP(4) +
   L(103) + MSG(107) + JMP(4) +
-  L(104) + MSG(108) + JMP(4) +
+  # Her joining ends the story quest 0 (flag 400 2, solved), opens the combos menu (scr_hensu[21]
+  # 50) and gives item 319, which moves a weapon's slot effect.
+  L(104) + SETF(400,2) + SETH(21,50) + GIVE(319,1) + MSG(108) + JMP(4) +
   L(105) + MSG(109) + JMP(4) +
   L(106) + SETF(22,0) + SETF(36,0) + SETH(3,0) + SETH(0,0) + op(0x21,V(0)) + JMP(0) +
   # Her yes sets flag 102 and opens the story quest 0 (flag 400, 西の草原へ) in the Memo.
