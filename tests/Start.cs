@@ -365,14 +365,23 @@ public class Start
 	public void J16_the_memo_lists_the_story_quest_and_the_sub_quest_and_the_record_page_counts()
 	{
 		NewPhone();
-		var screens = Run(3000, "records.txt");
-		Assert.Equal((1, 1), ((int)Game.scr_flg[400], (int)Game.scr_flg[400 + 98]));
+		var screens = Run(3450, "records.txt");
+		// Both solved: the story quest by the girl's joining, the sub-quest by the shopkeeper's next visit.
+		Assert.Equal((2, 2), ((int)Game.scr_flg[400], (int)Game.scr_flg[400 + 98]));
 		Assert.Contains(screens, s => s.text.StartsWith("１／   １\nメインクエスト０１\n西の草原へ\n町の娘に頼まれた。\n西の草原には魔物が出るという。"));
-		Assert.Contains(screens, s => s.text.StartsWith("クエスト０１\nドーナッツの味見\n■依頼主：道具屋\n■場所　：ミナトの町\nドーナッツを食べて\n感想を聞かせてほしい。\n報酬\n小ドーナッツ"));
+		Assert.Contains(screens, s => s.text.StartsWith("解決済み   クエスト０１\nドーナッツの味見\n■依頼主：道具屋\n■場所　：ミナトの町\nドーナッツを食べて\n感想を聞かせてほしい。\n報酬\n小ドーナッツ"));
 		// The record page: the skill cast counts (1101), the second page ends with the chests found of none.
 		Assert.Contains(screens, s => s.text.Contains("スキル使用回数   １\nアイテム使用回数   ０"));
 		Assert.Equal(1, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 1101));
 		Assert.Contains(screens, s => s.text.Contains("武器強化回数   ０") && s.text.Contains("開けた宝箱   ０／ １"));
+
+		// The bestiary after the battle: スライム seen (its bit from 1331), 岩の巨人 not; its map.
+		NewPhone();
+		screens = Run(2850, "bestiary.txt");
+		Assert.Contains(screens, s => s.text.StartsWith("Ｎｏス．ラ０イ００ム 属性：なし ＨＰ   ２００ ＥＸＰ   ４０ ＧＯＬＤ   ５") && s.text.Contains("？？？？？？？？？"));
+		Assert.Contains(screens, s => s.text.StartsWith("使用ススラキイルムリスト\nな　し"));
+		Assert.Contains(screens, s => s.text.Contains("西の草原ミナトの町"));
+		Assert.Equal((1, 0), ((int)Game.scr_flg[1331 + 60 / 8] >> (60 % 8) & 1, (int)Game.scr_flg[1331 + 62 / 8] >> (62 % 8) & 1));
 	}
 
 	[Fact]

@@ -69,10 +69,15 @@ m1 = (map_init() +
   L(114) + IFF(104,1,115) + SETF(104,1) + SETH(20,35) + GIVE(16,2) + GIVE(17,1) + GIVE(15,1) +
      GIVE(60,1) + GIVE(61,1) + GIVE(60,1) + SETH(394,12) + SETF(498,1) + MSG(116) +
   # Buy, sell goods (scr_hensu[287] 2) or sell weapons (1): the answer (scr_hensu[4]) picks the shop.
-  L(115) + MSG(117) + IFH(247,4,0,118) + IFH(247,4,1,119) + SETH(287,1) + JMP(120) +
+  L(115) + IFF(400,2,123) +
+  L(124) + MSG(117) + IFH(247,4,0,118) + IFH(247,4,1,119) + SETH(287,1) + JMP(120) +
   L(118) + MSG(121) + JMP(4) +
   L(119) + SETH(287,2) +
   L(120) + MSG(122) + JMP(4) +
+  # Once the girl has joined (the story quest 0 solved), the next visit solves the sub-quest 98
+  # (flag 498 2, 解決済み) and pays its reward, one 小ドーナッツ.
+  L(123) + IFF(498,1,125) + JMP(124) +
+  L(125) + SETF(498,2) + GIVE(16,1) + MSG(126) + JMP(4) +
   L(103) + MSG(107) + JMP(4) +
   # Her joining ends the story quest 0 (flag 400 2, solved), opens the combos menu (scr_hensu[21]
   # 50) and gives item 319, which moves a weapon's slot effect.
@@ -96,6 +101,7 @@ m1 = (map_init() +
            T('\\4000') + b'\x00' + line('ゆっくり見ていってね。') + T('\\E') +
            T('\\4001') + b'\x00' + line('道具の買い取りだね。') + T('\\E') +
            T('\\4002') + b'\x00' + line('武器の買い取りだね。') + T('\\E') +
+  L(126) + line('ドーナッツの味はどうだった？') + line('そうかい、ありがとう！　これはお礼だよ。') + T('\\E') +
   L(121) + T('\\G(G=1,P=1)\\E') +
   L(122) + T('\\G(G=1,P=2)\\E') +
   L(199))
