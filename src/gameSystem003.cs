@@ -163,6 +163,9 @@ private void custom_end(GameLib app, int mode)
 			item_soubi_sub( app, 0, num, app.scr_hensu[269+app.show_chr], -1, 1, 1 );
 		}
 		item_chk( app, 319, 0 );
+		// The last item 319 used rebuilds the held goods into have_item_list: the weapon list is
+		// built again, as the other two endings build it.
+		wep_list_set( app, app.scr_hensu[269+app.show_chr] );
 	}
 	else
 	{

@@ -371,6 +371,28 @@ public class Rules
 		Assert.Equal((1, 1), ((int)app.bcombo_menu_pha, (int)app.bcombo_skl_keep_tbl[1]));
 		Assert.Equal(4, Call("combo_cost_get", app, 0, -1));
 	}
+
+	[Fact]
+	public void a_fusion_writes_the_new_level_and_experience_caps_a_slot_at_100_and_takes_the_material()
+	{
+		var app = new gameSystem.GameLib();
+		Array.Fill(app.scr_hensu, (short)-1, 1700, 150);
+		var para = new[] { typeof(gameSystem.GameLib), typeof(int), typeof(int), typeof(short[]) };
+		// The base: level 1, slot 1 of type 1 at 90 %; the material: another weapon 60.
+		int b = (int)Game.Call(sys, "add_have_wep_item", para, app, 60, 0, new short[] { 1, 1, 90 });
+		int m = (int)Game.Call(sys, "add_have_wep_item", para, app, 60, 0, new short[0]);
+		int block = app.scr_hensu[1700 + b] >> 8 & 255;
+		app.have_item_list[0] = (short)b;
+		app.shop_item_list[0] = (short)m;
+		app.shop_buy_num_list[0] = 1;
+		app.mnuMax = 1;
+		(app.custom_base_lv, app.custom_add_lv) = (1, 2);
+		(app.custom_base_exp, app.custom_add_exp, app.custom_sub_exp) = (3, 7, 4);
+		app.slot_param_lv[0] = 30;
+		Call("custom_end", app, 0);
+		Assert.Equal((3, 6, 100), ((int)Call("get_wep_param", app, block, 1), (int)Call("get_wep_param", app, block, 0), (int)Call("get_wep_param", app, block, 2)));
+		Assert.Equal(1, Enumerable.Range(1700, 150).Count(i => app.scr_hensu[i] != -1));
+	}
 }
 
 static class Game

@@ -498,6 +498,16 @@ public class Start
 		Assert.Contains(screens, s => s.text.StartsWith("お気に入り武器"));
 		// The welcome's three stored weapons less the material.
 		Assert.Equal(2, WeaponsHeld());
+
+		// The girl's weapon (slot 1 at 30 %) moved into a stored one, then item 319 deletes it.
+		NewPhone();
+		screens = Run(3450, "transfer.txt");
+		Assert.Contains(screens, s => s.text.Contains("（素材武器は移植してしまうと消えてしまいます）") && s.text.Contains("スロット１\n３０％"));
+		Assert.Contains(screens, s => s.text.Contains("移植しました。"));
+		Assert.Contains(screens, s => s.text.Contains("３０％   空き   空き   空き") && s.text.Contains("スロット解除"));
+		Assert.Contains(screens, s => s.text.Contains("削除しました。"));
+		Assert.Equal((3, 0), (WeaponsHeld(), (int)Game.scr_flg[600 + 319 - 286]));
+		Assert.DoesNotContain("３０", screens.Last().text);
 	}
 
 	[Fact]

@@ -60,7 +60,7 @@ GIVE=lambda item,n: op(0x24,V(item),V(1),V(n))
 m1 = (map_init() +
   L(100) + chr_rec(0xFF,1,3,0x00,5,8) + chr_rec(0xFF,0,0,0xD0,0,0) + chr_rec(0xFF,2,3,0x20,8,5) +
      chr_rec(0xFF,2,3,0x20,3,5) + warp_rec(25,11,1,10,0,2*4,2) + b'\xFE' +
-  L(101) + bytes([0xFF,5,0xED,2,0xFD,102]) + bytes([0xFF,6,0xED,2,0xFD,103]) +
+  L(101) + bytes([0xFF,5,0xED,2,0xFD,102,0xEC,1,1,1,1,1,30]) + bytes([0xFF,6,0xED,2,0xFD,103]) +
      bytes([0xFF,1,0xED,2]) + bytes([0xFF,3,0xED,1]) + bytes([0xFF,7,0xED,3]) + b'\xFE' +
   L(102) + IFH(247,3,1,103) + IFH(247,3,5,104) + IFH(247,3,6,105) + IFH(247,3,3,106) + IFH(247,3,7,114) + JMP(4) +
   # The shopkeeper. The first time (flag 104) a welcome: the menus of items and equipment open
@@ -80,8 +80,9 @@ m1 = (map_init() +
   L(125) + SETF(498,2) + GIVE(16,1) + MSG(126) + JMP(4) +
   L(103) + MSG(107) + JMP(4) +
   # Her joining ends the story quest 0 (flag 400 2, solved), opens the combos menu (scr_hensu[21]
-  # 50) and gives item 319, which moves a weapon's slot effect.
-  L(104) + SETF(400,2) + SETH(21,50) + GIVE(319,1) + MSG(108) + JMP(4) +
+  # 50) and gives item 319, which deletes a weapon's slot effect, and through op 27 her record's
+  # weapon (kind 1, item 61, one, its level 1 and slot 1 of type 1 at 30 %), which op 24 gives.
+  L(104) + SETF(400,2) + SETH(21,50) + GIVE(319,1) + MSG(108) + op(0x27,R(5)) + op(0x24,R(5),V(1),V(1)) + JMP(4) +
   L(105) + MSG(109) + JMP(4) +
   L(106) + SETF(22,0) + SETF(36,0) + SETH(3,0) + SETH(0,0) + op(0x21,V(0)) + JMP(0) +
   # Her yes sets flag 102 and opens the story quest 0 (flag 400, 西の草原へ) in the Memo.
