@@ -365,14 +365,23 @@ public class Start
 	public void J16_the_memo_lists_the_story_quest_and_the_sub_quest_and_the_record_page_counts()
 	{
 		NewPhone();
-		var screens = Run(3000, "records.txt");
-		Assert.Equal((1, 1), ((int)Game.scr_flg[400], (int)Game.scr_flg[400 + 98]));
+		var screens = Run(3450, "records.txt");
+		// Both solved: the story quest by the girl's joining, the sub-quest by the shopkeeper's next visit.
+		Assert.Equal((2, 2), ((int)Game.scr_flg[400], (int)Game.scr_flg[400 + 98]));
 		Assert.Contains(screens, s => s.text.StartsWith("１／   １\nメインクエスト０１\n西の草原へ\n町の娘に頼まれた。\n西の草原には魔物が出るという。"));
-		Assert.Contains(screens, s => s.text.StartsWith("クエスト０１\nドーナッツの味見\n■依頼主：道具屋\n■場所　：ミナトの町\nドーナッツを食べて\n感想を聞かせてほしい。\n報酬\n小ドーナッツ"));
+		Assert.Contains(screens, s => s.text.StartsWith("解決済み   クエスト０１\nドーナッツの味見\n■依頼主：道具屋\n■場所　：ミナトの町\nドーナッツを食べて\n感想を聞かせてほしい。\n報酬\n小ドーナッツ"));
 		// The record page: the skill cast counts (1101), the second page ends with the chests found of none.
 		Assert.Contains(screens, s => s.text.Contains("スキル使用回数   １\nアイテム使用回数   ０"));
 		Assert.Equal(1, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 1101));
 		Assert.Contains(screens, s => s.text.Contains("武器強化回数   ０") && s.text.Contains("開けた宝箱   ０／ １"));
+
+		// The bestiary after the battle: スライム seen (its bit from 1331), 岩の巨人 not; its map.
+		NewPhone();
+		screens = Run(2850, "bestiary.txt");
+		Assert.Contains(screens, s => s.text.StartsWith("Ｎｏス．ラ０イ００ム 属性：なし ＨＰ   ２００ ＥＸＰ   ４０ ＧＯＬＤ   ５") && s.text.Contains("？？？？？？？？？"));
+		Assert.Contains(screens, s => s.text.StartsWith("使用ススラキイルムリスト\nな　し"));
+		Assert.Contains(screens, s => s.text.Contains("西の草原ミナトの町"));
+		Assert.Equal((1, 0), ((int)Game.scr_flg[1331 + 60 / 8] >> (60 % 8) & 1, (int)Game.scr_flg[1331 + 62 / 8] >> (62 % 8) & 1));
 	}
 
 	[Fact]
@@ -489,6 +498,35 @@ public class Start
 		Assert.Contains(screens, s => s.text.StartsWith("お気に入り武器"));
 		// The welcome's three stored weapons less the material.
 		Assert.Equal(2, WeaponsHeld());
+
+		// The girl's weapon (slot 1 at 30 %) moved into a stored one, then item 319 deletes it.
+		NewPhone();
+		screens = Run(3450, "transfer.txt");
+		Assert.Contains(screens, s => s.text.Contains("（素材武器は移植してしまうと消えてしまいます）") && s.text.Contains("スロット１\n３０％"));
+		Assert.Contains(screens, s => s.text.Contains("移植しました。"));
+		Assert.Contains(screens, s => s.text.Contains("３０％   空き   空き   空き") && s.text.Contains("スロット解除"));
+		Assert.Contains(screens, s => s.text.Contains("削除しました。"));
+		Assert.Equal((3, 0), (WeaponsHeld(), (int)Game.scr_flg[600 + 319 - 286]));
+		Assert.DoesNotContain("３０", screens.Last().text);
+	}
+
+	[Fact]
+	public void J15_a_combo_of_two_parts_within_its_cost_is_named_renamed_and_deleted_and_one_part_is_refused()
+	{
+		NewPhone();
+		var screens = Run(3150, "combo.txt");
+		// Locked until the girl's joining raises scr_hensu[21] to 50.
+		Assert.Equal(50, (int)Game.scr_hensu[21]);
+		Assert.Contains(screens, s => s.text.Contains("必ず２つ以上セットして下さい") && s.text.Contains("合計コスト数：２／５"));
+		Assert.Contains(screens, s => s.text.StartsWith("ビートコンボの名前を入力してください\nかさ"));
+		Assert.Contains(screens, s => s.text.Contains("かさ\n未登録\n消費ＢＧ：４") && s.text.Contains("ヒール   ＋   ヒール"));
+		// Edited: a third ヒール is more than the 1 left of the limit 5; the name becomes かた.
+		Assert.Contains(screens, s => s.text.Contains("残りコスト：１"));
+		Assert.Contains(screens, s => s.text.Contains("かた\n未登録\n消費ＢＧ：４"));
+		// Deleted: the slot's parts and name are cleared.
+		Assert.Contains(screens, s => s.text.Contains("削除しますか？"));
+		Assert.Equal("既存ビートコンボの削除が行えます。\n未登録\nＬＯＣＫ\nＬＯＣＫ   ＬＯＣＫ", screens.Last().text);
+		Assert.All(Enumerable.Range(3530, 5), i => Assert.Equal(-1, Game.scr_hensu[i]));
 	}
 
 	[Fact]

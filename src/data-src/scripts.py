@@ -60,7 +60,7 @@ GIVE=lambda item,n: op(0x24,V(item),V(1),V(n))
 m1 = (map_init() +
   L(100) + chr_rec(0xFF,1,3,0x00,5,8) + chr_rec(0xFF,0,0,0xD0,0,0) + chr_rec(0xFF,2,3,0x20,8,5) +
      chr_rec(0xFF,2,3,0x20,3,5) + warp_rec(25,11,1,10,0,2*4,2) + b'\xFE' +
-  L(101) + bytes([0xFF,5,0xED,2,0xFD,102]) + bytes([0xFF,6,0xED,2,0xFD,103]) +
+  L(101) + bytes([0xFF,5,0xED,2,0xFD,102,0xEC,1,1,1,1,1,30]) + bytes([0xFF,6,0xED,2,0xFD,103]) +
      bytes([0xFF,1,0xED,2]) + bytes([0xFF,3,0xED,1]) + bytes([0xFF,7,0xED,3]) + b'\xFE' +
   L(102) + IFH(247,3,1,103) + IFH(247,3,5,104) + IFH(247,3,6,105) + IFH(247,3,3,106) + IFH(247,3,7,114) + JMP(4) +
   # The shopkeeper. The first time (flag 104) a welcome: the menus of items and equipment open
@@ -69,12 +69,20 @@ m1 = (map_init() +
   L(114) + IFF(104,1,115) + SETF(104,1) + SETH(20,35) + GIVE(16,2) + GIVE(17,1) + GIVE(15,1) +
      GIVE(60,1) + GIVE(61,1) + GIVE(60,1) + SETH(394,12) + SETF(498,1) + MSG(116) +
   # Buy, sell goods (scr_hensu[287] 2) or sell weapons (1): the answer (scr_hensu[4]) picks the shop.
-  L(115) + MSG(117) + IFH(247,4,0,118) + IFH(247,4,1,119) + SETH(287,1) + JMP(120) +
+  L(115) + IFF(400,2,123) +
+  L(124) + MSG(117) + IFH(247,4,0,118) + IFH(247,4,1,119) + SETH(287,1) + JMP(120) +
   L(118) + MSG(121) + JMP(4) +
   L(119) + SETH(287,2) +
   L(120) + MSG(122) + JMP(4) +
+  # Once the girl has joined (the story quest 0 solved), the next visit solves the sub-quest 98
+  # (flag 498 2, 解決済み) and pays its reward, one 小ドーナッツ.
+  L(123) + IFF(498,1,125) + JMP(124) +
+  L(125) + SETF(498,2) + GIVE(16,1) + MSG(126) + JMP(4) +
   L(103) + MSG(107) + JMP(4) +
-  L(104) + MSG(108) + JMP(4) +
+  # Her joining ends the story quest 0 (flag 400 2, solved), opens the combos menu (scr_hensu[21]
+  # 50) and gives item 319, which deletes a weapon's slot effect, and through op 27 her record's
+  # weapon (kind 1, item 61, one, its level 1 and slot 1 of type 1 at 30 %), which op 24 gives.
+  L(104) + SETF(400,2) + SETH(21,50) + GIVE(319,1) + MSG(108) + op(0x27,R(5)) + op(0x24,R(5),V(1),V(1)) + JMP(4) +
   L(105) + MSG(109) + JMP(4) +
   L(106) + SETF(22,0) + SETF(36,0) + SETH(3,0) + SETH(0,0) + op(0x21,V(0)) + JMP(0) +
   # Her yes sets flag 102 and opens the story quest 0 (flag 400, 西の草原へ) in the Memo.
@@ -94,6 +102,7 @@ m1 = (map_init() +
            T('\\4000') + b'\x00' + line('ゆっくり見ていってね。') + T('\\E') +
            T('\\4001') + b'\x00' + line('道具の買い取りだね。') + T('\\E') +
            T('\\4002') + b'\x00' + line('武器の買い取りだね。') + T('\\E') +
+  L(126) + line('ドーナッツの味はどうだった？') + line('そうかい、ありがとう！　これはお礼だよ。') + T('\\E') +
   L(121) + T('\\G(G=1,P=1)\\E') +
   L(122) + T('\\G(G=1,P=2)\\E') +
   L(199))
