@@ -3,8 +3,9 @@
  * that the other parts set and read (shared notes, battle-flow): btl_main moves btl_pha once a frame
  * while pha_btl (gamPha 34) draws; btl_char_disp places and draws the fighters; the enemy's choice
  * comes from its think row. Phases: 0 entry, 5 between actions (the turn clock, the next actor, the
- * end checks), 2 the party's commands, 7 the enemy target, 4 the action, KEY_DIR_18 its end, 19 the
- * results; the end of a battle is gamPha KEY_DIR_ASTER (47).
+ * end checks), 2 the party's commands, 8 and 9 the Item and Magic lists, 6 and 7 the ally and enemy
+ * targets, 4 the action, KEY_DIR_18 its end (and the poison's), 19 the results; the end of a battle
+ * is gamPha KEY_DIR_ASTER (47).
  */
 using System;
 using UnityEngine;
@@ -15,6 +16,7 @@ public partial class gameSystem
 	const int BTL_WIN_ATTACK = 0;
 	const int BTL_WIN_SKILL = 2;
 	const int BTL_WIN_ITEM = 1;
+	const int BTL_WIN_MAGIC = 4;
 	const int BTL_WIN_DEFEND = 6;
 	const int BTL_WIN_AUTO = 7;
 
@@ -119,8 +121,10 @@ public partial class gameSystem
 			btl_emy_tag_ctrl(app);
 			break;
 		case 8:
-			// The Item list (menu_item_ctrl, drawn under the cockpit while cptDrw 4 is asked for
-			// each frame): a good usable in battle moves to its ally target (6).
+		case 9:
+			// The Item list (8, menu_item_ctrl) or the Magic list (9, menu_skill_ctrl), drawn under
+			// the cockpit while cptDrw 4 is asked for each frame: a good usable in battle, or a
+			// skill whose cost the caster has, moves to its target (6 an ally, 7 an enemy).
 			app.cptDrw |= 4;
 			menu_ctrl(app);
 			break;
@@ -143,7 +147,17 @@ public partial class gameSystem
 					return;
 				}
 			}
-			btl_turn_end(app, app.btl_act_que_tbl[0]);
+			// Poison acts at the end of its bearer's turn: a tenth of its max HP (at least 1), and
+			// its counter (slot CHR_COND_POISON, started by kyoutuu_stat_set) may wear it off.
+			h = app.btl_act_que_tbl[0];
+			if (!app.eizoku_doku_flg && app.btl_chr_hp[h] > 0 && (app.btl_chr_stat[h] & (1 << (int)btl_bad_status.BTL_BAD_ALL_POISON)) != 0) {
+				app.eizoku_doku_flg = true;
+				dam_draw_req(app, h, -Math.Max(app.btl_chr_hp_max[h] / 10, 1), 2, KEY_DIR_6, 0);
+				stat_counter_reset(app, h, (int)chr_cond.CHR_COND_POISON, 1 << (int)btl_bad_status.BTL_BAD_ALL_POISON, 0);
+				break;
+			}
+			app.eizoku_doku_flg = false;
+			btl_turn_end(app, h);
 			for (i = app.btl_ply_max; i < app.btl_chr_max; i++) {
 				if (app.btl_chr_hp[i] <= 0 && (app.btl_chr_flg[i] & 0x20) == 0) {
 					app.btl_chr_flg[i] |= 0x20;
@@ -153,14 +167,25 @@ public partial class gameSystem
 			break;
 		case 19:
 			app.cptDrw |= 2048;
-			if (app.btlaniTime > 0) {
-				app.btlaniTime--;
-				break;
-			}
-			// btl_draw_result plays the level-ups (lvup_cnt, and the skills that they teach go to
-			// btl_get_skill); once they are done, the learned skills slide in one a tap.
-			if (btl_result_skill_ctrl(app) != 0) {
-				break;
+			if ((app.result_phase & 2) == 0) {
+				if (app.btlaniTime > 0) {
+					app.btlaniTime--;
+					break;
+				}
+				// btl_draw_result plays the level-ups (lvup_cnt, and the skills that they teach go to
+				// btl_get_skill); once they are done, the learned skills slide in one a tap.
+				if (btl_result_skill_ctrl(app) != 0) {
+					break;
+				}
+				// The goods won (getItem, filled as the enemies fell): a tap opens their window
+				// (result_phase 2, whose btlaniTime btl_draw_result grows from 1 to 4). The fight's
+				// last effect, which the window waits on, is over by then (battle_efe_idx -1).
+				if (app.get_item_cnt > 0 && (app.joyTrg & (_KEY_DIR_0 | _KEY_DIR_SELECT)) != 0) {
+					app.result_phase |= 2;
+					app.btlaniTime = 1;
+					app.battle_efe_idx = -1;
+					break;
+				}
 			}
 			if ((app.joyTrg & (_KEY_DIR_0 | _KEY_DIR_SELECT)) != 0) {
 				app.cptDrw &= ~2048;
@@ -221,7 +246,8 @@ public partial class gameSystem
 
 	/// <summary>
 	/// Phase 2, the party's turn: a tap on a command window (btl_cock_draw's touch keys,
-	/// b_key_tbl[0]) picks it. Attack goes to the enemy target (7), Defend ends the turn (5).
+	/// b_key_tbl[0]) picks it. Attack goes to the enemy target (7), Defend to the turn's end
+	/// (KEY_DIR_18).
 	/// </summary>
 	private void btl_command_ctrl(GameLib app)
 	{
@@ -256,6 +282,17 @@ public partial class gameSystem
 			app.mnuFlg |= KEY_DIR_2;
 			app.btl_pha = 8;
 			break;
+		case BTL_WIN_MAGIC:
+			// The Magic list of the actor: the battle's kind of use_skill_list_set (mode 1, the
+			// group's skills below kind 12), as menu_skill_ctrl rebuilds it on a group change.
+			kill_menu_all();
+			menu_skill_init(app);
+			app.show_chr = (sbyte)app.btl_act_que_tbl[0];
+			use_skill_list_set(app, 1 << app.use_zoku_tbl[app.selGrp], app.scr_hensu[269 + app.show_chr], 1);
+			app.selSys = (sbyte)(app.have_item_list_max > 0 ? 1 : 0);
+			app.mnuFlg |= KEY_DIR_2;
+			app.btl_pha = 9;
+			break;
 		case BTL_WIN_AUTO:
 			// Auto battle: this turn and the party's next ones are chosen by auto_brain_set.
 			app.btl_auto_flg = true;
@@ -266,7 +303,7 @@ public partial class gameSystem
 		case BTL_WIN_DEFEND:
 			semi_auto_dat_set(app, app.btl_act_que_tbl[0], 6, 0);
 			def_action_set(app);
-			btl_turn_end(app, app.btl_act_que_tbl[0]);
+			app.btl_pha = KEY_DIR_18;
 			break;
 		}
 	}
@@ -318,13 +355,17 @@ public partial class gameSystem
 		int i;
 		int tag;
 		if ((app.joyTrg & _KEY_DIR_CANCEL) != 0) {
-			app.btl_pha = 2;
+			app.btl_pha = app.selBtl == BTL_WIN_ATTACK ? 2 : app.ret_btl_pha[--app.ret_btl_pha_idx];
 			return;
 		}
 		for (i = 0; i < 6; i++) {
 			tag = area_emy_idx_get(app, b_chk_area[i]);
 			if (tag >= 0 && tag < app.btl_chr_max && app.btl_chr_hp[tag] > 0 && (app.joyTrg & (1L << (KEY_DIR_5 + b_chk_area[i] - 4))) != 0) {
 				app.selUse = tag;
+				if (app.selBtl != BTL_WIN_ATTACK) {
+					btl_skill_act_set(app, tag);
+					return;
+				}
 				semi_auto_dat_set(app, app.btl_act_que_tbl[0], 0, 0);
 				btl_attack_dat_set(app);
 				app.Attack_Target = (short)nor_atk_tag_set(app, app.btl_act_que_tbl[0], tag);
@@ -343,8 +384,8 @@ public partial class gameSystem
 	{
 		int i;
 		if ((app.joyTrg & _KEY_DIR_CANCEL) != 0) {
+			app.btl_pha = app.selBtl == BTL_WIN_ITEM ? 8 : app.ret_btl_pha[--app.ret_btl_pha_idx];
 			app.ret_btl_pha_idx = 0;
-			app.btl_pha = 8;
 			return;
 		}
 		for (i = 0; i < app.btl_ply_max; i++) {
@@ -356,6 +397,10 @@ public partial class gameSystem
 			return;
 		}
 		app.selUse = i;
+		if (app.selBtl != BTL_WIN_ITEM) {
+			btl_skill_act_set(app, i);
+			return;
+		}
 		app.ret_btl_pha_idx = 0;
 		kill_menu_all();
 		app.mnuFlg = 0;
@@ -376,9 +421,15 @@ public partial class gameSystem
 		int i;
 		int n = 0;
 		int tag = -1;
+		int skl = 0;
 		short[] row = btl_mon_thk_tbl[app.btl_mst_thk[h - app.btl_ply_max]];
 		for (i = 1; i + 5 < row.Length && row[i] != -1; i += 6) {
 			if (srnd(app) % 100 < row[i]) {
+				// Action 107 is a skill (the one the bestiary lists from the row), its number
+				// in the entry's fifth value.
+				if (row[i + 2] == 107) {
+					skl = row[i + 4];
+				}
 				break;
 			}
 		}
@@ -394,6 +445,15 @@ public partial class gameSystem
 				break;
 			}
 		}
+		if (skl != 0) {
+			// btl_skill_use_dat_set takes its skill from the list row that it is given.
+			app.have_item_list[0] = (short)skl;
+			app.itemIdxKeep = 0;
+			app.skillIdxSta = skl;
+			app.selUse = tag;
+			btl_skill_act_set(app, tag);
+			return;
+		}
 		app.skillIdxSta = 0;
 		app.startbtlaniTime = (sbyte)KEY_DIR_1;
 		app.btlaniTime = (sbyte)KEY_DIR_1;
@@ -404,6 +464,63 @@ public partial class gameSystem
 		app.btl_chr_flg[h] |= 2;
 		app.selUse = tag;
 		app.Attack_Target = (short)btl_emy_atk_tag_set(app, h, tag);
+	}
+
+	/// <summary>
+	/// A skill chosen (skillIdxSta, its list row in itemIdxKeep) on its target tag: the menus close,
+	/// the targets of its range (skill_data_tbl col 3), its name in the log, its cost in MP paid by
+	/// the caster (type 1, as skill_use_chk counts it: ace_shouhi_sp_get), the command kept for
+	/// semi-auto battle (4 magic, 1 a weapon skill) and btl_skill_use_dat_set (phase 4, effect 10).
+	/// </summary>
+	private void btl_skill_act_set(GameLib app, int tag)
+	{
+		int h = app.btl_act_que_tbl[0];
+		int s = app.skillIdxSta;
+		int cost = skill_data_tbl[s][0];
+		app.ret_btl_pha_idx = 0;
+		kill_menu_all();
+		app.mnuFlg = 0;
+		app.cptDrw &= ~4;
+		btl_target_reset(app);
+		skl_target_set(app, tag, skill_data_tbl[s][3]);
+		tag_req_wait_set(app, tag);
+		app.Attack_Target = app.btl_tag_set_tbl[0];
+		btl_msg_log_set(app, japan ? skill_name_tbl[s] : e_skill_name_tbl[s], "", -1);
+		if (h < app.btl_ply_max) {
+			cost = ace_shouhi_sp_get(app, btl_narabi_idx_get(app, app.scr_hensu[269 + h]), cost, s);
+			semi_auto_dat_set(app, h, s < 61 ? 4 : 1, s);
+		}
+		if (cost > 0) {
+			dam_draw_req(app, h, -cost, 1, KEY_DIR_6, 0);
+		}
+		btl_skill_use_dat_set(app, app.itemIdxKeep, tag);
+	}
+
+	/// <summary>
+	/// btl_efe_draw's skill (effect 10) on target idx once the cast time is over: a heal (kind 10,
+	/// 11) gives heel_hp_damage_get's HP; any other kind hits as btl_damage_get reckons it (at least
+	/// 1) and gives the ailment of col 9 at the chance of col 10 (kyoutuu_stat_set). Then K18.
+	/// </summary>
+	private void btl_skill_efe_set(GameLib app, int idx)
+	{
+		int h = app.btl_act_que_tbl[0];
+		int s = app.skillIdxSta;
+		int d;
+		if (app.btlaniTime != 0) {
+			return;
+		}
+		if (skill_data_tbl[s][2] == 10 || skill_data_tbl[s][2] == 11) {
+			dam_draw_req(app, idx, heel_hp_damage_get(app, app.btl_chr_mnd[h] + app.btl_chr_mnd2[h], s, h), 0, 10, 0);
+		}
+		else {
+			app.attack_hit_flg = true;
+			d = btl_damage_get(app, h, idx, 0);
+			dam_draw_req(app, idx, -(d < 1 ? 1 : d), 2, KEY_DIR_6, 0);
+			if (skill_data_tbl[s][9] != 0) {
+				kyoutuu_stat_set(app, idx, skill_data_tbl[s][9], 0, skill_data_tbl[s][10], 0, 0);
+			}
+		}
+		app.btl_pha = KEY_DIR_18;
 	}
 
 	/// <summary>

@@ -3,8 +3,9 @@ using UnityEngine;
 public partial class gameSystem
 {
 	/// <summary>
-	/// Resolves the effect stage for character idx: case 14 applies a used item, cases 13 and 20
-	/// resolve a normal attack or counter; each path that finishes sets btl_pha to KEY_DIR_18.
+	/// Resolves the effect stage for character idx: case 14 applies a used item, case 10 a skill
+	/// (btl_skill_efe_set), cases 13 and 20 resolve a normal attack or counter; each path that
+	/// finishes sets btl_pha to KEY_DIR_18.
 	/// </summary>
 	private void btl_efe_draw( GameLib app, int idx )
 	{
@@ -259,6 +260,9 @@ public partial class gameSystem
 					}
 				}
 			}
+			break;
+		case 10:
+			btl_skill_efe_set( app, idx );
 			break;
         case 13:
         case 20:

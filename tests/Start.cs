@@ -302,10 +302,11 @@ public class Start
 		Assert.Contains(won, s => s.text.Contains("疾") && s.text.Contains("風斬りを習得！"));
 		Assert.Equal(2, (int)Game.scr_hensu[738]);
 
-		// Defend: the party's next turn shows the kept command 防御, and the battle goes on to a win.
+		// Defend: the enemy's blow is halved (6 to 3), the party's next turn shows the kept command
+		// 防御, and the battle goes on to a win.
 		NewPhone();
 		var defend = Run(2500, "defend.txt");
-		var guard = Array.FindIndex(defend, s => s.text.StartsWith("ＨＰ   ５２\nＭＰ   １１\nＢＧ   ３\n防御"));
+		var guard = Array.FindIndex(defend, s => s.text.StartsWith("ＨＰ   ４９\nＭＰ   １１\nＢＧ   ３\n防御"));
 		Assert.True(guard > 0);
 		Assert.Contains(defend.Skip(guard), s => s.text.Contains("通常攻撃"));
 		Assert.Contains(defend.Skip(guard), s => s.text.StartsWith("ＲＥＳＵＬＴ ＥＸＰ   ４０"));
@@ -324,6 +325,17 @@ public class Start
 		Assert.True(healed > list);
 		Assert.Contains(item.Skip(healed), s => s.text.StartsWith("ＨＰ   ３６\nＭＰ   １１\nＢＧ   ３\n小ドーナッツ"));
 		Assert.Equal(1, (int)Game.scr_flg[660 + 16]);
+
+		// Skill (the Magic window): ヒール on the hero heals power 10 + INT 8 for 3 MP, three times;
+		// with 2 MP left a fourth is refused: the list stays (phase 9), no target is asked for.
+		NewPhone();
+		var skill = Run(3650, "skill.txt");
+		var magic = Array.FindIndex(skill, s => s.text.Contains("ヒール   ＭＰ ３"));
+		var heal = Array.FindIndex(skill, s => s.text.StartsWith("ＨＰ   ３０\nＭＰ   ８\nＢＧ   ３\nヒール"));
+		Assert.True(magic > 0 && heal > magic);
+		Assert.Contains(skill.Skip(heal), s => s.text.StartsWith("ＨＰ   ５２\nＭＰ   ２"));
+		Assert.Contains("ヒール   ＭＰ ３", skill.Last().text);
+		Assert.Equal((9, 2), ((int)Game.btl_pha, Game.btl_chr_sp[0]));
 	}
 
 	[Fact]
@@ -417,6 +429,18 @@ public class Start
 		var title = Array.FindIndex(screens, over2, s => s.text.StartsWith("タイトルへ戻ります。\nよろしいですか？"));
 		Assert.True(title > over2);
 		Assert.Contains("ＮＥＷ　ＧＡＭＥ", screens.Last().text);
+
+		// An enemy's skill and poison: 毒ヘビ's 毒牙 (its think row) hits and poisons; the leader's
+		// next turn ends with the poison's damage (a tenth of 52), the poison stays after the win,
+		// and the monster's drop is paid.
+		NewPhone();
+		var poison = Run(3100, "poison.txt");
+		var bite = Array.FindIndex(poison, s => s.text.StartsWith("ＨＰ   ４４") && s.text.Contains("\n毒牙"));
+		Assert.True(bite > 0);
+		Assert.StartsWith("ＨＰ   ３９", poison[Array.FindIndex(poison, bite, s => s.text.Contains("防御")) - 1].text);
+		Assert.Contains(poison, s => s.text.Contains("獲得アイテム\n小ドーナッツ"));
+		Assert.Equal(1, (int)Game.scr_flg[660 + 16]);
+		Assert.Equal(512, Game.scr_hensu[864] & 512);
 	}
 
 	[Fact]

@@ -25,6 +25,6 @@ g[10][0]='.'   # the way back west to the town
 kind0(2,[''.join(r) for r in g])
 # map 2's encounter areas (map5_002): width, height, then a signed byte a cell, -1 none; area 0
 # over the field's inner cells west of column 5 but the chest's nook (x 2-4, y 9-11), area 1 (the
-# strong group) east of it
-open(D+'map5_002','wb').write(bytes([30,20])+bytes(((0 if x<5 else 1) if not (2<=x<=4 and 9<=y<=11) else 255) if 0<x<29 and 0<y<19 else 255
+# strong group) east of it, area 2 (the poisonous group) in the west's south corner (y 14 on)
+open(D+'map5_002','wb').write(bytes([30,20])+bytes((((0 if y<14 else 2) if x<5 else 1) if not (2<=x<=4 and 9<=y<=11) else 255) if 0<x<29 and 0<y<19 else 255
     for y in range(20) for x in range(30)))
