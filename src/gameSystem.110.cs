@@ -16,6 +16,7 @@ public partial class gameSystem
 	const int BTL_WIN_ATTACK = 0;
 	const int BTL_WIN_SKILL = 2;
 	const int BTL_WIN_ITEM = 1;
+	const int BTL_WIN_SEMI = 3;
 	const int BTL_WIN_MAGIC = 4;
 	const int BTL_WIN_DEFEND = 6;
 	const int BTL_WIN_AUTO = 7;
@@ -293,6 +294,9 @@ public partial class gameSystem
 			app.mnuFlg |= KEY_DIR_2;
 			app.btl_pha = 9;
 			break;
+		case BTL_WIN_SEMI:
+			btl_semi_auto_set(app, app.btl_act_que_tbl[0]);
+			break;
 		case BTL_WIN_AUTO:
 			// Auto battle: this turn and the party's next ones are chosen by auto_brain_set.
 			app.btl_auto_flg = true;
@@ -304,6 +308,67 @@ public partial class gameSystem
 			semi_auto_dat_set(app, app.btl_act_que_tbl[0], 6, 0);
 			def_action_set(app);
 			app.btl_pha = KEY_DIR_18;
+			break;
+		}
+	}
+
+	/// <summary>
+	/// The semi-auto window (beside the line of the kept command): the command that party slot h
+	/// chose last (scr_hensu[984 + c], its argument at 992 + c) again, on the first target that
+	/// fast_tag_set offers in selUse (an enemy, counted from the first enemy; an ally for a good or
+	/// a heal). A skill or a good runs only
+	/// while semi_auto_msg_get still names it (it falls back to 魔法, ビートスキル or アイテム when
+	/// it cannot be used, as without the MP); otherwise the commands stay.
+	/// </summary>
+	private void btl_semi_auto_set(GameLib app, int h)
+	{
+		int c = app.scr_hensu[269 + h];
+		int cmd = app.scr_hensu[984 + c];
+		int arg = app.scr_hensu[992 + c];
+		int i;
+		switch (cmd) {
+		case 0:
+			app.btl_com_dat = 1;
+			app.skillIdxSta = 0;
+			fast_tag_set(app, 1);
+			app.selUse += app.btl_ply_max;
+			btl_attack_dat_set(app);
+			app.Attack_Target = (short)nor_atk_tag_set(app, h, app.selUse);
+			break;
+		case 6:
+			def_action_set(app);
+			app.btl_pha = KEY_DIR_18;
+			break;
+		case 8:
+			app.genFlg &= ~1;
+			app.btl_pha = KEY_DIR_MOVE;
+			break;
+		case 1:
+		case 4:
+		case 5:
+			semi_auto_msg_get(app, h);
+			i = have_item_list_idx_get(app, arg, cmd);
+			if (i == -1 || app.semi_auto_msg != (cmd == 5 ? (japan ? item_nam_tbl[arg] : e_item_nam_tbl[arg]) : (japan ? skill_name_tbl[arg] : e_skill_name_tbl[arg]))) {
+				break;
+			}
+			app.itemIdx = app.itemIdxKeep = (short)i;
+			if (cmd == 5) {
+				app.btl_com_dat = 3;
+				fast_tag_set(app, 0);
+				btl_item_use_dat_set(app, i, 1, app.selUse);
+				break;
+			}
+			app.selBtl = (sbyte)(cmd == 4 ? BTL_WIN_MAGIC : BTL_WIN_SKILL);
+			app.skillIdxSta = arg;
+			app.btl_com_dat = 2;
+			if (skill_data_tbl[arg][2] == 10 || skill_data_tbl[arg][2] == 11) {
+				fast_tag_set(app, 0);
+			}
+			else {
+				fast_tag_set(app, 1);
+				app.selUse += app.btl_ply_max;
+			}
+			btl_skill_act_set(app, app.selUse);
 			break;
 		}
 	}

@@ -326,8 +326,9 @@ public class Start
 		Assert.Contains(item.Skip(healed), s => s.text.StartsWith("ＨＰ   ３６\nＭＰ   １１\nＢＧ   ３\n小ドーナッツ"));
 		Assert.Equal(1, (int)Game.scr_flg[660 + 16]);
 
-		// Skill (the Magic window): ヒール on the hero heals power 10 + INT 8 for 3 MP, three times;
-		// with 2 MP left a fourth is refused: the list stays (phase 9), no target is asked for.
+		// Skill (the Magic window): ヒール on the hero heals power 10 + INT 8 for 3 MP; twice more by
+		// the semi-auto window (the kept command); with 2 MP left a fourth is refused: the list
+		// stays (phase 9), no target is asked for.
 		NewPhone();
 		var skill = Run(3650, "skill.txt");
 		var magic = Array.FindIndex(skill, s => s.text.Contains("ヒール   ＭＰ ３"));
