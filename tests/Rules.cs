@@ -335,6 +335,25 @@ public class Rules
 	}
 
 	[Fact]
+	public void poison_stays_its_first_four_turns_and_wears_off_by_its_eighth()
+	{
+		var app = new gameSystem.GameLib();
+		for (int i = 0; i < 12; i++) {
+			app.btl_chr_stat_counter[i] = new sbyte[20];
+			app.btl_stat_chk_start_cnt[i] = new sbyte[20];
+			app.btl_stat_chk_max_cnt[i] = new sbyte[20];
+		}
+		app.btl_ply_max = 1;
+		// Poisoned as kyoutuu_stat_set does it (flg 9): bit 512, counter slot 1 from 5 to 8.
+		app.btl_chr_stat[0] = 512;
+		Call("stat_counter_set", app, 0, 1, 5, 8);
+		int turn = 1;
+		while ((int)Call("stat_counter_reset", app, 0, 1, 512, 0) == 0) turn++;
+		Assert.InRange(turn, 5, 8);
+		Assert.Equal(0, app.btl_chr_stat[0]);
+	}
+
+	[Fact]
 	public void the_quest_log_lists_opened_story_quests_in_its_first_tab_and_sub_quests_in_the_second()
 	{
 		var app = new gameSystem.GameLib();
