@@ -361,15 +361,23 @@ public partial class gameSystem
 		page_window_draw(app, 480, 184 - 6, KEY_DIR_14, KEY_DIR_22, pages, app.itemIdxSta / show, app.menu_pos_add_x, 960);
 		window_draw(app, 6, 74 + 22, 1024 - 76, 74, 4, 1, 100);
 		drag_area_set(0, -screen_ofx, -screen_ofy, screen_width, screen_height, 0, 0, 0, 0, 0, 0, 0, 0);
+		// The battle's Skill list (selBtl 2) keeps each skill as its number + 1.
+		short[] list = app.have_item_list;
+		if (app.battle_flg && app.selBtl == 2) {
+			list = new short[app.have_item_list_max];
+			for (int i = 0; i < list.Length; i++) {
+				list[i] = (short)((app.have_item_list[i] & 0xfff) - 1);
+			}
+		}
 		if (app.have_item_list_max > 0 && app.itemIdx < app.have_item_list_max && app.menu_pos_spd_x == 0) {
-			int skl = app.have_item_list[app.itemIdx];
+			int skl = list[app.itemIdx];
 			__setColor(app, 16777215);
 			setShadowColor(app, 0);
 			for (int i = 0; i < 2; i++) {
 				drawString_sub(app, japan ? skill_setumei_tbl[(skl << 1) + i] : e_skill_setumei_tbl[(skl << 1) + i], 480, 111 + i * 32 - 6, 9);
 			}
 		}
-		item_list_draw2(app, 86, 215, 383, 74, 404, 80, app.have_item_list, japan ? skill_name_tbl : e_skill_name_tbl, app.itemIdxSta, show, app.have_item_list_max, 2, app.itemIdx, app.selPos != 1 ? 1 : 0, type, 0, 19);
+		item_list_draw2(app, 86, 215, 383, 74, 404, 80, list, japan ? skill_name_tbl : e_skill_name_tbl, app.itemIdxSta, show, app.have_item_list_max, 2, app.itemIdx, app.selPos != 1 ? 1 : 0, type, 0, 19);
 	}
 	/// <summary>
 	/// The loading notice in the lower right corner, its brightness pulsing with col (50 to 100

@@ -284,12 +284,23 @@ public partial class gameSystem
 			app.btl_pha = 8;
 			break;
 		case BTL_WIN_MAGIC:
+		case BTL_WIN_SKILL:
 			// The Magic list of the actor: the battle's kind of use_skill_list_set (mode 1, the
-			// group's skills below kind 12), as menu_skill_ctrl rebuilds it on a group change.
+			// group's skills below kind 12), as menu_skill_ctrl rebuilds it on a group change; the
+			// Skill list: its learned weapon skills (mode 5, from 61), each kept as its number + 1,
+			// as menu_skill_ctrl reads that list (0 none).
 			kill_menu_all();
 			menu_skill_init(app);
 			app.show_chr = (sbyte)app.btl_act_que_tbl[0];
-			use_skill_list_set(app, 1 << app.use_zoku_tbl[app.selGrp], app.scr_hensu[269 + app.show_chr], 1);
+			if (i == BTL_WIN_MAGIC) {
+				use_skill_list_set(app, 1 << app.use_zoku_tbl[app.selGrp], app.scr_hensu[269 + app.show_chr], 1);
+			}
+			else {
+				use_skill_list_set(app, -1, app.scr_hensu[269 + app.show_chr], 5);
+				for (int k = 0; k < app.have_item_list_max; k++) {
+					app.have_item_list[k]++;
+				}
+			}
 			app.selSys = (sbyte)(app.have_item_list_max > 0 ? 1 : 0);
 			app.mnuFlg |= KEY_DIR_2;
 			app.btl_pha = 9;
@@ -511,8 +522,6 @@ public partial class gameSystem
 			}
 		}
 		if (skl != 0) {
-			// btl_skill_use_dat_set takes its skill from the list row that it is given.
-			app.have_item_list[0] = (short)skl;
 			app.itemIdxKeep = 0;
 			app.skillIdxSta = skl;
 			app.selUse = tag;
@@ -558,6 +567,9 @@ public partial class gameSystem
 		if (cost > 0) {
 			dam_draw_req(app, h, -cost, 1, KEY_DIR_6, 0);
 		}
+		// btl_skill_use_dat_set takes the skill from the list row that it is given (the Skill
+		// list keeps number + 1, an enemy has no list).
+		app.have_item_list[app.itemIdxKeep] = (short)s;
 		btl_skill_use_dat_set(app, app.itemIdxKeep, tag);
 	}
 

@@ -337,6 +337,15 @@ public class Start
 		Assert.Contains(skill.Skip(heal), s => s.text.StartsWith("ＨＰ   ５２\nＭＰ   ２"));
 		Assert.Contains("ヒール   ＭＰ ３", skill.Last().text);
 		Assert.Equal((9, 2), ((int)Game.btl_pha, Game.btl_chr_sp[0]));
+
+		// The Skill window: at Lv. 3 its list holds 疾風斬り; three of them (two by the semi-auto
+		// window, the kept command 1 with skill 61) fell the second battle's 毒ヘビ.
+		NewPhone();
+		var weapon = Run(3050, "weapon-skill.txt");
+		var listed = Array.FindIndex(weapon, s => s.text.Contains("疾風斬り   ＢＧ ０"));
+		Assert.True(listed > 0);
+		Assert.Contains(weapon.Skip(listed), s => s.text.StartsWith("ＲＥＳＵＬＴ ＥＸＰ   ３０"));
+		Assert.Equal((1, 61), ((int)Game.scr_hensu[984], (int)Game.scr_hensu[992]));
 	}
 
 	[Fact]
