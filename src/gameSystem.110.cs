@@ -128,6 +128,12 @@ public partial class gameSystem
 			// skill whose cost the caster has, moves to its target (6 an ally, 7 an enemy).
 			app.cptDrw |= 4;
 			menu_ctrl(app);
+			// The back key closed the list (menu_ctrl's battle return clears mnuFlg): the
+			// commands again.
+			if (app.mnuFlg == 0 && (app.btl_pha == 8 || app.btl_pha == 9)) {
+				app.cptDrw &= ~4;
+				app.btl_pha = 2;
+			}
 			break;
 		case 6:
 			btl_ply_tag_ctrl(app);
@@ -327,9 +333,9 @@ public partial class gameSystem
 	/// The semi-auto window (beside the line of the kept command): the command that party slot h
 	/// chose last (scr_hensu[984 + c], its argument at 992 + c) again, on the first target that
 	/// fast_tag_set offers in selUse (an enemy, counted from the first enemy; an ally for a good or
-	/// a heal). A skill or a good runs only
-	/// while semi_auto_msg_get still names it (it falls back to 魔法, ビートスキル or アイテム when
-	/// it cannot be used, as without the MP); otherwise the commands stay.
+	/// a heal). A skill or a good runs only while semi_auto_msg_get still names it (it falls back
+	/// to 魔法, ビートスキル or アイテム when it cannot be used, as without the MP); otherwise the
+	/// commands stay.
 	/// </summary>
 	private void btl_semi_auto_set(GameLib app, int h)
 	{

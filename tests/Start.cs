@@ -332,8 +332,9 @@ public class Start
 		NewPhone();
 		var skill = Run(3650, "skill.txt");
 		var magic = Array.FindIndex(skill, s => s.text.Contains("ヒール   ＭＰ ３"));
+		var back = Array.FindIndex(skill, magic, s => s.text.Contains("\n通常攻撃\n"));
 		var heal = Array.FindIndex(skill, s => s.text.StartsWith("ＨＰ   ３０\nＭＰ   ８\nＢＧ   ３\nヒール"));
-		Assert.True(magic > 0 && heal > magic);
+		Assert.True(magic > 0 && back > magic && heal > back);
 		Assert.Contains(skill.Skip(heal), s => s.text.StartsWith("ＨＰ   ５２\nＭＰ   ２"));
 		Assert.Contains("ヒール   ＭＰ ３", skill.Last().text);
 		Assert.Equal((9, 2), ((int)Game.btl_pha, Game.btl_chr_sp[0]));
