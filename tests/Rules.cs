@@ -354,6 +354,35 @@ public class Rules
 	}
 
 	[Fact]
+	public void an_enemy_takes_the_first_think_row_entry_whose_chance_comes_up_and_a_skill_entry_casts_its_skill()
+	{
+		var seed = new[] { typeof(gameSystem.GameLib), typeof(int), typeof(int) };
+		int skills = 0;
+		for (int n = 1; n <= 20; n++) {
+			var app = new gameSystem.GameLib();
+			Call("app_mem_init", app);
+			app.btl_ply_max = 1;
+			app.btl_chr_max = 2;
+			app.btl_chr_hp[0] = app.btl_chr_hp[1] = 50;
+			app.btl_chr_area[1] = 8;
+			app.btl_act_que_tbl[0] = 1;
+			// Row 1 (毒ヘビ's): 毒牙 (skill 64) at 50 percent, else the plain attack at 100.
+			app.btl_mst_thk[0] = 1;
+			Game.Call(sys, "set_seed", seed, app, 0, n);
+			Call("btl_emy_think", app, 1);
+			Assert.Equal((4, 0), ((int)app.btl_pha, (int)app.selUse));
+			if (app.btl_effect == 10) {
+				Assert.Equal(64, app.skillIdxSta);
+				skills++;
+			}
+			else {
+				Assert.Equal((13, 1), (app.btl_effect, (int)app.btl_com_dat));
+			}
+		}
+		Assert.InRange(skills, 4, 16);
+	}
+
+	[Fact]
 	public void the_quest_log_lists_opened_story_quests_in_its_first_tab_and_sub_quests_in_the_second()
 	{
 		var app = new gameSystem.GameLib();
