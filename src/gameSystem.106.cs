@@ -688,6 +688,7 @@ public partial class gameSystem
 	private static int[][] trophy_cnt_tbl = {
 		new int[] { 1097, 10000, 0 },	// steps walked
 		new int[] { 1105, 10, 1 },	// chests opened
+		new int[] { 1105, 1, 2 },	// the first chest
 	};
 
 	/// <summary>Gives the trophy of each row of trophy_cnt_tbl whose counter no has reached its count.</summary>
@@ -700,8 +701,63 @@ public partial class gameSystem
 			}
 		}
 	}
-	private void twitter_ctrl(GameLib app) { throw new NotImplementedException("twitter_ctrl"); }
-	private void twitter_req(GameLib app, int mode) { throw new NotImplementedException("twitter_req"); }
+	/// <summary>
+	/// The share window's answer, each frame while it is open (twitter_draw shows it): it grows
+	/// for five frames (stat 1), then waits (stat 2) for Quit (key 14, or the back key's SOFT1) or
+	/// Tweet (key 15); the arrows move twitter_sel_idx and the select key takes it. Tweet opens the
+	/// tweet page (twitter_url_req, its link alone) and gives the points that the window promises: mode 0 10 once
+	/// a day (daily_chk), 1 and 2 10, 3 to 6 once each (sys_save[77..80]) 5, 5, 10 or 20. The
+	/// window takes the keys: nothing behind it acts while it is open.
+	/// </summary>
+	private void twitter_ctrl(GameLib app)
+	{
+		int[] point_tbl = {5, 5, 10, 20};
+		int sel = -1;
+
+		if (twitter_req_stat == 1) {
+			if (++twitter_req_time >= 5) {
+				twitter_req_stat = 2;
+			}
+		} else if ((app.joyTrg & _KEY_DIR_0) != 0 || (app.joyTrg & _KEY_DIR_SOFT1) != 0) {
+			sel = 0;
+		} else if ((app.joyTrg & _KEY_DIR_1) != 0) {
+			sel = 1;
+		} else if ((app.joyTrg & _KEY_DIR_SELECT) != 0) {
+			sel = twitter_sel_idx;
+		} else if ((app.joyTrg & (_KEY_DIR_LEFT | _KEY_DIR_RIGHT)) != 0) {
+			snd_req_sub(app, KEY_DIR_7, 1);
+			twitter_sel_idx ^= 1;
+		}
+		app.joyTrg = app.joyCnt = 0;
+		if (sel == -1) {
+			return;
+		}
+		snd_req_sub(app, KEY_DIR_8, 1);
+		twitter_req_stat = 0;
+		if (sel == 0) {
+			return;
+		}
+		twitter_url_req(app);
+		if (twitter_req_mode == 0) {
+			if (daily_chk(app, 1) != 0) {
+				kakin_point_add(app, 10);
+			}
+		} else if (twitter_req_mode <= 2) {
+			kakin_point_add(app, 10);
+		} else {
+			app.sys_save[77 + twitter_req_mode - 3] = 1;
+			data_idx_save(app, app.sys_save, 0, 0, SYS_KEY_BUTTON_ON);
+			kakin_point_add(app, point_tbl[twitter_req_mode - 3]);
+		}
+	}
+	/// <summary>Opens the share window of mode (0 the menu's share, 1 and 2 a rare draw, 3 to 6 a damage record).</summary>
+	private void twitter_req(GameLib app, int mode)
+	{
+		twitter_req_mode = mode;
+		twitter_req_stat = 1;
+		twitter_req_time = 0;
+		twitter_sel_idx = 0;
+	}
 	/// <summary>
 	/// Adds to the play record counter at scr_hensu[no], then checks the trophies that it earns.
 	/// The counters that the records page reads as one short (1009, 1039, 1105: its pointer_conv_tbl

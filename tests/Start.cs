@@ -490,4 +490,24 @@ public class Start
 		// The welcome's three stored weapons less the material.
 		Assert.Equal(2, WeaponsHeld());
 	}
+	[Fact]
+	public void J22_the_share_window_rewards_a_tweet_once_a_day_and_a_chest_s_trophy_reaches_the_sign_in_service()
+	{
+		NewPhone();
+		var screens = Run(1650, "share.txt");
+		Assert.Contains(screens, s => s.text.Contains("やめる   つぶやく"));
+		// Quit, then one tweet: its page opened once, ０ＡＣＰ to １０ＡＣＰ; the second tweet gives nothing.
+		Assert.Equal(2, UnityEngine.Application.openedURLs.Count(u => u.StartsWith("https://twitter.com/intent/tweet")));
+		Assert.Contains(screens, s => s.text.Contains("\n１０ＡＣＰ\n"));
+		Assert.Equal(10, Game.kakin_hensu[0] | Game.kakin_hensu[1] << 16);
+
+		NewPhone();
+		PlayGames.SignOut();
+		PlayGames.achievements.Clear();
+		screens = Run(2100, "trophy.txt");
+		Assert.Equal(1, Game.scr_hensu[1105]);
+		Assert.Contains(screens, s => s.text.StartsWith("ログアウト"));
+		Assert.Equal(100f, PlayGames.achievements["achievement_first_chest"]);
+		Assert.False(PlayGames.achievements.ContainsKey("achievement_chests"));
+	}
 }
