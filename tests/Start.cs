@@ -509,5 +509,14 @@ public class Start
 		Assert.Contains(screens, s => s.text.StartsWith("ログアウト"));
 		Assert.Equal(100f, PlayGames.achievements["achievement_first_chest"]);
 		Assert.False(PlayGames.achievements.ContainsKey("achievement_chests"));
+
+		// The ads on (her joining), the gate: the map's load waits on the interstitial until the tap at 2550.
+		NewPhone();
+		screens = Run(2600, "ad.txt");
+		Assert.Equal(1, Game.sys_save[70]);
+		var loading = Array.FindIndex(screens, s => s.frame > 2200 && s.text == "Ｎｏｗ Ｌｏａｄｉｎｇ");
+		Assert.InRange(screens[loading].frame, 2300, 2400);
+		Assert.Equal("Ｎｏｗ Ｌｏａｄｉｎｇ", screens.Last(s => s.frame < 2550).text);
+		Assert.Contains(screens, s => s.frame >= 2550 && s.text.StartsWith("西の草原"));
 	}
 }

@@ -83,9 +83,10 @@ m1 = (map_init() +
            T('\\P') + T('はい') + T('\\P') + b'\x00' + T('\\P') + T('いいえ') + T('\\P') + b'\x00' + T('\\U') +
            T('\\4000') + b'\x00' + T('%U(102)%%U(400)%') + line('ありがとう！　気をつけてね。') + T('\\E') +
            T('\\4001') + b'\x00' + T('%U(103)%') + line('そう……。無理はしないでね。') + T('\\E') +
-  # Talked to again after her yes, she joins the party (%c(CON=1)%: character 1 in the first free place).
+  # Talked to again after her yes, she joins the party (%c(CON=1)%: character 1 in the first free place);
+  # the story moves on to 55 (scr_hensu[21], %H%), where the code turns the ads on (sys_save[70]).
   L(108) + T('%N007%%h002%') + line('また会えたね。') + line('草原はどうだった？') + T('\\K') +
-           line('……やっぱり、わたしも一緒に行く！') + T('%c(CON=1)%') + T('\\E') +
+           line('……やっぱり、わたしも一緒に行く！') + T('%c(CON=1)%%H(21,55)%') + T('\\E') +
   L(109) + T('%N007%%h002%') + line('気が変わったら、また声をかけてね。') + T('\\E') +
   L(116) + line('いらっしゃい！　初めてのお客さんだね。') + line('旅は疲れたろう、これはおまけだよ。') + T('\\E') +
   L(117) + line('何にする？') + T('\\K') +
