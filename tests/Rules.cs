@@ -347,6 +347,44 @@ public class Rules
 		Call("set_quest_list", app, 1);
 		Assert.Equal(new short[] { 98 }, app.have_item_list.Take(app.have_item_list_max));
 	}
+	[Fact]
+	public void the_pad_keys_reach_their_buttons_through_the_save_slots_and_the_key_table()
+	{
+		var sel = (bool[])typeof(gameSystem).GetField("icade_button_selected", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sys);
+		Call("icade_btn_data_init");
+		Call("icade_joy_data_work_set");
+		long Button(int b, int slot = 0, int type = 0)
+		{
+			if (slot != 0) Call("icase_joy_act_req", slot, type);
+			sel[b] = true;
+			var got = (long)Call("icade_joy_data_get", b);
+			sel[b] = false;
+			return got;
+		}
+		// The keyboard's A (code 28) and the iCade's K (code 9) are the button of slot 102: select.
+		Assert.Equal(9, Call("icade_key_code_idx_get", Call("icade_key_code_tbl_idx_get", 28)));
+		Assert.Equal(9, Call("icade_key_code_idx_get", Call("icade_key_code_tbl_idx_get", 9)));
+		Assert.Equal(gameSystem._KEY_DIR_SELECT, Button(9));
+		// Slot 103 is the back key, 104 the menu key: flags, no bits.
+		Assert.Equal(0L, Button(11));
+		Assert.True((bool)typeof(gameSystem).GetField("code_escape_on", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sys));
+		Assert.Equal(0L, Button(4));
+		Assert.True((bool)typeof(gameSystem).GetField("code_menu_on", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sys));
+		// Slots 105-108 act only while their button is on screen: slot 106 is the lantern on the
+		// field (type 0) and the target change in battle (type 1).
+		Assert.Equal(0L, Button(10));
+		Assert.Equal(gameSystem._KEY_DIR_2, Button(10, 106, 0));
+		Assert.Equal(gameSystem._KEY_DIR_13, Button(10, 106, 1));
+		Assert.Equal(gameSystem._KEY_DIR_SOFT2, Button(8, 105, 0));
+		// A swap of two slots swaps the keys' buttons.
+		sys.gameLibWork.sys_save[102] = 11;
+		sys.gameLibWork.sys_save[103] = 9;
+		Call("icade_joy_data_work_set");
+		Assert.Equal(gameSystem._KEY_DIR_SELECT, Button(11));
+		Assert.Equal(11, Call("icade_key_code_idx_get", Call("icade_key_code_tbl_idx_get", 28)));
+		Call("icade_btn_data_init");
+		Call("icade_joy_data_work_set");
+	}
 }
 
 static class Game

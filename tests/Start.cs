@@ -519,4 +519,19 @@ public class Start
 		Assert.Equal("Ｎｏｗ Ｌｏａｄｉｎｇ", screens.Last(s => s.frame < 2550).text);
 		Assert.Contains(screens, s => s.frame >= 2550 && s.text.StartsWith("西の草原"));
 	}
+	[Fact]
+	public void J23_the_keyboard_alone_and_then_the_icade_codes_drive_the_first_start_the_title_and_its_menus()
+	{
+		NewPhone();
+		var keys = Run(1000, "keyboard.txt");
+		// The consent answered 送る with the down arrow and A; HELP's second topic, then back twice.
+		Assert.Equal(1, Game.sys_save[48]);
+		Assert.Contains(keys, s => s.text.StartsWith("これまでに表示されたメッセージは、"));
+		Assert.Contains("ＨＥＬＰ   ＯＰＴＩＯＮ", keys.Last().text);
+
+		var icade = Run(800, "icade.txt");
+		Assert.Contains(icade, s => s.text.StartsWith("ＢＧＭの音量を変更します。"));
+		Assert.Contains(icade, s => s.text.Contains("音量を最初の設定に戻しますか？"));
+		Assert.Contains("ＨＥＬＰ   ＯＰＴＩＯＮ", icade.Last().text);
+	}
 }
