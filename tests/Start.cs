@@ -529,9 +529,12 @@ public class Start
 		Assert.Contains(keys, s => s.text.StartsWith("これまでに表示されたメッセージは、"));
 		Assert.Contains("ＨＥＬＰ   ＯＰＴＩＯＮ", keys.Last().text);
 
-		var icade = Run(800, "icade.txt");
+		var icade = Run(1000, "icade.txt");
 		Assert.Contains(icade, s => s.text.StartsWith("ＢＧＭの音量を変更します。"));
 		Assert.Contains(icade, s => s.text.Contains("音量を最初の設定に戻しますか？"));
+		// The pad setting turned to its last value, パッド（大）.
+		Assert.Contains(icade, s => s.text.Contains("移動の操作   パッド（大）"));
+		Assert.Equal(3, Game.sys_save[28]);
 		Assert.Contains("ＨＥＬＰ   ＯＰＴＩＯＮ", icade.Last().text);
 	}
 }
