@@ -385,6 +385,34 @@ public class Rules
 		Call("icade_btn_data_init");
 		Call("icade_joy_data_work_set");
 	}
+	[Fact]
+	public void a_play_counter_stops_at_its_cap_and_earns_its_trophy_at_its_count()
+	{
+		var dir = Path.Combine(Path.GetTempPath(), "game-gc-" + Guid.NewGuid().ToString("N")) + "/";
+		Directory.CreateDirectory(dir);
+		Game.Set(sys, "mem_path", dir);
+		var app = sys.gameLibWork;
+		var got = (sbyte[])typeof(gameSystem).GetField("game_center_save", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sys);
+		Array.Clear(got);
+		// Steps (two shorts): 9998 + 1 earns nothing, one more reaches 10000 and trophy 0.
+		Call("sint_set", app, app.scr_hensu, 1097, 9998);
+		Call("Update_Counter", app, 1097, 1L);
+		Assert.Equal(0, got[0] & 1);
+		Call("Update_Counter", app, 1097, 1L);
+		Assert.Equal(10000, Call("sint_get", app, app.scr_hensu, 1097));
+		Assert.Equal(1, got[0] & 1);
+		Call("Update_Counter", app, 1097, 200000000L);
+		Assert.Equal(99999999, Call("sint_get", app, app.scr_hensu, 1097));
+		// Chests (one short): the first earns trophy 2, not trophy 1 (ten); the count stops at 32767.
+		app.scr_hensu[1105] = 0;
+		Call("Update_Counter", app, 1105, 1L);
+		Assert.Equal(4, got[0] & 6);
+		Call("Update_Counter", app, 1105, 40000L);
+		Assert.Equal(32767, app.scr_hensu[1105]);
+		Assert.Equal(6, got[0] & 6);
+		// Kept for the sign-in service: the file that game_center_data_load reads back.
+		Assert.Equal(7, File.ReadAllBytes(dir + "gc_save")[0]);
+	}
 }
 
 static class Game

@@ -494,8 +494,12 @@ public class Start
 	public void J22_the_share_window_rewards_a_tweet_once_a_day_and_a_chest_s_trophy_reaches_the_sign_in_service()
 	{
 		NewPhone();
+		Binding.requests.Clear();
 		var screens = Run(1650, "share.txt");
 		Assert.Contains(screens, s => s.text.Contains("やめる   つぶやく"));
+		// The title asked for its news; the consent allows analytics: the share is sent (index 97).
+		Assert.Contains("news_req 4 540", Binding.requests);
+		Assert.Contains("analytics_send game event097  1", Binding.requests);
 		// Quit, then one tweet: its page opened once, ０ＡＣＰ to １０ＡＣＰ; the second tweet gives nothing.
 		Assert.Equal(2, UnityEngine.Application.openedURLs.Count(u => u.StartsWith("https://twitter.com/intent/tweet")));
 		Assert.Contains(screens, s => s.text.Contains("\n１０ＡＣＰ\n"));
