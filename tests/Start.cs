@@ -533,12 +533,16 @@ public class Start
 		Assert.Contains(keys, s => s.text.StartsWith("これまでに表示されたメッセージは、"));
 		Assert.Contains("ＨＥＬＰ   ＯＰＴＩＯＮ", keys.Last().text);
 
-		var icade = Run(1000, "icade.txt");
+		// The keys took the pad in use (sys_save[31], xplay_ctrl without an xPlay).
+		Assert.Equal(1, Game.sys_save[31]);
+
+		var icade = Run(1160, "icade.txt");
 		Assert.Contains(icade, s => s.text.StartsWith("ＢＧＭの音量を変更します。"));
 		Assert.Contains(icade, s => s.text.Contains("音量を最初の設定に戻しますか？"));
 		// The pad setting turned to its last value, パッド（大）.
 		Assert.Contains(icade, s => s.text.Contains("移動の操作   パッド（大）"));
 		Assert.Equal(3, Game.sys_save[28]);
+		Assert.Contains(icade, s => s.text.StartsWith("画面左下の操作パッドをお好みの位置へタップ"));
 		Assert.Contains("ＨＥＬＰ   ＯＰＴＩＯＮ", icade.Last().text);
 	}
 }
