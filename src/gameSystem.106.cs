@@ -466,7 +466,49 @@ public partial class gameSystem
 		}
 		return skill_data_tbl[skl_no][7] + mnd;
 	}
-	private int hp_auto_heal(GameLib app) { throw new NotImplementedException("hp_auto_heal"); }
+	/// <summary>
+	/// The field's heal for the whole party (its prompt 仲間全員を回復しますか？ answered yes, from the
+	/// heal button or the left shift key): each hurt living member, in party order, is healed by
+	/// the living members who have learned a healing skill (type 10 with a heal, as the Magic menu
+	/// casts it: heel_hp_damage_get with the caster's INT, its cost from ace_shouhi_sp_get), cast
+	/// while the caster's MP pays and until the target's HP is full. 1 when no living member is
+	/// hurt, 2 when one is but nobody could cast, 0 once healed.
+	/// </summary>
+	private int hp_auto_heal(GameLib app)
+	{
+		int hurt = 0, cast = 0;
+		for (int t = 0; t < 6; t++) {
+			int member = app.scr_hensu[269 + t];
+			int hp = member < 0 ? 0 : sint_get2(app, app.scr_hensu, 394 + member, 1115 + member);
+			int max = member < 0 ? 0 : Math.Min(chr_para_get(app, member, 8), 99999);
+			if (hp <= 0 || hp >= max) {
+				continue;
+			}
+			hurt++;
+			for (int c = 0; c < 6 && hp < max; c++) {
+				int caster = app.scr_hensu[269 + c];
+				if (caster < 0 || sint_get2(app, app.scr_hensu, 394 + caster, 1115 + caster) <= 0) {
+					continue;
+				}
+				for (int skl = 0; skl < skill_data_tbl.Length && hp < max; skl++) {
+					if (skill_data_tbl[skl][2] != 10 || skill_data_tbl[skl][8] == KEY_DIR_5 || skill_data_tbl[skl][9] == KEY_DIR_5
+						|| sint_bit_get(app, app.scr_hensu, 602 + caster * KEY_DIR_1, KEY_DIR_1, skl + 1) == 0) {
+						continue;
+					}
+					int heal = heel_hp_damage_get(app, app.scr_hensu[498 + caster] + app.scr_hensu[586 + caster] + app.scr_hensu[960 + caster], skl, btl_narabi_idx_get(app, caster));
+					int cost = ace_shouhi_sp_get(app, btl_narabi_idx_get(app, caster), skill_data_tbl[skl][0], skl);
+					while (heal > 0 && hp < max && app.scr_hensu[410 + caster] >= cost) {
+						app.scr_hensu[410 + caster] -= (short)cost;
+						hp = Math.Min(max, hp + heal);
+						Update_Counter(app, 1101, 1);
+						cast++;
+					}
+				}
+			}
+			sint_set2(app, app.scr_hensu, 394 + member, 1115 + member, hp);
+		}
+		return hurt == 0 ? 1 : cast == 0 ? 2 : 0;
+	}
 	/// <summary>
 	/// The list of an Item menu tab (grp, a category of item_base_tbl) in have_item_list: tab 1 the
 	/// weapons of the store (shop_item_list their slots, sorted by wep_sort_list, the row the

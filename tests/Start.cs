@@ -543,6 +543,13 @@ public class Start
 		Assert.Contains(icade, s => s.text.Contains("移動の操作   パッド（大）"));
 		Assert.Equal(3, Game.sys_save[28]);
 		Assert.Contains(icade, s => s.text.StartsWith("画面左下の操作パッドをお好みの位置へタップ"));
+
+		// On the field: the left shift key and A heal the party (three casts), then find it whole.
+		NewPhone();
+		var heal = Run(2250, "heal.txt");
+		Assert.Contains(heal, s => s.text == "ＨＰを回復しました。");
+		Assert.Contains(heal, s => s.text == "全員のＨＰはすでに最大値です！");
+		Assert.Contains(heal, s => s.text.EndsWith("ＨＰ   ５２\nＭＰ   ２\nＢＧ   ３"));
 		Assert.Contains("ＨＥＬＰ   ＯＰＴＩＯＮ", icade.Last().text);
 	}
 }
