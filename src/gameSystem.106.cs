@@ -470,9 +470,10 @@ public partial class gameSystem
 	/// The field's heal for the whole party (its prompt 仲間全員を回復しますか？ answered yes, from the
 	/// heal button or the left shift key): each hurt living member, in party order, is healed by
 	/// the living members who have learned a healing skill (type 10 with a heal, as the Magic menu
-	/// casts it: heel_hp_damage_get with the caster's INT, its cost from ace_shouhi_sp_get), cast
-	/// while the caster's MP pays and until the target's HP is full. 1 when no living member is
-	/// hurt, 2 when one is but nobody could cast, 0 once healed.
+	/// casts it: heel_hp_damage_get with the caster's INT, or effect 59's share of the target's max
+	/// HP; its cost from ace_shouhi_sp_get), cast while the caster's MP pays and until the target's
+	/// HP is full. 1 when no living member is hurt, 2 when one is but nobody could cast, 0 once
+	/// healed.
 	/// </summary>
 	private int hp_auto_heal(GameLib app)
 	{
@@ -497,6 +498,9 @@ public partial class gameSystem
 					}
 					int heal = heel_hp_damage_get(app, app.scr_hensu[498 + caster] + app.scr_hensu[586 + caster] + app.scr_hensu[960 + caster], skl, btl_narabi_idx_get(app, caster));
 					int cost = ace_shouhi_sp_get(app, btl_narabi_idx_get(app, caster), skill_data_tbl[skl][0], skl);
+					if (skill_data_tbl[skl][8] == 59) {
+						heal = max * skill_data_tbl[skl][7] / 100;
+					}
 					while (heal > 0 && hp < max && app.scr_hensu[410 + caster] >= cost) {
 						app.scr_hensu[410 + caster] -= (short)cost;
 						hp = Math.Min(max, hp + heal);
@@ -747,9 +751,9 @@ public partial class gameSystem
 	/// The share window's answer, each frame while it is open (twitter_draw shows it): it grows
 	/// for five frames (stat 1), then waits (stat 2) for Quit (key 14, or the back key's SOFT1) or
 	/// Tweet (key 15); the arrows move twitter_sel_idx and the select key takes it. Tweet opens the
-	/// tweet page (twitter_url_req, its link alone) and gives the points that the window promises: mode 0 10 once
-	/// a day (daily_chk), 1 and 2 10, 3 to 6 once each (sys_save[77..80]) 5, 5, 10 or 20. The
-	/// window takes the keys: nothing behind it acts while it is open.
+	/// tweet page (twitter_url_req, its link alone) and gives the points that the window promises:
+	/// mode 0 10 once a day (daily_chk), 1 and 2 10, 3 to 6 once each (sys_save[77..80]) 5, 5, 10
+	/// or 20. The window takes the keys: nothing behind it acts while it is open.
 	/// </summary>
 	private void twitter_ctrl(GameLib app)
 	{
