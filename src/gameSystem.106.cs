@@ -474,7 +474,53 @@ public partial class gameSystem
 		}
 		return skill_data_tbl[skl_no][7] + mnd;
 	}
-	private int hp_auto_heal(GameLib app) { throw new NotImplementedException("hp_auto_heal"); }
+	/// <summary>
+	/// The field's heal for the whole party (its prompt 仲間全員を回復しますか？ answered yes, from the
+	/// heal button or the left shift key): each hurt living member, in party order, is healed by
+	/// the living members who have learned a healing skill (type 10 with a heal, as the Magic menu
+	/// casts it: heel_hp_damage_get with the caster's INT, or effect 59's share of the target's max
+	/// HP; its cost from ace_shouhi_sp_get), cast while the caster's MP pays and until the target's
+	/// HP is full. 1 when no living member is hurt, 2 when one is but nobody could cast, 0 once
+	/// healed.
+	/// </summary>
+	private int hp_auto_heal(GameLib app)
+	{
+		int hurt = 0, cast = 0;
+		for (int t = 0; t < 6; t++) {
+			int member = app.scr_hensu[269 + t];
+			int hp = member < 0 ? 0 : sint_get2(app, app.scr_hensu, 394 + member, 1115 + member);
+			int max = member < 0 ? 0 : Math.Min(chr_para_get(app, member, 8), 99999);
+			if (hp <= 0 || hp >= max) {
+				continue;
+			}
+			hurt++;
+			for (int c = 0; c < 6 && hp < max; c++) {
+				int caster = app.scr_hensu[269 + c];
+				if (caster < 0 || sint_get2(app, app.scr_hensu, 394 + caster, 1115 + caster) <= 0) {
+					continue;
+				}
+				for (int skl = 0; skl < skill_data_tbl.Length && hp < max; skl++) {
+					if (skill_data_tbl[skl][2] != 10 || skill_data_tbl[skl][8] == KEY_DIR_5 || skill_data_tbl[skl][9] == KEY_DIR_5
+						|| sint_bit_get(app, app.scr_hensu, 602 + caster * KEY_DIR_1, KEY_DIR_1, skl + 1) == 0) {
+						continue;
+					}
+					int heal = heel_hp_damage_get(app, app.scr_hensu[498 + caster] + app.scr_hensu[586 + caster] + app.scr_hensu[960 + caster], skl, btl_narabi_idx_get(app, caster));
+					int cost = ace_shouhi_sp_get(app, btl_narabi_idx_get(app, caster), skill_data_tbl[skl][0], skl);
+					if (skill_data_tbl[skl][8] == 59) {
+						heal = max * skill_data_tbl[skl][7] / 100;
+					}
+					while (heal > 0 && hp < max && app.scr_hensu[410 + caster] >= cost) {
+						app.scr_hensu[410 + caster] -= (short)cost;
+						hp = Math.Min(max, hp + heal);
+						Update_Counter(app, 1101, 1);
+						cast++;
+					}
+				}
+			}
+			sint_set2(app, app.scr_hensu, 394 + member, 1115 + member, hp);
+		}
+		return hurt == 0 ? 1 : cast == 0 ? 2 : 0;
+	}
 	/// <summary>
 	/// The list of an Item menu tab (grp, a category of item_base_tbl) in have_item_list: tab 1 the
 	/// weapons of the store (shop_item_list their slots, sorted by wep_sort_list, the row the
@@ -696,6 +742,7 @@ public partial class gameSystem
 	private static int[][] trophy_cnt_tbl = {
 		new int[] { 1097, 10000, 0 },	// steps walked
 		new int[] { 1105, 10, 1 },	// chests opened
+		new int[] { 1105, 1, 2 },	// the first chest
 	};
 
 	/// <summary>Gives the trophy of each row of trophy_cnt_tbl whose counter no has reached its count.</summary>
@@ -708,8 +755,63 @@ public partial class gameSystem
 			}
 		}
 	}
-	private void twitter_ctrl(GameLib app) { throw new NotImplementedException("twitter_ctrl"); }
-	private void twitter_req(GameLib app, int mode) { throw new NotImplementedException("twitter_req"); }
+	/// <summary>
+	/// The share window's answer, each frame while it is open (twitter_draw shows it): it grows
+	/// for five frames (stat 1), then waits (stat 2) for Quit (key 14, or the back key's SOFT1) or
+	/// Tweet (key 15); the arrows move twitter_sel_idx and the select key takes it. Tweet opens the
+	/// tweet page (twitter_url_req, its link alone) and gives the points that the window promises:
+	/// mode 0 10 once a day (daily_chk), 1 and 2 10, 3 to 6 once each (sys_save[77..80]) 5, 5, 10
+	/// or 20. The window takes the keys: nothing behind it acts while it is open.
+	/// </summary>
+	private void twitter_ctrl(GameLib app)
+	{
+		int[] point_tbl = {5, 5, 10, 20};
+		int sel = -1;
+
+		if (twitter_req_stat == 1) {
+			if (++twitter_req_time >= 5) {
+				twitter_req_stat = 2;
+			}
+		} else if ((app.joyTrg & _KEY_DIR_0) != 0 || (app.joyTrg & _KEY_DIR_SOFT1) != 0) {
+			sel = 0;
+		} else if ((app.joyTrg & _KEY_DIR_1) != 0) {
+			sel = 1;
+		} else if ((app.joyTrg & _KEY_DIR_SELECT) != 0) {
+			sel = twitter_sel_idx;
+		} else if ((app.joyTrg & (_KEY_DIR_LEFT | _KEY_DIR_RIGHT)) != 0) {
+			snd_req_sub(app, KEY_DIR_7, 1);
+			twitter_sel_idx ^= 1;
+		}
+		app.joyTrg = app.joyCnt = 0;
+		if (sel == -1) {
+			return;
+		}
+		snd_req_sub(app, KEY_DIR_8, 1);
+		twitter_req_stat = 0;
+		if (sel == 0) {
+			return;
+		}
+		twitter_url_req(app);
+		if (twitter_req_mode == 0) {
+			if (daily_chk(app, 1) != 0) {
+				kakin_point_add(app, 10);
+			}
+		} else if (twitter_req_mode <= 2) {
+			kakin_point_add(app, 10);
+		} else {
+			app.sys_save[77 + twitter_req_mode - 3] = 1;
+			data_idx_save(app, app.sys_save, 0, 0, SYS_KEY_BUTTON_ON);
+			kakin_point_add(app, point_tbl[twitter_req_mode - 3]);
+		}
+	}
+	/// <summary>Opens the share window of mode (0 the menu's share, 1 and 2 a rare draw, 3 to 6 a damage record).</summary>
+	private void twitter_req(GameLib app, int mode)
+	{
+		twitter_req_mode = mode;
+		twitter_req_stat = 1;
+		twitter_req_time = 0;
+		twitter_sel_idx = 0;
+	}
 	/// <summary>
 	/// Adds to the play record counter at scr_hensu[no], then checks the trophies that it earns.
 	/// The counters that the records page reads as one short (1009, 1039, 1105: its pointer_conv_tbl

@@ -441,6 +441,73 @@ public class Rules
 		Assert.Equal((3, 6, 100), ((int)Call("get_wep_param", app, block, 1), (int)Call("get_wep_param", app, block, 0), (int)Call("get_wep_param", app, block, 2)));
 		Assert.Equal(1, Enumerable.Range(1700, 150).Count(i => app.scr_hensu[i] != -1));
 	}
+
+	[Fact]
+	public void the_pad_keys_reach_their_buttons_through_the_save_slots_and_the_key_table()
+	{
+		var sel = (bool[])typeof(gameSystem).GetField("icade_button_selected", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sys);
+		Call("icade_btn_data_init");
+		Call("icade_joy_data_work_set");
+		long Button(int b, int slot = 0, int type = 0)
+		{
+			if (slot != 0) Call("icase_joy_act_req", slot, type);
+			sel[b] = true;
+			var got = (long)Call("icade_joy_data_get", b);
+			sel[b] = false;
+			return got;
+		}
+		// The keyboard's A (code 28) and the iCade's K (code 9) are the button of slot 102: select.
+		Assert.Equal(9, Call("icade_key_code_idx_get", Call("icade_key_code_tbl_idx_get", 28)));
+		Assert.Equal(9, Call("icade_key_code_idx_get", Call("icade_key_code_tbl_idx_get", 9)));
+		Assert.Equal(gameSystem._KEY_DIR_SELECT, Button(9));
+		// Slot 103 is the back key, 104 the menu key: flags, no bits.
+		Assert.Equal(0L, Button(11));
+		Assert.True((bool)typeof(gameSystem).GetField("code_escape_on", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sys));
+		Assert.Equal(0L, Button(4));
+		Assert.True((bool)typeof(gameSystem).GetField("code_menu_on", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sys));
+		// Slots 105-108 act only while their button is on screen: slot 106 is the lantern on the
+		// field (type 0) and the target change in battle (type 1).
+		Assert.Equal(0L, Button(10));
+		Assert.Equal(gameSystem._KEY_DIR_2, Button(10, 106, 0));
+		Assert.Equal(gameSystem._KEY_DIR_13, Button(10, 106, 1));
+		Assert.Equal(gameSystem._KEY_DIR_SOFT2, Button(8, 105, 0));
+		// A swap of two slots swaps the keys' buttons.
+		sys.gameLibWork.sys_save[102] = 11;
+		sys.gameLibWork.sys_save[103] = 9;
+		Call("icade_joy_data_work_set");
+		Assert.Equal(gameSystem._KEY_DIR_SELECT, Button(11));
+		Assert.Equal(11, Call("icade_key_code_idx_get", Call("icade_key_code_tbl_idx_get", 28)));
+		Call("icade_btn_data_init");
+		Call("icade_joy_data_work_set");
+	}
+	[Fact]
+	public void a_play_counter_stops_at_its_cap_and_earns_its_trophy_at_its_count()
+	{
+		var dir = Path.Combine(Path.GetTempPath(), "game-gc-" + Guid.NewGuid().ToString("N")) + "/";
+		Directory.CreateDirectory(dir);
+		Game.Set(sys, "mem_path", dir);
+		var app = sys.gameLibWork;
+		var got = (sbyte[])typeof(gameSystem).GetField("game_center_save", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sys);
+		Array.Clear(got);
+		// Steps (two shorts): 9998 + 1 earns nothing, one more reaches 10000 and trophy 0.
+		Call("sint_set", app, app.scr_hensu, 1097, 9998);
+		Call("Update_Counter", app, 1097, 1L);
+		Assert.Equal(0, got[0] & 1);
+		Call("Update_Counter", app, 1097, 1L);
+		Assert.Equal(10000, Call("sint_get", app, app.scr_hensu, 1097));
+		Assert.Equal(1, got[0] & 1);
+		Call("Update_Counter", app, 1097, 200000000L);
+		Assert.Equal(99999999, Call("sint_get", app, app.scr_hensu, 1097));
+		// Chests (one short): the first earns trophy 2, not trophy 1 (ten); the count stops at 32767.
+		app.scr_hensu[1105] = 0;
+		Call("Update_Counter", app, 1105, 1L);
+		Assert.Equal(4, got[0] & 6);
+		Call("Update_Counter", app, 1105, 40000L);
+		Assert.Equal(32767, app.scr_hensu[1105]);
+		Assert.Equal(6, got[0] & 6);
+		// Kept for the sign-in service: the file that game_center_data_load reads back.
+		Assert.Equal(7, File.ReadAllBytes(dir + "gc_save")[0]);
+	}
 }
 
 static class Game

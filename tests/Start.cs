@@ -550,8 +550,8 @@ public class Start
 	{
 		NewPhone();
 		var screens = Run(3150, "combo.txt");
-		// Locked until the girl's joining raises scr_hensu[21] to 50.
-		Assert.Equal(50, (int)Game.scr_hensu[21]);
+		// Locked until the girl's joining raises scr_hensu[21] to 55 (50 opens it).
+		Assert.Equal(55, (int)Game.scr_hensu[21]);
 		Assert.Contains(screens, s => s.text.Contains("必ず２つ以上セットして下さい") && s.text.Contains("合計コスト数：２／５"));
 		Assert.Contains(screens, s => s.text.StartsWith("ビートコンボの名前を入力してください\nかさ"));
 		Assert.Contains(screens, s => s.text.Contains("かさ\n未登録\n消費ＢＧ：４") && s.text.Contains("ヒール   ＋   ヒール"));
@@ -583,5 +583,67 @@ public class Start
 			Assert.Contains(lines, l => l.StartsWith(mid));
 			Assert.Equal(end, lines.Last(l => l.StartsWith(end.Split(' ')[0] + " t=")));
 		}
+	}
+	[Fact]
+	public void J22_the_share_window_rewards_a_tweet_once_a_day_and_a_chest_s_trophy_reaches_the_sign_in_service()
+	{
+		NewPhone();
+		Binding.requests.Clear();
+		var screens = Run(1650, "share.txt");
+		Assert.Contains(screens, s => s.text.Contains("やめる   つぶやく"));
+		// The title asked for its news; the consent allows analytics: the share is sent (index 97).
+		Assert.Contains("news_req 4 540", Binding.requests);
+		Assert.Contains("analytics_send game event097  1", Binding.requests);
+		// Quit, then one tweet: its page opened once, ０ＡＣＰ to １０ＡＣＰ; the second tweet gives nothing.
+		Assert.Equal(2, UnityEngine.Application.openedURLs.Count(u => u.StartsWith("https://twitter.com/intent/tweet")));
+		Assert.Contains(screens, s => s.text.Contains("\n１０ＡＣＰ\n"));
+		Assert.Equal(10, Game.kakin_hensu[0] | Game.kakin_hensu[1] << 16);
+
+		NewPhone();
+		PlayGames.SignOut();
+		PlayGames.achievements.Clear();
+		screens = Run(2100, "trophy.txt");
+		Assert.Equal(1, Game.scr_hensu[1105]);
+		Assert.Contains(screens, s => s.text.StartsWith("ログアウト"));
+		Assert.Equal(100f, PlayGames.achievements["achievement_first_chest"]);
+		Assert.False(PlayGames.achievements.ContainsKey("achievement_chests"));
+
+		// The ads on (her joining), the gate: the map's load waits on the interstitial until the tap at 2550.
+		NewPhone();
+		screens = Run(2600, "ad.txt");
+		Assert.Equal(1, Game.sys_save[70]);
+		var loading = Array.FindIndex(screens, s => s.frame > 2200 && s.text == "Ｎｏｗ Ｌｏａｄｉｎｇ");
+		Assert.InRange(screens[loading].frame, 2300, 2400);
+		Assert.Equal("Ｎｏｗ Ｌｏａｄｉｎｇ", screens.Last(s => s.frame < 2550).text);
+		Assert.Contains(screens, s => s.frame >= 2550 && s.text.StartsWith("西の草原"));
+	}
+	[Fact]
+	public void J23_the_keyboard_alone_and_then_the_icade_codes_drive_the_first_start_the_title_and_its_menus()
+	{
+		NewPhone();
+		var keys = Run(1000, "keyboard.txt");
+		// The consent answered 送る with the down arrow and A; HELP's second topic, then back twice.
+		Assert.Equal(1, Game.sys_save[48]);
+		Assert.Contains(keys, s => s.text.StartsWith("これまでに表示されたメッセージは、"));
+		Assert.Contains("ＨＥＬＰ   ＯＰＴＩＯＮ", keys.Last().text);
+
+		// The keys took the pad in use (sys_save[31], xplay_ctrl without an xPlay).
+		Assert.Equal(1, Game.sys_save[31]);
+
+		var icade = Run(1160, "icade.txt");
+		Assert.Contains(icade, s => s.text.StartsWith("ＢＧＭの音量を変更します。"));
+		Assert.Contains(icade, s => s.text.Contains("音量を最初の設定に戻しますか？"));
+		// The pad setting turned to its last value, パッド（大）.
+		Assert.Contains(icade, s => s.text.Contains("移動の操作   パッド（大）"));
+		Assert.Equal(3, Game.sys_save[28]);
+		Assert.Contains(icade, s => s.text.StartsWith("画面左下の操作パッドをお好みの位置へタップ"));
+
+		// On the field: the left shift key and A heal the party (three casts), then find it whole.
+		NewPhone();
+		var heal = Run(2250, "heal.txt");
+		Assert.Contains(heal, s => s.text == "ＨＰを回復しました。");
+		Assert.Contains(heal, s => s.text == "全員のＨＰはすでに最大値です！");
+		Assert.Contains(heal, s => s.text.EndsWith("ＨＰ   ５２\nＭＰ   ２\nＢＧ   ３"));
+		Assert.Contains("ＨＥＬＰ   ＯＰＴＩＯＮ", icade.Last().text);
 	}
 }

@@ -79,10 +79,10 @@ m1 = (map_init() +
   L(123) + IFF(498,1,125) + JMP(124) +
   L(125) + SETF(498,2) + GIVE(16,1) + MSG(126) + JMP(4) +
   L(103) + MSG(107) + JMP(4) +
-  # Her joining ends the story quest 0 (flag 400 2, solved), opens the combos menu (scr_hensu[21]
-  # 50) and gives item 319, which deletes a weapon's slot effect, and through op 27 her record's
-  # weapon (kind 1, item 61, one, its level 1 and slot 1 of type 1 at 30 %), which op 24 gives.
-  L(104) + SETF(400,2) + SETH(21,50) + GIVE(319,1) + MSG(108) + op(0x27,R(5)) + op(0x24,R(5),V(1),V(1)) + JMP(4) +
+  # Her joining ends the story quest 0 (flag 400 2, solved), gives item 319,
+  # which deletes a weapon's slot effect, and through op 27 her record's weapon (kind 1, item 61,
+  # one, its level 1 and slot 1 of type 1 at 30 %), which op 24 gives.
+  L(104) + SETF(400,2) + GIVE(319,1) + MSG(108) + op(0x27,R(5)) + op(0x24,R(5),V(1),V(1)) + JMP(4) +
   L(105) + MSG(109) + JMP(4) +
   L(106) + SETF(22,0) + SETF(36,0) + SETH(3,0) + SETH(0,0) + op(0x21,V(0)) + JMP(0) +
   # Her yes sets flag 102 and opens the story quest 0 (flag 400, 西の草原へ) in the Memo.
@@ -91,9 +91,11 @@ m1 = (map_init() +
            T('\\P') + T('はい') + T('\\P') + b'\x00' + T('\\P') + T('いいえ') + T('\\P') + b'\x00' + T('\\U') +
            T('\\4000') + b'\x00' + T('%U(102)%%U(400)%') + line('ありがとう！　気をつけてね。') + T('\\E') +
            T('\\4001') + b'\x00' + T('%U(103)%') + line('そう……。無理はしないでね。') + T('\\E') +
-  # Talked to again after her yes, she joins the party (%c(CON=1)%: character 1 in the first free place).
+  # Talked to again after her yes, she joins the party (%c(CON=1)%: character 1 in the first free place);
+  # the story moves on to 55 (scr_hensu[21], %H%): the combos menu opens from 50, and the code turns the
+  # ads on at 55 (sys_save[70]).
   L(108) + T('%N007%%h002%') + line('また会えたね。') + line('草原はどうだった？') + T('\\K') +
-           line('……やっぱり、わたしも一緒に行く！') + T('%c(CON=1)%') + T('\\E') +
+           line('……やっぱり、わたしも一緒に行く！') + T('%c(CON=1)%%H(21,55)%') + T('\\E') +
   L(109) + T('%N007%%h002%') + line('気が変わったら、また声をかけてね。') + T('\\E') +
   L(116) + line('いらっしゃい！　初めてのお客さんだね。') + line('旅は疲れたろう、これはおまけだよ。') + T('\\E') +
   L(117) + line('何にする？') + T('\\K') +
