@@ -332,9 +332,59 @@ public partial class gameSystem
 	private void ace_soubi_hensu_chk(GameLib app)
 	{
 	}
-	private int blk_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my) { throw new NotImplementedException("blk_hit_chk"); }
-	private int hedge_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my) { throw new NotImplementedException("hedge_hit_chk"); }
-	private int L_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my) { throw new NotImplementedException("L_hit_chk"); }
+	/// <summary>
+	/// The partial kind (8-19) of hit class atr: the first kind whose last class (atrWlk) reaches it.
+	/// </summary>
+	private int part_kind_get(GameLib app, int atr)
+	{
+		int kind = 8;
+		while (kind < KEY_DIR_5 && atr > app.atrWlk[kind]) {
+			kind++;
+		}
+		return kind;
+	}
+	/// <summary>
+	/// Whether the point px, py (0-59 inside its cell) lies on the blocked part of a cell of partial
+	/// kind: 8-11 the top, bottom, left or right half; 12+c all but the quarter at corner 3-c (an L
+	/// round corner c); 16+c the quarter at corner c (corners 0 top left, 1 top right, 2 bottom left,
+	/// 3 bottom right). Each kind and its map_toti_hanten pair (8-9, 10-11, 12-19, 13-18, 14-17,
+	/// 15-16) block the two parts of one cell.
+	/// </summary>
+	private bool part_block_chk(int kind, int px, int py)
+	{
+		int q = (px < 30 ? 0 : 1) + (py < 30 ? 0 : 2);
+		switch (kind) {
+			case 8: return py < 30;
+			case 9: return py >= 30;
+			case 10: return px < 30;
+			case 11: return px >= 30;
+		}
+		return kind < 16 ? q != 3 - (kind - 12) : q == kind - 16;
+	}
+	/// <summary>
+	/// A quarter cell block (kinds 16-19) at cell mx, my against the box x, y, w + 1 by h + 1 moving
+	/// there: -1 (this corner passes) when the box stays off the blocked quarter, else 0.
+	/// </summary>
+	private int blk_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my)
+	{
+		int c = part_kind_get(app, atr) - 16;
+		int qx = mx * 60 + (c & 1) * 30;
+		int qy = my * 60 + (c >> 1) * 30;
+		return x > qx + 29 || x + w < qx || y > qy + 29 || y + h < qy ? -1 : 0;
+	}
+	/// <summary>
+	/// A half cell wall (kinds 8-11) at cell mx, my: -1 (the box's corner mp, moving from x, y to w,
+	/// h, passes) when the corner's new point lies on the open half, else 0.
+	/// </summary>
+	private int hedge_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my)
+	{
+		return part_block_chk(part_kind_get(app, atr), w - mx * 60, h - my * 60) ? 0 : -1;
+	}
+	/// <summary>An L-shaped wall (kinds 12-15) at cell mx, my: as hedge_hit_chk, the corner's new point w, h.</summary>
+	private int L_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my)
+	{
+		return part_block_chk(part_kind_get(app, atr), w - mx * 60, h - my * 60) ? 0 : -1;
+	}
 	/// <summary>The party place of character chr (scr_hensu[269..274]), 0 when it is not in the party.</summary>
 	private int btl_narabi_idx_get(GameLib app, int chr)
 	{
@@ -598,8 +648,9 @@ public partial class gameSystem
 	}
 	/// <summary>
 	/// What character num meets when its box moves to x, y: the walk class of the ground there
-	/// (below atrWlk[1]: it may enter), atrWlk[1] when a corner meets ground it cannot walk on or
-	/// leaves the map (land_hit_chk), or 8192 when a solid character stands in the way (chr_hit_chk2).
+	/// (below atrWlk[1]: it may enter; a partial wall's cell whose open part the box keeps to gives
+	/// move_ok_hit_get), atrWlk[1] when a corner meets ground it cannot walk on or leaves the map
+	/// (land_hit_chk), or 8192 when a solid character stands in the way (chr_hit_chk2).
 	/// </summary>
 	private int mov_hit_chk(GameLib app, int num, short x, short y, sbyte muki, int mode)
 	{
@@ -609,7 +660,8 @@ public partial class gameSystem
 		if (chr_hit_chk2(app, num, x, y) != -1) {
 			return 8192;
 		}
-		return map_hit_get(app, num, (x + app.gchr_atr_size_x[num] / 2) / 60, (y + app.gchr_atr_size_y[num] / 2) / 60);
+		int hit = map_hit_get(app, num, (x + app.gchr_atr_size_x[num] / 2) / 60, (y + app.gchr_atr_size_y[num] / 2) / 60);
+		return hit < app.atrWlk[1] ? hit : move_ok_hit_get(app);
 	}
 	/// <summary>
 	/// A portrait beside the message: the body (pattern num of its bust sheet) at alpha q, the

@@ -217,6 +217,57 @@ public class Rules
 	}
 
 	[Fact]
+	public void a_partial_wall_blocks_only_its_part_of_the_cell_and_its_pair_the_other_part()
+	{
+		// The leader's box (60 by 60) near cell (2, 1), which holds each partial kind in turn: kinds
+		// 8-19 are classes 2-13 (atrWlk[22] 1, the class before them).
+		var app = Map7x5(0);
+		app.gchr_height[0] = new sbyte[4];
+		app.gchr_atr_size_x[0] = app.gchr_atr_size_y[0] = 60;
+		app.gchr_flg[0] = 1;
+		app.eveChrCnt = 1;
+		app.ply_act_num = app.ply_sub_num = -1;
+		app.atrWlk[22] = 1;
+		for (int k = 8; k <= 19; k++) app.atrWlk[k] = (short)(k - 6);
+		bool Passes(int kind, int x, int y)
+		{
+			app.map_data[2][1] = kind - 6;
+			return (int)Call("mov_hit_chk", app, 0, (short)x, (short)y, (sbyte)0, 0) < app.atrWlk[1];
+		}
+		// Half walls: 8 the top half, its pair 9 the bottom half; the box's lower or upper half passes.
+		Assert.Equal((false, true, false), (Passes(8, 75, 60), Passes(8, 75, 90), Passes(8, 75, 30)));
+		Assert.Equal((false, false, true), (Passes(9, 75, 60), Passes(9, 75, 90), Passes(9, 75, 30)));
+		// 10 the left half, 11 the right half.
+		Assert.Equal((true, false), (Passes(10, 150, 60), Passes(11, 150, 60)));
+		// An L round the top left corner (12) leaves the bottom right quarter, where its pair (19) is blocked.
+		Assert.Equal((true, false), (Passes(12, 150, 90), Passes(12, 90, 90)));
+		Assert.Equal((false, true), (Passes(19, 150, 90), Passes(19, 90, 30)));
+		// A quarter block at the top left (16): a box over any of it is stopped.
+		Assert.Equal((true, false), (Passes(16, 150, 90), Passes(16, 90, 60)));
+	}
+
+	[Fact]
+	public void a_ledge_is_jumped_down_onto_the_lower_free_cell_ahead()
+	{
+		// The leader at cell (1, 1) at height 2; column 2 lies at height 1.
+		var app = Map7x5(0);
+		for (int x = 0; x < 7; x++) for (int y = 0; y < 5; y++) app.map_dat_height[x][y] = (sbyte)(x == 2 ? 1 : 2);
+		app.gchr_height[0] = new sbyte[] { 2, 2, 2, 2 };
+		app.gchr_atr_size_x[0] = app.gchr_atr_size_y[0] = 60;
+		app.gchr_x[0] = app.gchr_y[0] = 60;
+		app.gchr_flg[0] = 1;
+		app.eveChrCnt = 1;
+		int Jump(int muki) => (int)Call("ply_jump_chk", app, (short)60, (short)60, (sbyte)muki);
+		// Right: down onto (2, 1), the landing in action 10's slot for the leader.
+		Assert.Equal(1, Jump(0));
+		Assert.Equal((120, 60), (app.ply_act_mov_pos[2], app.ply_act_mov_pos[3]));
+		// Down: (1, 2) lies at the same height, no jump; nor onto a lower wall.
+		Assert.Equal(0, Jump(3));
+		app.map_data[2][1] = 1;
+		Assert.Equal(0, Jump(0));
+	}
+
+	[Fact]
 	public void a_tap_beyond_a_wall_routes_the_leader_round_it_cell_by_cell()
 	{
 		// A wall down column 3 with a gap in the last row.

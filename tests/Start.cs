@@ -445,6 +445,28 @@ public class Start
 		Assert.Equal((2 * 60, 11 * 60), ((int)Game.gchr_x[0], (int)Game.gchr_y[0]));
 	}
 	[Fact]
+	public void J07_the_town_s_yard_carries_slides_lets_by_a_half_wall_and_jumps_and_a_message_s_jump_warps()
+	{
+		(int, int, int) Leader(string script)
+		{
+			NewPhone();
+			Run(1700, script);
+			return (Game.scr_hensu[299], Game.gchr_x[Game.plyIdx], Game.gchr_y[Game.plyIdx]);
+		}
+		// Walked onto, the conveyor at (6,10) carries the leader to (8,11), the ice at (5,12) slides it to (5,14).
+		Assert.Equal((1, 8 * 60, 11 * 60), Leader("conveyor.txt"));
+		Assert.Equal((1, 5 * 60, 14 * 60), Leader("ice.txt"));
+		// Half a cell up from (5,11) (or three quarters), past the half wall at (4,11) to the town's west wall.
+		var (map, x, y) = Leader("half-wall.txt");
+		Assert.Equal((1, 1 * 60), (map, x));
+		Assert.InRange(y, 11 * 60 - 45, 11 * 60 - 30);
+		// Down the ledge onto (6,14), a level lower.
+		Assert.Equal((1, 6 * 60, 14 * 60), Leader("ledge.txt"));
+		Assert.Equal(1, Game.gchr_height[Game.plyIdx][0]);
+		// The carter's %t jump: the field (map 2) at cell (1,10).
+		Assert.Equal((2, 1 * 60, 10 * 60), Leader("carter.txt"));
+	}
+	[Fact]
 	public void J08_the_world_map_from_the_field_shows_its_points_with_their_names_and_goes_back()
 	{
 		NewPhone();

@@ -1,14 +1,25 @@
-# Writes the map records of the shipped maps (src/data/map0_NNN chips, map6_NNN heights; format:
-# shared notes, map-and-data-formats): "#" a wall (chip 1), "." floor (chip 0).
+# Writes the tileset's attribute file (src/data/atr_000) and the map records of the shipped maps
+# (src/data/map0_NNN chips, map6_NNN heights; format: shared notes, map-and-data-formats).
 import struct
 import os
 D=os.path.join(os.path.dirname(os.path.abspath(__file__)), '..', 'data') + '/'
-def kind0(idx,grid):
+# The chips, their letter in the grids below and their walk kind: "." floor (kind 0), "#" a wall
+# (kind 1); the conveyors ">", "^", "<", "v" (kind 0: MyukaTbl's first chip 2 carries right, +1 up,
+# +2 left, +3 down) and ice "*" (chip 6, KyukaTbl); chip 7 of kind 22, on no map (the kind
+# that the partial kinds follow: land_hit_chk tests them above atrWlk[22]); "a".."l" the partial
+# kinds 8-19 (chips 8-19): 8-11 half a cell blocked (top, bottom, left, right half), 12-15 an L
+# round a corner (all but the quarter at corner 3-c of 12+c; corners 0 top left, 1 top right,
+# 2 bottom left, 3 bottom right), 16-19 one quarter (corner c of 16+c).
+CHIPS='.#>' + chr(0x5e) + '<v*~abcdefghijkl'
+KINDS=[0,1,0,0,0,0,0,22]+list(range(8,20))
+open(D+'atr_000','wb').write(bytes(123)+bytes(KINDS))
+def kind0(idx,grid,heights=None):
     H=len(grid); W=len(grid[0])
-    b=bytes([W,0,H,0])+b''.join(struct.pack('<H',1 if c=='#' else 0) for row in grid for c in row)
+    b=bytes([W,0,H,0])+b''.join(struct.pack('<H',CHIPS.index(c)) for row in grid for c in row)
     open(D+'map0_%03d'%idx,'wb').write(b)
-    n=W*H
-    open(D+'map6_%03d'%idx,'wb').write(bytes([W,H])+bytes([0x11]*((n+1)//2)))
+    # heights: one digit a cell (default 1), two cells a byte, high nibble first
+    n=[int(c) for row in (heights or ['1'*W]*H) for c in row]+[0]
+    open(D+'map6_%03d'%idx,'wb').write(bytes([W,H])+bytes(n[i]<<4|n[i+1] for i in range(0,W*H,2)))
 def box(W,H):
     return ['#'*W]+['#'+'.'*(W-2)+'#' for _ in range(H-2)]+['#'*W]
 # map 0: the opening and the world (a looping map: larger than the screen and its wrap margin, or the
@@ -18,7 +29,16 @@ kind0(0,['.'*40 for _ in range(30)])
 g=[list(r) for r in box(26,16)]
 for y in range(3,12): g[y][12]='#'
 g[11][25]='.'   # the gate east to the field
-kind0(1,[''.join(r) for r in g])
+# The yard south of the leader's start (5,8) (J07): from (6,10) two conveyors carry right and one
+# down, to (8,11); a wall across the bottom half of (4,11) (kind 9); ice at (5,12) and (5,13), down
+# to the floor at (5,14); the town stands at height 2 but for a pit at height 1 at (6,14), a
+# ledge to jump down from (5,14).
+for x,c in ((6,'>'),(7,'>'),(8,'v')): g[10][x]=c
+g[11][4]='b'
+g[12][5]=g[13][5]='*'
+h=[['2']*26 for _ in range(16)]
+h[14][6]='1'
+kind0(1,[''.join(r) for r in g],[''.join(r) for r in h])
 # map 2: the field
 g=[list(r) for r in box(30,20)]
 g[10][0]='.'   # the way back west to the town

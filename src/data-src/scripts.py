@@ -55,14 +55,18 @@ m0 = (map_init(IFF(100,1,112) + SETF(100,1) + SETH(90,1) + SETH(6,10)) +
 open(D+'mstr_001','wb').write(m0)
 
 GIVE=lambda item,n: op(0x24,V(item),V(1),V(n))
-# Map 1: the town. Slot 0 the hero, slot 1 the shared warp slot, slot 2 the girl, slot 3 the shopkeeper;
-# the east gate leads to the field.
+# Map 1: the town. Slot 0 the hero, slot 1 the shared warp slot, slot 2 the girl, slot 3 the shopkeeper,
+# slot 4 the carter; the east gate leads to the field.
 m1 = (map_init() +
   L(100) + chr_rec(0xFF,1,3,0x00,5,8) + chr_rec(0xFF,0,0,0xD0,0,0) + chr_rec(0xFF,2,3,0x20,8,5) +
-     chr_rec(0xFF,2,3,0x20,3,5) + warp_rec(25,11,1,10,0,2*4,2) + b'\xFE' +
+     chr_rec(0xFF,2,3,0x20,3,5) + warp_rec(25,11,1,10,0,2*4,2) + chr_rec(0xFF,2,0,0x20,4,9) + b'\xFE' +
   L(101) + bytes([0xFF,5,0xED,2,0xFD,102]) + bytes([0xFF,6,0xED,2,0xFD,103]) +
-     bytes([0xFF,1,0xED,2]) + bytes([0xFF,3,0xED,1]) + bytes([0xFF,7,0xED,3]) + b'\xFE' +
-  L(102) + IFH(247,3,1,103) + IFH(247,3,5,104) + IFH(247,3,6,105) + IFH(247,3,3,106) + IFH(247,3,7,114) + JMP(4) +
+     bytes([0xFF,1,0xED,2]) + bytes([0xFF,3,0xED,1]) + bytes([0xFF,7,0xED,3]) + bytes([0xFF,10,0xED,4]) + b'\xFE' +
+  L(102) + IFH(247,3,1,103) + IFH(247,3,5,104) + IFH(247,3,6,105) + IFH(247,3,3,106) + IFH(247,3,7,114) + IFH(247,3,10,123) + JMP(4) +
+  # The carter west of the yard (slot 4, walked into): his message's %t jump takes the leader to
+  # the field (map 2, mapNum 8) at cell 1,10, facing right.
+  L(123) + MSG(124) + JMP(4) +
+  L(124) + line('西の草原まで乗せていこう。') + T('%t(0x08,X1,Y10,R)%') + T('\\E') +
   # The shopkeeper. The first time (flag 104) a welcome: the menus of items and equipment open
   # (scr_hensu[20] 35), a few goods and two weapons as a gift, and the road's weariness (HP 12); the
   # sub-quest 98 (flag 498, ドーナッツの味見) opens in the Memo.
