@@ -24,6 +24,11 @@ public partial class gameSystem {
 		short deg,cmd;
 		int plyDist;
 		nextFlg=1;
+		// A moving floor (move type 5) thinks in gctrl_gchr_think, whose type-5 branch steps it
+		// between its end cells and carries who stands on it.
+		if(app.gchr_move_type[num]==5){
+			return gctrl_gchr_think(app, num, flg);
+		}
 		// The old position is saved before any movement, so the values stored here are from the
 		// start of this frame.
 		routeIdx=move_chr_chk(app, num);

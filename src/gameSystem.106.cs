@@ -650,14 +650,17 @@ public partial class gameSystem
 	/// What character num meets when its box moves to x, y: the walk class of the ground there
 	/// (below atrWlk[1]: it may enter; a partial wall's cell whose open part the box keeps to gives
 	/// move_ok_hit_get), atrWlk[1] when a corner meets ground it cannot walk on or leaves the map
-	/// (land_hit_chk), or 8192 when a solid character stands in the way (chr_hit_chk2).
+	/// (land_hit_chk), or 8192 when a solid character stands in the way (chr_hit_chk2); a moving
+	/// floor (move type 5) and who stands on it do not stop each other (mov_flor_hit_chk carries
+	/// them).
 	/// </summary>
 	private int mov_hit_chk(GameLib app, int num, short x, short y, sbyte muki, int mode)
 	{
 		if (land_hit_chk(app, num, x, y) == 0) {
 			return app.atrWlk[1];
 		}
-		if (chr_hit_chk2(app, num, x, y) != -1) {
+		int chr = chr_hit_chk2(app, num, x, y);
+		if (chr != -1 && app.gchr_move_type[chr] != 5 && app.gchr_move_type[num] != 5) {
 			return 8192;
 		}
 		int hit = map_hit_get(app, num, (x + app.gchr_atr_size_x[num] / 2) / 60, (y + app.gchr_atr_size_y[num] / 2) / 60);

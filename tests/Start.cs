@@ -445,12 +445,12 @@ public class Start
 		Assert.Equal((2 * 60, 11 * 60), ((int)Game.gchr_x[0], (int)Game.gchr_y[0]));
 	}
 	[Fact]
-	public void J07_the_town_s_yard_carries_slides_lets_by_a_half_wall_and_jumps_and_a_message_s_jump_warps()
+	public void J07_the_town_s_yard_carries_slides_lets_by_a_half_wall_jumps_and_rides_and_a_message_s_jump_warps()
 	{
-		(int, int, int) Leader(string script)
+		(int, int, int) Leader(string script, int frames = 1700)
 		{
 			NewPhone();
-			Run(1700, script);
+			Run(frames, script);
 			return (Game.scr_hensu[299], Game.gchr_x[Game.plyIdx], Game.gchr_y[Game.plyIdx]);
 		}
 		// Walked onto, the conveyor at (6,10) carries the leader to (8,11), the ice at (5,12) slides it to (5,14).
@@ -463,6 +463,10 @@ public class Start
 		// Down the ledge onto (6,14), a level lower.
 		Assert.Equal((1, 6 * 60, 14 * 60), Leader("ledge.txt"));
 		Assert.Equal(1, Game.gchr_height[Game.plyIdx][0]);
+		// The moving floor carries the leader from (6,4) along row 4 to its end (10,4), a little behind it.
+		var (_, fx, fy) = Leader("floor.txt", 1510);
+		Assert.Equal(4 * 60, fy);
+		Assert.InRange(fx, 9 * 60, 10 * 60);
 		// The carter's %t jump: the field (map 2) at cell (1,10).
 		Assert.Equal((2, 1 * 60, 10 * 60), Leader("carter.txt"));
 	}

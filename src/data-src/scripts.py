@@ -59,7 +59,7 @@ GIVE=lambda item,n: op(0x24,V(item),V(1),V(n))
 # slot 4 the carter; the east gate leads to the field.
 m1 = (map_init() +
   L(100) + chr_rec(0xFF,1,3,0x00,5,8) + chr_rec(0xFF,0,0,0xD0,0,0) + chr_rec(0xFF,2,3,0x20,8,5) +
-     chr_rec(0xFF,2,3,0x20,3,5) + warp_rec(25,11,1,10,0,2*4,2) + chr_rec(0xFF,2,0,0x20,4,9) + b'\xFE' +
+     chr_rec(0xFF,2,3,0x20,3,5) + warp_rec(25,11,1,10,0,2*4,2) + chr_rec(0xFF,2,0,0x20,4,9) + chr_rec(0xFF,3,0,0x15,6,4) + b'\xFE' +
   L(101) + bytes([0xFF,5,0xED,2,0xFD,102]) + bytes([0xFF,6,0xED,2,0xFD,103]) +
      bytes([0xFF,1,0xED,2]) + bytes([0xFF,3,0xED,1]) + bytes([0xFF,7,0xED,3]) + bytes([0xFF,10,0xED,4]) + b'\xFE' +
   L(102) + IFH(247,3,1,103) + IFH(247,3,5,104) + IFH(247,3,6,105) + IFH(247,3,3,106) + IFH(247,3,7,114) + IFH(247,3,10,123) + JMP(4) +
