@@ -268,6 +268,34 @@ public class Rules
 	}
 
 	[Fact]
+	public void a_thrown_rock_flies_its_cells_ahead_and_stops_before_a_wall()
+	{
+		// The leader (0) at cell (1, 1) facing right holds a rock (2) a cell wide; a step is a quarter cell.
+		Game.Set(sys, "cel_move_cnt", 4);
+		int Throw(int wall_rows, int cells)
+		{
+			var app = Map7x5(wall_rows);
+			foreach (int n in new[] { 0, 2 }) {
+				app.gchr_height[n] = new sbyte[4];
+				app.gchr_atr_size_x[n] = app.gchr_atr_size_y[n] = 60;
+				app.gchr_flg[n] = 1;
+			}
+			app.gchr_x[0] = app.gchr_y[0] = app.gchr_object_x[0] = app.gchr_object_y[0] = 60;
+			app.gchr_x[2] = app.gchr_object_x[2] = 60;
+			app.gchr_y[2] = app.gchr_object_y[2] = 20;
+			app.eveChrCnt = 3;
+			app.ply_act_num = 2;
+			app.ply_sub_num = app.bomb_chr_idx = -1;
+			int ret = (int)Call("chr_throw_chk_sub", app, 2, cells, 0, 0);
+			return ret > 0 ? app.throw_chk_pos[0] : ret;
+		}
+		// Two cells (ply_act_kyori_tbl for any weight): from x 60 to 180.
+		Assert.Equal(180, Throw(0, 2));
+		// The wall down column 3: it lands on the last free cell before it.
+		Assert.Equal(120, Throw(5, 2));
+	}
+
+	[Fact]
 	public void a_tap_beyond_a_wall_routes_the_leader_round_it_cell_by_cell()
 	{
 		// A wall down column 3 with a gap in the last row.
