@@ -344,22 +344,34 @@ public partial class gameSystem
 		return kind;
 	}
 	/// <summary>
-	/// Whether the point px, py (0-59 inside its cell) lies on the blocked part of a cell of partial
-	/// kind: 8-11 the top, bottom, left or right half; 12+c all but the quarter at corner 3-c (an L
-	/// round corner c); 16+c the quarter at corner c (corners 0 top left, 1 top right, 2 bottom left,
-	/// 3 bottom right). Each kind and its map_toti_hanten pair (8-9, 10-11, 12-19, 13-18, 14-17,
-	/// 15-16) block the two parts of one cell.
+	/// Whether the part x0-x1, y0-y1 (0-59 inside its cell) meets the blocked part of a cell of
+	/// partial kind: 8-11 the top, bottom, left or right half; 12+c all but the quarter at corner
+	/// 3-c (an L round corner c); 16+c the quarter at corner c (corners 0 top left, 1 top right,
+	/// 2 bottom left, 3 bottom right). Each kind and its map_toti_hanten pair (8-9, 10-11, 12-19,
+	/// 13-18, 14-17, 15-16) block the two parts of one cell.
 	/// </summary>
-	private bool part_block_chk(int kind, int px, int py)
+	private bool part_block_chk(int kind, int x0, int y0, int x1, int y1)
 	{
-		int q = (px < 30 ? 0 : 1) + (py < 30 ? 0 : 2);
 		switch (kind) {
-			case 8: return py < 30;
-			case 9: return py >= 30;
-			case 10: return px < 30;
-			case 11: return px >= 30;
+			case 8: return y0 < 30;
+			case 9: return y1 >= 30;
+			case 10: return x0 < 30;
+			case 11: return x1 >= 30;
 		}
-		return kind < 16 ? q != 3 - (kind - 12) : q == kind - 16;
+		int c = kind < 16 ? 3 - (kind - 12) : kind - 16;
+		int qx = (c & 1) * 30, qy = (c >> 1) * 30;
+		bool inside = x0 >= qx && x1 <= qx + 29 && y0 >= qy && y1 <= qy + 29;
+		bool meets = x0 <= qx + 29 && x1 >= qx && y0 <= qy + 29 && y1 >= qy;
+		return kind < 16 ? !inside : meets;
+	}
+	/// <summary>
+	/// The part of cell mx, my that a box covers whose corner mp (0 top left, 1 top right, 2 bottom
+	/// left, 3 bottom right) lies at x, y inside it: from that point to the cell's far sides.
+	/// </summary>
+	private bool part_corner_chk(GameLib app, int atr, int mp, int x, int y, int mx, int my)
+	{
+		int px = x - mx * 60, py = y - my * 60;
+		return part_block_chk(part_kind_get(app, atr), (mp & 1) != 0 ? 0 : px, (mp & 2) != 0 ? 0 : py, (mp & 1) != 0 ? px : 59, (mp & 2) != 0 ? py : 59);
 	}
 	/// <summary>
 	/// A quarter cell block (kinds 16-19) at cell mx, my against the box x, y, w + 1 by h + 1 moving
@@ -367,23 +379,23 @@ public partial class gameSystem
 	/// </summary>
 	private int blk_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my)
 	{
-		int c = part_kind_get(app, atr) - 16;
-		int qx = mx * 60 + (c & 1) * 30;
-		int qy = my * 60 + (c >> 1) * 30;
-		return x > qx + 29 || x + w < qx || y > qy + 29 || y + h < qy ? -1 : 0;
+		x -= mx * 60;
+		y -= my * 60;
+		return part_block_chk(part_kind_get(app, atr), Math.Max(0, x), Math.Max(0, y), Math.Min(59, x + w), Math.Min(59, y + h)) ? 0 : -1;
 	}
 	/// <summary>
 	/// A half cell wall (kinds 8-11) at cell mx, my: -1 (the box's corner mp, moving from x, y to w,
-	/// h, passes) when the corner's new point lies on the open half, else 0.
+	/// h, passes) when the part of the cell that the box covers from there stays on the open half,
+	/// else 0.
 	/// </summary>
 	private int hedge_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my)
 	{
-		return part_block_chk(part_kind_get(app, atr), w - mx * 60, h - my * 60) ? 0 : -1;
+		return part_corner_chk(app, atr, mp, w, h, mx, my) ? 0 : -1;
 	}
-	/// <summary>An L-shaped wall (kinds 12-15) at cell mx, my: as hedge_hit_chk, the corner's new point w, h.</summary>
+	/// <summary>An L-shaped wall (kinds 12-15) at cell mx, my: as hedge_hit_chk, from the corner's new point w, h.</summary>
 	private int L_hit_chk(GameLib app, int atr, int mp, int x, int y, int w, int h, int mx, int my)
 	{
-		return part_block_chk(part_kind_get(app, atr), w - mx * 60, h - my * 60) ? 0 : -1;
+		return part_corner_chk(app, atr, mp, w, h, mx, my) ? 0 : -1;
 	}
 	/// <summary>The party place of character chr (scr_hensu[269..274]), 0 when it is not in the party.</summary>
 	private int btl_narabi_idx_get(GameLib app, int chr)

@@ -211,9 +211,39 @@ public class Rules
 		Assert.Equal(1, Step(-15, 60));
 		// A quarter step into the standing character: 8192, which the walk turns into a talk or a push.
 		Assert.Equal(8192, Step(60, 135));
-		// A character of type 2 (walked into to talk) does not stand in the way.
+		// A character of type 2 (walked into to talk) does not stand in the way, nor a moving floor.
 		app.gchr_char_type[1] = 2;
 		Assert.Equal(0, Step(60, 135));
+		app.gchr_char_type[1] = 1;
+		app.gchr_move_type[1] = 5;
+		Assert.Equal(0, Step(60, 135));
+	}
+
+	[Fact]
+	public void a_step_blocked_by_a_wall_s_corner_slides_to_the_side_whose_way_on_is_free()
+	{
+		// A wall cell at (2, 1) and the wall down column 3 (rows 0-2); the leader (0) moving right.
+		var app = Map7x5(3);
+		app.map_data[2][1] = 1;
+		app.gchr_height[0] = new sbyte[4];
+		app.gchr_atr_size_x[0] = app.gchr_atr_size_y[0] = 60;
+		app.gchr_flg[0] = 1;
+		app.eveChrCnt = 1;
+		app.ply_act_num = app.ply_sub_num = -1;
+		app.ply_next_pos_x = -1;
+		Game.Set(sys, "cel_move_cnt", 4);
+		Game.Set(sys, "nuru_chk_tbl", typeof(gameSystem).GetField("nuru_chk_tbl_base", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sys));
+		int Slide(int y)
+		{
+			app.gchr_x[0] = 60;
+			app.gchr_y[0] = (short)y;
+			return (int)Call("chr_nuru_move_chk", app, 0, 0, 15);
+		}
+		// Half a cell below row 1: down to row 2, whose way right is free.
+		Assert.Equal(1, Slide(90));
+		Assert.Equal((60, 120, 3), (app.nuru_xw, app.nuru_yw, app.nuru_vec));
+		// Square in row 1, the wall ahead fills the way: no slide.
+		Assert.Equal(0, Slide(60));
 	}
 
 	[Fact]

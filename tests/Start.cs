@@ -456,10 +456,12 @@ public class Start
 		// Walked onto, the conveyor at (6,10) carries the leader to (8,11), the ice at (5,12) slides it to (5,14).
 		Assert.Equal((1, 8 * 60, 11 * 60), Leader("conveyor.txt"));
 		Assert.Equal((1, 5 * 60, 14 * 60), Leader("ice.txt"));
-		// Half a cell up from (5,11) (or three quarters), past the half wall at (4,11) to the town's west wall.
-		var (map, x, y) = Leader("half-wall.txt");
-		Assert.Equal((1, 1 * 60), (map, x));
-		Assert.InRange(y, 11 * 60 - 45, 11 * 60 - 30);
+		// Left of (5,11) the corner slide takes the leader half a cell up, past the half wall at (4,11) to the west wall.
+		Assert.Equal((1, 1 * 60, 10 * 60 + 30), Leader("half-wall.txt"));
+		// Right, partly above row 12: the corner slide takes the leader down past the end of the inner wall.
+		var (map, x, y) = Leader("corner.txt");
+		Assert.Equal((1, 12 * 60), (map, y));
+		Assert.InRange(x, 13 * 60, 25 * 60);
 		// Down the ledge onto (6,14), a level lower.
 		Assert.Equal((1, 6 * 60, 14 * 60), Leader("ledge.txt"));
 		Assert.Equal(1, Game.gchr_height[Game.plyIdx][0]);
