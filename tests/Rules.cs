@@ -277,7 +277,7 @@ public class Rules
 	}
 
 	[Fact]
-	public void a_ledge_is_jumped_down_onto_the_lower_free_cell_ahead()
+	public void a_ledge_is_jumped_down_onto_the_lower_free_cell_ahead_and_an_event_counts_on_its_own_level()
 	{
 		// The leader at cell (1, 1) at height 2; column 2 lies at height 1.
 		var app = Map7x5(0);
@@ -295,6 +295,9 @@ public class Rules
 		Assert.Equal(0, Jump(3));
 		app.map_data[2][1] = 1;
 		Assert.Equal(0, Jump(0));
+		// An event under the leader counts only on its own level (map_floor_chk: nonzero cancels it).
+		Assert.Equal(1, (int)Call("map_floor_chk", app, 0, 120, 60, 0, 2));
+		Assert.Equal(0, (int)Call("map_floor_chk", app, 0, 60, 120, 0, 2));
 	}
 
 	[Fact]
