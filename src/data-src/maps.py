@@ -7,9 +7,9 @@ D=os.path.join(os.path.dirname(os.path.abspath(__file__)), '..', 'data') + '/'
 # (kind 1); the conveyors ">", "^", "<", "v" (kind 0: MyukaTbl's first chip 2 carries right, +1 up,
 # +2 left, +3 down) and ice "*" (chip 6, KyukaTbl); chip 7 of kind 22, on no map (the kind
 # that the partial kinds follow: land_hit_chk tests them above atrWlk[22]); "a".."l" the partial
-# kinds 8-19 (chips 8-19): 8-11 half a cell blocked (top, bottom, left, right half), 12-15 an L
-# round a corner (all but the quarter at corner 3-c of 12+c; corners 0 top left, 1 top right,
-# 2 bottom left, 3 bottom right), 16-19 one quarter (corner c of 16+c).
+# kinds 8-19 (chips 8-19): 8-11 half a cell blocked (top, bottom, left, right half), 12+c an L
+# round corner c (all but the quarter at corner 3-c; corners 0 top left, 1 top right, 2 bottom
+# left, 3 bottom right), 16+c the quarter at corner c.
 CHIPS='.#>' + chr(0x5e) + '<v*~abcdefghijkl'
 KINDS=[0,1,0,0,0,0,0,22]+list(range(8,20))
 open(D+'atr_000','wb').write(bytes(123)+bytes(KINDS))

@@ -56,7 +56,8 @@ open(D+'mstr_001','wb').write(m0)
 
 GIVE=lambda item,n: op(0x24,V(item),V(1),V(n))
 # Map 1: the town. Slot 0 the hero, slot 1 the shared warp slot, slot 2 the girl, slot 3 the shopkeeper,
-# slot 4 the carter; the east gate leads to the field.
+# slot 4 the carter, slot 5 the moving floor (move type 5: flo_thk_tbl's row for the town); the
+# east gate leads to the field.
 m1 = (map_init() +
   L(100) + chr_rec(0xFF,1,3,0x00,5,8) + chr_rec(0xFF,0,0,0xD0,0,0) + chr_rec(0xFF,2,3,0x20,8,5) +
      chr_rec(0xFF,2,3,0x20,3,5) + warp_rec(25,11,1,10,0,2*4,2) + chr_rec(0xFF,2,0,0x20,4,9) + chr_rec(0xFF,3,0,0x15,6,4) + b'\xFE' +
