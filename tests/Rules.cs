@@ -211,9 +211,121 @@ public class Rules
 		Assert.Equal(1, Step(-15, 60));
 		// A quarter step into the standing character: 8192, which the walk turns into a talk or a push.
 		Assert.Equal(8192, Step(60, 135));
-		// A character of type 2 (walked into to talk) does not stand in the way.
+		// A character of type 2 (walked into to talk) does not stand in the way, nor a moving floor.
 		app.gchr_char_type[1] = 2;
 		Assert.Equal(0, Step(60, 135));
+		app.gchr_char_type[1] = 1;
+		app.gchr_move_type[1] = 5;
+		Assert.Equal(0, Step(60, 135));
+	}
+
+	[Fact]
+	public void a_step_blocked_by_a_wall_s_corner_slides_to_the_side_whose_way_on_is_free()
+	{
+		// A wall cell at (2, 1) and the wall down column 3 (rows 0-2); the leader (0) moving right.
+		var app = Map7x5(3);
+		app.map_data[2][1] = 1;
+		app.gchr_height[0] = new sbyte[4];
+		app.gchr_atr_size_x[0] = app.gchr_atr_size_y[0] = 60;
+		app.gchr_flg[0] = 1;
+		app.eveChrCnt = 1;
+		app.ply_act_num = app.ply_sub_num = -1;
+		app.ply_next_pos_x = -1;
+		Game.Set(sys, "cel_move_cnt", 4);
+		Game.Set(sys, "nuru_chk_tbl", typeof(gameSystem).GetField("nuru_chk_tbl_base", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sys));
+		int Slide(int y)
+		{
+			app.gchr_x[0] = 60;
+			app.gchr_y[0] = (short)y;
+			return (int)Call("chr_nuru_move_chk", app, 0, 0, 15);
+		}
+		// Half a cell below row 1: down to row 2, whose way right is free.
+		Assert.Equal(1, Slide(90));
+		Assert.Equal((60, 120, 3), (app.nuru_xw, app.nuru_yw, app.nuru_vec));
+		// Square in row 1, the wall ahead fills the way: no slide.
+		Assert.Equal(0, Slide(60));
+	}
+
+	[Fact]
+	public void a_partial_wall_blocks_only_its_part_of_the_cell_and_its_pair_the_other_part()
+	{
+		// The leader's box (60 by 60) near cell (2, 1), which holds each partial kind in turn: kinds
+		// 8-19 are classes 2-13 (atrWlk[22] 1, the class before them).
+		var app = Map7x5(0);
+		app.gchr_height[0] = new sbyte[4];
+		app.gchr_atr_size_x[0] = app.gchr_atr_size_y[0] = 60;
+		app.gchr_flg[0] = 1;
+		app.eveChrCnt = 1;
+		app.ply_act_num = app.ply_sub_num = -1;
+		app.atrWlk[22] = 1;
+		for (int k = 8; k <= 19; k++) app.atrWlk[k] = (short)(k - 6);
+		bool Passes(int kind, int x, int y)
+		{
+			app.map_data[2][1] = kind - 6;
+			return (int)Call("mov_hit_chk", app, 0, (short)x, (short)y, (sbyte)0, 0) < app.atrWlk[1];
+		}
+		// Half walls: 8 the top half, its pair 9 the bottom half; the box's lower or upper half passes.
+		Assert.Equal((false, true, false), (Passes(8, 75, 60), Passes(8, 75, 90), Passes(8, 75, 30)));
+		Assert.Equal((false, false, true), (Passes(9, 75, 60), Passes(9, 75, 90), Passes(9, 75, 30)));
+		// 10 the left half, 11 the right half.
+		Assert.Equal((true, false), (Passes(10, 150, 60), Passes(11, 150, 60)));
+		// An L round the top left corner (12) leaves the bottom right quarter, where its pair (19) is blocked.
+		Assert.Equal((true, false), (Passes(12, 150, 90), Passes(12, 90, 90)));
+		Assert.Equal((false, true), (Passes(19, 150, 90), Passes(19, 90, 30)));
+		// A quarter block at the top left (16): a box over any of it is stopped.
+		Assert.Equal((true, false), (Passes(16, 150, 90), Passes(16, 90, 60)));
+	}
+
+	[Fact]
+	public void a_ledge_is_jumped_down_onto_the_lower_free_cell_ahead_and_an_event_counts_on_its_own_level()
+	{
+		// The leader at cell (1, 1) at height 2; column 2 lies at height 1.
+		var app = Map7x5(0);
+		for (int x = 0; x < 7; x++) for (int y = 0; y < 5; y++) app.map_dat_height[x][y] = (sbyte)(x == 2 ? 1 : 2);
+		app.gchr_height[0] = new sbyte[] { 2, 2, 2, 2 };
+		app.gchr_atr_size_x[0] = app.gchr_atr_size_y[0] = 60;
+		app.gchr_x[0] = app.gchr_y[0] = 60;
+		app.gchr_flg[0] = 1;
+		app.eveChrCnt = 1;
+		int Jump(int muki) => (int)Call("ply_jump_chk", app, (short)60, (short)60, (sbyte)muki);
+		// Right: down onto (2, 1), the landing in action 10's slot for the leader.
+		Assert.Equal(1, Jump(0));
+		Assert.Equal((120, 60), (app.ply_act_mov_pos[2], app.ply_act_mov_pos[3]));
+		// Down: (1, 2) lies at the same height, no jump; nor onto a lower wall.
+		Assert.Equal(0, Jump(3));
+		app.map_data[2][1] = 1;
+		Assert.Equal(0, Jump(0));
+		// An event under the leader counts only on its own level (map_floor_chk: nonzero cancels it).
+		Assert.Equal(1, (int)Call("map_floor_chk", app, 0, 120, 60, 0, 2));
+		Assert.Equal(0, (int)Call("map_floor_chk", app, 0, 60, 120, 0, 2));
+	}
+
+	[Fact]
+	public void a_thrown_rock_flies_its_cells_ahead_and_stops_before_a_wall()
+	{
+		// The leader (0) at cell (1, 1) facing right holds a rock (2) a cell wide; a step is a quarter cell.
+		Game.Set(sys, "cel_move_cnt", 4);
+		int Throw(int wall_rows, int cells)
+		{
+			var app = Map7x5(wall_rows);
+			foreach (int n in new[] { 0, 2 }) {
+				app.gchr_height[n] = new sbyte[4];
+				app.gchr_atr_size_x[n] = app.gchr_atr_size_y[n] = 60;
+				app.gchr_flg[n] = 1;
+			}
+			app.gchr_x[0] = app.gchr_y[0] = app.gchr_object_x[0] = app.gchr_object_y[0] = 60;
+			app.gchr_x[2] = app.gchr_object_x[2] = 60;
+			app.gchr_y[2] = app.gchr_object_y[2] = 20;
+			app.eveChrCnt = 3;
+			app.ply_act_num = 2;
+			app.ply_sub_num = app.bomb_chr_idx = -1;
+			int ret = (int)Call("chr_throw_chk_sub", app, 2, cells, 0, 0);
+			return ret > 0 ? app.throw_chk_pos[0] : ret;
+		}
+		// Two cells (ply_act_kyori_tbl for any weight): from x 60 to 180.
+		Assert.Equal(180, Throw(0, 2));
+		// The wall down column 3: it lands on the last free cell before it.
+		Assert.Equal(120, Throw(5, 2));
 	}
 
 	[Fact]
