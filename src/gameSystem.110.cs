@@ -185,12 +185,10 @@ public partial class gameSystem
 					break;
 				}
 				// The goods won (getItem, filled as the enemies fell): a tap opens their window
-				// (result_phase 2, whose btlaniTime btl_draw_result grows from 1 to 4). The fight's
-				// last effect, which the window waits on, is over by then (battle_efe_idx -1).
+				// (result_phase 2, whose btlaniTime btl_draw_result grows from 1 to 4).
 				if (app.get_item_cnt > 0 && (app.joyTrg & (_KEY_DIR_0 | _KEY_DIR_SELECT)) != 0) {
 					app.result_phase |= 2;
 					app.btlaniTime = 1;
-					app.battle_efe_idx = -1;
 					break;
 				}
 			}

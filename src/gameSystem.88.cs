@@ -218,6 +218,8 @@ public partial class gameSystem
                 btl_obj_animation_chk(app);
                 btl_char_disp(app);
                 efe_control();
+                draw_req_effect(0, 500);
+                draw_req_effect(3, 500);
                 btl_map_draw(app, 0, color, 1);
                 dam_draw(app);
                 // The shown combo count rises by at most 2 each frame until it reaches the target,
