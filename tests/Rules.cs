@@ -130,6 +130,34 @@ public class Rules
 		Assert.Equal(13, app.gamPha);
 	}
 
+	[Fact]
+	public void a_step_in_an_encounter_area_with_the_count_run_out_meets_monsters_on_foot_and_none_flying()
+	{
+		// The world (map 0), the leader on cell (1,1) of encounter area 0, the count at its last
+		// step: on foot (ride 0) or by ship (1: the sea's group, row 59) monsters come; the airship
+		// (2) and the rikka (5) fly without encounters.
+		foreach (var (ride, met) in new[] { (0, true), (1, true), (2, false), (5, false) })
+		{
+			var app = Map7x5(0);
+			for (int x = 0; x < 7; x++) { app.map_data_put[x] = new int[5]; app.map_emy_data[x] = Enumerable.Repeat((sbyte)-1, 5).ToArray(); }
+			app.map_emy_data[1][1] = 0;
+			app.map_emy_flg = 1;
+			app.map_cel_size = 60;
+			app.gchr_x[0] = app.gchr_y[0] = 60;
+			app.ply_old_y = 60;
+			app.eveChrCnt = 1;
+			app.gchr_flg[0] = 1;
+			app.scr_hensu[269] = 0;
+			for (int i = 270; i < 275; i++) app.scr_hensu[i] = -1;
+			app.scr_hensu[1092] = 1;
+			app.scr_hensu[317] = -1;
+			app.scr_flg[37] = (sbyte)ride;
+			Call("encounter_chk", app);
+			// The monster group (monster_group_tbl row 0, the field's) and the encounter effect.
+			Assert.Equal(met ? (0, 1) : (-1, 0), ((int)app.scr_hensu[317], (int)app.map_effect_mode));
+		}
+	}
+
 	/// <summary>7 by 5 flat cells; chip 1 blocks (atrWlk[1] = 1): a wall down column 3, wall_rows high.</summary>
 	static gameSystem.GameLib Map7x5(int wall_rows)
 	{

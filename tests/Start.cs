@@ -468,12 +468,30 @@ public class Start
 		Assert.True(ask > 0);
 		Assert.Contains(screens.Take(ask), s => s.text.StartsWith("ミナトの町\n"));
 		Assert.Contains(screens.Skip(ask), s => s.text == "Ｎｏｗ Ｌｏａｄｉｎｇ");
-		// Set down on the world at the town's jump cell (12,5), facing down, the item used up.
+		// Set down on the world at the town's jump cell (12,12) below its entrance, the item used up;
+		// the parked ship moved to its jump cell in the strait (22,12), the airship to (14,12).
 		Assert.Equal((13, 0), (Game.gamPha, (int)Game.scr_hensu[299]));
-		// (The world is map 0, the looping opening map: there the leader's y runs on by itself from
-		// the arrival, before and after the item, so the placement is read where it was made.)
-		Assert.Equal((12 * 60, 5 * 60), ((int)Game.gchr_x[Game.plyIdx], (int)Game.gchr_make_y[Game.plyIdx]));
+		Assert.Equal((12 * 60, 12 * 60), ((int)Game.gchr_x[Game.plyIdx], (int)Game.gchr_y[Game.plyIdx]));
 		Assert.Equal(0, Game.scr_flg[660 + 18]);
+		Assert.Equal((22 * 60, 12 * 60), ((int)Game.gchr_x[1], (int)Game.gchr_y[1]));
+		Assert.Equal((14 * 60, 12 * 60), ((int)Game.scr_hensu[93], (int)Game.scr_hensu[94]));
+	}
+	[Fact]
+	public void J08_the_airship_ship_and_rikka_are_boarded_ridden_and_left_on_the_world()
+	{
+		NewPhone();
+		var screens = Run(3050, "ride.txt");
+		int At(string text) => Array.FindIndex(screens, s => s.text.StartsWith(text));
+		var order = new[] { "飛空艇に乗った。", "飛空艇を降りた。", "船に乗った。", "船を降りた。", "リッカに乗った。", "リッカを降りた。" }.Select(At).ToArray();
+		Assert.All(order, i => Assert.True(i > 0));
+		Assert.Equal(order.OrderBy(i => i), order);
+		// Landed by the strait, the airship parked there (scr_hensu 93/94); the ship left on the far
+		// side of the strait (24,15), facing east (scr_flg[39]), the leader stepped ashore; the rikka
+		// landed on the near shore across the sea; on foot again.
+		Assert.Equal((21 * 60, 15 * 60), ((int)Game.scr_hensu[93], (int)Game.scr_hensu[94]));
+		Assert.Equal((24 * 60, 15 * 60, 0), ((int)Game.gchr_x[1], (int)Game.gchr_y[1], (int)Game.scr_flg[39]));
+		Assert.Equal((21 * 60, 14 * 60), ((int)Game.scr_hensu[95], (int)Game.scr_hensu[96]));
+		Assert.Equal((1, 1, 1, 0), (Game.scr_flg[54], Game.scr_flg[58], Game.scr_flg[65], Game.scr_flg[37]));
 	}
 
 	[Fact]

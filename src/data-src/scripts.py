@@ -19,8 +19,8 @@ ADDR=lambda w,n: op(0x20,R(w),R(n))
 SETHW=lambda h,w: op(0x18,V(h),R(w))
 def chr_rec(lead,image,facing,typemove,x,y,hp=1,w=1,h=1):
     return bytes([lead,image,facing,typemove,x,y,hp,w,h,0,0,0,0,0,0,0])
-def warp_rec(x,y,dx,dy,dface,dmap,name):
-    return bytes([0xE6,0,0,0xD0,x,y,1,1,dx,dy,dface,dmap,0,0,name+1,0])
+def warp_rec(x,y,dx,dy,dface,dmap,name,bit=0):
+    return bytes([0xE6,0,0,0xD0,x,y,1,1,dx,dy,dface,dmap,0,0,name+1,bit])
 
 # mstr_000: the loop that every map shares.
 common = (
@@ -28,6 +28,7 @@ common = (
   L(1) + JMP(110) +                       # map loaded: the map's own start
   L(2) + JMP(102) +                       # an event: the map's dispatcher
   L(3) + IFH(247,3,25,6) +                # an engine request
+  IFH(247,3,27,111) + IFH(247,3,29,111) + IFH(247,3,40,111) +   # a vehicle left (the world's own)
   L(4) + SETF(22,0) + SETF(36,0) + SETH(3,0) + SETH(0,0) + JMP(0) +   # end of an event
   L(6) + SETH(301,0) + JMP(4) +
   L(5) + b'\x00\x00')
@@ -44,10 +45,47 @@ m0 = (map_init(IFF(100,1,112) + SETF(100,1) + SETH(90,1) + SETH(6,10)) +
   # Come from the field's world exit (flag 105): the map is the world (scr_hensu[299] 0, where
   # the return item works) and the prologue stays away; scr_flg[139] keeps the world's clouds
   # (map_top_obj_draw, top_obj_make_tbl without values) off.
-  L(114) + SETF(139,1) + JMP(0) +
-  L(100) + chr_rec(0xFF,1,3,0x00,10,7) + b'\xFE' +
-  L(101) + b'\xFE' +
-  L(102) + JMP(4) +
+  L(114) + SETF(139,1) + IFF(106,1,0) +
+  # The first time on the world (flag 106) the vehicles are shown (flags 54, 58, 65: ship,
+  # airship, rikka) and parked: the ship at (22,15) in the strait (scr_hensu 253/254 in pixels,
+  # facing scr_flg[39]), the airship at (14,15) (93/94, scr_flg[40]); the rikka stands at its
+  # record's cell (27,15) on the far shore. (An operand's low byte FC-FE reads as a label: scr_hensu
+  # 253 and 254 are named through the words at labels 140 and 141.)
+  SETF(106,1) + op(0x18,R(140),V(22*60)) + op(0x18,R(141),V(15*60)) + SETF(39,2) + SETH(93,14*60) + SETH(94,15*60) + SETF(40,2) +
+     SETH(95,27*60) + SETH(96,15*60) + SETF(54,1) + SETF(58,1) + SETF(65,1) + JMP(0) +
+  # Slot 0 the hero, 1 the ship (image 101), 2 the airship (image 102), 3 the rikka, each there
+  # while its flag is on; slot 4 the warp slot. The world's two entrances: the town's at (12,11)
+  # (to map 1, cell 5,8; its point bit 1), the field's at (11,15) (to map 2, cell 4,8; bit 2).
+  L(100) + chr_rec(0xFF,1,3,0x00,10,7) + chr_rec(0xFF,101,2,0x00,22,15) + bytes([0xFD,54]) +
+     chr_rec(0xFF,102,2,0x20,14,15) + bytes([0xFD,58]) + chr_rec(0xFF,103,2,0x20,27,15) + bytes([0xFD,65]) +
+     chr_rec(0xFF,0,0,0xD0,0,0) + warp_rec(12,11,5,8,3,1*4,1,1) + warp_rec(11,15,4,8,1,2*4,2,2) + b'\xFE' +
+  # The select key on the faced ship boards it (kind 10); the airship and the rikka (type 2) are
+  # boarded by walking onto them (kinds 11, 12).
+  L(101) + bytes([0xFF,3,0xED,4]) + bytes([0xFF,10,0xED,1]) + bytes([0xFF,11,0xED,2]) + bytes([0xFF,12,0xED,3]) + b'\xFE' +
+  L(102) + IFH(247,3,3,106) + IFH(247,3,10,120) + IFH(247,3,11,121) + IFH(247,3,12,122) + JMP(4) +
+  L(106) + SETF(22,0) + SETF(36,0) + SETH(3,0) + SETH(0,0) + op(0x21,V(0)) + JMP(0) +
+  # The ship: hidden while it is ridden (flag 54 off) and ridden (scr_flg[37] 1).
+  # Movement code 85 (op 22): onto the ship (character 1); when it is left (request 27), one cell
+  # on along the facing, which it keeps for the ship (scr_flg[39]).
+  L(120) + op(0x22,R(142)) + SETF(54,0) + SETF(37,1) + MSG(130) + JMP(4) +
+  # The airship: %F(62,2)% takes it up (air_ship_ofy 96, ride 2, flag 58 off).
+  L(121) + MSG(131) + JMP(4) +
+  # The rikka: ride 5; it stays where it stands until it is left (the landing moves slot 3).
+  L(122) + SETF(37,5) + MSG(132) + JMP(4) +
+  # The engine's requests when a vehicle is left: 27 the ship (parked where the leader is, scr_hensu
+  # 253/254), 29 the airship landed (93/94), 40 the rikka landed (95/96). Its flag set while still
+  # ridden keeps its facing (op 17), then the leader is on foot.
+  L(111) + IFH(247,3,27,123) + IFH(247,3,29,124) + IFH(247,3,40,125) + JMP(4) +
+  L(123) + op(0x22,R(142)) + SETF(54,1) + SETF(37,0) + MSG(133) + JMP(4) +
+  L(124) + SETF(58,1) + SETF(37,0) + MSG(134) + JMP(4) +
+  L(125) + SETF(65,1) + SETF(37,0) + MSG(135) + JMP(4) +
+  L(140) + V(253) + L(141) + V(254) + L(142) + bytes([0x85,0x80]) +
+  L(130) + line('船に乗った。') + T('\\E') +
+  L(131) + line('飛空艇に乗った。%F(62,2)%') + T('\\E') +
+  L(132) + line('リッカに乗った。') + T('\\E') +
+  L(133) + line('船を降りた。') + T('\\E') +
+  L(134) + line('飛空艇を降りた。') + T('\\E') +
+  L(135) + line('リッカを降りた。') + T('\\E') +
   L(113) + line('……気がつくと、見知らぬ草原に立っていた。') + line('自分の名前は……') + T('\\K') +
   T('\\G(G=4,P=0)\\K') + line('%n0A%。そうだ、それが自分の名前だ。') + line('東に町が見える。行ってみよう。') +
   T('%H(260,1)%%F(71,1)%%t(0x04,X5,Y8,R)%') + T('\\E') +
@@ -109,7 +147,7 @@ open(D+'mstr_002','wb').write(m1)
 m2 = (map_init(SETF(138,1) + SETH(312,3)) +
   L(100) + chr_rec(0xFF,1,0,0x00,1,10) + chr_rec(0xFF,0,0,0xD0,0,0) + chr_rec(0xFF,56,3,0x20,3,10) +
      chr_rec(0xFF,0,3,0x40,2,11) +
-     warp_rec(0,10,24,11,2,1*4,1) + warp_rec(4,9,5,7,0,0,-1) + b'\xFE' +
+     warp_rec(0,10,24,11,2,1*4,1) + warp_rec(4,9,12,15,0,0,-1) + b'\xFE' +
   L(101) + bytes([0xFF,9,0xED,1,0xE7,0,4,9]) + bytes([0xFF,3,0xED,1]) + bytes([0xFF,8,0xED,2,0xEC,0,16,2]) + b'\xFE' +
   L(102) + IFH(247,3,3,106) + IFH(247,3,8,107) + IFH(247,3,9,115) + JMP(4) +
   # The world exit (cell 4,9, kind 9): the way to map 0 as the world, the menus of items opened
