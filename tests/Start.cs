@@ -477,6 +477,20 @@ public class Start
 		Assert.Equal((14 * 60, 12 * 60), ((int)Game.scr_hensu[93], (int)Game.scr_hensu[94]));
 	}
 	[Fact]
+	public void J08_the_world_s_entrances_lead_to_the_field_and_the_town_and_its_map_shows_both()
+	{
+		NewPhone();
+		var screens = Run(2600, "world-entrances.txt");
+		int At(string text, int from = 0) => Array.FindIndex(screens, from, s => s.text == text);
+		// The field's entrance: its banner; back on the world, the world map with both places; the
+		// town's entrance: its banner; the town (map 1) at (5,8).
+		var field = At("西の草原");
+		var map = At("西の草原ミナトの町", field + 1);
+		var town = At("ミナトの町", map + 1);
+		Assert.True(field > 0 && map > field && town > map);
+		Assert.Equal((1, 5 * 60, 8 * 60), ((int)Game.scr_hensu[299], (int)Game.gchr_x[Game.plyIdx], (int)Game.gchr_y[Game.plyIdx]));
+	}
+	[Fact]
 	public void J08_the_airship_ship_and_rikka_are_boarded_ridden_and_left_on_the_world()
 	{
 		NewPhone();

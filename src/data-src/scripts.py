@@ -147,7 +147,7 @@ open(D+'mstr_002','wb').write(m1)
 m2 = (map_init(SETF(138,1) + SETH(312,3)) +
   L(100) + chr_rec(0xFF,1,0,0x00,1,10) + chr_rec(0xFF,0,0,0xD0,0,0) + chr_rec(0xFF,56,3,0x20,3,10) +
      chr_rec(0xFF,0,3,0x40,2,11) +
-     warp_rec(0,10,24,11,2,1*4,1) + warp_rec(4,9,12,15,0,0,-1) + b'\xFE' +
+     warp_rec(0,10,24,11,2,1*4,1) + warp_rec(4,9,12,15,0,0,0) + b'\xFE' +
   L(101) + bytes([0xFF,9,0xED,1,0xE7,0,4,9]) + bytes([0xFF,3,0xED,1]) + bytes([0xFF,8,0xED,2,0xEC,0,16,2]) + b'\xFE' +
   L(102) + IFH(247,3,3,106) + IFH(247,3,8,107) + IFH(247,3,9,115) + JMP(4) +
   # The world exit (cell 4,9, kind 9): the way to map 0 as the world, the menus of items opened
