@@ -351,7 +351,8 @@ public partial class gameSystem
 	/// have_item_list, laid out as the Item menu lays out its list: the page window, the two lines
 	/// of description of the skill under the cursor and the rows of skill_name_tbl. mode 0 is the
 	/// Magic menu and 4 the Status skills page (the cost in MP, draw type 2), 1 battle (type 1),
-	/// 15 the combo's skill picker (type 4 greys what costs more than is left).
+	/// 15 the combo's skill picker (type 4 greys what costs more than is left). Over the Magic menu,
+	/// the town warp skill's towns (menu_item_warp_init, mnuFlg bit 20) as the Item menu draws them.
 	/// </summary>
 	private void chr_skill_draw(GameLib app, int mode)
 	{
@@ -370,6 +371,12 @@ public partial class gameSystem
 			}
 		}
 		item_list_draw2(app, 86, 215, 383, 74, 404, 80, app.have_item_list, japan ? skill_name_tbl : e_skill_name_tbl, app.itemIdxSta, show, app.have_item_list_max, 2, app.itemIdx, app.selPos != 1 ? 1 : 0, type, 0, 19);
+		if (mode == 0 && (app.mnuFlg & 1 << 20) != 0) {
+			world_map_show(app);
+			if (app.efe_draw_flg != 0) {
+				efe_draw(app);
+			}
+		}
 	}
 	/// <summary>
 	/// The loading notice in the lower right corner, its brightness pulsing with col (50 to 100

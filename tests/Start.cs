@@ -477,6 +477,21 @@ public class Start
 		Assert.Equal((14 * 60, 12 * 60), ((int)Game.scr_hensu[93], (int)Game.scr_hensu[94]));
 	}
 	[Fact]
+	public void J08_the_town_warp_skill_lists_the_visited_town_and_sets_down_by_it_for_its_mp()
+	{
+		NewPhone();
+		var screens = Run(2500, "warp-skill.txt");
+		// The Magic menu's テレポート, its towns list and the confirm.
+		var list = Array.FindIndex(screens, s => s.text.StartsWith("ミナトの町   訪れた町へ移動する。"));
+		var ask = Array.FindIndex(screens, s => s.text.Contains("ミナトの町へ移動しますか？") && s.text.Contains("はい   いいえ"));
+		Assert.True(list > 0 && ask > list);
+		// Set down on the world by the town (12,12) for 5 MP; the parked ship at its jump cell.
+		Assert.Equal((13, 0), (Game.gamPha, (int)Game.scr_hensu[299]));
+		Assert.Equal((12 * 60, 12 * 60), ((int)Game.gchr_x[Game.plyIdx], (int)Game.gchr_y[Game.plyIdx]));
+		Assert.Equal(6, Game.scr_hensu[410]);
+		Assert.Equal((22 * 60, 12 * 60), ((int)Game.gchr_x[1], (int)Game.gchr_y[1]));
+	}
+	[Fact]
 	public void J08_the_world_s_entrances_lead_to_the_field_and_the_town_and_its_map_shows_both()
 	{
 		NewPhone();
