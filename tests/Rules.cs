@@ -158,6 +158,25 @@ public class Rules
 		}
 	}
 
+	[Fact]
+	public void the_world_s_grass_sea_and_mountain_let_each_ride_pass_its_own()
+	{
+		// The world's tileset (atr_010): chip 22 grass, 24 sea, 25 mountain, in cells 0-2 of a row.
+		var app = Map7x5(0);
+		Call("gctrl_map_png_set", app, 0, 0);
+		// (A map load holds taps back; let them go for the tests after.)
+		sys.GSYS.route_key_wait = 0;
+		var chips = new[] { 22, 24, 25 };
+		for (int x = 0; x < 3; x++) app.map_data[x][0] = app.chgWlk[chips[x]];
+		// Passable (below atrWlk[1]) for each ride: on foot the grass, the ship (1) the sea, the
+		// airship (2) everything, the rikka (5) grass and sea.
+		foreach (var (ride, pass) in new[] { (0, "100"), (1, "010"), (2, "111"), (5, "110") })
+		{
+			app.scr_flg[37] = (sbyte)ride;
+			Assert.Equal(pass, string.Concat(Enumerable.Range(0, 3).Select(x => (int)Call("map_hit_get", app, 0, x, 0) < app.atrWlk[1] ? "1" : "0")));
+		}
+	}
+
 	/// <summary>7 by 5 flat cells; chip 1 blocks (atrWlk[1] = 1): a wall down column 3, wall_rows high.</summary>
 	static gameSystem.GameLib Map7x5(int wall_rows)
 	{
