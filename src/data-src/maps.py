@@ -12,8 +12,8 @@ def kind0(idx,grid):
 def box(W,H):
     return ['#'*W]+['#'+'.'*(W-2)+'#' for _ in range(H-2)]+['#'*W]
 # map 0: the opening and the world (a looping map: larger than the screen and its wrap margin, or the
-# leader drifts). Its own tileset (atr_010): chip 22 grass (kind 0; chips 22-47 are where the airship
-# may land), 23 shallows (kind 21), 24 sea (kind 3), 25 mountains (kind 4). With no kind-1 chip the
+# leader drifts). Its own tileset (atr_010): chips 0-21 unused (255), chip 22 grass (kind 0; chips
+# 22-47 are where the airship may land), 23 shallows (kind 21), 24 sea (kind 3), 25 mountains (kind 4). With no kind-1 chip the
 # walk bound atrWlk[1] falls to the shallows' class: on foot only the grass walks; the ship sails
 # the classes from atrWlk[21] to atrWlk[3] (shallows and sea); the airship flies over everything;
 # the rikka crosses grass and sea but not the mountains.

@@ -37,7 +37,7 @@ open(D+'mstr_000','wb').write(common)
 def map_init(extra=b''):
     return (L(110) + ADDR(5,100) + SETHW(1,5) + ADDR(5,101) + SETHW(15,5) + SETH(0,0) + extra + JMP(0))
 
-# Map 0: where a new game opens. The first time, the prologue (scr_hensu[90] set takes it straight
+# Map 0: where a new game opens, and the world. The first time, the prologue (scr_hensu[90] set takes it straight
 # back to the map, and is cleared there: it marks cleared games); then the hero's name and the road
 # to town.
 m0 = (map_init(IFF(100,1,112) + SETF(100,1) + SETH(90,1) + SETH(6,10)) +
@@ -64,9 +64,9 @@ m0 = (map_init(IFF(100,1,112) + SETF(100,1) + SETH(90,1) + SETH(6,10)) +
   L(101) + bytes([0xFF,3,0xED,4]) + bytes([0xFF,10,0xED,1]) + bytes([0xFF,11,0xED,2]) + bytes([0xFF,12,0xED,3]) + b'\xFE' +
   L(102) + IFH(247,3,3,106) + IFH(247,3,10,120) + IFH(247,3,11,121) + IFH(247,3,12,122) + JMP(4) +
   L(106) + SETF(22,0) + SETF(36,0) + SETH(3,0) + SETH(0,0) + op(0x21,V(0)) + JMP(0) +
-  # The ship: hidden while it is ridden (flag 54 off) and ridden (scr_flg[37] 1).
-  # Movement code 85 (op 22): onto the ship (character 1); when it is left (request 27), one cell
-  # on along the facing, which it keeps for the ship (scr_flg[39]).
+  # The ship: movement code 85 (op 22) takes the leader onto it (character 1); then it is hidden
+  # (flag 54 off) and ridden (scr_flg[37] 1). When it is left (request 27), the same code takes
+  # the leader one cell on along the facing, which it keeps for the ship (scr_flg[39]).
   L(120) + op(0x22,R(142)) + SETF(54,0) + SETF(37,1) + MSG(130) + JMP(4) +
   # The airship: %F(62,2)% takes it up (air_ship_ofy 96, ride 2, flag 58 off).
   L(121) + MSG(131) + JMP(4) +
