@@ -702,8 +702,16 @@ public class Start
 		Assert.Contains(keys, s => s.text.StartsWith("これまでに表示されたメッセージは、"));
 		Assert.Contains("ＨＥＬＰ   ＯＰＴＩＯＮ", keys.Last().text);
 
-		// The keys took the pad in use (sys_save[31], xplay_ctrl without an xPlay).
+		// The keys took the pad in use (sys_save[31], xplay_ctrl without an xPlay); on an xPlay the
+		// pad's slide decides it: closed, the keys leave it off; open, it is on.
 		Assert.Equal(1, Game.sys_save[31]);
+		foreach (var (slide, on) in new[] { ("closed", 0), ("open", 1) }) {
+			Environment.SetEnvironmentVariable("XPLAY", slide);
+			NewPhone();
+			Run(1000, "keyboard.txt");
+			Environment.SetEnvironmentVariable("XPLAY", null);
+			Assert.Equal(on, Game.sys_save[31]);
+		}
 
 		var icade = Run(1160, "icade.txt");
 		Assert.Contains(icade, s => s.text.StartsWith("ＢＧＭの音量を変更します。"));

@@ -33,8 +33,9 @@ public static class Binding
 	public static bool sdcard_read_chk() => Directory.Exists(sdcard_path);
 	/// <summary>The purchase check: the install is always reported as cracked, so the premium features stay locked.</summary>
 	public static int crack_chk() => 1;
-	public static int xplay_chk() => 0;
-	public static int xplay_key_chk() => 0;
+	/// <summary>The phone as an xPlay, by the setting XPLAY: closed, or open (its pad slid out); unset, no xPlay.</summary>
+	public static int xplay_chk() => Environment.GetEnvironmentVariable("XPLAY") == null ? 0 : 1;
+	public static int xplay_key_chk() => Environment.GetEnvironmentVariable("XPLAY") == "open" ? 1 : 0;
 
 	public static void analytics_create() => Log("analytics_create");
 	public static void analytics_destroy() => Log("analytics_destroy");
