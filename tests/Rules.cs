@@ -667,6 +667,116 @@ public class Rules
 		// Kept for the sign-in service: the file that game_center_data_load reads back.
 		Assert.Equal(7, File.ReadAllBytes(dir + "gc_save")[0]);
 	}
+
+	[Fact]
+	public void a_plain_hit_is_the_attack_squared_over_the_defence_less_its_rows_and_halved_on_a_defender()
+	{
+		var app = new gameSystem.GameLib();
+		Call("app_mem_init", app);
+		(app.btl_ply_max, app.btl_chr_max, app.leader_kouka, app.btl_com_dat) = (1, 2, -1, 1);
+		// 30 * 30 / 100 = 9, too small for the tenth's spread either way.
+		app.btl_chr_str[0] = app.btl_chr_str[1] = 30;
+		app.btl_chr_def[0] = app.btl_chr_def[1] = 100;
+		Assert.Equal(9, Call("btl_damage_get", app, 0, 1, 0));
+		// The attacker in row 1 loses a quarter, a target in row 2 a third more: 9, 7, 5.
+		app.btl_chr_pos[0] = 1;
+		app.btl_chr_pos[1] = 2;
+		Assert.Equal(5, Call("btl_damage_get", app, 0, 1, 0));
+		// A party member defending (flag bit 1) takes half: 9 >> 1, with the enemy's row 2 and the
+		// member's row 1 cutting 9 to 6 and 5 before it.
+		app.btl_chr_flg[0] = 1;
+		Assert.Equal(2, Call("btl_damage_get", app, 1, 0, 0));
+	}
+
+	[Fact]
+	public void experience_reaching_the_next_level_s_need_raises_the_level_and_one_short_does_not()
+	{
+		var app = new gameSystem.GameLib();
+		Call("app_mem_init", app);
+		Call("game_data_init", app);
+		// Member 0 at level slot 1 needs ply_next_lv[1] (30): 29 leaves 1 to go, the 30th levels up
+		// and adds level 2's need (70).
+		Assert.Equal(30, Call("sint_get", app, app.scr_hensu, 746));
+		Assert.Equal(0, Call("exp_dat_set", app, 0, 29));
+		Assert.Equal(1, Call("exp_dat_set", app, 0, 1));
+		Assert.Equal(70, Call("sint_get", app, app.scr_hensu, 746));
+		// The results then raise the level and build its stats from stat_tbl's row 2 at
+		// lvup_par_tbl's percent: at 150 % technic 14 becomes 21, defence 10 becomes 15.
+		var par = (int[])typeof(gameSystem).GetField("lvup_par_tbl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sys);
+		app.scr_hensu[738]++;
+		par[0] = 150;
+		try { Call("lvup_dat_set", app, 0, 1); } finally { par[0] = 100; }
+		Assert.Equal((21, 15), (app.scr_hensu[418], app.scr_hensu[498]));
+		Assert.Equal(70, Call("sint_get", app, app.scr_hensu, 746));
+	}
+
+	[Fact]
+	public void an_escape_succeeds_only_where_the_battle_allows_it_else_the_party_is_cut_off_and_loses_its_turn()
+	{
+		var app = new gameSystem.GameLib();
+		Call("app_mem_init", app);
+		(app.btl_ply_max, app.btl_chr_max) = (1, 2);
+		app.btl_act_que_tbl[1] = 1;
+		app.scr_hensu[270] = -1;
+		// Cut off (btl_esc_flg clear): its message's time (30 + 5) less one, 34 ticks, then phase
+		// 5 and the marks cleared.
+		Call("btl_escape_set", app, 0);
+		Assert.Equal((16, 34), (app.btl_chr_flg[0], (int)app.btlaniTime));
+		for (int t = 1; t < 34; t++) Call("btl_escape_set", app, 0);
+		Assert.NotEqual(5, (int)app.btl_pha);
+		Call("btl_escape_set", app, 0);
+		Assert.Equal((5, 0), ((int)app.btl_pha, app.btl_chr_flg[0]));
+		// Allowed: the rewards are gone, the battle is over after the 24 ticks' fade.
+		app.btl_esc_flg = true;
+		app.btl_get_exp = 100;
+		Call("btl_escape_set", app, 0);
+		Assert.Equal((8, 24, 0, false), (app.btl_chr_flg[0], (int)app.btlaniTime, (int)app.btl_get_exp, app.battle_flg));
+	}
+
+	[Fact]
+	public void a_formation_drop_swaps_the_two_places_and_the_rows_only_where_the_target_row_is_taken()
+	{
+		var app = new gameSystem.GameLib();
+		// Members 0 and 1 in places 0 and 1, both in the front row (scr_hensu 538 + member).
+		(app.scr_hensu[269], app.scr_hensu[270], app.scr_hensu[271]) = (0, 1, -1);
+		app.player_max = 2;
+		app.selCurPos = -1;
+		// The keys are 14 + place * 2 + row: hold place 0, drop it on place 1's back row.
+		void Tap(int key) { app.joyTrg = 1L << key; Call("menu_narabi_ctrl", app); }
+		Tap(14);
+		Tap(17);
+		// Place 1's member stood in the front: only the held one moves to the back.
+		Assert.Equal((1, 0, 1, 0), (app.scr_hensu[269], app.scr_hensu[270], app.scr_hensu[538], app.scr_hensu[539]));
+		// Again: member 0 now holds place 1's back row, so the two swap rows as well.
+		Tap(14);
+		Tap(17);
+		Assert.Equal((0, 1, 0, 1), (app.scr_hensu[269], app.scr_hensu[270], app.scr_hensu[538], app.scr_hensu[539]));
+	}
+
+	[Fact]
+	public void each_vehicle_keeps_its_place_and_its_world_flag_in_its_own_slots()
+	{
+		var app = new gameSystem.GameLib();
+		// Ship (0), airship (1), rikka (2): x and y in scr_hensu, the facing in scr_flg, the slots
+		// that the field writes beside each set (253/254 and KEY_DIR_25 the ship's).
+		var slots = new[] { (253, 254, 39), (93, 94, 40), (95, 96, 31) };
+		for (int r = 0; r < 3; r++) {
+			Call("world_ride_pos_set", app, r, 0, 600 + r);
+			Call("world_ride_pos_set", app, r, 1, 700 + r);
+			Call("world_ride_pos_set", app, r, 2, r + 1);
+		}
+		for (int r = 0; r < 3; r++) {
+			var (x, y, m) = slots[r];
+			Assert.Equal((600 + r, 700 + r, r + 1), ((int)app.scr_hensu[x], (int)app.scr_hensu[y], (int)app.scr_flg[m]));
+			Assert.Equal((short)(700 + r), Call("world_ride_pos_get", app, r, 1));
+		}
+		// The flags (1 ship, 2 airship, 3 rikka; 0 the world map button): scr_flg 54, 58, 65, 138.
+		foreach (var (ride, flg) in new[] { (0, 138), (1, 54), (2, 58), (3, 65) }) {
+			Call("world_flg_ride_map_set", app, ride, 1);
+			Assert.Equal(1, app.scr_flg[flg]);
+			Assert.Equal(1, Call("world_flg_ride_map_get", app, ride));
+		}
+	}
 }
 
 static class Game
