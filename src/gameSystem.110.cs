@@ -164,6 +164,10 @@ public partial class gameSystem
 			}
 			if ((app.joyTrg & (_KEY_DIR_0 | _KEY_DIR_SELECT)) != 0) {
 				app.cptDrw &= ~2048;
+				// The hit effects stay counted (efe_control frees them only at req_efe_idx 0): as the
+				// escape does (btl_escape_set), the effects are let go, or the next message of the
+				// script waits on them.
+				efe_all_reset(0, 0);
 				app.btl_end_flg = true;
 				app.battle_end_flg = true;
 				app.gamPha = KEY_DIR_ASTER;

@@ -490,4 +490,33 @@ public class Start
 		// The welcome's three stored weapons less the material.
 		Assert.Equal(2, WeaponsHeld());
 	}
+
+	[Fact]
+	public void J20_the_tournament_takes_its_fee_fights_under_its_rules_pays_its_prize_and_refuses_a_fee_beyond_the_gold()
+	{
+		NewPhone();
+		var screens = new System.Collections.Generic.List<(int frame, string text)>();
+		var rules = (0, 0, 0);
+		foreach (var s in Host.Run(2850, File.ReadAllLines(Script("tournament.txt"))))
+		{
+			screens.Add(s);
+			// The battle runs under the tournament's rules: its flag, the cup and the level.
+			if (Game.gamPha == 34 && rules.Item1 == 0) rules = (Game.scr_flg[142], Game.scr_hensu[18], Game.scr_hensu[19]);
+		}
+		Assert.Contains(screens, s => s.text.Contains("ブロンズカップ\nシルバーカップ\nゴールドカップ"));
+		Assert.Contains(screens, s => s.text.Contains("－ ブロンズ ＣＵＰ －") && s.text.Contains("参加費   ２００Ｇ"));
+		// The fee: 300 G less 200; the round's opponent named from the cup and level.
+		Assert.Contains(screens, s => s.text.StartsWith("所持金   １００ＧＯＬＤ"));
+		Assert.Contains(screens, s => s.text == "１回戦の相手はスライムだ！");
+		Assert.Equal((1, 0, 0), rules);
+		Assert.Contains(screens, s => s.text.StartsWith("ＲＥＳＵＬＴ ＥＸＰ   ４０"));
+		Assert.Contains(screens, s => s.text == "優勝おめでとう！\n景品の大ドーナッツだよ。");
+		// The prize given (three 大ドーナッツ), the rules off again.
+		Assert.Equal(3, (int)Game.scr_flg[660 + 17]);
+		Assert.Equal(0, (int)Game.scr_flg[142]);
+		// With 105 G the same level is refused, nothing taken; the back key leaves (scr_hensu[18] 99).
+		Assert.Contains(screens, s => s.text.Contains("所持金   １０５ＧＯＬＤ") && s.text.Contains("ＯＬＤが足りません！"));
+		Assert.Equal(105, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
+		Assert.Equal((99, 0), (Game.scr_hensu[18], Game.scr_hensu[3]));
+	}
 }

@@ -55,14 +55,36 @@ m0 = (map_init(IFF(100,1,112) + SETF(100,1) + SETH(90,1) + SETH(6,10)) +
 open(D+'mstr_001','wb').write(m0)
 
 GIVE=lambda item,n: op(0x24,V(item),V(1),V(n))
-# Map 1: the town. Slot 0 the hero, slot 1 the shared warp slot, slot 2 the girl, slot 3 the shopkeeper;
+# Map 1: the town. Slot 0 the hero, slot 1 the shared warp slot, slot 2 the girl, slot 3 the shopkeeper,
+# slot 4 the arena keeper, slot 5 the shop clerk;
 # the east gate leads to the field.
 m1 = (map_init() +
   L(100) + chr_rec(0xFF,1,3,0x00,5,8) + chr_rec(0xFF,0,0,0xD0,0,0) + chr_rec(0xFF,2,3,0x20,8,5) +
-     chr_rec(0xFF,2,3,0x20,3,5) + warp_rec(25,11,1,10,0,2*4,2) + b'\xFE' +
+     chr_rec(0xFF,2,3,0x20,3,5) + warp_rec(25,11,1,10,0,2*4,2) + chr_rec(0xFF,2,3,0x20,1,12) +
+     chr_rec(0xFF,2,3,0x20,3,12) + b'\xFE' +
   L(101) + bytes([0xFF,5,0xED,2,0xFD,102]) + bytes([0xFF,6,0xED,2,0xFD,103]) +
-     bytes([0xFF,1,0xED,2]) + bytes([0xFF,3,0xED,1]) + bytes([0xFF,7,0xED,3]) + b'\xFE' +
-  L(102) + IFH(247,3,1,103) + IFH(247,3,5,104) + IFH(247,3,6,105) + IFH(247,3,3,106) + IFH(247,3,7,114) + JMP(4) +
+     bytes([0xFF,1,0xED,2]) + bytes([0xFF,3,0xED,1]) + bytes([0xFF,7,0xED,3]) +
+     bytes([0xFF,10,0xED,4]) + bytes([0xFF,11,0xED,5]) + b'\xFE' +
+  L(102) + IFH(247,3,1,103) + IFH(247,3,5,104) + IFH(247,3,6,105) + IFH(247,3,3,106) + IFH(247,3,7,114) + IFH(247,3,10,130) + IFH(247,3,11,140) + JMP(4) +
+  # The arena keeper (slot 4): the tournament's menu (\G(G=5)); left (scr_hensu[18] 99) nothing more,
+  # paid: the first round (its opponent's name, %n9A%, from the cup and level, scr_hensu[48] the
+  # round) as a battle of group 0, then the prize and the tournament's rules off (scr_flg[142]).
+  L(130) + MSG(131) + IFH(247,18,99,4) + SETH(48,0) + MSG(132) + GIVE(17,3) + SETF(142,0) + MSG(133) + JMP(4) +
+  L(131) + line('ようこそ、闘技場へ！') + line('腕試しをしていくかい？') + T('\\K') + T('\\G(G=5)\\E') +
+  L(132) + line('１回戦の相手は%n9A%だ！') + T('\\K') + T('\\G(G=0,P=0)\\E') +
+  L(133) + line('優勝おめでとう！') + line('景品の大ドーナッツだよ。') + T('\\E') +
+  # The shop clerk (slot 5): the answer (scr_hensu[4]) opens the paid shop (\G(G=8)), the review
+  # prompt (G=9) or the shop at its draw (G=10).
+  L(140) + MSG(141) + IFH(247,4,0,142) + IFH(247,4,1,143) + MSG(144) + JMP(4) +
+  L(142) + MSG(145) + JMP(4) +
+  L(143) + MSG(146) + JMP(4) +
+  L(141) + line('いらっしゃいませ！') + T('\\K') +
+           T('\\P') + T('ショップ') + T('\\P') + b'\x00' + T('\\P') + T('評価する') + T('\\P') + b'\x00' +
+           T('\\P') + T('ガチャ') + T('\\P') + b'\x00' + T('\\U') +
+           T('\\4000') + b'\x00' + T('\\E') + T('\\4001') + b'\x00' + T('\\E') + T('\\4002') + b'\x00' + T('\\E') +
+  L(145) + T('\\G(G=8)\\E') +
+  L(146) + T('\\G(G=9)\\E') +
+  L(144) + T('\\G(G=10)\\E') +
   # The shopkeeper. The first time (flag 104) a welcome: the menus of items and equipment open
   # (scr_hensu[20] 35), a few goods and two weapons as a gift, and the road's weariness (HP 12); the
   # sub-quest 98 (flag 498, ドーナッツの味見) opens in the Memo.
