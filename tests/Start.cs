@@ -497,8 +497,9 @@ public class Start
 			Run(frames, script);
 			return (Game.scr_hensu[299], Game.gchr_x[Game.plyIdx], Game.gchr_y[Game.plyIdx]);
 		}
-		// Walked onto, the conveyor at (6,10) carries the leader to (8,11), the ice at (5,12) slides it to (5,14).
-		Assert.Equal((1, 8 * 60, 11 * 60), Leader("conveyor.txt"));
+		// Walked onto, the conveyor at (6,10) carries the leader onto the warp at (8,11): the field (map 2) at (1,10).
+		Assert.Equal((2, 1 * 60, 10 * 60), Leader("conveyor.txt"));
+		// The ice at (5,12) slides it to (5,14).
 		Assert.Equal((1, 5 * 60, 14 * 60), Leader("ice.txt"));
 		// Left of (5,11) the corner slide takes the leader half a cell up, past the half wall at (4,11) to the west wall.
 		Assert.Equal((1, 1 * 60, 10 * 60 + 30), Leader("half-wall.txt"));

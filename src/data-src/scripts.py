@@ -95,10 +95,11 @@ open(D+'mstr_001','wb').write(m0)
 GIVE=lambda item,n: op(0x24,V(item),V(1),V(n))
 # Map 1: the town. Slot 0 the hero, slot 1 the shared warp slot, slot 2 the girl, slot 3 the shopkeeper,
 # slot 4 the carter, slot 5 the moving floor (move type 5: flo_thk_tbl's row for the town); the
-# east gate leads to the field.
+# east gate leads to the field, and so does the warp at (8,11) where the yard's conveyor ends.
 m1 = (map_init() +
   L(100) + chr_rec(0xFF,1,3,0x00,5,8) + chr_rec(0xFF,0,0,0xD0,0,0) + chr_rec(0xFF,2,3,0x20,8,5) +
-     chr_rec(0xFF,2,3,0x20,3,5) + warp_rec(25,11,1,10,0,2*4,2) + chr_rec(0xFF,2,0,0x20,4,9) + chr_rec(0xFF,3,0,0x15,6,4) + b'\xFE' +
+     chr_rec(0xFF,2,3,0x20,3,5) + warp_rec(25,11,1,10,0,2*4,2) + chr_rec(0xFF,2,0,0x20,4,9) + chr_rec(0xFF,3,0,0x15,6,4) +
+     warp_rec(8,11,1,10,0,2*4,2) + b'\xFE' +
   L(101) + bytes([0xFF,5,0xED,2,0xFD,102,0xEC,1,1,1,1,1,30]) + bytes([0xFF,6,0xED,2,0xFD,103]) +
      bytes([0xFF,1,0xED,2]) + bytes([0xFF,3,0xED,1]) + bytes([0xFF,7,0xED,3]) + bytes([0xFF,10,0xED,4]) + b'\xFE' +
   L(102) + IFH(247,3,1,103) + IFH(247,3,5,104) + IFH(247,3,6,105) + IFH(247,3,3,106) + IFH(247,3,7,114) + IFH(247,3,10,127) + JMP(4) +
