@@ -708,7 +708,6 @@ if( app.scr_hensu[ 277 ] != 9 ) {
 										__setColor( app, 0xff0000 );
 										drawString_sub( app, "（挑戦するを選択するとチケットを消費します）", 480,259, 9 );
 									} else {
-										sel_window_draw( app, 8,205,e_menu_sel_str_tbl[KEY_DIR_SHARP],e_menu_sel_ans_str_tbl[KEY_DIR_SHARP],2,	app.selEqu,14,0 );
 										__setColor( app, 0xffffff );
 										if( app.gatya_renzoku_flg == 0) {
 											str2 = string.Format("{0}ＡＣＰを消費して１回挑戦しますか？", get_str_large_num(app,gatya_price_tbl[app.selOpt],1));

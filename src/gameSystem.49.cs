@@ -232,6 +232,10 @@ public partial class gameSystem {
 		if (app.title_jump == 0) {
 			add_menu(new gameSystem.Delegate(menu_save_ctrl), new gameSystem.Delegate(menu_save_draw), new gameSystem.Delegate(menu_save_ret));
 			app.sub_cock_draw_cancel_flg = 1;
+			// The script's shop (a draw's save) has no menu open: open it, so that menu_ctrl runs the save.
+			if (app.mnuFlg == 0) {
+				app.mnuFlg = KEY_DIR_SHARP;
+			}
 		} else {
 			app.sftKeyChg2 = 0;
 			app.gamPha = KEY_DIR_11;
@@ -556,6 +560,10 @@ public partial class gameSystem {
 					app.selItm = 7;
 					interstitial_request_cancel_flg = 1;
 					menu_save_ret(app);
+					if (app.kakin_shop_flg == 0) {
+						app.mnuFlg = 0;
+						app.cptDrw &= ~(1 << 5);
+					}
 					app.selOpt = 0;
 					app.sftKeyChg = 3;
 					app.sftKeyChg2 = 0;

@@ -777,6 +777,47 @@ public class Rules
 			Assert.Equal(1, Call("world_flg_ride_map_get", app, ride));
 		}
 	}
+	[Fact]
+	public void a_draw_costs_its_story_stage_s_price_is_refused_below_it_and_a_ticket_s_draw_takes_a_ticket_not_points()
+	{
+		var dir = Path.Combine(Path.GetTempPath(), "game-draw-" + Guid.NewGuid().ToString("N")) + "/";
+		Directory.CreateDirectory(dir);
+		Game.Set(sys, "mem_path", dir);
+		var app = new gameSystem.GameLib();
+		Call("app_mem_init", app);
+		Array.Fill(app.scr_hensu, (short)-1, 1700, 150);
+		// The draw's tier page after the save (selItm 7), confirmed: the stage follows the story (scr_hensu[21]).
+		void Confirm(int story, int balance)
+		{
+			(app.kakin_shop_flg, app.selSys, app.selGrp, app.kakin_gatya_mode, app.selItm) = (1, 1, 1, 0, 7);
+			(app.kakin_gatya_flg, app.gatya_event_flg, app.genFlg, app.selOdr, app.dialogFlg) = (2, 0, 0, 0, 0);
+			app.scr_hensu[21] = (short)story;
+			Call("sint_set", app, app.kakin_hensu, 0, balance);
+			app.joyTrg = gameSystem._KEY_DIR_SELECT;
+			Call("kakin_chk_ctrl", app);
+		}
+		Confirm(49, 100);
+		Assert.Equal((0, 1, 0), (app.selOpt, app.genFlg, app.dialogFlg));
+		Confirm(50, 199);
+		Assert.Equal((1, 0, 4), (app.selOpt, app.genFlg, app.dialogFlg));
+		Assert.Equal("【武器選抜】１回で２００ＡＣＰ必要です。", app.diaSubStr);
+		Confirm(210, 300);
+		Assert.Equal((2, 1), (app.selOpt, app.genFlg));
+		// The draw itself takes that price and gives a weapon; a ticket's draw takes the ticket and no points.
+		var play = typeof(gameSystem).GetMethod("gatya_play", BindingFlags.Instance | BindingFlags.NonPublic);
+		var args = new object[] { app, (byte)2, 0, false };
+		play.Invoke(sys, args);
+		Assert.Equal(0, Call("sint_get", app, app.kakin_hensu, 0));
+		Assert.Equal(1, Enumerable.Range(1700, 150).Count(i => app.scr_hensu[i] != -1));
+		Call("sint_set", app, app.kakin_hensu, 0, 50);
+		app.item_chk_cnt = 2;
+		Call("item_chk", app, 304, 1);
+		var tickets = (int)Call("get_have_item_num", app, 304, 0);
+		args = new object[] { app, (byte)1, 0, false };
+		play.Invoke(sys, args);
+		Assert.Equal((tickets - 1, 50), ((int)Call("get_have_item_num", app, 304, 0), (int)Call("sint_get", app, app.kakin_hensu, 0)));
+		Assert.Equal(2, Enumerable.Range(1700, 150).Count(i => app.scr_hensu[i] != -1));
+	}
 }
 
 static class Game

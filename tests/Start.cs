@@ -759,4 +759,36 @@ public class Start
 		Assert.Equal(105, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
 		Assert.Equal((99, 0), (Game.scr_hensu[18], Game.scr_hensu[3]));
 	}
+
+	[Fact]
+	public void J21_the_script_s_premium_shop_keeps_the_balance_through_unpaid_billing_refuses_a_draw_for_want_of_points_and_draws_with_a_ticket()
+	{
+		NewPhone();
+		Binding.requests.Clear();
+		var screens = new System.Collections.Generic.List<(int frame, string text)>();
+		int held = 0, menu = -1, opened = -1;
+		foreach (var s in Host.Run(4400, File.ReadAllLines(Script("premium.txt"))))
+		{
+			screens.Add(s);
+			if (s.frame < 2370) held = WeaponsHeld();
+			if (s.frame > 4200 && s.frame < 4300) (menu, opened) = (Game.selMnu, Game.mnuFlg & 16);
+		}
+		Assert.Contains(screens, s => s.text.StartsWith("ここでは、ゲームをより楽しんでいただくためのアイテムを入手できます。"));
+		// Buying points: the save, then billing (the plug-in's purchase and its dialog) answers unpaid; the balance stays 0.
+		var buy = Binding.requests.IndexOf("priritec_point_buy");
+		Assert.True(buy >= 0 && Binding.requests[buy + 1] == "priritec_point_dialog");
+		Assert.Contains(screens, s => s.frame > 1950 && s.frame < 2100 && s.text.EndsWith("所持ＡＣＰ   ０ＡＣＰ"));
+		Assert.Equal(0, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.kakin_hensu, 0));
+		// The draw for points refused; the ticket's draw: one ticket to none, a weapon more.
+		Assert.Contains(screens, s => s.text == "ＡＣＰが足りません！\n【武器選抜】１回で１００ＡＣＰ必要です。");
+		Assert.Contains(screens, s => s.frame < 2700 && s.text.Contains("はこもふチケット １枚"));
+		Assert.Contains(screens, s => s.frame > 2700 && s.frame < 2800 && s.text.Contains("を手に入れました！") && s.text.Contains("はこもふチケット ０枚"));
+		Assert.Equal(0, (int)global::Game.Call(Glb.Wk.game_system, "get_have_item_num", Game, 304, 0));
+		// The review opens the store's page; the event draw is free and gives one more weapon.
+		Assert.Contains(UnityEngine.Application.openedURLs, u => u.StartsWith("market://details?id="));
+		Assert.Contains(screens, s => s.frame > 3800 && s.text.Contains("今回に限りサービス"));
+		Assert.Equal(held + 2, WeaponsHeld());
+		// The main menu's shop entry, selected and confirmed, opens nothing: the purchase check locks it.
+		Assert.Equal((11, 0), (menu, opened));
+	}
 }

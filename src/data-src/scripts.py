@@ -95,17 +95,17 @@ open(D+'mstr_001','wb').write(m0)
 GIVE=lambda item,n: op(0x24,V(item),V(1),V(n))
 # Map 1: the town. Slot 0 the hero, slot 1 the shared warp slot, slot 2 the girl, slot 3 the shopkeeper,
 # slot 4 the carter, slot 5 the moving floor (move type 5: flo_thk_tbl's row for the town), slot 6
-# the arena keeper; the east gate leads to the field, and so does the warp at (8,11) where the yard's
+# the arena keeper, slot 7 the shop clerk; the east gate leads to the field, and so does the warp at (8,11) where the yard's
 # conveyor ends.
 m1 = (map_init() +
   L(100) + chr_rec(0xFF,1,3,0x00,5,8) + chr_rec(0xFF,0,0,0xD0,0,0) + chr_rec(0xFF,2,3,0x20,8,5) +
      chr_rec(0xFF,2,3,0x20,3,5) + warp_rec(25,11,1,10,0,2*4,2) + chr_rec(0xFF,2,0,0x20,4,9) + chr_rec(0xFF,3,0,0x15,6,4) +
-     chr_rec(0xFF,2,3,0x20,1,12) + warp_rec(8,11,1,10,0,2*4,2) + b'\xFE' +
+     chr_rec(0xFF,2,3,0x20,1,12) + warp_rec(8,11,1,10,0,2*4,2) + chr_rec(0xFF,2,2,0x20,10,7) + b'\xFE' +
   L(101) + bytes([0xFF,5,0xED,2,0xFD,102,0xEC,1,1,1,1,1,30]) + bytes([0xFF,6,0xED,2,0xFD,103]) +
      bytes([0xFF,1,0xED,2]) + bytes([0xFF,3,0xED,1]) + bytes([0xFF,7,0xED,3]) + bytes([0xFF,10,0xED,4]) +
-     bytes([0xFF,11,0xED,6]) + b'\xFE' +
+     bytes([0xFF,11,0xED,6]) + bytes([0xFF,12,0xED,7]) + b'\xFE' +
   L(102) + IFH(247,3,1,103) + IFH(247,3,5,104) + IFH(247,3,6,105) + IFH(247,3,3,106) + IFH(247,3,7,114) + IFH(247,3,10,127) +
-     IFH(247,3,11,130) + JMP(4) +
+     IFH(247,3,11,130) + IFH(247,3,12,150) + JMP(4) +
   # The carter west of the yard (slot 4, walked into): his message's %t jump takes the leader to
   # the field (map 2, mapNum 8) at cell 1,10, facing right.
   L(127) + MSG(128) + JMP(4) +
@@ -117,6 +117,17 @@ m1 = (map_init() +
   L(131) + line('ようこそ、闘技場へ！') + line('腕試しをしていくかい？') + T('\\K') + T('\\G(G=5)\\E') +
   L(132) + line('１回戦の相手は%n9A%だ！') + T('\\K') + T('\\G(G=0,P=0)\\E') +
   L(133) + line('優勝おめでとう！') + line('景品の大ドーナッツだよ。') + T('\\E') +
+  # The shop clerk (slot 7): the paid shop (\G(G=8)), the review (G=9) or the event draw (G=10).
+  # The first time (flag 107) a ticket for the draw (item 304).
+  L(150) + IFF(107,1,152) + SETF(107,1) + GIVE(304,1) + MSG(153) +
+  L(152) + MSG(151) + JMP(4) +
+  L(153) + line('はじめてのお客様には、') + line('はこもふチケットを差し上げています。') + T('\\E') +
+  L(151) + line('いらっしゃいませ。') + line('ご用件は？') + T('\\K') +
+           T('\\P') + T('ショップ') + T('\\P') + b'\x00' + T('\\P') + T('評価する') + T('\\P') + b'\x00' +
+           T('\\P') + T('ガチャ') + T('\\P') + b'\x00' + T('\\U') +
+           T('\\4000') + b'\x00' + line('ごゆっくりどうぞ。') + T('\\K') + T('\\G(G=8)\\E') +
+           T('\\4001') + b'\x00' + line('ありがとうございます。') + T('\\K') + T('\\G(G=9)\\E') +
+           T('\\4002') + b'\x00' + line('運試しをどうぞ。') + T('\\K') + T('\\G(G=10)\\E') +
   # The shopkeeper. The first time (flag 104) a welcome: the menus of items and equipment open
   # (scr_hensu[20] 35), a few goods and two weapons as a gift, and the road's weariness (HP 12); the
   # sub-quest 98 (flag 498, ドーナッツの味見) opens in the Memo.
