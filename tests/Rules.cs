@@ -778,7 +778,7 @@ public class Rules
 		}
 	}
 	[Fact]
-	public void a_draw_costs_its_story_stage_s_price_is_refused_below_it_and_a_ticket_s_draw_takes_a_ticket_not_points()
+	public void a_draw_costs_its_story_stage_s_price_is_refused_below_it_a_ticket_s_draw_takes_a_ticket_and_the_seeds_cost_their_own()
 	{
 		var dir = Path.Combine(Path.GetTempPath(), "game-draw-" + Guid.NewGuid().ToString("N")) + "/";
 		Directory.CreateDirectory(dir);
@@ -817,6 +817,13 @@ public class Rules
 		play.Invoke(sys, args);
 		Assert.Equal((tickets - 1, 50), ((int)Call("get_have_item_num", app, 304, 0), (int)Call("sint_get", app, app.kakin_hensu, 0)));
 		Assert.Equal(2, Enumerable.Range(1700, 150).Count(i => app.scr_hensu[i] != -1));
+		// The seeds' draw costs its own price, [3], and gives a set of fifteen goods.
+		int Goods() => (int)Call("get_have_item_num", app, 16, 0) + (int)Call("get_have_item_num", app, 17, 0);
+		var goods = Goods();
+		app.kakin_gatya_mode = 1;
+		Call("sint_set", app, app.kakin_hensu, 0, 100);
+		play.Invoke(sys, new object[] { app, (byte)2, 0, false });
+		Assert.Equal((0, goods + 15), ((int)Call("sint_get", app, app.kakin_hensu, 0), Goods()));
 	}
 }
 

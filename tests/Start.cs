@@ -767,7 +767,7 @@ public class Start
 		Binding.requests.Clear();
 		var screens = new System.Collections.Generic.List<(int frame, string text)>();
 		int held = 0, menu = -1, opened = -1;
-		foreach (var s in Host.Run(4400, File.ReadAllLines(Script("premium.txt"))))
+		foreach (var s in Host.Run(5650, File.ReadAllLines(Script("premium.txt"))))
 		{
 			screens.Add(s);
 			if (s.frame < 2370) held = WeaponsHeld();
@@ -790,5 +790,10 @@ public class Start
 		Assert.Equal(held + 2, WeaponsHeld());
 		// The main menu's shop entry, selected and confirmed, opens nothing: the purchase check locks it.
 		Assert.Equal((11, 0), (menu, opened));
+		// The goods sold for ACP, the draw's prize list and the seeds' are shown, and the back key leaves the shop.
+		Assert.Contains(screens, s => s.text.StartsWith("はこもふチケット   １００Ｐ"));
+		Assert.Contains(screens, s => s.text.StartsWith("出現する武器\n【雑草】   出現確率【８０％】"));
+		Assert.Contains(screens, s => s.text.StartsWith("出現する種セット"));
+		Assert.Equal((0, 0), (Game.scr_hensu[276], Game.scr_hensu[277]));
 	}
 }
