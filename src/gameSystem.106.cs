@@ -811,7 +811,37 @@ public partial class gameSystem
 			app.eat_keep_max++;
 		}
 	}
-	private void top_msg_draw(GameLib app) { throw new NotImplementedException("top_msg_draw"); }
+	/// <summary>
+	/// The top messages that %T(...) and the message code T set (top_msg_tbl's rows, their texts in
+	/// top_msg at the same index): each live row's text on a dark band at the top of the map, a band
+	/// lower for each step of its order (column 2), for its display time (column 1, in frames); then
+	/// the row is freed (9999, empty text). top_msg_tbl_cnt counts the rows still live, so a row that
+	/// the skip blanked ends too. The player walks meanwhile.
+	/// </summary>
+	private void top_msg_draw(GameLib app)
+	{
+		int cnt = 0;
+		int hh = 40;
+		for (int i = 0; i < KEY_DIR_16; i++) {
+			if (app.top_msg_tbl[i][0] == 9999) {
+				continue;
+			}
+			if (--app.top_msg_tbl[i][1] < 0) {
+				app.top_msg_tbl[i][0] = 9999;
+				app.top_msg[i] = string.Empty;
+				continue;
+			}
+			int ww = get_str_width(app.top_msg[i]) + 80;
+			int y = 8 + app.top_msg_tbl[i][2] * hh;
+			fillRectRGB(GAME_WIDTH / 2 - ww / 2, y, ww, hh, 128 << 24, -1, 1);
+			__setColor(app, 0xffffff);
+			setHutiColor(app, 0);
+			drawString_sub(app, app.top_msg[i], GAME_WIDTH / 2, y + (hh - font_size) / 2, 1);
+			cnt++;
+		}
+		app.top_msg_tbl_cnt = (sbyte)cnt;
+		app.map_rewrite_flg = 1;
+	}
 	// The play record counters that earn a trophy: {counter, count reached, trophy bit}.
 	private static int[][] trophy_cnt_tbl = {
 		new int[] { 1097, 10000, 0 },	// steps walked

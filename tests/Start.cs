@@ -141,8 +141,11 @@ public class Start
 	public void J06_the_girl_asks_and_each_answer_has_its_reply_and_is_remembered()
 	{
 		NewPhone();
-		var yes = Run(2050, "talk-yes.txt");
+		var yes = Host.Run(2050, File.ReadAllLines(Script("talk-yes.txt"))).Select(s => (s.frame, s.text, x: (int)Game.gchr_x[Game.plyIdx])).ToArray();
 		Assert.Contains(yes, s => s.text.StartsWith("町の娘\nようこそ、ミナトの町へ！\n見かけない顔ね。旅の人？"));
+		// Her quest's top message (%T): at the top of the map for its 120 frames while the leader walks a cell left, then gone.
+		var top = Array.FindIndex(yes, s => s.text == "新しいクエスト「西の草原へ」を受けた！");
+		Assert.Equal((480, 120, "", 420), (yes[top].x, yes[top + 1].frame - yes[top].frame, yes[top + 1].text, yes[top + 1].x));
 		Assert.Contains(yes, s => s.text.StartsWith("はい\nいいえ"));
 		Assert.Contains(yes, s => s.text.Contains("ありがとう！　気をつけてね。"));
 		Assert.Contains(yes, s => s.text.EndsWith("また会えたね。\n草原はどうだった？"));

@@ -150,11 +150,14 @@ m1 = (map_init() +
   L(104) + SETF(400,2) + GIVE(319,1) + MSG(108) + op(0x27,R(5)) + op(0x24,R(5),V(1),V(1)) + JMP(4) +
   L(105) + MSG(109) + JMP(4) +
   L(106) + SETF(22,0) + SETF(36,0) + SETH(3,0) + SETH(0,0) + op(0x21,V(0)) + JMP(0) +
-  # Her yes sets flag 102 and opens the story quest 0 (flag 400, 西の草原へ) in the Memo.
+  # Her yes sets flag 102 and opens the story quest 0 (flag 400, 西の草原へ) in the Memo, which a top
+  # message tells (%T(1,120,...): 120 frames at the top of the map while the leader walks; the code
+  # after its page, the quest's flag, ends the top mode).
   L(107) + T('%N007%%h002%') + line('ようこそ、ミナトの町へ！') + line('見かけない顔ね。旅の人？') + T('\\K') +
            line('西の草原には魔物が出るの。') + line('気をつけて行ってくれる？') + T('\\K') +
            T('\\P') + T('はい') + T('\\P') + b'\x00' + T('\\P') + T('いいえ') + T('\\P') + b'\x00' + T('\\U') +
-           T('\\4000') + b'\x00' + T('%U(102)%%U(400)%') + line('ありがとう！　気をつけてね。') + T('\\E') +
+           T('\\4000') + b'\x00' + T('%U(102)%') + line('ありがとう！　気をつけてね。') + T('\\K') +
+           T('%T(1,120,0,0,0,0,0)%新しいクエスト「西の草原へ」を受けた！\\K%U(400)%\\E') +
            T('\\4001') + b'\x00' + T('%U(103)%') + line('そう……。無理はしないでね。') + T('\\E') +
   # Talked to again after her yes, she joins the party (%c(CON=1)%: character 1 in the first free place);
   # the story moves on to 55 (scr_hensu[21], %H%): the combos menu opens from 50, and the code turns the
