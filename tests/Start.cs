@@ -517,8 +517,12 @@ public class Start
 		var (_, fx, fy) = Leader("floor.txt", 1510);
 		Assert.Equal(4 * 60, fy);
 		Assert.InRange(fx, 9 * 60, 10 * 60);
-		// The carter's %t jump: the field (map 2) at cell (1,10).
-		Assert.Equal((2, 1 * 60, 10 * 60), Leader("carter.txt"));
+		// The carter's %t jump: the field (map 2) at cell (1,10); the field then plays as after a walk: east into the chest, it opens.
+		NewPhone();
+		var carter = Host.Run(1750, File.ReadAllLines(Script("carter.txt"))).Select(s => (s.text, at: (Game.scr_hensu[299], Game.gchr_x[Game.plyIdx], Game.gchr_y[Game.plyIdx]))).ToArray();
+		Assert.Equal((2, 1 * 60, 10 * 60), carter[Array.FindLastIndex(carter, s => s.text == "Ｎｏｗ Ｌｏａｄｉｎｇ") + 1].at);
+		Assert.Contains(carter, s => s.text.StartsWith("宝箱を開けた！\n"));
+		Assert.Equal(1, Game.scr_hensu[1105]);
 	}
 	[Fact]
 	public void J08_the_world_map_from_the_field_shows_its_points_with_their_names_and_goes_back()

@@ -107,8 +107,9 @@ m1 = (map_init() +
   L(102) + IFH(247,3,1,103) + IFH(247,3,5,104) + IFH(247,3,6,105) + IFH(247,3,3,106) + IFH(247,3,7,114) + IFH(247,3,10,127) +
      IFH(247,3,11,130) + IFH(247,3,12,150) + JMP(4) +
   # The carter west of the yard (slot 4, walked into): his message's %t jump takes the leader to
-  # the field (map 2, mapNum 8) at cell 1,10, facing right.
-  L(127) + MSG(128) + JMP(4) +
+  # the field (map 2, mapNum 8) at cell 1,10, facing right. The jump reloads the script, so the event
+  # ends before his message, as a warp's does (label 4 is never reached).
+  L(127) + SETF(22,0) + SETH(3,0) + MSG(128) + JMP(4) +
   L(128) + line('西の草原まで乗せていこう。') + T('%t(0x08,X1,Y10,R)%') + T('\\E') +
   # The arena keeper (slot 6): the tournament's menu (\G(G=5)); left (scr_hensu[18] 99) nothing more,
   # paid: the first round (its opponent's name, %n9A%, from the cup and level, scr_hensu[48] the
