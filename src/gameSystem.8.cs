@@ -686,18 +686,18 @@ public partial class gameSystem {
 			app.gchr_flg[num] |= USER_KEY_BUTTON_MAX;
 		}
 		// nagaly's boat
-		else if (num == 2 && image_num == 102) {
+		else if ((num == 2 && image_num == 102) || (num == 3 && image_num == 103)) {
 			
-			// This boat uses world_ride_pos_get entry 1 in the same way.
-			short lp3s = world_ride_pos_get(app, 1, 0);
+			// This boat uses world_ride_pos_get entry 1 in the same way, and the rikka (slot 3) entry 2.
+			short lp3s = world_ride_pos_get(app, num - 1, 0);
 			x = lp3s;
 			app.gchr_make_x[num] = app.gchr_old_x[num] = app.gchr_object_x[num] = app.gchr_x[num] = lp3s;
 			
-			short lp6s = world_ride_pos_get(app, 1, 1);
+			short lp6s = world_ride_pos_get(app, num - 1, 1);
 			y = lp6s;
 			app.gchr_make_y[num] = app.gchr_old_y[num] = app.gchr_object_y[num] = app.gchr_y[num] = lp6s;
 			
-			sbyte lp4b = (sbyte)world_ride_pos_get(app, 1, 2);
+			sbyte lp4b = (sbyte)world_ride_pos_get(app, num - 1, 2);
 			muki = lp4b;
 			app.gchr_make_muki[num] = app.gchr_muki[num] = app.gchr_move_muki[num] = lp4b;
 			

@@ -582,18 +582,20 @@ public class Start
 	public void J08_the_airship_ship_and_rikka_are_boarded_ridden_and_left_on_the_world()
 	{
 		NewPhone();
-		var screens = Run(3050, "ride.txt");
+		var screens = Run(3150, "ride.txt");
 		int At(string text) => Array.FindIndex(screens, s => s.text.StartsWith(text));
 		var order = new[] { "飛空艇に乗った。", "飛空艇を降りた。", "船に乗った。", "船を降りた。", "リッカに乗った。", "リッカを降りた。" }.Select(At).ToArray();
 		Assert.All(order, i => Assert.True(i > 0));
 		Assert.Equal(order.OrderBy(i => i), order);
 		// Landed by the strait, the airship parked there (scr_hensu 93/94); the ship left on the far
 		// side of the strait (24,15), facing east (scr_flg[39]), the leader stepped ashore; the rikka
-		// landed on the near shore across the sea; on foot again.
+		// landed on the near shore across the sea, stepped off and boarded there again (hidden, ride 5).
 		Assert.Equal((21 * 60, 15 * 60), ((int)Game.scr_hensu[93], (int)Game.scr_hensu[94]));
 		Assert.Equal((24 * 60, 15 * 60, 0), ((int)Game.gchr_x[1], (int)Game.gchr_y[1], (int)Game.scr_flg[39]));
 		Assert.Equal((21 * 60, 14 * 60), ((int)Game.scr_hensu[95], (int)Game.scr_hensu[96]));
-		Assert.Equal((1, 1, 1, 0), (Game.scr_flg[54], Game.scr_flg[58], Game.scr_flg[65], Game.scr_flg[37]));
+		Assert.Contains(screens.Skip(order[5]), s => s.text == "リッカに乗った。");
+		Assert.Equal((21 * 60, 14 * 60), ((int)Game.gchr_x[Game.plyIdx], (int)Game.gchr_y[Game.plyIdx]));
+		Assert.Equal((1, 1, 0, 5), (Game.scr_flg[54], Game.scr_flg[58], Game.scr_flg[65], Game.scr_flg[37]));
 	}
 
 	[Fact]

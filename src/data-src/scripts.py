@@ -70,8 +70,8 @@ m0 = (map_init(IFF(100,1,112) + SETF(100,1) + SETH(90,1) + SETH(6,10)) +
   L(120) + op(0x22,R(142)) + SETF(54,0) + SETF(37,1) + MSG(130) + JMP(4) +
   # The airship: %F(62,2)% takes it up (air_ship_ofy 96, ride 2, flag 58 off).
   L(121) + MSG(131) + JMP(4) +
-  # The rikka: ride 5; it stays where it stands until it is left (the landing moves slot 3).
-  L(122) + SETF(37,5) + MSG(132) + JMP(4) +
+  # The rikka: hidden (flag 65 off) and ridden (ride 5); the landing moves slot 3 to its place.
+  L(122) + SETF(65,0) + SETF(37,5) + MSG(132) + JMP(4) +
   # The engine's requests when a vehicle is left: 27 the ship (parked where the leader is, scr_hensu
   # 253/254), 29 the airship landed (93/94), 40 the rikka landed (95/96). Its flag set while still
   # ridden keeps its facing (op 17), then the leader is on foot.
