@@ -739,7 +739,7 @@ public class Start
 		NewPhone();
 		var screens = new System.Collections.Generic.List<(int frame, string text)>();
 		var rules = (0, 0, 0);
-		foreach (var s in Host.Run(2850, File.ReadAllLines(Script("tournament.txt"))))
+		foreach (var s in Host.Run(4020, File.ReadAllLines(Script("tournament.txt"))))
 		{
 			screens.Add(s);
 			// The battle runs under the tournament's rules: its flag, the cup and the level.
@@ -749,16 +749,21 @@ public class Start
 		Assert.Contains(screens, s => s.text.Contains("－ ブロンズ ＣＵＰ －") && s.text.Contains("参加費   ２００Ｇ"));
 		// The fee: 300 G less 200; the round's opponent named from the cup and level.
 		Assert.Contains(screens, s => s.text.StartsWith("所持金   １００ＧＯＬＤ"));
-		Assert.Contains(screens, s => s.text == "１回戦の相手はスライムだ！");
+		// The rounds that the page lists, in turn, each named and its battle won (スライム ＥＸＰ ４０,
+		// 毒ヘビ ＥＸＰ ３０); the prize after the last.
+		int At(string text) => screens.FindIndex(s => s.text == text);
+		var order = new[] { "１回戦の相手はスライムだ！", "２回戦の相手はスライムだ！", "最終戦の相手は毒ヘビだ！", "優勝おめでとう！\n景品の大ドーナッツだよ。" }.Select(At).ToArray();
+		Assert.All(order, i => Assert.True(i > 0));
+		Assert.Equal(order.OrderBy(i => i), order);
+		for (int r = 0; r < 3; r++)
+			Assert.Contains(screens.Skip(order[r]).Take(order[r + 1] - order[r]), s => s.text.StartsWith(r < 2 ? "ＲＥＳＵＬＴ ＥＸＰ   ４０" : "ＲＥＳＵＬＴ ＥＸＰ   ３０"));
 		Assert.Equal((1, 0, 0), rules);
-		Assert.Contains(screens, s => s.text.StartsWith("ＲＥＳＵＬＴ ＥＸＰ   ４０"));
-		Assert.Contains(screens, s => s.text == "優勝おめでとう！\n景品の大ドーナッツだよ。");
 		// The prize given (three 大ドーナッツ), the rules off again.
 		Assert.Equal(3, (int)Game.scr_flg[660 + 17]);
 		Assert.Equal(0, (int)Game.scr_flg[142]);
-		// With 105 G the same level is refused, nothing taken; the back key leaves (scr_hensu[18] 99).
-		Assert.Contains(screens, s => s.text.Contains("所持金   １０５ＧＯＬＤ") && s.text.Contains("ＯＬＤが足りません！"));
-		Assert.Equal(105, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
+		// With 118 G the same level is refused, nothing taken; the back key leaves (scr_hensu[18] 99).
+		Assert.Contains(screens, s => s.text.Contains("所持金   １１８ＧＯＬＤ") && s.text.Contains("ＯＬＤが足りません！"));
+		Assert.Equal(118, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
 		Assert.Equal((99, 0), (Game.scr_hensu[18], Game.scr_hensu[3]));
 	}
 

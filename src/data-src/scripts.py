@@ -111,11 +111,15 @@ m1 = (map_init() +
   L(127) + MSG(128) + JMP(4) +
   L(128) + line('西の草原まで乗せていこう。') + T('%t(0x08,X1,Y10,R)%') + T('\\E') +
   # The arena keeper (slot 6): the tournament's menu (\G(G=5)); left (scr_hensu[18] 99) nothing more,
-  # paid: the first round (its opponent's name, %n9A%, from the cup and level, scr_hensu[48] the
-  # round) as a battle of group 0, then the prize and the tournament's rules off (scr_flg[142]).
-  L(130) + MSG(131) + IFH(247,18,99,4) + SETH(48,0) + MSG(132) + GIVE(17,3) + SETF(142,0) + MSG(133) + JMP(4) +
+  # paid: the rounds that its page lists, in turn (scr_hensu[48] the round, which names its opponent,
+  # %n9A%, from the cup and level): スライム (group 0) twice, then 毒ヘビ (group 2); a lost round is
+  # the game over. After the last, the prize and the tournament's rules off (scr_flg[142]).
+  L(130) + MSG(131) + IFH(247,18,99,4) + SETH(48,0) + MSG(132) + SETH(48,1) + MSG(134) + SETH(48,2) + MSG(135) +
+     GIVE(17,3) + SETF(142,0) + MSG(133) + JMP(4) +
   L(131) + line('ようこそ、闘技場へ！') + line('腕試しをしていくかい？') + T('\\K') + T('\\G(G=5)\\E') +
   L(132) + line('１回戦の相手は%n9A%だ！') + T('\\K') + T('\\G(G=0,P=0)\\E') +
+  L(134) + line('２回戦の相手は%n9A%だ！') + T('\\K') + T('\\G(G=0,P=0)\\E') +
+  L(135) + line('最終戦の相手は%n9A%だ！') + T('\\K') + T('\\G(G=0,P=2)\\E') +
   L(133) + line('優勝おめでとう！') + line('景品の大ドーナッツだよ。') + T('\\E') +
   # The shop clerk (slot 7): the paid shop (\G(G=8)), the review (G=9) or the event draw (G=10).
   # The first time (flag 107) a ticket for the draw (item 304).
