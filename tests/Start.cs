@@ -589,18 +589,20 @@ public class Start
 	public void J08_the_airship_ship_and_rikka_are_boarded_ridden_and_left_on_the_world()
 	{
 		NewPhone();
-		var screens = Run(3050, "ride.txt");
+		var screens = Run(3150, "ride.txt");
 		int At(string text) => Array.FindIndex(screens, s => s.text.StartsWith(text));
 		var order = new[] { "飛空艇に乗った。", "飛空艇を降りた。", "船に乗った。", "船を降りた。", "リッカに乗った。", "リッカを降りた。" }.Select(At).ToArray();
 		Assert.All(order, i => Assert.True(i > 0));
 		Assert.Equal(order.OrderBy(i => i), order);
 		// Landed by the strait, the airship parked there (scr_hensu 93/94); the ship left on the far
 		// side of the strait (24,15), facing east (scr_flg[39]), the leader stepped ashore; the rikka
-		// landed on the near shore across the sea; on foot again.
+		// landed on the near shore across the sea, stepped off and boarded there again (hidden, ride 5).
 		Assert.Equal((21 * 60, 15 * 60), ((int)Game.scr_hensu[93], (int)Game.scr_hensu[94]));
 		Assert.Equal((24 * 60, 15 * 60, 0), ((int)Game.gchr_x[1], (int)Game.gchr_y[1], (int)Game.scr_flg[39]));
 		Assert.Equal((21 * 60, 14 * 60), ((int)Game.scr_hensu[95], (int)Game.scr_hensu[96]));
-		Assert.Equal((1, 1, 1, 0), (Game.scr_flg[54], Game.scr_flg[58], Game.scr_flg[65], Game.scr_flg[37]));
+		Assert.Contains(screens.Skip(order[5]), s => s.text == "リッカに乗った。");
+		Assert.Equal((21 * 60, 14 * 60), ((int)Game.gchr_x[Game.plyIdx], (int)Game.gchr_y[Game.plyIdx]));
+		Assert.Equal((1, 1, 0, 5), (Game.scr_flg[54], Game.scr_flg[58], Game.scr_flg[65], Game.scr_flg[37]));
 	}
 
 	[Fact]
@@ -744,7 +746,7 @@ public class Start
 		NewPhone();
 		var screens = new System.Collections.Generic.List<(int frame, string text)>();
 		var rules = (0, 0, 0);
-		foreach (var s in Host.Run(2850, File.ReadAllLines(Script("tournament.txt"))))
+		foreach (var s in Host.Run(4020, File.ReadAllLines(Script("tournament.txt"))))
 		{
 			screens.Add(s);
 			// The battle runs under the tournament's rules: its flag, the cup and the level.
@@ -754,16 +756,21 @@ public class Start
 		Assert.Contains(screens, s => s.text.Contains("－ ブロンズ ＣＵＰ －") && s.text.Contains("参加費   ２００Ｇ"));
 		// The fee: 300 G less 200; the round's opponent named from the cup and level.
 		Assert.Contains(screens, s => s.text.StartsWith("所持金   １００ＧＯＬＤ"));
-		Assert.Contains(screens, s => s.text == "１回戦の相手はスライムだ！");
+		// The rounds that the page lists, in turn, each named and its battle won (スライム ＥＸＰ ４０,
+		// 毒ヘビ ＥＸＰ ３０); the prize after the last.
+		int At(string text) => screens.FindIndex(s => s.text == text);
+		var order = new[] { "１回戦の相手はスライムだ！", "２回戦の相手はスライムだ！", "最終戦の相手は毒ヘビだ！", "優勝おめでとう！\n景品の大ドーナッツだよ。" }.Select(At).ToArray();
+		Assert.All(order, i => Assert.True(i > 0));
+		Assert.Equal(order.OrderBy(i => i), order);
+		for (int r = 0; r < 3; r++)
+			Assert.Contains(screens.Skip(order[r]).Take(order[r + 1] - order[r]), s => s.text.StartsWith(r < 2 ? "ＲＥＳＵＬＴ ＥＸＰ   ４０" : "ＲＥＳＵＬＴ ＥＸＰ   ３０"));
 		Assert.Equal((1, 0, 0), rules);
-		Assert.Contains(screens, s => s.text.StartsWith("ＲＥＳＵＬＴ ＥＸＰ   ４０"));
-		Assert.Contains(screens, s => s.text == "優勝おめでとう！\n景品の大ドーナッツだよ。");
 		// The prize given (three 大ドーナッツ), the rules off again.
 		Assert.Equal(3, (int)Game.scr_flg[660 + 17]);
 		Assert.Equal(0, (int)Game.scr_flg[142]);
-		// With 105 G the same level is refused, nothing taken; the back key leaves (scr_hensu[18] 99).
-		Assert.Contains(screens, s => s.text.Contains("所持金   １０５ＧＯＬＤ") && s.text.Contains("ＯＬＤが足りません！"));
-		Assert.Equal(105, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
+		// With 118 G the same level is refused, nothing taken; the back key leaves (scr_hensu[18] 99).
+		Assert.Contains(screens, s => s.text.Contains("所持金   １１８ＧＯＬＤ") && s.text.Contains("ＯＬＤが足りません！"));
+		Assert.Equal(118, (int)global::Game.Call(Glb.Wk.game_system, "sint_get", Game, Game.scr_hensu, 308));
 		Assert.Equal((99, 0), (Game.scr_hensu[18], Game.scr_hensu[3]));
 	}
 

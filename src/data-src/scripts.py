@@ -70,8 +70,8 @@ m0 = (map_init(IFF(100,1,112) + SETF(100,1) + SETH(90,1) + SETH(6,10)) +
   L(120) + op(0x22,R(142)) + SETF(54,0) + SETF(37,1) + MSG(130) + JMP(4) +
   # The airship: %F(62,2)% takes it up (air_ship_ofy 96, ride 2, flag 58 off).
   L(121) + MSG(131) + JMP(4) +
-  # The rikka: ride 5; it stays where it stands until it is left (the landing moves slot 3).
-  L(122) + SETF(37,5) + MSG(132) + JMP(4) +
+  # The rikka: hidden (flag 65 off) and ridden (ride 5); the landing moves slot 3 to its place.
+  L(122) + SETF(65,0) + SETF(37,5) + MSG(132) + JMP(4) +
   # The engine's requests when a vehicle is left: 27 the ship (parked where the leader is, scr_hensu
   # 253/254), 29 the airship landed (93/94), 40 the rikka landed (95/96). Its flag set while still
   # ridden keeps its facing (op 17), then the leader is on foot.
@@ -112,11 +112,15 @@ m1 = (map_init() +
   L(127) + SETF(22,0) + SETH(3,0) + MSG(128) + JMP(4) +
   L(128) + line('西の草原まで乗せていこう。') + T('%t(0x08,X1,Y10,R)%') + T('\\E') +
   # The arena keeper (slot 6): the tournament's menu (\G(G=5)); left (scr_hensu[18] 99) nothing more,
-  # paid: the first round (its opponent's name, %n9A%, from the cup and level, scr_hensu[48] the
-  # round) as a battle of group 0, then the prize and the tournament's rules off (scr_flg[142]).
-  L(130) + MSG(131) + IFH(247,18,99,4) + SETH(48,0) + MSG(132) + GIVE(17,3) + SETF(142,0) + MSG(133) + JMP(4) +
+  # paid: the rounds that its page lists, in turn (scr_hensu[48] the round, which names its opponent,
+  # %n9A%, from the cup and level): スライム (group 0) twice, then 毒ヘビ (group 2); a lost round is
+  # the game over. After the last, the prize and the tournament's rules off (scr_flg[142]).
+  L(130) + MSG(131) + IFH(247,18,99,4) + SETH(48,0) + MSG(132) + SETH(48,1) + MSG(134) + SETH(48,2) + MSG(135) +
+     GIVE(17,3) + SETF(142,0) + MSG(133) + JMP(4) +
   L(131) + line('ようこそ、闘技場へ！') + line('腕試しをしていくかい？') + T('\\K') + T('\\G(G=5)\\E') +
   L(132) + line('１回戦の相手は%n9A%だ！') + T('\\K') + T('\\G(G=0,P=0)\\E') +
+  L(134) + line('２回戦の相手は%n9A%だ！') + T('\\K') + T('\\G(G=0,P=0)\\E') +
+  L(135) + line('最終戦の相手は%n9A%だ！') + T('\\K') + T('\\G(G=0,P=2)\\E') +
   L(133) + line('優勝おめでとう！') + line('景品の大ドーナッツだよ。') + T('\\E') +
   # The shop clerk (slot 7): the paid shop (\G(G=8)), the review (G=9) or the event draw (G=10).
   # The first time (flag 107) a ticket for the draw (item 304).
