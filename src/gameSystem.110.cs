@@ -90,6 +90,8 @@ public partial class gameSystem
 			}
 			btl_data_ini(app);
 			h = app.btl_act_que_tbl[0];
+			// The actor's Defend (def_action_set's flag 1) lasts until its next action begins.
+			app.btl_chr_flg[h] &= ~1;
 			if (h < app.btl_ply_max) {
 				if (app.btl_auto_flg || berserker_chk(app, h) != 0) {
 					auto_brain_set(app, h);

@@ -303,11 +303,13 @@ public class Start
 		Assert.Equal(2, (int)Game.scr_hensu[738]);
 
 		// Defend: the enemy's blow is halved (6 to 3), the party's next turn shows the kept command
-		// 防御, and the battle goes on to a win.
+		// 防御; a ヒール that turn ends the defence: the next blow is whole (ＨＰ ５２ to ４６), and
+		// the battle goes on to a win.
 		NewPhone();
 		var defend = Run(2500, "defend.txt");
 		var guard = Array.FindIndex(defend, s => s.text.StartsWith("ＨＰ   ４９\nＭＰ   １１\nＢＧ   ３\n防御"));
-		Assert.True(guard > 0);
+		var whole = Array.FindIndex(defend, s => s.text.StartsWith("ＨＰ   ４６\nＭＰ   ８\n"));
+		Assert.True(guard > 0 && whole > guard);
 		Assert.Contains(defend.Skip(guard), s => s.text.Contains("通常攻撃"));
 		Assert.Contains(defend.Skip(guard), s => s.text.StartsWith("ＲＥＳＵＬＴ ＥＸＰ   ４０"));
 		Assert.Equal(13, Game.gamPha);
