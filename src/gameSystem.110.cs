@@ -166,6 +166,11 @@ public partial class gameSystem
 				break;
 			}
 			app.eizoku_doku_flg = false;
+			// The good used (btl_item_use_dat_set took one, btl_efe_draw read it until now): the
+			// list is only rebuilt when a stack of an item id below 60 runs out.
+			if (app.btl_com_dat == 3 && app.scr_flg[660 + app.have_item_list[app.itemIdx]] == 0 && app.have_item_list[app.itemIdx] < 60) {
+				have_item_list_reset(app);
+			}
 			btl_turn_end(app, h);
 			for (i = app.btl_ply_max; i < app.btl_chr_max; i++) {
 				if (app.btl_chr_hp[i] <= 0 && (app.btl_chr_flg[i] & 0x20) == 0) {

@@ -452,10 +452,6 @@ public partial class gameSystem {
             sbyte[] sArr = app.scr_flg;
             int i = 660 + app.have_item_list[i_idx];
             sArr[i] = (sbyte) (sArr[i] - 1);
-            // The list is only rebuilt when a stack of an item id below 60 runs out.
-            if (app.scr_flg[660 + app.have_item_list[i_idx]] == 0 && app.have_item_list[i_idx] < 60) {
-                have_item_list_reset(app);
-            }
             app.btl_chr_flg[(int) app.btl_act_que_tbl[0]] |= 268435456;
             app.moji_time = gameSystem.KEY_DIR_6;
             // Mode 0 makes the item cast a skill taken from column 4 of its effect entry. Other

@@ -318,15 +318,18 @@ public class Start
 
 		// Item: after the shopkeeper's welcome (HP 12) the same encounter; the Item window lists the
 		// goods, a 小ドーナッツ on the hero (phase 6) heals 30 (ＨＰ １２ to ４２), one of the two is left,
-		// and the party's next turn shows the kept command 小ドーナッツ.
+		// and the party's next turn shows the kept command 小ドーナッツ. After Defends (ＨＰ ２１) the last
+		// 小ドーナッツ is the one named in the log and heals 30; the 大ドーナッツ stays.
 		NewPhone();
-		var item = Run(3200, "battle-item.txt");
+		var item = Run(3800, "battle-item.txt");
 		var list = Array.FindIndex(item, s => s.text.StartsWith("ＨＰ   １２\nＭＰ   １１\nＢＧ   ３\n") && s.text.Contains("げんこつ飴   １   小ドーナッツ   ２"));
 		Assert.True(list > 0);
 		var healed = Array.FindIndex(item, s => s.text.StartsWith("ＨＰ   ４２\nＭＰ   １１\nＢＧ   ３\n小ドーナッツ"));
 		Assert.True(healed > list);
 		Assert.Contains(item.Skip(healed), s => s.text.StartsWith("ＨＰ   ３６\nＭＰ   １１\nＢＧ   ３\n小ドーナッツ"));
-		Assert.Equal(1, (int)Game.scr_flg[660 + 16]);
+		var last = Array.FindIndex(item, s => s.text.StartsWith("ＨＰ   ２１\nＭＰ   １１\nＢＧ   ５\n小ドーナッツ"));
+		Assert.True(last > healed && item[last + 1].text.StartsWith("ＨＰ   ５１\nＭＰ   １１\nＢＧ   ５\n小ドーナッツ"));
+		Assert.Equal((0, 1), ((int)Game.scr_flg[660 + 16], (int)Game.scr_flg[660 + 17]));
 
 		// Skill (the Magic window): ヒール on the hero heals power 10 + INT 8 for 3 MP; twice more by
 		// the semi-auto window (the kept command); with 2 MP left a fourth is refused: the list
