@@ -411,17 +411,20 @@ public partial class gameSystem
 	/// Phase KEY_DIR_MOVE (49), the flee confirm that btl_cock_draw shows (戦闘から離脱しますか？,
 	/// its buttons keys KEY_DIR_4 yes and KEY_DIR_4 + 1 no): yes runs btl_escape_set, called again
 	/// every frame while the actor carries its outcome (8 escaped, 16 cut off) until it moves the
-	/// phase (16 the escape done, 5 cut off: the turn is lost); no or Cancel goes back to 2.
+	/// phase (16 the escape done, 5 cut off: the turn is lost); no or the back key (read as
+	/// btl_emy_tag_ctrl reads it) goes back to 2.
 	/// </summary>
 	private void btl_escape_ctrl(GameLib app)
 	{
 		int h = app.btl_act_que_tbl[0];
 		if ((app.btl_chr_flg[h] & 24) == 0) {
+			app.sftKeyChg = 3;
 			if ((app.joyTrg & (1L << KEY_DIR_4)) != 0) {
 				semi_auto_dat_set(app, h, 8, 0);
 			}
 			else {
-				if ((app.joyTrg & ((1L << (KEY_DIR_4 + 1)) | _KEY_DIR_CANCEL)) != 0) {
+				if ((app.joyTrg & ((1L << (KEY_DIR_4 + 1)) | _KEY_DIR_SOFT1)) != 0) {
+					app.sftKeyChg = 0;
 					app.btl_pha = 2;
 				}
 				return;
@@ -435,13 +438,19 @@ public partial class gameSystem
 
 	/// <summary>
 	/// Phase 7, the enemy target of an attack: a tap on an enemy (its key KEY_DIR_5 + area - 4)
-	/// attacks it; Cancel goes back to the commands.
+	/// attacks it; the back key goes back to the commands (or to the list of a skill or a good).
 	/// </summary>
 	private void btl_emy_tag_ctrl(GameLib app)
 	{
 		int i;
 		int tag;
-		if ((app.joyTrg & _KEY_DIR_CANCEL) != 0) {
+		// The back key, as the lists read it: the soft key 戻る asked for each frame (menu_ctrl)
+		// makes it _KEY_DIR_SOFT1, and the battle's return clears it again; the skill chosen in
+		// the Magic list (its flag 4, which hides the commands) is let go.
+		app.sftKeyChg = 3;
+		if ((app.joyTrg & _KEY_DIR_SOFT1) != 0) {
+			app.sftKeyChg = 0;
+			app.btl_chr_flg[app.btl_act_que_tbl[0]] &= ~4;
 			app.btl_pha = app.selBtl == BTL_WIN_ATTACK ? 2 : app.ret_btl_pha[--app.ret_btl_pha_idx];
 			return;
 		}
@@ -465,12 +474,15 @@ public partial class gameSystem
 	/// Phase 6, the ally target of a good (menu_item_ctrl kept its row in itemIdxKeep): a tap on
 	/// a party member (btl_cock_draw's keys KEY_DIR_0 + slot, the portraits at the right) uses it
 	/// on that member (btl_item_use_dat_set, mode 1: its heal; the semi-auto command 5 keeps the
-	/// good); Cancel goes back to the list (8).
+	/// good); the back key (read as btl_emy_tag_ctrl reads it) goes back to the list (8).
 	/// </summary>
 	private void btl_ply_tag_ctrl(GameLib app)
 	{
 		int i;
-		if ((app.joyTrg & _KEY_DIR_CANCEL) != 0) {
+		app.sftKeyChg = 3;
+		if ((app.joyTrg & _KEY_DIR_SOFT1) != 0) {
+			app.sftKeyChg = 0;
+			app.btl_chr_flg[app.btl_act_que_tbl[0]] &= ~4;
 			app.btl_pha = app.selBtl == BTL_WIN_ITEM ? 8 : app.ret_btl_pha[--app.ret_btl_pha_idx];
 			app.ret_btl_pha_idx = 0;
 			return;

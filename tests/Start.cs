@@ -283,7 +283,11 @@ public class Start
 		Assert.Equal(34, Game.gamPha);
 		Assert.Equal(30, Game.now_monster_group_tbl[0]);
 		Assert.Equal(200, Game.btl_chr_hp_max[Game.btl_ply_max]);
-		// The Attack window opened the enemy target (phase 7).
+		// Attack, the back key: the commands again (no title prompt); the Attack window opened the
+		// enemy target (phase 7).
+		var again = Array.FindIndex(screens, s => s.frame >= 1880 && s.text.Contains("通常攻撃"));
+		Assert.True(again > 0 && screens[again - 1].text.StartsWith("ＨＰ   ５２\nＭＰ   １１\nＢＧ   ３\n1%"));
+		Assert.DoesNotContain(screens, s => s.text.Contains("タイトルに戻りますか？"));
 		Assert.Equal(7, Game.btl_pha);
 		Assert.Equal(1, Game.btl_com_dat);
 
