@@ -286,7 +286,11 @@ public class Start
 		Assert.Equal(34, Game.gamPha);
 		Assert.Equal(30, Game.now_monster_group_tbl[0]);
 		Assert.Equal(200, Game.btl_chr_hp_max[Game.btl_ply_max]);
-		// The Attack window opened the enemy target (phase 7).
+		// Attack, the back key: the commands again (no title prompt); the Attack window opened the
+		// enemy target (phase 7).
+		var again = Array.FindIndex(screens, s => s.frame >= 1880 && s.text.Contains("通常攻撃"));
+		Assert.True(again > 0 && screens[again - 1].text.StartsWith("ＨＰ   ５２\nＭＰ   １１\nＢＧ   ３\n1%"));
+		Assert.DoesNotContain(screens, s => s.text.Contains("タイトルに戻りますか？"));
 		Assert.Equal(7, Game.btl_pha);
 		Assert.Equal(1, Game.btl_com_dat);
 
@@ -306,11 +310,13 @@ public class Start
 		Assert.Equal(2, (int)Game.scr_hensu[738]);
 
 		// Defend: the enemy's blow is halved (6 to 3), the party's next turn shows the kept command
-		// 防御, and the battle goes on to a win.
+		// 防御; a ヒール that turn ends the defence: the next blow is whole (ＨＰ ５２ to ４６), and
+		// the battle goes on to a win.
 		NewPhone();
 		var defend = Run(2500, "defend.txt");
 		var guard = Array.FindIndex(defend, s => s.text.StartsWith("ＨＰ   ４９\nＭＰ   １１\nＢＧ   ３\n防御"));
-		Assert.True(guard > 0);
+		var whole = Array.FindIndex(defend, s => s.text.StartsWith("ＨＰ   ４６\nＭＰ   ８\n"));
+		Assert.True(guard > 0 && whole > guard);
 		Assert.Contains(defend.Skip(guard), s => s.text.Contains("通常攻撃"));
 		Assert.Contains(defend.Skip(guard), s => s.text.StartsWith("ＲＥＳＵＬＴ ＥＸＰ   ４０"));
 		Assert.Equal(13, Game.gamPha);
@@ -319,15 +325,18 @@ public class Start
 
 		// Item: after the shopkeeper's welcome (HP 12) the same encounter; the Item window lists the
 		// goods, a 小ドーナッツ on the hero (phase 6) heals 30 (ＨＰ １２ to ４２), one of the two is left,
-		// and the party's next turn shows the kept command 小ドーナッツ.
+		// and the party's next turn shows the kept command 小ドーナッツ. After Defends (ＨＰ ２１) the last
+		// 小ドーナッツ is the one named in the log and heals 30; the 大ドーナッツ stays.
 		NewPhone();
-		var item = Run(3200, "battle-item.txt");
+		var item = Run(3800, "battle-item.txt");
 		var list = Array.FindIndex(item, s => s.text.StartsWith("ＨＰ   １２\nＭＰ   １１\nＢＧ   ３\n") && s.text.Contains("げんこつ飴   １   小ドーナッツ   ２"));
 		Assert.True(list > 0);
 		var healed = Array.FindIndex(item, s => s.text.StartsWith("ＨＰ   ４２\nＭＰ   １１\nＢＧ   ３\n小ドーナッツ"));
 		Assert.True(healed > list);
 		Assert.Contains(item.Skip(healed), s => s.text.StartsWith("ＨＰ   ３６\nＭＰ   １１\nＢＧ   ３\n小ドーナッツ"));
-		Assert.Equal(1, (int)Game.scr_flg[660 + 16]);
+		var last = Array.FindIndex(item, s => s.text.StartsWith("ＨＰ   ２１\nＭＰ   １１\nＢＧ   ５\n小ドーナッツ"));
+		Assert.True(last > healed && item[last + 1].text.StartsWith("ＨＰ   ５１\nＭＰ   １１\nＢＧ   ５\n小ドーナッツ"));
+		Assert.Equal((0, 1), ((int)Game.scr_flg[660 + 16], (int)Game.scr_flg[660 + 17]));
 
 		// Skill (the Magic window): ヒール on the hero heals power 10 + INT 8 for 3 MP; twice more by
 		// the semi-auto window (the kept command); with 2 MP left a fourth is refused: the list
