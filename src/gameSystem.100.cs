@@ -1,6 +1,6 @@
 /*
  * Drives a one-column scrolling button list for several drag areas at once, keeping all of its
- * state in arrays indexed by drag_id. dram_roll_init fills those arrays and pads a short list.
+ * state in arrays indexed by drag_id. dram_roll_init fills those arrays and pads the list.
  * dram_area_set then registers the touch area using the stored sizes. drag_button_ctrl runs once
  * per frame and turns the result of drag_ctrl into a first visible index, a partial pixel offset
  * and a one-frame index shift. Flicks set a speed that decays each frame; when a flick ends or a
@@ -50,26 +50,25 @@ public partial class gameSystem
         // had exactly one entry.
         int bf_retu = list_all_num;
 
-        // A list no longer than the visible rows is repeated until its count exceeds dsp_max. For
-        // example, 3 entries with dsp_max 5 become 6 after one pass, and 1 entry with dsp_max 3
-        // becomes 4 after three passes. dram_list, and the string and icon arrays when they are
-        // not null, must have room for the grown count.
-        if (list_all_num <= dsp_max)
-        {
-            m = list_all_num;
+        // The list is repeated until it holds dsp_max entries more than the caller's count, so that
+        // the first visible row can stay within the last start (count - dsp_max) that
+        // drag_button_ctrl keeps it to while any entry stands under the selected row. For example,
+        // 3 entries with dsp_max 5 become 9 after two passes, and 30 entries become 60. dram_list,
+        // and the string and icon arrays when they are not null, must have room for the grown
+        // count.
+        m = list_all_num;
 
-            while (list_all_num <= dsp_max)
+        while (list_all_num < m + dsp_max)
+        {
+            for (i = 0; i < m; ++i)
             {
-                for (i = 0; i < m; ++i)
-                {
-                    // The target index i + list_all_num appends after the current end on every
-                    // pass, while i only walks the original m entries.
-                    dram_list[i + list_all_num] = dram_list[i];
-                    if (dram_str_list != null) dram_str_list[i + list_all_num] = dram_str_list[i];
-				    if (dram_icon_list != null) dram_icon_list[i + list_all_num] = dram_icon_list[i];
-                }
-                list_all_num += (short)m;
+                // The target index i + list_all_num appends after the current end on every
+                // pass, while i only walks the original m entries.
+                dram_list[i + list_all_num] = dram_list[i];
+                if (dram_str_list != null) dram_str_list[i + list_all_num] = dram_str_list[i];
+			    if (dram_icon_list != null) dram_icon_list[i + list_all_num] = dram_icon_list[i];
             }
+            list_all_num += (short)m;
         }
 
         drag_btn_mode[drag_id] = mode;
@@ -82,9 +81,9 @@ public partial class gameSystem
         // multiplies by it.
         drag_btn_retu[drag_id] = 1;	// 表示列数
         drag_btn_gyo[drag_id] = dsp_max;	// 表示行数
-        // A negative start counts back from the end of the padded list, so -1 with 6 entries
-        // becomes 5. Only one wrap is applied.
-        if (idx < 0) idx += list_all_num;
+        // A negative start counts back from the end of the caller's list, so -2 with 30 entries
+        // becomes 28 (the selected row, 2 below it, shows the first entry).
+        while (idx < 0) idx += m;
         drag_btn_stat[drag_id] = 0; // 動作ステート 0:停止中　1:スライド中
         drag_btn_idx[drag_id] = idx;
         // All speeds, offsets and snap steps start at zero, so the first drag_button_ctrl call

@@ -309,6 +309,8 @@ public partial class gameSystem
 		
 		uk = tate_draw_num;
 		y += (drag_key_area_ofy[drag_id]);
+		// At rest the rows are drawn from the roll's own first row, which drag_button_ctrl keeps.
+		draw_idx_sta = drag_btn_idx[drag_id];
 		sub_offsetY = drag_button_draw_ctrl(drag_id,ref x,ref y,ref draw_idx_sta);
 		// While dragging, one extra row is drawn so the partly scrolled row at the edge is filled
 		// in.
@@ -475,7 +477,7 @@ public partial class gameSystem
 	
 	/// <summary>
 	/// Returns the index of the tapped item, wrapped once past the end, and sets SELECT. When
-	/// nothing is tapped, it returns whatever dram_button_ctrl reported through sub_func.
+	/// nothing is tapped, it returns the index under the selected row.
 	/// </summary>
 	private int dram_item_list_ctrl(GameLib app,int drag_id,long key){
 		
@@ -500,7 +502,7 @@ public partial class gameSystem
 			
 			return s;
 		}
-		s = sub_func;
+		s = uup + drag_btn_select_idx[drag_id];
 		return s;
 	}
 	private void menu_title_draw(GameLib app,int x,int y){

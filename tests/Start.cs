@@ -214,21 +214,22 @@ public class Start
 	public void J09_the_shopkeeper_sells_goods_buys_goods_and_a_weapon_and_refuses_what_cannot_be_sold()
 	{
 		NewPhone();
-		var screens = Run(3150, "shop.txt");
+		var screens = Run(3350, "shop.txt");
 		Assert.Contains(screens, s => s.text.Contains("小ドーナッツ   １０Ｇ   大ドーナッツ   ５０Ｇ"));
-		Assert.Contains(screens, s => s.text.Contains("いくつ購入しますか？"));
-		// Five 大ドーナッツ bought: 300 G less 250.
-		var bought = Array.FindIndex(screens, s => s.text.Contains("購入しました。"));
-		Assert.True(bought > 0);
-		Assert.Contains("所持金   ３００Ｇ", screens[bought - 1].text);
-		Assert.Contains("所持金   ５０Ｇ", screens[bought].text);
+		// The roll: the most that 300 G pays (6) above the cursor's 1 (50 G), then 2 and 3.
+		Assert.Contains(screens, s => s.text.StartsWith("６\n１   ＨＰを１００回復する。\n２   いくつ購入しますか？\n小ド３") && s.text.Contains("合計金額\n５０Ｇ"));
+		// The row of 3 tapped: three 大ドーナッツ, 300 G less 150; the cursor's row: one 小ドーナッツ, 10 G less.
+		var bought = screens.Where(s => s.text.Contains("購入しました。")).Select(s => s.text).ToArray();
+		Assert.Equal(2, bought.Length);
+		Assert.Contains("所持数   ２   所持数   ４\n購入しました。\n所持金   １５０Ｇ", bought[0]);
+		Assert.Contains("所持数   ３   所持数   ４\n購入しました。\n所持金   １４０Ｇ", bought[1]);
 		Assert.Contains(screens, s => s.text.Contains("このアイテムは売却できません！"));
 		// A good sold for half its price (5 G), a weapon for half of 100.
 		Assert.Equal(2, screens.Count(s => s.text.Contains("売却しました。")));
-		Assert.Contains(screens, s => s.text.Contains("売却しました。") && s.text.Contains("所持金   ５５Ｇ"));
-		Assert.Contains(screens, s => s.text.Contains("売却しました。") && s.text.Contains("所持金   １０５Ｇ"));
-		Assert.Equal(105, Game.scr_hensu[308]);
-		Assert.Equal((1, 6, 1), (Game.scr_flg[660 + 16], Game.scr_flg[660 + 17], Game.scr_flg[660 + 15]));
+		Assert.Contains(screens, s => s.text.Contains("売却しました。") && s.text.Contains("所持金   １４５Ｇ"));
+		Assert.Contains(screens, s => s.text.Contains("売却しました。") && s.text.Contains("所持金   １９５Ｇ"));
+		Assert.Equal(195, Game.scr_hensu[308]);
+		Assert.Equal((2, 4, 1), (Game.scr_flg[660 + 16], Game.scr_flg[660 + 17], Game.scr_flg[660 + 15]));
 		Assert.Equal(2, WeaponsHeld());
 		// The shop is left and the event is over.
 		Assert.Equal((0, 0, 0), (Game.scr_hensu[301], Game.scr_hensu[3], (int)Game.scr_flg[22]));
