@@ -257,7 +257,7 @@ public class Start
 	public void J11_the_armour_taken_off_and_put_on_again_moves_def_by_its_value_and_status_shows_its_pages()
 	{
 		NewPhone();
-		var screens = Run(2350, "equip.txt");
+		var screens = Run(2650, "equip.txt");
 		Assert.Contains(screens, s => s.text.Contains("ＡＴＫ   １８   ＤＥＦ   １１") && s.text.Contains("武器"));
 		Assert.Contains(screens, s => s.text.Contains("装備を外す"));
 		// DEF 11 with the armour of DEF 5 (amr_def_tbl), 6 without it, 11 again.
@@ -266,6 +266,12 @@ public class Start
 		Assert.Contains(screens.Skip(off), s => s.text.Contains("ＡＴＫ   １８   ＤＥＦ   １１   "));
 		Assert.Equal(172, Game.scr_hensu[522]);
 		Assert.Equal(0, Game.scr_flg[660 + 172]);
+		// The starting weapon taken off (ATK 18 to 8) is stored beside the welcome's; put on again: ATK 18.
+		var wep = Array.FindIndex(screens, s => s.text.StartsWith("何も装備されていません。") && s.text.Contains("ＡＴＫ   ８   "));
+		Assert.True(wep > 0);
+		Assert.Contains(screens.Skip(wep), s => s.text.Contains("偽ノア通行証Ｍ２   偽ノア通行証Ｍ２\n偽ノア通行証Ｍ２   偽ノア通行証Ｎ２"));
+		Assert.Contains(screens.Skip(wep), s => s.text.Contains("ＡＴＫ   １８   ＤＥＦ   １１   "));
+		Assert.Equal((60, 3), (Game.scr_hensu[514], WeaponsHeld()));
 		// Status: the first page, the profile page and the trust page.
 		Assert.Contains(screens, s => s.text.Contains("Ｌｖ   ２\nＮＥＸＴ   ３０") && s.text.Contains("ＤＥＦ   １１"));
 		Assert.Contains(screens, s => s.text.Contains("◆出身"));
