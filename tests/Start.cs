@@ -412,6 +412,12 @@ public class Start
 		Assert.Contains(screens, s => s.text.StartsWith("使用ススラキイルムリスト\nな　し"));
 		Assert.Contains(screens, s => s.text.Contains("西の草原ミナトの町"));
 		Assert.Equal((1, 0), ((int)Game.scr_flg[1331 + 60 / 8] >> (60 % 8) & 1, (int)Game.scr_flg[1331 + 62 / 8] >> (62 % 8) & 1));
+
+		// After poison.txt's battle the bestiary lists 毒ヘビ (its third row, two cursor steps down): its skill, its values.
+		NewPhone();
+		screens = Host.Run(3500, File.ReadAllLines(Script("poison.txt")).Concat(new[] { "3150 tap 900 360", "3190 tap 520 155", "3300 key DownArrow", "3340 key DownArrow" })).ToArray();
+		Assert.Contains(screens, s => s.text.Contains("毒牙\n？？？？？？？？？\n毒ヘビ"));
+		Assert.Contains(screens, s => s.text.Contains("ＨＰ   ６００ ＥＸＰ   ３０ ＧＯＬＤ   ８\nドロップアイテム   ： 小ドーナッツ") && s.text.Contains("毒ヘビ"));
 	}
 
 	[Fact]
