@@ -481,7 +481,8 @@ public class Start
 	{
 		NewPhone();
 		var screens = Run(2150, "chest.txt");
-		var paid = Array.FindIndex(screens, s => s.text.StartsWith("宝箱を開けた！\n") && s.text.EndsWith("ドーナッツを手に入れた！"));
+		// The goods' name (the stored string, %b0) is drawn from the line's start: 小, not a glyph left of the screen.
+		var paid = Array.FindIndex(screens, s => s.text.StartsWith("宝箱を開けた！\n") && s.text.EndsWith("\n小ドーナッツを手に入れた！"));
 		Assert.True(paid > 0);
 		// Walked into again, the open chest says nothing: no second message.
 		Assert.DoesNotContain(screens.Skip(paid + 1), s => s.text.StartsWith("宝箱"));

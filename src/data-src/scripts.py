@@ -194,8 +194,9 @@ m2 = (map_init(SETF(138,1) + SETH(312,3)) +
      op(0x21,V(0)) + JMP(0) +
   L(106) + SETF(22,0) + SETF(36,0) + SETH(3,0) + SETH(0,0) + op(0x21,V(0)) + JMP(0) +
   # op 27 only tests the goods (item_chk mode 3) and leaves their number in work 5: op 24 gives them.
+  # The message names them by the stored string %b0% (drawn where the line starts; %w0 would centre it there).
   L(107) + op(0x27,R(5)) + op(0x24,R(5),V(1),V(2)) + MSG(109) + JMP(4) +
-  L(109) + line('宝箱を開けた！') + line('%w0%を手に入れた！') + T('\\E') +
+  L(109) + line('宝箱を開けた！') + line('%b0%を手に入れた！') + T('\\E') +
   L(199))
 open(D+'mstr_003','wb').write(m2)
 for n in ['mstr_000','mstr_001','mstr_002','mstr_003']:
