@@ -217,21 +217,22 @@ public class Start
 	public void J09_the_shopkeeper_sells_goods_buys_goods_and_a_weapon_and_refuses_what_cannot_be_sold()
 	{
 		NewPhone();
-		var screens = Run(3150, "shop.txt");
+		var screens = Run(3350, "shop.txt");
 		Assert.Contains(screens, s => s.text.Contains("小ドーナッツ   １０Ｇ   大ドーナッツ   ５０Ｇ"));
-		Assert.Contains(screens, s => s.text.Contains("いくつ購入しますか？"));
-		// Five 大ドーナッツ bought: 300 G less 250.
-		var bought = Array.FindIndex(screens, s => s.text.Contains("購入しました。"));
-		Assert.True(bought > 0);
-		Assert.Contains("所持金   ３００Ｇ", screens[bought - 1].text);
-		Assert.Contains("所持金   ５０Ｇ", screens[bought].text);
+		// The roll: the most that 300 G pays (6) above the cursor's 1 (50 G), then 2 and 3.
+		Assert.Contains(screens, s => s.text.StartsWith("６\n１   ＨＰを１００回復する。\n２   いくつ購入しますか？\n小ド３") && s.text.Contains("合計金額\n５０Ｇ"));
+		// The row of 3 tapped: three 大ドーナッツ, 300 G less 150; the cursor's row: one 小ドーナッツ, 10 G less.
+		var bought = screens.Where(s => s.text.Contains("購入しました。")).Select(s => s.text).ToArray();
+		Assert.Equal(2, bought.Length);
+		Assert.Contains("所持数   ２   所持数   ４\n購入しました。\n所持金   １５０Ｇ", bought[0]);
+		Assert.Contains("所持数   ３   所持数   ４\n購入しました。\n所持金   １４０Ｇ", bought[1]);
 		Assert.Contains(screens, s => s.text.Contains("このアイテムは売却できません！"));
 		// A good sold for half its price (5 G), a weapon for half of 100.
 		Assert.Equal(2, screens.Count(s => s.text.Contains("売却しました。")));
-		Assert.Contains(screens, s => s.text.Contains("売却しました。") && s.text.Contains("所持金   ５５Ｇ"));
-		Assert.Contains(screens, s => s.text.Contains("売却しました。") && s.text.Contains("所持金   １０５Ｇ"));
-		Assert.Equal(105, Game.scr_hensu[308]);
-		Assert.Equal((1, 6, 1), (Game.scr_flg[660 + 16], Game.scr_flg[660 + 17], Game.scr_flg[660 + 15]));
+		Assert.Contains(screens, s => s.text.Contains("売却しました。") && s.text.Contains("所持金   １４５Ｇ"));
+		Assert.Contains(screens, s => s.text.Contains("売却しました。") && s.text.Contains("所持金   １９５Ｇ"));
+		Assert.Equal(195, Game.scr_hensu[308]);
+		Assert.Equal((2, 4, 1), (Game.scr_flg[660 + 16], Game.scr_flg[660 + 17], Game.scr_flg[660 + 15]));
 		Assert.Equal(2, WeaponsHeld());
 		// The shop is left and the event is over.
 		Assert.Equal((0, 0, 0), (Game.scr_hensu[301], Game.scr_hensu[3], (int)Game.scr_flg[22]));
@@ -259,7 +260,7 @@ public class Start
 	public void J11_the_armour_taken_off_and_put_on_again_moves_def_by_its_value_and_status_shows_its_pages()
 	{
 		NewPhone();
-		var screens = Run(2350, "equip.txt");
+		var screens = Run(2650, "equip.txt");
 		Assert.Contains(screens, s => s.text.Contains("ＡＴＫ   １８   ＤＥＦ   １１") && s.text.Contains("武器"));
 		Assert.Contains(screens, s => s.text.Contains("装備を外す"));
 		// DEF 11 with the armour of DEF 5 (amr_def_tbl), 6 without it, 11 again.
@@ -268,6 +269,12 @@ public class Start
 		Assert.Contains(screens.Skip(off), s => s.text.Contains("ＡＴＫ   １８   ＤＥＦ   １１   "));
 		Assert.Equal(172, Game.scr_hensu[522]);
 		Assert.Equal(0, Game.scr_flg[660 + 172]);
+		// The starting weapon taken off (ATK 18 to 8) is stored beside the welcome's; put on again: ATK 18.
+		var wep = Array.FindIndex(screens, s => s.text.StartsWith("何も装備されていません。") && s.text.Contains("ＡＴＫ   ８   "));
+		Assert.True(wep > 0);
+		Assert.Contains(screens.Skip(wep), s => s.text.Contains("偽ノア通行証Ｍ２   偽ノア通行証Ｍ２\n偽ノア通行証Ｍ２   偽ノア通行証Ｎ２"));
+		Assert.Contains(screens.Skip(wep), s => s.text.Contains("ＡＴＫ   １８   ＤＥＦ   １１   "));
+		Assert.Equal((60, 3), (Game.scr_hensu[514], WeaponsHeld()));
 		// Status: the first page, the profile page and the trust page.
 		Assert.Contains(screens, s => s.text.Contains("Ｌｖ   ２\nＮＥＸＴ   ３０") && s.text.Contains("ＤＥＦ   １１"));
 		Assert.Contains(screens, s => s.text.Contains("◆出身"));
@@ -417,6 +424,12 @@ public class Start
 		Assert.Contains(screens, s => s.text.StartsWith("使用ススラキイルムリスト\nな　し"));
 		Assert.Contains(screens, s => s.text.Contains("西の草原ミナトの町"));
 		Assert.Equal((1, 0), ((int)Game.scr_flg[1331 + 60 / 8] >> (60 % 8) & 1, (int)Game.scr_flg[1331 + 62 / 8] >> (62 % 8) & 1));
+
+		// After poison.txt's battle the bestiary lists 毒ヘビ (its third row, two cursor steps down): its skill, its values.
+		NewPhone();
+		screens = Host.Run(3500, File.ReadAllLines(Script("poison.txt")).Concat(new[] { "3150 tap 900 360", "3190 tap 520 155", "3300 key DownArrow", "3340 key DownArrow" })).ToArray();
+		Assert.Contains(screens, s => s.text.Contains("毒牙\n？？？？？？？？？\n毒ヘビ"));
+		Assert.Contains(screens, s => s.text.Contains("ＨＰ   ６００ ＥＸＰ   ３０ ＧＯＬＤ   ８\nドロップアイテム   ： 小ドーナッツ") && s.text.Contains("毒ヘビ"));
 	}
 
 	[Fact]
@@ -480,7 +493,8 @@ public class Start
 	{
 		NewPhone();
 		var screens = Run(2150, "chest.txt");
-		var paid = Array.FindIndex(screens, s => s.text.StartsWith("宝箱を開けた！\n") && s.text.EndsWith("ドーナッツを手に入れた！"));
+		// The goods' name (the stored string, %b0) is drawn from the line's start: 小, not a glyph left of the screen.
+		var paid = Array.FindIndex(screens, s => s.text.StartsWith("宝箱を開けた！\n") && s.text.EndsWith("\n小ドーナッツを手に入れた！"));
 		Assert.True(paid > 0);
 		// Walked into again, the open chest says nothing: no second message.
 		Assert.DoesNotContain(screens.Skip(paid + 1), s => s.text.StartsWith("宝箱"));
