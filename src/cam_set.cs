@@ -143,8 +143,7 @@ public class cam_set : MonoBehaviour
 						if( c_dat[i].camFov != 0.0f  &&  c_dat[i].camFov != 20.0f ) {
 							Glb.Wk.game_system.field_of_view = c_dat[i].camFov;
 							now_cam_obj.camera.fieldOfView = Glb.Wk.game_system.field_of_view;
-						}
-						if( kp_fov != now_fov ) {
+						} else if( kp_fov != now_fov ) {
 							Glb.Wk.game_system.field_of_view = kp_fov;
 						}
 						end_flg[i] = true;
@@ -172,9 +171,11 @@ public class cam_set : MonoBehaviour
 					if( liwm >= 1.0f ) {
 						if( c_dat[i].PosMode != "off" ) {
 							Glb.Wk.game_system._cam = new Vector3( c_dat[i].camPosX, c_dat[i].camPosY, c_dat[i].camPosZ );
-							Glb.Wk.game_system.field_of_view = c_dat[i].camFov;
 							now_cam_obj.camera.transform.position = Glb.Wk.game_system._cam;
-							now_cam_obj.camera.fieldOfView = Glb.Wk.game_system.field_of_view;
+							if( c_dat[i].camFov != 0.0f ) {
+								Glb.Wk.game_system.field_of_view = c_dat[i].camFov;
+								now_cam_obj.camera.fieldOfView = Glb.Wk.game_system.field_of_view;
+							}
 						}
 						if( c_dat[i].LookMode != "off" ) {
 							now_cam_obj.camera.transform.LookAt(new Vector3(c_dat[i].LookPosX,c_dat[i].LookPosY,c_dat[i].LookPosZ));
@@ -185,9 +186,11 @@ public class cam_set : MonoBehaviour
 					} else {
 						if( c_dat[i].PosMode != "off" ) {
 							Glb.Wk.game_system._cam = Vector3.Lerp( now_pos, new Vector3( c_dat[i].camPosX, c_dat[i].camPosY, c_dat[i].camPosZ ), liwm );
-							Glb.Wk.game_system.field_of_view = Mathf.Lerp( now_fov, c_dat[i].camFov, liwm );
 							now_cam_obj.camera.transform.position = Glb.Wk.game_system._cam;
-							now_cam_obj.camera.fieldOfView = Glb.Wk.game_system.field_of_view;
+							if( c_dat[i].camFov != 0.0f ) {
+								Glb.Wk.game_system.field_of_view = Mathf.Lerp( now_fov, c_dat[i].camFov, liwm );
+								now_cam_obj.camera.fieldOfView = Glb.Wk.game_system.field_of_view;
+							}
 						}
 						if( c_dat[i].LookMode != "off" ) {
 							Vector3	lvec = Vector3.Lerp( now_look_pos, new Vector3(c_dat[i].LookPosX,c_dat[i].LookPosY,c_dat[i].LookPosZ), liwm );
