@@ -66,11 +66,13 @@ public class col_set : MonoBehaviour
 					int	len = ren[j].materials.Length;
 					for( int k=0; k<len; k++ ) {
 						bool	loo_flg = true;
+						string	pname = "_TintColor";
 						// Reads _TintColor, falling back to _Color; materials with neither are
-						// skipped. The blend is always written to _TintColor.
+						// skipped. The blend is written back to the property that was read.
 						if(ren[j].materials[k].HasProperty("_TintColor")) {
 							lcol = ren[j].materials[k].GetColor ("_TintColor");
 						} else if(ren[j].materials[k].HasProperty("_Color")) {
+							pname = "_Color";
 							lcol = ren[j].materials[k].GetColor ("_Color");
 						} else {
 							loo_flg = false;
@@ -80,7 +82,7 @@ public class col_set : MonoBehaviour
 								kp_col[i][j][k] = lcol;
 							}
 							// Dividing by 255 maps 255 to 1.0 and 128 to about 0.5.
-							ren[j].materials[k].SetColor ("_TintColor", Color.Lerp( kp_col[i][j][k], new Color(c_set[i].r/255.0f,c_set[i].g/255.0f,c_set[i].b/255.0f,c_set[i].a/255.0f), liwm ));
+							ren[j].materials[k].SetColor (pname, Color.Lerp( kp_col[i][j][k], new Color(c_set[i].r/255.0f,c_set[i].g/255.0f,c_set[i].b/255.0f,c_set[i].a/255.0f), liwm ));
 						}
 					}
 				}
