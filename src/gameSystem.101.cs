@@ -886,7 +886,7 @@ public partial class gameSystem
                         // 決定
                         //------------
                         if (snd_flg && icade_not_flip_flg == 0) {
-                            key_bit = 1 << (int)sys_button_key[i, 11];
+                            key_bit = 1L << (int)sys_button_key[i, 11];
 
                             if (icade_btn_on_cnt > 0) {
                                 gameLibWork.joy       |= key_bit;
@@ -1165,7 +1165,7 @@ public partial class gameSystem
             if (key_dim_idx != -1) {
                 int add_bit = (int)sys_button_key[key_dim_idx, 11];
                 if (add_bit != 0) {
-                    ret = (1 << add_bit);
+                    ret = (1L << add_bit);
                 }
             }
         }
