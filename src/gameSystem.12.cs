@@ -121,7 +121,7 @@ public partial class gameSystem
 			}
 		}
 		// The main scroll box is also tested, but only while scr_flg[KEY_DIR_SC_DN] is set.
-		if (app.scr_flg[KEY_DIR_SC_DN] != 0 && x + wd > app.scr_x - ofs - 60 && x < app.view_x + ofs + app.scr_put_dot_size_x + 60 && y + ht > app.scr_y - ofs - 60 && y < app.scr_y + ofs + app.scr_put_dot_size_y + 60)
+		if (app.scr_flg[KEY_DIR_SC_DN] != 0 && x + wd > app.scr_x - ofs - 60 && x < app.scr_x + ofs + app.scr_put_dot_size_x + 60 && y + ht > app.scr_y - ofs - 60 && y < app.scr_y + ofs + app.scr_put_dot_size_y + 60)
 		{
 			return true;
 		}
