@@ -678,7 +678,7 @@ public partial class gameSystem
                                         if ((app.scr_hensu[864 + chr] & 40448) != 0)
                                         {
                                             int keepBits = 16384;
-                                            app.scr_hensu[864 + chr] &= (sbyte)keepBits;
+                                            app.scr_hensu[864 + chr] &= (short)keepBits;
                                             app.cptDrw |= 2;
                                             this.snd_req_sub(app, KEY_DIR_16, 1);
                                             sndPlayed = 1;

@@ -1312,7 +1312,7 @@ public partial class gameSystem
                                                         {
                                                             sint_set2(app, app.scr_hensu, 394 + cmp, 1115 + cmp, chr_para_get(app, cmp, 8));
                                                             app.scr_hensu[410 + cmp] = (short)(app.scr_hensu[418 + cmp] + app.scr_hensu[554 + cmp] + app.scr_hensu[730 + cmp]);
-                                                            app.scr_hensu[864 + cmp] &= (sbyte)btl_dead_bit;
+                                                            app.scr_hensu[864 + cmp] &= (short)btl_dead_bit;
                                                             app.scr_hensu[800 + cmp] = app.scr_hensu[792 + cmp];
                                                         }
                                                     }
@@ -1328,7 +1328,7 @@ public partial class gameSystem
                                                             {
                                                                 sint_set2(app, app.scr_hensu, 394 + cmp, 1115 + cmp, chr_para_get(app, cmp, 8));
                                                                 app.scr_hensu[410 + cmp] = (short)(app.scr_hensu[418 + cmp] + app.scr_hensu[554 + cmp] + app.scr_hensu[730 + cmp]);
-                                                                app.scr_hensu[864 + cmp] &= (sbyte)btl_dead_bit;
+                                                                app.scr_hensu[864 + cmp] &= (short)btl_dead_bit;
                                                                 app.scr_hensu[800 + cmp] = app.scr_hensu[792 + cmp];
                                                             }
                                                         }
@@ -1670,7 +1670,7 @@ public partial class gameSystem
                                                 {
                                                     sint_set2(app, app.mem_hensu, 394 + j, 1115 + j, sint_get2(app, app.mem_hensu, 402 + j, 1123 + j) + sint_get2(app, app.mem_hensu, 546 + j, 1131 + j) + sint_get2(app, app.mem_hensu, 722 + j, 1139 + j));
                                                     app.mem_hensu[410 + j] = (short)(app.mem_hensu[418 + j] + app.mem_hensu[554 + j] + app.mem_hensu[730 + j]);
-                                                    app.mem_hensu[864 + j] &= (sbyte)btl_dead_bit;
+                                                    app.mem_hensu[864 + j] &= (short)btl_dead_bit;
                                                 }
                                                 app.mem_hensu[3] = 0;
                                                 app.mem_hensu[0] = 0;
