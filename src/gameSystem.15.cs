@@ -708,7 +708,7 @@ public partial class gameSystem
                 j = (int)((app.efe_para_fix[3] * k) / 4096.0f);
 
                 _fillRect(x, y, wdth, (int)((app.efe_para_fix[0] * k) / 4096.0f));	//上
-                _fillRect(x, ht - i, wdth, i);																					//下
+                _fillRect(x, y + ht - i, wdth, i);																					//下
                 _fillRect(x, y, (int)((app.efe_para_fix[2] * k) / 4096.0f), ht);				//左
                 _fillRect(x + (wdth - j), y, j, ht);																//右
                 break;
@@ -1014,7 +1014,7 @@ public partial class gameSystem
                     app.efe_draw_flg = 0;
                 }
 
-                if (app.efe_end_next_pha != 0)
+                if (app.efe_end_next_pha != 0 && app.efe_end_next_pha != -1)
                 {
                     // A pending next phase is applied once and the field is set to -1.
                     app.gamPha = app.efe_end_next_pha;
