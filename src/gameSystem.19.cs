@@ -517,7 +517,7 @@ public partial class gameSystem
 				// Every "&P" + digit is replaced. It becomes the member name only when title_jump
 				// is 0, the digit is at most scr_hensu[KEY_DIR_17], and the digit is below 4.
 				// Otherwise it becomes question marks, in full-width form in the Japanese build.
-				if (chg_name == "&")
+				if (chg_name == "&" && i + 1 < max && name[i + 1] == 'P')
 				{
 					i++;
 					if (name[i] == 'P')//パーティメンバー
