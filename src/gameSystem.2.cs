@@ -832,8 +832,8 @@ private			void			drawCircle(GameLib app, int x , int y , int rx , int ry )
 }
 /// <summary>
 /// Splits height sy into bands sh = sy / dankai tall, at least 1, each filled with a color
-/// interpolated at v / (sy-1). Bands are drawn while y1 &lt; srcY - sh. With sy 100 and dankai 4,
-/// bands sit at v 0, 25 and 50.
+/// interpolated at v / (sy-1). Bands are drawn while y1 &lt;= srcY - sh. With sy 100 and dankai 4,
+/// bands sit at v 0, 25, 50 and 75.
 /// </summary>
 private			void			fillRectGradationY(GameLib app, int x1 , int y1 , int sx , int sy , int col , int col2 , int dankai)
 {
@@ -854,7 +854,7 @@ private			void			fillRectGradationY(GameLib app, int x1 , int y1 , int sx , int 
 
 	sh = sy / dankai;
 	if(sh < 1) { sh = 1; }
-	for(;y1 < srcY-sh; y1 += sh) {
+	for(;y1 <= srcY-sh; y1 += sh) {
 		a = r + (r2-r)* v /(sy-1);
 		q = g + (g2-g)* v /(sy-1);
 		z = b + (b2-b)* v /(sy-1);
