@@ -626,6 +626,7 @@ public partial class gameSystem
 			{
 				digit_idx = 1;
 				flg = 0;
+				sb.Length = 0;
 				do
 				{
 					saveStr = get_scr_code(app, start + digit_idx, 0);
