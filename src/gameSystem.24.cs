@@ -576,7 +576,7 @@ public partial class gameSystem {
 						}
 					}
 				}
-				while (app.scr_msg_idx != -1 && (mode == 1 || (app.scr_msg_spd == 0 && app.scr_msg_wait == 0 && app.scr_msg_wait_cnt == 0)));
+				while (app.scr_msg_idx != -1 && ((mode == 1 && app.scr_msg_wait == 0) || (app.scr_msg_spd == 0 && app.scr_msg_wait == 0 && app.scr_msg_wait_cnt == 0)));
 				skipf = 0;
 				// Wait 6 applies the page's codes and moves to the next message immediately, then
 				// the outer loop decodes again.
@@ -1164,7 +1164,10 @@ public partial class gameSystem {
 							tmp2 = 0;
 						}
 					}
-					app.scr_hensu[tmp] = (short)tmp2;
+					if (tmp != -1)
+					{
+						app.scr_hensu[tmp] = (short)tmp2;
+					}
 					if (tmp == 278)
 					{
 						// Writing 278: 0 runs the event check for 9999 and marks event flag 230 +
