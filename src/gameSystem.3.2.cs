@@ -80,8 +80,8 @@ public partial class gameSystem
 			if (i < app.sys_save[43] && GSYS.cobj_data_obj[0 + i] != null)
 			{
 				chr_btl_animation_all_stop(app, i, -1);
-				GSYS.cobj_data_obj[0 + i].transform.rotation = new Quaternion(0, 0, 0, 0);
-				GSYS.cobj_data_obj[0 + i].transform.position.Set(0, 0, 0);
+				GSYS.cobj_data_obj[0 + i].transform.rotation = Quaternion.identity;
+				GSYS.cobj_data_obj[0 + i].transform.position = Vector3.zero;
 				g3d_del_req(GSYS.cobj_data_obj[0 + i]);
 				GSYS.cobj_data_obj[0 + i].animation.cullingType = AnimationCullingType.BasedOnRenderers;
 			}
