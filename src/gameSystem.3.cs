@@ -318,7 +318,7 @@ public partial class gameSystem
         angle_max -= 90f;
         stp = (angle_max - fast_angle) / 20f;
         int s = 0;
-        for (float angle = fast_angle; angle <= angle_max; angle += stp)
+        for (float angle = fast_angle; (angle <= angle_max) && (stp > 0f); angle += stp)
         {
             int red_b;
             int grn_b;
@@ -552,7 +552,7 @@ public partial class gameSystem
             wnd_type |= 0x8000;
             this.__setColor(app, 0xb4b4b4);
         }
-        this.window_draw(app, x, y, w, h, wnd_type, wnd_col, 100);
+        this.window_draw(app, x, y, w, h, wnd_type, wnd_col, alp);
         // The label uses font KEY_DIR_18, centred horizontally at x + w/2, and font KEY_DIR_10 is
         // restored afterwards so later text is not affected.
         this.setFont(0, KEY_DIR_18);
