@@ -594,6 +594,7 @@ public partial class gameSystem {
 
 					local_fname = string.Format("{0}{1, 2:d2}.{2}", "data", data_download_tbl[data_download_idx], download_file_ext_tbl[data_download_tbl[data_download_idx]]);
 				}
+				www.Dispose();
 				www = new WWW(url + fname);
 				// Polls every frame while the request runs and turns the 0 to 1 progress into 0 to
 				// 100 for the display.
