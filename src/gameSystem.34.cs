@@ -125,7 +125,7 @@ public partial class gameSystem
 						{
 							absX *= - 1;
 						}
-						app.scr_x += (absX + app.add_scr_y_work);
+						app.scr_x += (absX + app.add_scr_x_work);
 					}
 					if (absY + app.add_scr_y_work <= scroll_max_cnt)
 					{
