@@ -358,8 +358,9 @@ public partial class gameSystem {
 				// that point blocks, the move becomes a hard block, so a fast move cannot pass
 				// over a blocking cell.
 				if (speed > 60 / cel_move_cnt && i21 > app.atrWlk[KEY_DIR_8] && i14 < app.atrWlk[1]) {
-					var i34 = ((int)(app.gchr_x[num] + this.nuru_chk_tbl[(int) b28][0][0]) / (60 / cel_move_cnt)) * (60 / cel_move_cnt);
-					var i35 = ((int)(app.gchr_y[num] + this.nuru_chk_tbl[(int) b28][0][1]) / (60 / cel_move_cnt)) * (60 / cel_move_cnt);
+					var b36 = b28 < 0 ? code : b28;
+					var i34 = ((int)(app.gchr_x[num] + this.nuru_chk_tbl[(int) b36][0][0]) / (60 / cel_move_cnt)) * (60 / cel_move_cnt);
+					var i35 = ((int)(app.gchr_y[num] + this.nuru_chk_tbl[(int) b36][0][1]) / (60 / cel_move_cnt)) * (60 / cel_move_cnt);
 					i14 = this.mov_hit_chk(app, num, (short) i34, (short) i35, b28, 0);
 					if (i14 >= app.atrWlk[1]) {
 						i14 = 8192;
@@ -373,7 +374,7 @@ public partial class gameSystem {
 					app.ply_hit_mst = 0;
 				} else if (i31 != 2 || num >= 2) {
 					if (i31 == 0 || num != app.plyIdx) {
-						if ((i19 = this.chr_nuru_move_chk(app, num, b28, speed)) != 0) {
+						if ((i19 = this.chr_nuru_move_chk(app, num, b28 < 0 ? code : b28, speed)) != 0) {
 							// The slide is used only when the current tile attribute is at most
 							// atrWlk[3] or above atrWlk[5]. It replaces the target with
 							// nuru_xw/nuru_yw and the facing with nuru_vec. Slide result 2 still
