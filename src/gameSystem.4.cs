@@ -1388,7 +1388,7 @@ public partial class gameSystem{
 									data_download_sub_tbl[ i, data_download_sub_max[ i ] ++ ] = ( short )0;
 								}else{
 									
-									if( sub_download_file_make( dstorage, data_download_tbl[ data_download_idx ] ) != 0 ){
+									if( sub_download_file_make( dstorage, i ) != 0 ){
 										
 										//エラー発生
 										app.gamMod = 30;
