@@ -141,11 +141,10 @@ public partial class gameSystem
                     app.gchr_y[num] = app.gchr_object_y[num] += (short)(app.gchr_spd_y[num] / KEY_DIR_18);
                     if (app.gchr_spd_y[num] / KEY_DIR_18 == 0)
                     {
-                        // This is the same zero-step fallback for y, but it centres the box
-                        // vertically on the target using half the height. The snap above uses the
-                        // foot row instead.
+                        // This is the same zero-step fallback for y; like the snap above, it puts
+                        // the foot row on the target.
                         app.gchr_y[num] = (short)(app.ply_act_mov_pos[posIdx + 1] -
-                                                  (int)app.gchr_atr_size_y[num] / 2);
+                                                  ((int)app.gchr_atr_size_y[num] - 1));
                     }
 
                     if (num < 2)
