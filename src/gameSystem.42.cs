@@ -99,7 +99,7 @@ public partial class gameSystem {
             c = chr;
             int fnum = app.scr_hensu[3780 + c];
             if (mode == 0) {
-                if (fnum != 0) {
+                if (fnum > 0) {
                     app.scr_hensu[3740 + c] = app.gchr_x[fnum];
                     app.scr_hensu[3760 + c] = app.gchr_y[fnum];
                     app.scr_hensu[3800 + c] = (short)(app.gchr_image_num[fnum] & 0xff);
@@ -137,7 +137,7 @@ public partial class gameSystem {
         for (cnt = app.scr_hensu[3736], chr = 0; chr < cnt; chr++) {
             cnn = chr;
             int fnum = app.scr_hensu[3780 + cnn];
-            if (fnum != 0 && fnum != num) {
+            if (fnum > 0 && fnum != num) {
                 tx = app.scr_hensu[3740 + cnn];
                 ty = app.scr_hensu[3760 + cnn];
                 int tx2 = tx + 59;
@@ -552,9 +552,9 @@ public partial class gameSystem {
 
             if (app.gchr_y[chq] != app.sikake_chk_y[cnt]) {
                 if (app.gchr_y[chq] < app.sikake_chk_y[cnt]) {
-                    app.gchr_y[chq] = app.gchr_object_y[chq]++;
+                    app.gchr_y[chq] = ++app.gchr_object_y[chq];
                 } else {
-                    app.gchr_y[chq] = app.gchr_object_y[chq]--;
+                    app.gchr_y[chq] = --app.gchr_object_y[chq];
                 }
             }
         }
