@@ -748,8 +748,8 @@ public partial class gameSystem
 						// With sys_save[KEY_DIR_SC_DN] at 0, bit 67108864 is a tap-or-hold key.
 						// Holding it strips bits 201326592 and counts ply_up_cnt; on the frame it
 						// reaches KEY_DIR_6 on foot, 16777216 is injected into all four input
-						// words. Releasing after a shorter hold makes the leader see 67108864
-						// once, so the tap acts on release.
+						// words. Releasing after a shorter hold, or after any hold while riding,
+						// makes the leader see 67108864 once, so the tap acts on release.
 						if (app.sys_save[KEY_DIR_SC_DN] == 0)
 						{
 							if ((app.joy & 67108864L) != 0L || (app.joyTrg & 67108864L) != 0L || (app.joyAddTrg & 67108864L) != 0L || (app.joyAdd & 67108864L) != 0L)
@@ -772,12 +772,12 @@ public partial class gameSystem
 							}
 							else if (app.ply_up_cnt > 0)
 							{
-								app.ply_up_cnt = 0;
-								if (app.plyIdx == 0)
+								if (app.plyIdx == 0 && (app.ply_up_cnt < KEY_DIR_6 || app.scr_flg[KEY_DIR_23] != 0))
 								{
 									app.joyTrg |= 67108864L;
 									app.joy |= 67108864L;
 								}
+								app.ply_up_cnt = 0;
 							}
 						}
 						else
