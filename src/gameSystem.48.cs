@@ -20,13 +20,13 @@ public partial class gameSystem {
 /// Builds a name string with inline %C colour codes: the colour index comes from col_idx_tbl by
 /// slot count, and %C0 resets it afterwards. Mode 0 wraps the name in extra % markers and any other
 /// mode does not. The Japanese text uses a full-width plus with no spaces, the English text ' + '.
-/// Only an atk_lv of exactly 0 drops the level suffix; any other value appends get_str_large_num's
+/// An atk_lv of 0 or below drops the level suffix; any other value appends get_str_large_num's
 /// text for it.
 /// </summary>
 string get_wep_name_code( GameLib app, int item_no, int atk_lv, int slot_num, int mode ) {
 	string buf;
 	// アイテムの名前作成
-	if(atk_lv == 0) {
+	if(atk_lv <= 0) {
 		if(japan){
 			if(mode == 0) {
 				buf = string.Format("%C{0}%{1}%C0%", col_idx_tbl[slot_num], item_nam_tbl[item_no] );
