@@ -191,6 +191,10 @@ public partial class	gameSystem
 			        {
 					    app.help_idx_sta = (short)((e_help[app.help_sub_idx].Length - 15) * 30);
 					}
+					if(app.help_idx_sta < 0)
+					{
+						app.help_idx_sta = 0;
+					}
 					    app.help_idx_sta_bk = app.help_idx_sta;
 					app.help_idx_ana_spd = 0;
 					drag_ctrl_start_pos_set(0, 0, 0);
@@ -214,6 +218,10 @@ public partial class	gameSystem
 					else
 				    {
 						app.help_idx_sta = (short)(((e_help[app.help_sub_idx].Length - 15) * 30) * i / 65535);
+					}
+					if(app.help_idx_sta < 0)
+					{
+						app.help_idx_sta = 0;
 					}
 				}
 				else if((app.joyCnt & 0x1L) != 0 || flg == 3)
@@ -281,6 +289,10 @@ public partial class	gameSystem
 				            	app.help_idx_sta = (short)(e_help[app.help_sub_idx].Length * 30 - 450);
 							}
 						}
+						if(app.help_idx_sta < 0)
+						{
+							app.help_idx_sta = 0;
+						}
 					}
 				}
 				else if((app.joyCnt & 0x80L) != 0 || flg == 1)
@@ -330,6 +342,10 @@ public partial class	gameSystem
 						else if(app.help_idx_sta + 450 > e_help[app.help_sub_idx].Length * 30)
 						{
 							app.help_idx_sta = (short)(e_help[app.help_sub_idx].Length * 30 - 450);
+						}
+						if(app.help_idx_sta < 0)
+						{
+							app.help_idx_sta = 0;
 						}
 					}
 				}
