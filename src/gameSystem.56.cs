@@ -464,7 +464,7 @@ public partial class gameSystem
 						sys_key_req(KEY_DIR_SC_UP, 10, 283, KEY_DIR_ANA_ALL, 60, 1, 2);
 
 						draw_ptn_sub2(app, 329, 900 + app.sysTim / 4 % 4, 288, 100, 100, 0, 70, 100, 0, 0, 0, 0, 0, 0);
-						sys_key_req(KEY_DIR_SC_DN, 933, 283, KEY_DIR_ANA_ALL, 60, 1, 2);
+						sys_key_req(KEY_DIR_SC_DN, 895, 283, KEY_DIR_ANA_ALL, 60, 1, 2);
 					}
 				}
 				else
