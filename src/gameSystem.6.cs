@@ -964,7 +964,7 @@ public partial class gameSystem
         }
         long lenv = get_sqrt(app, slen);
         // The sine is scaled so that 65535 stands for 1.0.
-        int sin_val = (int)(((long)y2 - (long)y1) * 65535L / lenv);
+        int sin_val = (int)(System.Math.Abs((long)y2 - (long)y1) * 65535L / lenv);
 
         int sin_idx = 0;
         // sin90_tbl is read up to index 90, so it needs 91 entries. If no pair brackets sin_val,
