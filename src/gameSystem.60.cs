@@ -499,19 +499,20 @@ public partial class gameSystem
 				app.input_name[10] = (short)this.get_char_to_idx('-');
 				// The English default appends a three-digit counter taken from scr_hensu[832] + 1;
 				// e.g. 41 gives "042".
-				app.input_name[12] = (short)this.get_char_to_idx((char)(48 + (app.scr_hensu[832] + 1) / 100));
-				app.input_name[14] = (short)this.get_char_to_idx((char)(48 + (app.scr_hensu[832] + 1) / 10 % 10));
-				app.input_name[16] = (short)this.get_char_to_idx((char)(48 + (app.scr_hensu[832] + 1) % 10));
+				int name_no = Math.Min(app.scr_hensu[832] + 1, 999);
+				app.input_name[12] = (short)this.get_char_to_idx((char)(48 + name_no / 100));
+				app.input_name[14] = (short)this.get_char_to_idx((char)(48 + name_no / 10 % 10));
+				app.input_name[16] = (short)this.get_char_to_idx((char)(48 + name_no % 10));
 				// The counter advances on every default English name and is capped at 999, so
-				// later defaults all read "1000".
+				// later defaults all read "999".
 				app.scr_hensu[832]++;
 				if (app.scr_hensu[832] > 999)
 				{
 					app.scr_hensu[832] = 999;
 				}
 			}
-			// The default name is treated as 8 slots long in both languages.
-			app.name_input_idx = (byte)8;
+			// The default name is treated as 8 slots long in Japanese and 18 in English.
+			app.name_input_idx = (byte)(gameSystem.japan ? 8 : 18);
 		}
 	}
 
@@ -526,8 +527,8 @@ public partial class gameSystem
 				app.scr_hensu[i] = 0;
 			}
 		}
-		// This range ends at 3629, which is 100 slots, so skill slots beyond that are not checked.
-		for (int j = 3530; j <= 3629; j++)
+		// This range ends at 3649, which is 120 slots, so every skill slot is checked.
+		for (int j = 3530; j <= 3649; j++)
 		{
 			// Skill slots at 233 or above are reset to 0 before combo costs or icons index the
 			// skill tables.
