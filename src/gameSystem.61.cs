@@ -312,11 +312,10 @@ public partial class gameSystem
 								if ((app.joyCnt & 1) != 0) {
 									if (app.bcombo_save_max < get_now_bcombo_max(app)) {
 										// Entering from below lands on the left cell of the last
-										// row. When below the maximum, that row includes the empty
-										// "new" slot. For example, with save_max 3 below the
-										// maximum, the cursor goes to 2; at the maximum of 6, it
-										// goes to 4.
-										app.selEqu = (sbyte)(app.bcombo_save_max/2*2);
+										// row that holds a saved combo. For example, with save_max
+										// 3 below the maximum, the cursor goes to 2; at the maximum
+										// of 6, it goes to 4.
+										app.selEqu = (sbyte)((app.bcombo_save_max-1)/2*2);
 									} else {
 										app.selEqu = (sbyte)((app.bcombo_save_max-1)/2*2);
 									}
