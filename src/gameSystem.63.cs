@@ -31,7 +31,7 @@ public partial class gameSystem
                 app.selAsk = get_sc_key_idx(app.joyTrg & 0x0000000000700000) - 6;
                 cur_ask_flg = 1;
             }
-            joy = app.joyCnt;
+            joy = app.joy;
             // While focus is on the button row, held input is ignored for list scrolling.
             if (app.selGrp != 0)
             {
@@ -42,7 +42,7 @@ public partial class gameSystem
                 sc_flg = 1;
             }
             i = app.itemIdx;
-            if (((app.joy & _KEY_DIR_ANA_ALL3) != 0) &&
+            if (((joy & _KEY_DIR_ANA_ALL3) != 0) &&
                 (drag_button_stat_chk(0) == 0))
             {
                 // With analog scrolling, the cursor keeps its offset inside the visible page while
