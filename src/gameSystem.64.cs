@@ -148,9 +148,9 @@ public partial class gameSystem
 						}
 					}else if(list[item_use] == -1){
 						if(japan){
-							drawString_sub(app, "？？？？？？？？？" , x+31 , uy + 17 + 4 , 8);
+							drawString_sub(app, "？？？？？？？？？" , ux+31 , uy + 17 + 4 , 8);
 						}else{
-							drawString_sub(app, "???" , x+31 , uy + 17 + 4 , 8);
+							drawString_sub(app, "???" , ux+31 , uy + 17 + 4 , 8);
 						}
 					}else{
 						if(japan){
@@ -158,7 +158,7 @@ public partial class gameSystem
 						}else{
 							s = string.Format("【{0}】", e_zukan_kasira_str[(list[item_use] * -1)-2]);
 						}
-						drawString_sub(app, s , x+31 , uy + 17 + 4 , 8);
+						drawString_sub(app, s , ux+31 , uy + 17 + 4 , 8);
 					}
 					if((loffset & 0x4000) != 0)
 					{
