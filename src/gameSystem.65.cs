@@ -334,9 +334,9 @@ public partial class gameSystem
 	
 	private void area_data_del(GameLib app, int idx)
 	{
-		// Only the first six cells are cleared, even though size 2 placement writes nine. An idx
-		// of -1 clears all six whatever they hold.
-		for(int i = 0; i < 6; i++){
+		// All nine cells that placement can write are cleared. An idx of -1 clears all nine
+		// whatever they hold.
+		for(int i = 0; i < 9; i++){
 			if(app.area_emy_idx_tbl[i] == idx || idx == -1){
 				app.area_emy_idx_tbl[i] = -1;
 			}
