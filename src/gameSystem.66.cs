@@ -648,14 +648,14 @@ public partial class gameSystem {
 			for (i = 0; i < app.btl_ply_max; i++) {
 				if (app.btl_chr_alpha[i] != 0) {
 					if ((app.btl_chr_flg[i] & 0x00080000) == 0) {	// 瀕死ではないならalpha
-						g3d_col_set_chr(app, app.btl_act_que_tbl[0],
-							app.btl_chr_col[app.btl_act_que_tbl[0],0], app.btl_chr_col[app.btl_act_que_tbl[0],1],
-							1.0f, 1.0f, 0);
+						g3d_col_set_chr(app, i,
+							app.btl_chr_col[i,0], app.btl_chr_col[i,1],
+							app.btl_chr_col[i,2], 1.0f, 0);
 					}
 					else {
-						g3d_col_set_chr(app, app.btl_act_que_tbl[0],
-							app.btl_chr_col[app.btl_act_que_tbl[0],0], app.btl_chr_col[app.btl_act_que_tbl[0],1],
-							0.0f, 1.0f, 0);
+						g3d_col_set_chr(app, i,
+							app.btl_chr_col[i,0], app.btl_chr_col[i,1],
+							app.btl_chr_col[i,2], 0.0f, 0);
 					}
 					if ((app.btl_chr_flg[i] & 0x01000000) == 0) {
 						btl_chr_pos_reset(app, i, 1, app.btl_chr_pos[i] * -0.5f, app.btl_chr_scale[i,0], app.btl_chr_scale[i,1], app.btl_chr_scale[i,2]);
