@@ -300,7 +300,7 @@ GSYS.keep_read_fbx_name[0+i] = "\0";
 GSYS.cobj_ply_motion_name[0+i] = string.Empty;
 if ( ! app.shadow_use_flg) {
 {
-GSYS.keep_read_fbx_name[i] = "\0";
+GSYS.keep_read_fbx_name[KEY_DIR_14+i] = "\0";
 }
  }
 }
@@ -435,8 +435,8 @@ GSYS.cobj_data_obj[0+chr_no].animation.playAutomatically = false;
 for ( x = 0;
 x<KEY_DIR_8; x ++) {
 {
-// The layer table is offset by chr_no here, while the other loaders index it by x alone.
-GSYS.cobj_data_obj[0+chr_no].animation[anime_name_tbl[x]].layer = (int)( anime_layer_tbl[x+chr_no]);
+// The layer table is indexed by x alone, as in the other loaders.
+GSYS.cobj_data_obj[0+chr_no].animation[anime_name_tbl[x]].layer = (int)( anime_layer_tbl[x]);
 }
  }
 }
@@ -689,7 +689,7 @@ GSYS.cobj_data_obj[8+chr_no].animation.Stop ( anime_name_tbl[8]);
  }
  else {
 {
-btl_animation_req ( chr_no, 0, 0, 3);
+btl_obj_animation_req ( 8+ chr_no, anime_name_tbl[0], 0, 3);
 }
  }
 if ( GSYS.cobj_data_obj [ 8+ chr_no] != null) {
