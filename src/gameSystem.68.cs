@@ -42,7 +42,7 @@ public partial class gameSystem : MonoBehaviour {
 		//対象にできる特技の属性を調べる
 		v_kyori	= 4;
 		w		= -1;
-		l		= -1;
+		l		= 0;
 		
 		
 		// use_zoku_set fills use_zoku_tbl and use_zoku_max, which the loop below reads. l is
@@ -65,7 +65,7 @@ public partial class gameSystem : MonoBehaviour {
 			w	= (short)area_emy_idx_get(app, v_kyori);
 			v_kyori++;
 			
-			if (v_kyori > 8)
+			if (w == -1 && v_kyori > 8)
 			{
 				v_kyori	= 4;
 				w		= app.btl_ply_max;
