@@ -86,7 +86,7 @@ public partial class gameSystem
 					int num6 = app.scr_ofs_y - app.scr_y % app.map_cel_size + app.map_write_ofy;
 					if (num5 > 0)
 					{
-						this._fillRect(0, num6, num5, 240);
+						this._fillRect(0, num6, num5, 640);
 					}
 				}
 			}
@@ -626,7 +626,7 @@ public partial class gameSystem
 		}
 		else
 		{
-			this.IdrawImageNumCut(app.all_idx[ptn], cx, cy, (int)app.all_ptn[num], (int)app.all_ptn[num + 1], cwh, cht);
+			this.IdrawImageNumCut(app.all_idx[ptn], cx, cy, (int)app.all_ptn[num] + (cx - x), (int)app.all_ptn[num + 1] + (cy - y), cwh, cht);
 		}
 	}
 
