@@ -520,8 +520,8 @@ public partial class gameSystem{
 			int ori_st = st_bou;
 			if(mode == 3){	//前衛しか狙わない
 				for(;st_bou<ed_bou;st_bou++){
-					// This checks the flag on idx, not on st_bou.
-					if(app.btl_chr_hp[st_bou]>0 && (app.btl_chr_flg[idx] & 16777216)==0)	//前衛が生きている
+					// This checks the flag on st_bou, the candidate.
+					if(app.btl_chr_hp[st_bou]>0 && (app.btl_chr_flg[st_bou] & 16777216)==0)	//前衛が生きている
 					{
 						if(app.btl_chr_pos[st_bou] != 2 && app.btl_chr_pos[st_bou] != 1)	break;
 					}
