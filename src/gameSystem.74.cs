@@ -140,12 +140,12 @@ public partial class gameSystem
 													btl_chr_trans_req_set(app,app.req_dam_tbl[lp][(0)],new Vector3((app.btl_chr_pos_dat[(int)app.req_dam_tbl[lp][(0)],(0)])+app.btl_chr_pos[(int)app.req_dam_tbl[lp][(0)]]*-0.5f,app.btl_chr_pos_dat[(int)app.req_dam_tbl[lp][(0)],(1)],app.btl_chr_pos_dat[(int)app.req_dam_tbl[lp][(0)],(2)]),btl_cam_dat[11,6],(3),(5));
 												}
 												all_num=app.scr_hensu[269+app.req_dam_tbl[lp][(0)]];
-												// m is the amount as a percentage of maximum HP,
-												// negative here because the amount is. It picks one
+												// m is the size of the amount as a percentage of
+												// maximum HP. It picks one
 												// of four consecutive voices starting at
 												// btl_voi_start_tbl[6, all_num*2], where all_num is
 												// the member's scr_hensu[269+index] value.
-												m=app.req_dam_tbl_num[lp]*100/app.btl_chr_hp_max[(int)app.req_dam_tbl[lp][(0)]];
+												m=dam_num_yo*100/app.btl_chr_hp_max[(int)app.req_dam_tbl[lp][(0)]];
 												if(m<KEY_DIR_11){
 													voice_req(KEY_DIR_27+btl_voi_start_tbl[6,all_num*2]);
 												}
@@ -187,7 +187,7 @@ public partial class gameSystem
 											}
 										}
 										// These types lower displayed HP. The SP types 1,
-										// KEY_DIR_6 and KEY_DIR_15 go to the SP branch below, and
+										// KEY_DIR_6, 10 and KEY_DIR_15 go to the SP branch below, and
 										// the rest go to the BP branch.
 										if(app.req_dam_tbl[lp][(2)]!=1&&app.req_dam_tbl[lp][(2)]!=KEY_DIR_13&&app.req_dam_tbl[lp][(2)]!=KEY_DIR_6&&app.req_dam_tbl[lp][(2)]!=10&&app.req_dam_tbl[lp][(2)]!=KEY_DIR_14&&app.req_dam_tbl[lp][(2)]!=KEY_DIR_15){
 											// HP already at 0 is not lowered. When a hit takes it
@@ -255,13 +255,13 @@ public partial class gameSystem
 												}
 											}
 
-										}else if(app.req_dam_tbl[lp][(2)]==1||app.req_dam_tbl[lp][(2)]==KEY_DIR_6||app.req_dam_tbl[lp][(2)]==KEY_DIR_15){
+										}else if(app.req_dam_tbl[lp][(2)]==1||app.req_dam_tbl[lp][(2)]==KEY_DIR_6||app.req_dam_tbl[lp][(2)]==10||app.req_dam_tbl[lp][(2)]==KEY_DIR_15){
 											// SP lowered by a negative amount never goes below 0.
 											app.btl_chr_sp_write[(int)app.req_dam_tbl[lp][(0)]]+=app.req_dam_tbl_num[lp];
 											if(app.btl_chr_sp_write[(int)app.req_dam_tbl[lp][(0)]]<0){
 												app.btl_chr_sp_write[(int)app.req_dam_tbl[lp][(0)]]=0;
 											}
-										}else if(app.req_dam_tbl[lp][(2)]!=KEY_DIR_13||app.req_dam_tbl[lp][(2)]==KEY_DIR_14){	//BP
+										}else if(app.req_dam_tbl[lp][(2)]==KEY_DIR_13||app.req_dam_tbl[lp][(2)]==KEY_DIR_14){	//BP
 											// BP is floored at 0 the same way.
 											app.btl_chr_bp_write[(int)app.req_dam_tbl[lp][(0)]]+=app.req_dam_tbl_num[lp];
 											if(app.btl_chr_bp_write[(int)app.req_dam_tbl[lp][(0)]]<0){
