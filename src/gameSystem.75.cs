@@ -49,7 +49,7 @@ public partial class gameSystem {
 
 						// Equipment modes are tried in the order 1, 0, 2. The first nonzero result
 						// sets the counter's range: every enemy passing zen_tag_chk, enemies whose
-						// (area-4)%4 matches the attacker's, or enemies sharing its btl_chr_pos.
+						// (area-4)%3 matches the attacker's, or enemies sharing its btl_chr_pos.
 						// If none is nonzero, only the attacker is hit.
 						if(atk_hani_chg_soubi_chk(app, idx, 1)!=0) {
 							for(len = app.btl_ply_max; len<app.btl_chr_max; len++) {
@@ -64,9 +64,9 @@ public partial class gameSystem {
 						} else if(atk_hani_chg_soubi_chk(app, idx, 0)!=0) {
 							for(len = app.btl_ply_max; len<app.btl_chr_max; len++) {
 								app.nor_atk_hit_flg[len] = false;
-								// For example, areas 5 and 9 both give (area-4)%4 = 1, so they
+								// For example, areas 5 and 8 both give (area-4)%3 = 1, so they
 								// count as the same line.
-								if((app.btl_chr_area[app.btl_act_que_tbl[0]]-4)%4==(app.btl_chr_area[len]-4)%4 && zen_tag_chk(app, len)!=0) {
+								if((app.btl_chr_area[app.btl_act_que_tbl[0]]-4)%3==(app.btl_chr_area[len]-4)%3 && zen_tag_chk(app, len)!=0) {
 									atk_hit_chk(app, idx, len, 1);
 									app.nor_atk_hit_flg[len] = app.attack_hit_flg;
 								}
