@@ -484,7 +484,7 @@ public partial class gameSystem
 				    && (app.other_flg & SYS_KEY_BUTTON_ON) == 0 && app.renkei_atk_clr_flg[use_idx] != true
 				    && app.nor_atk_cri_flg[target_idx] != true)
 				{
-					tmp_dam /= 100;
+					tmp_dam /= 2;
 				}
 			}
 
