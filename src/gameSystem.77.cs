@@ -370,8 +370,8 @@ public partial class gameSystem {
 		if(app.btl_chr_hp[idx] < 0) return;
 		ch = que_tbl_pos_get(app, idx);
 		btl_que_chr_del(app, idx);
-		for(i = app.btl_chr_max - app.btl_chr_death - 1; i > 0 ; --i) {
-			if(app.btl_act_que_time_cnt[idx] <= app.btl_act_que_time_cnt[app.btl_act_que_tbl[i - 1]] || i == ch) {
+		for(i = app.btl_chr_max - app.btl_chr_death - 1; i >= 0 ; --i) {
+			if(i == 0 || app.btl_act_que_time_cnt[idx] <= app.btl_act_que_time_cnt[app.btl_act_que_tbl[i - 1]] || i == ch) {
 				app.btl_act_que_tbl[i] = (short)idx;
 				break;
 			}
