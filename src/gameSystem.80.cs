@@ -196,10 +196,9 @@ public partial class gameSystem
 		else if(app.scr_hensu[work_idx] == 1 || app.scr_hensu[work_idx] == 4)
 		{
 			bool skill_get_flg = false;
-			// Starts at -1, so every bit is already set and OR-ing the per-attribute bits below
-			// changes nothing; every skill is offered to use_skill_list_set whatever use_zoku_set
-			// returns.
-			int zoku_bits = -1;
+			// Starts at 0 and gains one bit for each attribute that use_zoku_set returns, so
+			// use_skill_list_set is offered only the skills of those attributes.
+			int zoku_bits = 0;
 			this.use_zoku_set(app, mode_idx, 0);
 			for(i = 0; i < (int)app.use_zoku_max; i++)
 			{
