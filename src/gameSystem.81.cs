@@ -453,7 +453,7 @@ public partial class gameSystem
 		{
 			str  = 1;	// STR
 		}
-		if ( def == 0 )
+		if ( def <= 0 )
 		{
 			def  = 1;	// DEF
 		}
@@ -766,7 +766,7 @@ public partial class gameSystem
 		}
 		for ( int i = 0; i < app.btl_emy_max; i++ )
 		{
-			if ( app.btl_chr_ptn[i] >= 0 )
+			if ( app.btl_chr_ptn[i + app.btl_ply_max] >= 0 )
 			{
 				// Enemy rows come from the placement area: area 6 or lower is row 0, areas 7 to 9
 				// are row 1, and higher areas are row 2.
