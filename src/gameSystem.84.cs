@@ -689,11 +689,11 @@ public partial class gameSystem
 			{
 				if( idx >= app.btl_ply_max )					// モンスター盗みなら
 				{
-					// Slot 2 is reset to not done whenever column 18 is -1, so the all-done test
+					// Slot 2 is marked done whenever column 18 is -1, so the all-done test
 					// below depends on slots 0 and 1.
 					if( app.monster_dat_tbl[idx-app.btl_ply_max][18] == -1 )
 					{
-						app.steal_end_chk[idx-app.btl_ply_max][2] = false;
+						app.steal_end_chk[idx-app.btl_ply_max][2] = true;
 					}
 					//--
 					if( !app.steal_end_chk[idx-app.btl_ply_max][0] || !app.steal_end_chk[idx-app.btl_ply_max][1] || !app.steal_end_chk[idx-app.btl_ply_max][2] )
