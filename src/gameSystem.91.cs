@@ -212,12 +212,12 @@ public partial class gameSystem
                 efe_no *= -1;
             }
 
-            if (one_draw_efe_chk(efe_no, anime_link_tbl2[ani_no][0 + i * 2 + 1]) == 0)
+            if (one_draw_efe_chk(efe_no, anime_link_tbl2[ani_no][1 + i * 2 + 2]) == 0)
             {     // Wait setting table
                   // Only one effect can be set
                 if (anime_link_tbl2[ani_no][0 + i * 2 + 2] < 0)
                 {
-                    one_draw_efe_no_set(efe_no, anime_link_tbl2[ani_no][0 + i * 2 + 1]);
+                    one_draw_efe_no_set(efe_no, anime_link_tbl2[ani_no][1 + i * 2 + 2]);
                     gameLibWork.btl_req_wait_time[mode - 1] = 0;
                 }
 
