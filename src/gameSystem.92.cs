@@ -951,7 +951,7 @@ public partial class gameSystem {
         }
         x += shared_data.sys_2d_ofs_x;
         y += shared_data.sys_2d_ofs_y;
-        drawRect (x, y, w, h);
+        drawRoundRect ((int) x, (int) y, (int) w, (int) h, 0, 0);
     }
     /// <summary>
     /// Reads a little-endian 16-bit value: the low byte comes first, and the high byte's top bit
