@@ -301,12 +301,8 @@ public partial class  gameSystem : MonoBehaviour {
         if(Glb.Wk.mv_nexus_flg==0){
         	//フルスクリーン
 			Handheld.PlayFullScreenMovie(fname,Color.black, FullScreenMovieControlMode.CancelOnInput ,FullScreenMovieScalingMode.AspectFill);
-		
-			Handheld.PlayFullScreenMovie(fname,Color.black, FullScreenMovieControlMode.CancelOnInput ,FullScreenMovieScalingMode.AspectFill);
 		}else{
 			//フルは黒になるので一応代用
-			Handheld.PlayFullScreenMovie(fname,Color.black, FullScreenMovieControlMode.CancelOnInput ,FullScreenMovieScalingMode.Fill);
-		
 			Handheld.PlayFullScreenMovie(fname,Color.black, FullScreenMovieControlMode.CancelOnInput ,FullScreenMovieScalingMode.Fill);
 		}
 
