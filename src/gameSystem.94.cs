@@ -855,7 +855,7 @@ public partial class gameSystem {
 
 				if (a1 == 1) {
 					temp |= 1 << 24;	// sc 24
-					temp |= req_tno[i] << KEY_DIR_SC_UP;
+					temp |= req_tno[i] << 13;
 				}
 
 				temp |= i;
@@ -866,10 +866,10 @@ public partial class gameSystem {
 
 		for (i2 = 0; i2 < req_cnt; i2++) {
 			if (mode == 0) {
-				// The request index is read back from the low 12 bits of the key. j is the next
+				// The request index is read back from the low 13 bits of the key. j is the next
 				// request in draw order, used only when this one is not the last.
-				i = sort_tbl[i2] & 0xfff;
-				if (i2 < req_cnt - 1) j = sort_tbl[i2 + 1] & 0xfff;
+				i = sort_tbl[i2] & 0x1fff;
+				if (i2 < req_cnt - 1) j = sort_tbl[i2 + 1] & 0x1fff;
 			} else {
 				i = i2;
 				j = i2 + 1;
@@ -926,7 +926,7 @@ public partial class gameSystem {
 		mtl = new Material[w];
 		for(i2 = 0; i2 < req_cnt; i2++) {
 			if (mode == 0) {
-				i = sort_tbl[i2] & 0xfff;
+				i = sort_tbl[i2] & 0x1fff;
 			} else {
 				i = i2;
 			}
@@ -1035,6 +1035,7 @@ public partial class gameSystem {
 			int rlen;
 	
 			tex_tbl[no].LoadImage(sysFile.fread_buff(name, out rlen, japan));
+			cobj_tex_del_flg[no] = false;
 			rtn = no;
 		} catch (Exception tputi) {
 		}
