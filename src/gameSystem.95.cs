@@ -766,7 +766,7 @@ public partial class gameSystem
     float num5 = y - this.draw_pofs;
     UnityEngine.Rect vert = cinfo.vert;
     float x2 = num4 + vert.x * sx;
-    float num6 = num5 - vert.y * sx;
+    float num6 = num5 - vert.y * sy;
     float num7 = x2 + vert.width * sx;
     float num8 = num6 - vert.height * sy;
     gameSystem.FontStrReqPos fontStrReqPos = new gameSystem.FontStrReqPos();
