@@ -282,7 +282,7 @@ public partial class gameSystem
 		else
 		{
 			// With no main shake, a nonzero cam_shake_time2 counts down by one per call. Values
-			// with bit 1 clear, such as 4 or 5, nudge x and y by 0.01.
+			// with bit 1 clear, such as 4 or 5, nudge x and y by 0.01, and the others by -0.01.
 			if( cam_shake_time2 != 0 )
 			{
 				int flg = cam_shake_time2 & 2;
@@ -292,7 +292,7 @@ public partial class gameSystem
 					cam_vec.y += 0.01f;
 					cam_vec.x += 0.01f;
 				}
-				else if( flg == 1 )
+				else if( flg == 2 )
 				{
 					cam_vec.x -= 0.01f;
 					cam_vec.y -= 0.01f;
