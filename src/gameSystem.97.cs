@@ -622,6 +622,32 @@ public partial class gameSystem {
     }
   }
 
+  private int dpad_frame = -1;
+  private float dpad_old_x, dpad_old_y, dpad_now_x, dpad_now_y;
+
+  // Samples the pad axes once per frame and keeps the previous sample.
+  private void dpad_state_update() {
+    if( dpad_frame == Time.frameCount) {
+      return;
+    }
+    dpad_old_x = dpad_now_x;
+    dpad_old_y = dpad_now_y;
+    dpad_now_x = Input.GetAxisRaw(ama_key_str + "DpadX");
+    dpad_now_y = Input.GetAxisRaw(ama_key_str + "DpadY");
+    dpad_frame = Time.frameCount;
+  }
+
+  // Gives the direction only on the frame it becomes held, and 0 otherwise.
+  private float dpad_edge(float now, float old) {
+    if( now > 0 && old <= 0) {
+      return 1;
+    }
+    if( now < 0 && old >= 0) {
+      return -1;
+    }
+    return 0;
+  }
+
   /// <summary>
   /// Same mapping as Input_GetButton but for the frame of the press.
   /// </summary>
@@ -726,8 +752,9 @@ public partial class gameSystem {
         }
         return false;
       }
-      float dpad_x = Input.GetAxisRaw(ama_key_str + "DpadX");
-      float dpad_y = Input.GetAxisRaw(ama_key_str + "DpadY");
+      dpad_state_update();
+      float dpad_x = dpad_edge(dpad_now_x, dpad_old_x);
+      float dpad_y = dpad_edge(dpad_now_y, dpad_old_y);
 
       switch(no) {
       case 0:
