@@ -556,6 +556,7 @@ public partial class gameSystem
 		// _key_asobiy is the threshold that the third offset must reach in sys_katamui_sensor_ctrl
 		// before 0x0001 or 0x0008 is set.
 		_katamuki_key_work._key_asobiy = asobiy;
+		_katamuki_key_work._key_asobix = asobix;
 		//
 		_katamuki_key_work._katamuki_key_pos.x = _katamuki_key_work._katamuki_key_pos.y = _katamuki_key_work._katamuki_key_pos.z = 9999;
 		_katamuki_key_work._katamuki_key_pos_old.x = _katamuki_key_work._katamuki_key_pos_old.y = _katamuki_key_work._katamuki_key_pos_old.z = 9999;
