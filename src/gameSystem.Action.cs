@@ -511,11 +511,12 @@ public partial class gameSystem
                                         }
                                         else
                                         {
-                                            // A single slot is cleared at cmp, folded with % 3
-                                            // when cmp is above 3.
+                                            // A single slot is cleared at cmp, folded as
+                                            // (cmp - 4) % 3 when cmp is above 3.
                                             dst = cmp;
                                             if (dst > 3)
                                             {
+                                                dst -= 4;
                                                 dst %= 3;
                                             }
                                             app.face_type[dst] = 0;
