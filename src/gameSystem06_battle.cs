@@ -457,8 +457,8 @@ public partial class gameSystem
 			}
 			// There is a 10% chance of a weapon. Each loop pass draws a rank below
 			// wep_takara_max[type] and keeps it only if rank 0 or 1/rank odds pass, so low ranks
-			// win most often. Type 0 has max 0, so the modulo would divide by zero.
-			if (srnd(app) % 100 < 10)
+			// win most often. Type 0 has max 0, so it never takes a weapon.
+			if (srnd(app) % 100 < 10 && wep_takara_max[type] > 0)
 			{
 				int rank;
 				do
@@ -552,8 +552,8 @@ public partial class gameSystem
 	{
 		int emy = idx - app.btl_ply_max;
 
-		// turuhasi_flg takes this branch even when the roll was not empty.
-		if (app.takara_kara_flg[emy] || app.turuhasi_flg)
+		// turuhasi_flg takes this branch even when the roll was empty.
+		if (!app.takara_kara_flg[emy] || app.turuhasi_flg)
 		{
 			if (mode == 0)
 			{
@@ -612,7 +612,7 @@ public partial class gameSystem
 						app.btl_shouhi_agp_num = 99999 - sint_get(app, app.kakin_hensu, 0);
 					}
 				}
-				else
+				else if (app.takara_item_idx[emy] != -1)
 				{
 					if (japan)
 					{
