@@ -64,6 +64,10 @@ public partial class gameSystem
                 {
                     rnot = (int)(app.scr_hensu[ridx] & 65535);
                 }
+                if (rmax == 1 && rnot == 0)
+                {
+                    rnot = -1;
+                }
             }
             do
             {
@@ -174,7 +178,7 @@ public partial class gameSystem
             }
             for (wE = end.Length, wI = 0; wI < wE; wI++) {
                 if (c == end[wI]) {
-                    wStr = str.Substring(wRet, 2);
+                    wStr = (wRet + 2 <= wSlen) ? str.Substring(wRet, 2) : String.Empty;
                     // The hex loop also walks over the "0x" prefix; '0' and 'x' both add 0, so
                     // "0x1F" still yields 31.
                     if (wStr.Equals("0x")) {
@@ -261,7 +265,7 @@ public partial class gameSystem
             c = wS[idx];
             for (wD = 0; wD < wI2; wD++) {
                 if (c == end[wD] || c == '.') {
-                    wStr = str.Substring(wC, 2);
+                    wStr = (wC + 2 <= wG) ? str.Substring(wC, 2) : String.Empty;
                     if (wStr.Equals("0x") || app.str_num_car == 16) {
                         app.str_num_car = 16;
                         ret = 0;
