@@ -379,7 +379,7 @@ public partial class gameSystem
 		{
 			this.drawString_sub(app, "DEF", x + 79 + 300 + 8, y + 80, 9, 14);
 		}
-		c = app.scr_hensu[490 + chr] + app.scr_hensu[570 + chr] + app.scr_hensu[944 + chr];
+		c = app.scr_hensu[490 + chr] + app.scr_hensu[570 + chr] + app.scr_hensu[944 + chr] + app.scr_hensu[976 + chr];
 		// Item ids of 172 and above in this slot index amr_def_tbl from 172. Below that, no armor
 		// defence is added.
 		if (app.scr_hensu[522 + chr] >= 172)
