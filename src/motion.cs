@@ -65,9 +65,6 @@ public class motion : MonoBehaviour
 						lstr = kp_motion_name;
 					} else {
 						lstr = mo_dat[i].mo_name;
-						// Records the newest non-"end" clip in game_system; the stop check reads
-						// this name.
-						Glb.Wk.game_system.del_motion_name = mo_dat[i].mo_name;
 					}
 					if( kp_act_obj != null ) {
 						Glb.Wk.game_system.btl_animation_obj_chg_sub(kp_act_obj_idx,lstr);
@@ -100,6 +97,11 @@ public class motion : MonoBehaviour
 					req_flg[i] = true;
 				}
 				if( act_time - mo_dat[i].wait >= mo_dat[i].fade_time ) {
+					// Records the newest non-"end" clip in game_system once its fade has
+					// completed; the stop check reads this name.
+					if( mo_dat[i].mo_name != "end" ) {
+						Glb.Wk.game_system.del_motion_name = mo_dat[i].mo_name;
+					}
 					mo_dat[i].mo_name = string.Empty;
 				}
 			}
