@@ -71,7 +71,7 @@ public static class Effects
 		foreach (var l in Frames(col, 1.4f, () => $"tint {mat.GetColor("_TintColor")}")) yield return l;
 
 		var mo = Effect<motion>();
-		mo.mo_dat = new[] { new MotionData { mo_name = "motion05", ply_spd = 2 }, new MotionData { mo_name = "end", fade_time = 0.4f, wait = 0.8f } };
+		mo.mo_dat = new[] { new MotionData { mo_name = "motion05", ply_spd = 2, fade_time = 0.2f }, new MotionData { mo_name = "end", fade_time = 0.4f, wait = 0.8f } };
 		foreach (var l in Frames(mo, 1.4f, () => string.Join(", ", actor.animation.Cast<AnimationState>().Where(a => a.enabled)
 			.Select(a => $"{a.name} weight {a.weight:F2} speed {a.speed:F1}")))) yield return l;
 

@@ -691,6 +691,8 @@ public class Start
 			Assert.Contains(lines, l => l.StartsWith(mid));
 			Assert.Equal(end, lines.Last(l => l.StartsWith(end.Split(' ')[0] + " t=")));
 		}
+		// motion's first step fades its clip in: once faded, the clip plays on alone until the end step.
+		Assert.Contains("motion t=0.2 motion05 weight 1.00 speed 2.0", lines);
 	}
 	[Fact]
 	public void J22_the_share_window_rewards_a_tweet_once_a_day_and_a_chest_s_trophy_reaches_the_sign_in_service()
