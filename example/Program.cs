@@ -37,7 +37,7 @@ static class Program
 /// <summary>Runs the game frame by frame and reports each screen whose text changed.</summary>
 public static class Host
 {
-	/// <summary>Where the game fetches its external data from (gameSystem.32.cs).</summary>
+	/// <summary>Where the game fetches its external data from (gameSystem.Download.cs).</summary>
 	public const string DownloadAddress = "https://downloads.example/";
 
 	/// <summary>The frame and the screen's text, each time it changes; a null text when the game quit.</summary>

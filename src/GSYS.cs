@@ -145,7 +145,7 @@ public class GSYS
 	// The route that a tap on the field walks along. next_map_posi_get searches it from the
 	// leader's cell to the tapped cell, breadth first over the map cells (60 px), entering a cell
 	// when the game's walk test passes (map_hit_get below atrWlk[1]) and no character stands on it.
-	// next_map_posi_ctrl hands its points out one cell at a time; the touch code (gameSystem.27.cs)
+	// next_map_posi_ctrl hands its points out one cell at a time; the touch code (gameSystem.MenuTouch.cs)
 	// makes each one the walking target ply_next_pos_x/y, which ply_next_pos_key_get turns into the
 	// direction bits that gctrl_player_main walks by, as if the pad were held.
 	public const int ROUTE_KEY_WAIT = 8;
