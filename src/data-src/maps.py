@@ -48,7 +48,7 @@ kind0c(0,[''.join(world(x,y) for x in range(40)) for y in range(30)],{'.':22,'^'
 g=[list(r) for r in box(26,16)]
 for y in range(3,12): g[y][12]='#'
 g[11][25]='.'   # the gate east to the field
-# The yard south of the leader's start (5,8) (J07): from (6,10) two conveyors carry right and one
+# The yard south of the leader's start (5,8): from (6,10) two conveyors carry right and one
 # down, to (8,11) (a warp to the field: scripts.py); a wall across the bottom half of (4,11) (kind 9); ice at (5,12) and (5,13), down
 # to the floor at (5,14); the town stands at height 2 but for a pit at height 1 at (6,14), a
 # ledge to jump down from (5,14).
