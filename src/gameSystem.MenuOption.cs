@@ -25,16 +25,16 @@ public partial class gameSystem
 						if (_r - 1 != app.menu_idx_start)
 						{
 							snd_req_sub(app, KEY_DIR_8, 1);
-							menu_flick_set(app, _r - 1, app.menu_idx_start, 1, ((byte) (0)));
+							menu_flick_set(app, _r - 1, app.menu_idx_start, 1, 0);
 						}
 						else
 							page_window_touch_init(app);
 					}
 				}
 				else if (_r == 2)
-					menu_flick_set(app, ((int) (0)), app.menu_idx_start, 1, ((byte) (1)));
+					menu_flick_set(app, 0, app.menu_idx_start, 1, 1);
 				else if (_r == 3)
-					menu_flick_set(app, app.selEqu - 1, app.menu_idx_start, 1, ((byte) (1)));
+					menu_flick_set(app, app.selEqu - 1, app.menu_idx_start, 1, 1);
 				// While genCnt is nonzero no save slot can be picked, so menu_sel stays -1 and the
 				// confirmation below cannot open.
 				if (app.genCnt == 0)
@@ -522,16 +522,16 @@ public partial class gameSystem
 								if (_r - 1 != app.selOptSta / 4)
 								{
 									snd_req_sub(app, KEY_DIR_8, 1);
-									menu_flick_set(app, _r - 1, app.selOptSta, 4, ((byte) (0)));
+									menu_flick_set(app, _r - 1, app.selOptSta, 4, 0);
 								}
 								else
 									page_window_touch_init(app);
 							}
 						}
 						else if (_r == 2)
-							menu_flick_set(app, ((int) (0)), app.selOptSta, 4, ((byte) (1)));
+							menu_flick_set(app, 0, app.selOptSta, 4, 1);
 						else if (_r == 3)
-							menu_flick_set(app, max / 4, app.selOptSta, 4, ((byte) (1)));
+							menu_flick_set(app, max / 4, app.selOptSta, 4, 1);
 					}
 					if (_r == 0)
 					{
@@ -640,7 +640,7 @@ public partial class gameSystem
 								else
 								{
 									snd_req_sub(app, KEY_DIR_7, 1);
-									menu_flick_set(app, max / 4, app.selOptSta, 4, ((byte) (1)));
+									menu_flick_set(app, max / 4, app.selOptSta, 4, 1);
 								}
 							}
 							else if ((app.joyCnt & 64L) != 0 || _dec_flg == 3 || (app.joyTrg & _KEY_DIR_SC_DN) != 0)
@@ -654,7 +654,7 @@ public partial class gameSystem
 								else
 								{
 									snd_req_sub(app, KEY_DIR_7, 1);
-									menu_flick_set(app, ((int) (0)), app.selOptSta, 4, ((byte) (1)));
+									menu_flick_set(app, 0, app.selOptSta, 4, 1);
 								}
 							}
 							else
