@@ -201,7 +201,7 @@ public partial class gameSystem {
 				else {
 					obj_ani_end_set(app, app.chr_ani_end_req[i,1], anime_name_tbl[app.chr_ani_end_req[i,0]]);
 					app.chr_ani_end_req[i,0] = -1;	// 一つ終わらせる
-					app.chr_ani_end_req[i,1] = app.chr_ani_end_req[i,2] = (sbyte)0;
+					app.chr_ani_end_req[i,1] = app.chr_ani_end_req[i,2] = 0;
 				}
 			}
 		}
@@ -609,7 +609,7 @@ public partial class gameSystem {
 				g3d_col_set_chr(app, i,
 					app.btl_chr_col[i,0], app.btl_chr_col[i,1],
 					app.btl_chr_col[i,2], 1.0f, 0);
-				app.btl_chr_alpha[i] = (short)100;
+				app.btl_chr_alpha[i] = 100;
 			}
 		}
 	}

@@ -834,7 +834,7 @@ public partial class gameSystem {
 	{
 		int		cnt;
 
-		for(cnt = 0;cnt < (int)12;cnt++)
+		for(cnt = 0;cnt < 12;cnt++)
 		{
 			gameLibWork.btl_chr_pos[cnt] = 0;
 			gameLibWork.btl_chr_down_x[cnt] = 0;

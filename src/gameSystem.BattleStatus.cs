@@ -296,9 +296,9 @@ public partial class gameSystem{
 		rnd = btl_status_rnd_get( app, idx, status_idx, rnd );
 		// On success the status bit, 1 shifted by status_idx, is set and attack_hit_flg records
 		// the hit.
-		if( ( int )( srnd(app) % ( int )100) < rnd )
+		if( ( int )( srnd(app) % 100) < rnd )
 		{
-			btl_stat_flg_set( app, idx, ( int )1 << status_idx, 0 );
+			btl_stat_flg_set( app, idx, 1 << status_idx, 0 );
 			app.attack_hit_flg = true;
 		}
 	}

@@ -919,11 +919,11 @@ public partial class gameSystem {
 			tmp = dam%10;
 			dam/= 10;
 			app.btl_dam_moji[idx][len][0]=(sbyte)(tmp);
-			app.btl_dam_moji[idx][len][1]=(sbyte)0;
+			app.btl_dam_moji[idx][len][1]=0;
 			app.btl_dam_moji[idx][len][2]=(sbyte)(len-1);
 			if(len==0) {
-				app.btl_dam_moji[idx][len][1]=(sbyte)1;
-				app.btl_dam_moji[idx][len][2]=(sbyte)0;
+				app.btl_dam_moji[idx][len][1]=1;
+				app.btl_dam_moji[idx][len][2]=0;
 			}
 			len++;
 		}

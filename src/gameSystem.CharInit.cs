@@ -356,7 +356,7 @@ public partial class gameSystem {
 		// tboxIdx being -1 makes gchr_Chara take the first chest it creates as the base slot for
 		// chest numbering.
 		app.map_tbox_idx = -1;
-		app.mov_vec = app.mov_joy_old = (sbyte)0;
+		app.mov_vec = app.mov_joy_old = 0;
 		// Clears movement direction and the previous joystick value so no input carries over into
 		// the new map.
 		move_chr_init( app );
@@ -577,7 +577,7 @@ public partial class gameSystem {
 		app.gchr_hp[num] = app.gchr_hp_max[num] = (short)(char_hp * 10);
 		app.gchr_spd[num] = 12;
 		app.gchr_bas_spd[num] = 8;
-		app.gchr_make_z[num] = app.gchr_bef_z[num] = app.gchr_old_z[num] = app.gchr_object_z[num] = app.gchr_z[num] = (short)0;
+		app.gchr_make_z[num] = app.gchr_bef_z[num] = app.gchr_old_z[num] = app.gchr_object_z[num] = app.gchr_z[num] = 0;
 		app.gchr_add_pru[num] = 0;
 		app.gchr_add_pru_cnt[num] = 0;
 		app.gchr_rot_add_frame[num] = app.gchr_rot_add[num] = 0;
@@ -592,7 +592,7 @@ public partial class gameSystem {
 		if (num == app.plyIdx) {
 			
 			// player character registration
-			app.con_mst_flg = (sbyte)0;
+			app.con_mst_flg = 0;
 			
 			// Loading a save restores the player position, spawn point and facing from scr_hensu
 			// 294-297 and 1110 instead of the event values.
@@ -701,7 +701,7 @@ public partial class gameSystem {
 			muki = lp4b;
 			app.gchr_make_muki[num] = app.gchr_muki[num] = app.gchr_move_muki[num] = lp4b;
 			
-			sbyte lp5b = (sbyte)0;
+			sbyte lp5b = 0;
 			char_ang = lp5b;
 			app.gchr_make_ang[num] = app.gchr_ang[num] = lp5b;
 			
@@ -795,7 +795,7 @@ public partial class gameSystem {
 			
 			// Move types 10 to 13 use 1 HP and a speed of 6 in place of the defaults of 12 and 8.
 			app.gchr_hp[num] = 1;
-			app.gchr_spd[num] = (short)6;
+			app.gchr_spd[num] = 6;
 			app.gchr_bas_spd[num] = 6;
 		}
 		
@@ -807,9 +807,9 @@ public partial class gameSystem {
 		
 		// Each row maps a closed chest image to its open image, and a row starting with -1 ends
 		// the table.
-		sbyte[][] img_def = { new sbyte[] { (sbyte)KEY_DIR_MAX, (sbyte)57 }, 
-							new sbyte[] { (sbyte)58, (sbyte)59 }, 
-							new sbyte[] { (sbyte)-1, (sbyte)0 } };
+		sbyte[][] img_def = { new sbyte[] { (sbyte)KEY_DIR_MAX, 57 }, 
+							new sbyte[] { 58, 59 }, 
+							new sbyte[] { -1, 0 } };
 		int i = 0;
 		sbyte img_num = 0;
 		

@@ -205,7 +205,7 @@ public partial class gameSystem {
 		if (num == app.plyIdx && this.gctrl_ex_worp_hit_chk(app, num, s22, s16) == 0) {
 			app.now_worp_hit = 1;
 		}
-		s25 = s24 = (short) 0;
+		s25 = s24 = 0;
 		// Cleared to -1 so that only a successful chr_nuru_move_chk leaves a slide target here.
 		app.nuru_yw = app.nuru_xw = (short) (-1);
 		i19 = 0;
@@ -470,7 +470,7 @@ public partial class gameSystem {
 					if (num == app.plyIdx) {
 						app.movKey = 0;
 						if (app.worpWalk != 0) {
-							app.worpWalkOld = app.worpWalk = (sbyte) 1;
+							app.worpWalkOld = app.worpWalk = 1;
 							app.player_walk_end_flg |= 4;
 						} else if ((app.scr_hensu[3700] & KEY_DIR_2) == 0) {
 							// The jump counter goes 0, 1, 2 on blocked calls. The third call tries
@@ -510,7 +510,7 @@ public partial class gameSystem {
 				if (num == app.plyIdx) {
 					app.movKey = 0;
 					if ((i14 & 8192) != 0 && app.worpWalk > 0) {
-						app.worpWalkOld = app.worpWalk = (sbyte) 0;
+						app.worpWalkOld = app.worpWalk = 0;
 					}
 					// Uses the slide direction when the slide returned 2; otherwise uses the move
 					// direction, to find a character in front of the player.
@@ -548,7 +548,7 @@ public partial class gameSystem {
 										app.pshChr = app.pshCnt = -1;
 									}
 								} else {
-									s24 = (short) this.muki_pos_get(app, 0, app.gchr_x[i18], code, (short) 60);
+									s24 = (short) this.muki_pos_get(app, 0, app.gchr_x[i18], code, 60);
 									s25 = (short) this.muki_pos_get(app, 1, app.gchr_y[i18], code, 60);
 									s26 = (short) this.muki_pos_get(app, 0, app.gchr_x[num], code, 60);
 									s27 = (short) this.muki_pos_get(app, 1, app.gchr_y[num], code, 60);
@@ -578,8 +578,8 @@ public partial class gameSystem {
 									app.gchr_y[num] = (short) i20;
 									// ply_fmov holds the position in 16.16 fixed point, so it is
 									// rewritten to match the new whole-pixel position.
-									app.ply_fmov_x[num] = i19 * ((int) 1 << 16);
-									app.ply_fmov_y[num] = i20 * ((int) 1 << 16);
+									app.ply_fmov_x[num] = i19 * (1 << 16);
+									app.ply_fmov_y[num] = i20 * (1 << 16);
 									app.gchr_think_cnt[num] = 1;
 									app.gchr_spd[num] = (short) speed;
 									app.pshChr = i18;

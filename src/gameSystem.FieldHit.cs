@@ -69,18 +69,18 @@ private int map_ptn_chk(GameLib app, int x, int y, int size_x, int size_y, int p
 x /= (int)app.map_cel_size;
 y /= (int)app.map_cel_size;
 if (mode == 0) {
-for (int a = 0; a < (int)size_x * 2; a += (int)2) {
+for (int a = 0; a < (int)size_x * 2; a += 2) {
 for (int b = 0; b < (int)size_y * 2; b++) {
-if ((app.map_data[(int)x + a][(int)y + b] & (int)255) == (int)ptn) {
+if ((app.map_data[(int)x + a][(int)y + b] & 255) == (int)ptn) {
 return 1;
 }
 }
 }
 }
 else {
-for (int a = 0; a < (int)size_x * 2; a += (int)2) {
-for (int b = 0; b < (int)size_y * 2; b += (int)2) {
-if ((app.map_data[(int)x + a][(int)y + b] & (int)255) == (int)ptn) {
+for (int a = 0; a < (int)size_x * 2; a += 2) {
+for (int b = 0; b < (int)size_y * 2; b += 2) {
+if ((app.map_data[(int)x + a][(int)y + b] & 255) == (int)ptn) {
 return 1;
 }
 }
@@ -105,7 +105,7 @@ if (mode != 0 && mode != 3) {
 x = muki_pos_get(app, 0, x, muki, 60);
 y = muki_pos_get(app, 1, y, muki, 60);
 }
-int st = hit_chk(app, x, y, (int)0, (int)0);
+int st = hit_chk(app, x, y, 0, 0);
 if (mode == 0 || mode == 3 || mode == 5 || (st & 170) != 0) {
 int idx = chr_idx_search(app, chr_idx, x, y, mode);
 if (idx != -1) {
@@ -186,7 +186,7 @@ if ((int)app.worp_bit_num[worp_idx] > 0) {
 app.scr_hensu[268] = app.worp_bit_num[worp_idx];
 // Marks the warp's bit in the 3-word bit field at scr_hensu[312], setting it only when it is not
 // already set.
-if (sint_bit_get(app, app.scr_hensu, 312, 3, (int)app.worp_bit_num[worp_idx]) == 0) { sint_bit_set(app, app.scr_hensu, 312, 3, (int)app.worp_bit_num[worp_idx], (int)1); ;
+if (sint_bit_get(app, app.scr_hensu, 312, 3, (int)app.worp_bit_num[worp_idx]) == 0) { sint_bit_set(app, app.scr_hensu, 312, 3, (int)app.worp_bit_num[worp_idx], 1); ;
 }
 }
 }
@@ -254,7 +254,7 @@ if (dx < 60) {
 kekka = true;
 }
 }
-if (idx != my && gchr_chk_life(app, idx) != false && (app.gchr_flg[idx] & 32)== (int)0 && kekka == true)
+if (idx != my && gchr_chk_life(app, idx) != false && (app.gchr_flg[idx] & 32)== 0 && kekka == true)
 {
 return idx;
 }
@@ -270,7 +270,7 @@ if (idx == ed) return -1;
 private short muki_pos_get(GameLib app, int cod, short pos, sbyte muki, int size)
 {
 if ((muki & 1)== cod) {
-if ((muki + 1 & 2)== (int)0) {
+if ((muki + 1 & 2)== 0) {
 pos += (short)size;
 }
 else {
@@ -282,7 +282,7 @@ return pos;
 private void run_scr(GameLib app)
 {
 run_scr_work_clr(app);
-scr_go(app, (int)0);
+scr_go(app, 0);
 if (app.eveChrCnt == 0) {
 return;
 }
@@ -290,13 +290,13 @@ return;
 // first.
 if (app.efe_wait_pha != 0) {
 if (app.efe_wait_pha == 2) {
-efe_wait_set(app, (int)3);
+efe_wait_set(app, 3);
 }
 disp_efe_ctrl(app);
-app.map_rewrite_flg = (int)1;
+app.map_rewrite_flg = 1;
 return;
 }
-if (app.scr_msg_idx == -1 && app.scr_msg_wait == 0 && app.mnuFlg== (int)0) {
+if (app.scr_msg_idx == -1 && app.scr_msg_wait == 0 && app.mnuFlg== 0) {
 jidou_yuka_mov_chk(app);
 ice_yuka_mov_chk(app);
 }
@@ -324,27 +324,27 @@ if (app.encounter_init_flg != 0) {
 if (app.map_emy_flg != 0) {
 encounter_init(app);
 }
-app.encounter_init_flg = (int)0;
+app.encounter_init_flg = 0;
 }
 // With the menu open, active slots not flagged 16 or 32 still advance their counters, but nobody
 // thinks or moves; menu_ctrl then owns the frame.
 if (app.mnuFlg != 0) {
 for (int a = 0; a < app.eveChrCnt; a++) {
-if (app.gchr_flg[a] != 0 && (app.gchr_flg[a] & 48)== (int)0) {
+if (app.gchr_flg[a] != 0 && (app.gchr_flg[a] & 48)== 0) {
 gchr_cnt_ctrl(app, a);
 }
 }
 if (app.mnuFlg == 32) {
-app.map_rewrite_flg = (int)1;
+app.map_rewrite_flg = 1;
 }
 menu_ctrl(app);
 return;
 }
 // A running map effect takes the frame until it sets bit 128. On completion, effect mode 1
 // switches gamPha to 32, and both effect fields are cleared.
-if (app.scr_msg_wait == 0 && app.efe_draw_flg != 0 && (app.efe_draw_flg & 128)== (int)0) {
+if (app.scr_msg_wait == 0 && app.efe_draw_flg != 0 && (app.efe_draw_flg & 128)== 0) {
 disp_efe_ctrl(app);
-app.map_rewrite_flg = (int)1;
+app.map_rewrite_flg = 1;
 app.cptDrw &= -9;
 if ((app.efe_draw_flg & 128)!= (int)(0)) {
 switch (app.map_effect_mode) {
@@ -378,20 +378,20 @@ ply_next_pos_init(app);
 if (app.mnuFlg != 0) {
 return;
 }
-app.map_rewrite_flg = (int)1;
+app.map_rewrite_flg = 1;
 bool locked = Scr_lock_chk(app);
 view_scrl_ctrl(app);
 for (int i = 0; i < app.eveChrCnt; i++) {
-if (app.gchr_flg[i]!= (int)0) {
+if (app.gchr_flg[i]!= 0) {
 int sel = (int)(0);
 // The player thinks here only when locked or under a scripted move; otherwise gctrl_player_main
 // has already moved it. A sel of 0 lets a move code from chr_mov_code_get apply instead.
 if (i != app.plyIdx || locked == true || move_play_chk(app, i)) {
-sel = (int)1;
+sel = 1;
 if (move_char_chk(app, i) || (app.scr_msg_idx == -1 && app.scr_msg_wait == 0)) {
-sel = gchr_think(app, i, (int)0);
+sel = gchr_think(app, i, 0);
 if (i == app.plyIdx) {
-app.map_rewrite_flg = (int)1;
+app.map_rewrite_flg = 1;
 }
 }
 }
@@ -404,21 +404,21 @@ app.gchr_object_y[i] = app.chr_mov_y;
 app.gchr_spd[i] = app.chr_mov_spd;
 }
 else {
-gchr_move(app, i, app.chr_mov_cod, (short)app.chr_mov_dis, (int)2, app.chr_mov_spd, (int)1);
+gchr_move(app, i, app.chr_mov_cod, (short)app.chr_mov_dis, 2, app.chr_mov_spd, 1);
 }
 }
-if ((app.gchr_flg[i] & 48)== (int)0) {
+if ((app.gchr_flg[i] & 48)== 0) {
 
 
 // The old footprint is cleared before counters move the character and stamped at the new object
 // position afterwards. A slot with flag bit 8 and no HP leaves no footprint unless scr_flg[15] is
 // set. Types 2, 11 and 12 never get one.
-if (app.gchr_char_type[i] != 2 && app.gchr_char_type[i] != 11 && (app.gchr_char_type[i] != 12 && (app.gchr_flg[i] & 48)== (int)0))
+if (app.gchr_char_type[i] != 2 && app.gchr_char_type[i] != 11 && (app.gchr_char_type[i] != 12 && (app.gchr_flg[i] & 48)== 0))
 {set_hit_atr(app, app.gchr_old_x[i], app.gchr_old_y[i], (int)app.gchr_atr_size_x[i], (int)app.gchr_atr_size_y[i], (bool)false);
 }
 gchr_cnt_ctrl(app, i);
-if (app.gchr_char_type[i] != 2 && app.gchr_char_type[i] != 11 && app.gchr_char_type[i] != 12 && (app.gchr_flg[i] & 48)== (int)0)
-{if (app.scr_flg[15] != 0 || (app.gchr_flg[i] & 8)== 0 || app.gchr_hp[i] > (int)0)
+if (app.gchr_char_type[i] != 2 && app.gchr_char_type[i] != 11 && app.gchr_char_type[i] != 12 && (app.gchr_flg[i] & 48)== 0)
+{if (app.scr_flg[15] != 0 || (app.gchr_flg[i] & 8)== 0 || app.gchr_hp[i] > 0)
 {set_hit_atr(app, app.gchr_object_x[i], app.gchr_object_y[i], (int)app.gchr_atr_size_x[i], (int)app.gchr_atr_size_y[i], (bool)true); ;
 }
 }
@@ -441,7 +441,7 @@ int pc_ret;
 int cod, up, dis;
 int hit_idx = -1;
 int gofs = 0;
-app.map_rewrite_flg = (int)1;
+app.map_rewrite_flg = 1;
 if (move_play_chk(app, app.plyIdx)) {
 return;
 }
@@ -453,7 +453,7 @@ return;
 // Mode 4 records the event under the player without loading warp parameters, so that event is not
 // retriggered.
 if (app.ply_atr_now_eve_set_flg != false) {
-app.ply_atr_now_eve = chr_idx_search(app, app.plyIdx, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], (int)4);
+app.ply_atr_now_eve = chr_idx_search(app, app.plyIdx, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], 4);
 app.ply_atr_now_eve_set_flg = false;
 }
 // While air_ship_addy is nonzero, the player is rising or descending and nothing else runs. Rising
@@ -464,47 +464,47 @@ if (app.air_ship_addy != 0) {
 app.air_ship_ofy += app.air_ship_addy;
 app.sftKeyChg = 0;
 app.sftKeyChg2 = 0;
-if (app.air_ship_ofy <= (int)0) {
-hit_idx = chr_idx_search(app, app.plyIdx, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], (int)0);
+if (app.air_ship_ofy <= 0) {
+hit_idx = chr_idx_search(app, app.plyIdx, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], 0);
 pc_ret = 0;
 if (hit_idx < 0) {
-up = hit_chk2(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], (sbyte)0, (short)0);
-if (up < (int)map_hit_tbl[(int)map_png_tbl[(int)0][(int)0]][(int)0] && up >= (int)12) {
-if (up < (int)37 || up > (int)38) {
+up = hit_chk2(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], 0, 0);
+if (up < (int)map_hit_tbl[(int)map_png_tbl[0][0]][0] && up >= 12) {
+if (up < 37 || up > 38) {
 pc_ret = 1;
 }
 }
 }
-if (pc_ret == (int)0) {
+if (pc_ret == 0) {
 app.air_ship_ofy = 0;
-app.air_ship_addy = (int)12;
+app.air_ship_addy = 12;
 }
 else {
 app.air_ship_addy = 0;
 app.air_ship_ofy = 0;
-app.scr_hensu[3] = (int)29;
-app.scr_hensu[0] = (int)1;
+app.scr_hensu[3] = 29;
+app.scr_hensu[0] = 1;
 app.scr_hensu[93] = app.gchr_x[2] = app.gchr_x[app.plyIdx];
 app.scr_hensu[94] = app.gchr_y[2] = app.gchr_y[app.plyIdx];
 bgm_req(app, 0);
 }
 }
-else if (app.air_ship_ofy >= (int)96) {
-app.air_ship_ofy = (int)96;
+else if (app.air_ship_ofy >= 96) {
+app.air_ship_ofy = 96;
 app.air_ship_addy = 0;
 }
 return;
 }
-if ((app.gchr_flg[app.plyIdx] & 3072)== (int)0) {
+if ((app.gchr_flg[app.plyIdx] & 3072)== 0) {
 app.sftKeyChg = 2;
 app.sftKeyChg2 = 0;
 if (app.scr_flg[138] != 0) {
-app.sftKeyChg2 = (int)5;
+app.sftKeyChg2 = 5;
 }
 }
 // A think result of 0 means the player is idle and may take new input this frame.
-if (gchr_think(app, app.plyIdx, (int)1) == (int)0) {
-if (app.scr_hensu[299] <= (int)0) {
+if (gchr_think(app, app.plyIdx, 1) == 0) {
+if (app.scr_hensu[299] <= 0) {
 app.scr_hensu[251] = app.gchr_x[app.plyIdx];
 app.scr_hensu[252] = app.gchr_y[app.plyIdx];
 }
@@ -513,35 +513,35 @@ app.scr_flg[10] = (int)(0);
 // A pending opening message starts script 4 or script 22 exactly once, then the frame ends.
 if (app.iniMesFlg != 0) {
 if (app.iniMesFlg == 1) {
-app.scr_hensu[3] = (int)4;
+app.scr_hensu[3] = 4;
 }
 else {
-app.scr_hensu[3] = (int)22;
+app.scr_hensu[3] = 22;
 eve_msg_go_chk(app);
 }
-app.scr_hensu[0] = (int)1;
-app.iniMesFlg = (int)0;
+app.scr_hensu[0] = 1;
+app.iniMesFlg = 0;
 return;
 }
 if (app.quick_save_flg != 0) {
-app.quick_save_flg = (int)0;
-app.quick_save_cansel = (int)0;
+app.quick_save_flg = 0;
+app.quick_save_cansel = 0;
 }
 // Bit 4 of player_walk_end_flg marks a finished step. Forced warp walking counts down here, and
 // its last step arms quick_save_flg.
-if (app.pshChr == -1 && (app.player_walk_end_flg & 4)!= (int)0) {
+if (app.pshChr == -1 && (app.player_walk_end_flg & 4)!= 0) {
 if (app.worpWalk!= (int)(0)) {
 app.worpWalk--;
-if (app.worpWalk == (int)0) {
-app.quick_save_flg = (int)1;
+if (app.worpWalk == 0) {
+app.quick_save_flg = 1;
 }
 }
-app.player_walk_end_flg=(sbyte)0;
-if (app.gchr_hp[app.plyIdx] <= (int)0) {
+app.player_walk_end_flg=0;
+if (app.gchr_hp[app.plyIdx] <= 0) {
 return;
 }
 if (app.worpWalk == 0) {
-hit_idx = talk_chk(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], (int)0);
+hit_idx = talk_chk(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], 0);
 if (hit_idx != -1) {
 // A type-11 event responds only when scr_flg[KEY_DIR_23] is 2, and other types respond only when
 // it is not.
@@ -563,11 +563,11 @@ if (app.gchr_muki[app.plyIdx] == app.gchr_muki[hit_idx]) {
 app.scr_flg[34] = 1;
 }
 if (app.quick_save_flg != 0) {
-app.quick_save_flg = (int)2;
+app.quick_save_flg = 2;
 }
 app.mini_map_wait = (int)(0);
 app.ply_atr_now_eve = hit_idx;
-app.jidou_muki = (int)-1;
+app.jidou_muki = -1;
 }
 else {
 // A type-9 hit keeps hit_idx set even when it does not start, so movement input below is skipped
@@ -579,7 +579,7 @@ app.ply_atr_now_eve = -1;
 hit_idx = -1;
 }
 }
-app.worp_snd_flg = (int)0;
+app.worp_snd_flg = 0;
 }
 else {
 app.ply_atr_now_eve = -1;
@@ -595,20 +595,20 @@ app.delFlg =(sbyte) (0);
 // The menu opens only when no held move is active. The player's object position and facing are
 // saved in scr_hensu[294], [295] and [1110], and all menu selections are reset.
 if (app.movKey == 0 && (app.joyTrg & 256) != 0L)
-{snd_req_sub(app, (int)22, (int)1);
+{snd_req_sub(app, 22, 1);
 app.mnuFlg = 32;
 app.sftKeyChg = 3;
-app.sftKeyChg2 = (int)0;
-app.scr_hensu[7] = (int)1;
+app.sftKeyChg2 = 0;
+app.scr_hensu[7] = 1;
 app.selMnu = 0;
-sel_ctrl_sub_init(app, (int)2, app.selMnu, (int)12, (int)5, (int)1);
+sel_ctrl_sub_init(app, 2, app.selMnu, 12, 5, 1);
 app.scr_hensu[294] = app.gchr_object_x[app.plyIdx];
 app.scr_hensu[295] = app.gchr_object_y[app.plyIdx];
 app.scr_hensu[1110] = app.gchr_muki[app.plyIdx];
 app.cur_col = 0;
 app.show_stat_sel = 0;
 app.show_chr = 0;
-app.show_skill_flg=(sbyte) 0;
+app.show_skill_flg=0;
 app.show_chr_sel = 0;
 app.sub_menu_flg = 0;
 app.item_chg_flg = 0;
@@ -616,12 +616,12 @@ app.player_max =(sbyte) player_num_get(app);
 app.map_name_pha = 0;
 app.show_item_sel = 0;
 app.show_quest_sel = 0;
-app.menu_act_time =(sbyte) -10;
+app.menu_act_time =-10;
 }
 else if (app.movKey == 0 && ((app.joyTrg & 1024) != 0L || app.magTrg != 0 || app.mag_atk_cnt != 0))
-{hit_idx = (int)-1;
+{hit_idx = -1;
 if ((app.joyTrg & 1024) != 0L)
-{hit_idx = talk_chk(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], (int)1);
+{hit_idx = talk_chk(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], 1);
 }
 app.mini_map_wait = (int)(0);
 bool er = false;
@@ -630,62 +630,62 @@ bool er = false;
 // silences the sound.
 if (app.scr_flg[KEY_DIR_23] == 0 && hit_idx != (int)(-1) && app.gchr_char_type[hit_idx] == 8) {
 er = Scr_event_go_chk(app, (short)hit_idx);
-if (er && (app.gchr_flg[hit_idx] & 192)== (int)0 && app.gchr_image_num[hit_idx] >= 0 && app.gchr_image_num[hit_idx] <= 41)
+if (er && (app.gchr_flg[hit_idx] & 192)== 0 && app.gchr_image_num[hit_idx] >= 0 && app.gchr_image_num[hit_idx] <= 41)
 {app.gchr_muki[hit_idx] =(sbyte) (app.gchr_muki[app.plyIdx] + 2 & 3);
 }
-if ((app.gchr_flg[hit_idx] & 536870912)== (int)0) {
-snd_req_sub(app, (int)22, (int)1);
+if ((app.gchr_flg[hit_idx] & 536870912)== 0) {
+snd_req_sub(app, 22, 1);
 }
 }
-else if (app.scr_hensu[299] <= (int)0)
+else if (app.scr_hensu[299] <= 0)
 {if (app.scr_flg[KEY_DIR_23] == (int)(0)) {
 int mi_flg = 0;
 // Without an action hit, the player's own cell is searched, then the cell 60 pixels to the left.
 // Finding character 2 while scr_flg[58] is set starts script 28 and the rise.
-hit_idx = talk_chk(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], (int)3);
+hit_idx = talk_chk(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], 3);
 if (hit_idx < 0 && app.gchr_x[app.plyIdx] >= 60)
-{hit_idx = talk_chk(app, (short)(app.gchr_x[app.plyIdx] - 60), app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], (int)3);
-mi_flg = (int)1;
+{hit_idx = talk_chk(app, (short)(app.gchr_x[app.plyIdx] - 60), app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], 3);
+mi_flg = 1;
 }
-if (hit_idx == (int)2 && app.scr_flg[58] != 0)
-{app.scr_hensu[3] = (int)28;
-app.scr_hensu[0] = (int)1;
+if (hit_idx == 2 && app.scr_flg[58] != 0)
+{app.scr_hensu[3] = 28;
+app.scr_hensu[0] = 1;
 app.air_ship_ofy = 0;
-app.air_ship_addy = (int)12;
+app.air_ship_addy = 12;
 }
 }
-else if (app.scr_flg[KEY_DIR_23] == (int)1)
-{short sx = muki_pos_get(app, (int)0, app.gchr_x[app.plyIdx], app.gchr_muki[app.plyIdx], (int)60);
-short sy = muki_pos_get(app, (int)1, app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], (int)60);
-pc_ret = hit_chk2(app, sx, sy, (sbyte)0, (short)0);
-if (pc_ret < (int)map_hit_tbl[0][(int)0])
-{hit_idx = chr_idx_search(app, app.plyIdx, sx, sy, (int)1);
-if (hit_idx < 0 || app.gchr_char_type[hit_idx] == 11 || app.gchr_image_num[hit_idx] == (int)102)
-{app.scr_hensu[3] = (int)27;
-app.scr_hensu[0] = (int)1;
+else if (app.scr_flg[KEY_DIR_23] == 1)
+{short sx = muki_pos_get(app, 0, app.gchr_x[app.plyIdx], app.gchr_muki[app.plyIdx], 60);
+short sy = muki_pos_get(app, 1, app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], 60);
+pc_ret = hit_chk2(app, sx, sy, 0, 0);
+if (pc_ret < (int)map_hit_tbl[0][0])
+{hit_idx = chr_idx_search(app, app.plyIdx, sx, sy, 1);
+if (hit_idx < 0 || app.gchr_char_type[hit_idx] == 11 || app.gchr_image_num[hit_idx] == 102)
+{app.scr_hensu[3] = 27;
+app.scr_hensu[0] = 1;
 app.scr_hensu[253] = app.gchr_x[1] = app.gchr_x[app.plyIdx];
 app.scr_hensu[254] = app.gchr_y[1] = app.gchr_y[app.plyIdx];
 }
 }
 }
-else if (app.scr_flg[KEY_DIR_23] == (int)2)
+else if (app.scr_flg[KEY_DIR_23] == 2)
 {app.air_ship_addy =(sbyte) (-12);
 } }
 }
-else if ((app.gchr_flg[app.plyIdx] & 3072)== (int)0)
+else if ((app.gchr_flg[app.plyIdx] & 3072)== 0)
 {app.genFlg = 1;
 if (app.q_save_flg != false)
 {q_save(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], (sbyte)app.gchr_muki[app.plyIdx]);
 app.q_save_flg = false;
 } }
 }
-if (app.genFlg == (int)1) {
+if (app.genFlg == 1) {
 app.gchr_think_cnt[app.plyIdx] = (int)(0);
 cod = -1;
 // The step size is 60/cel_move_cnt pixels per frame, but a fixed 6 when scr_hensu[299] is not
 // positive.
 dis =(sbyte) (60 / cel_move_cnt);
-if (app.scr_hensu[299] <= (int)0) {
+if (app.scr_hensu[299] <= 0) {
 dis =(sbyte) (6);
 }
 if (app.worpWalk != (int)(0)) {
@@ -693,7 +693,7 @@ cod = app.gchr_muki[app.plyIdx];
 }
 else if (worp_up_flg == 0 && app.movKey == 0)
 {int lmov = (int)((app.joy ^ app.mov_joy_old) & app.joy & 201);
-if ((lmov & 201) == (int)(0) && ((app.joy & 201) != (int)0) && (app.mov_joy_old & 201) == (app.joy & 201))
+if ((lmov & 201) == (int)(0) && ((app.joy & 201) != 0) && (app.mov_joy_old & 201) == (app.joy & 201))
 {cod = app.mov_vec;
 }
 else
@@ -712,26 +712,26 @@ else if ((lmov & 8) != 0L)
 // Each frame with a direction increments game_q_save_flg and sets the wait to 1. After the player
 // stops, the first idle frame clears the wait and the second writes save slot 3, provided
 // scr_hensu[261] is 0.
-if (cod == (int)-1)
+if (cod == -1)
 {if (game_q_save_wait > 0L)
 {game_q_save_wait--;
 }
 else if (game_q_save_flg > 0L && app.scr_hensu[261] == (int)(0))
 {game_q_save_flg = (int)(0);
-game_save(app, (int)now_get_game_time(app), (int)3);
+game_save(app, (int)now_get_game_time(app), 3);
 }}
 else
 {game_q_save_flg++;
 game_q_save_wait = (int)(1);
 }}
-if (cod == (int)-1)
+if (cod == -1)
 {if ((app.joy & 128) != 0L)
 {cod =(sbyte) (2);
 }
-else if ((app.joy & 64) != (int)0)
+else if ((app.joy & 64) != 0)
 {cod =(sbyte) (0);
 }
-else if ((app.joy & 1) != (int)0)
+else if ((app.joy & 1) != 0)
 {cod =(sbyte) (1);
 }
 else if ((app.joy & 8) != 0L)
@@ -748,32 +748,32 @@ app.movKey = (int)(1);
 else if (app.movKey == 1 || worp_up_flg != (int)(0)) {
 app.gchr_flg[app.plyIdx] |= 192;
 cod = app.gchr_muki[app.plyIdx];
-dis *= (int)2;
+dis *= 2;
 }
 if (cod >= 0) {
 app.debComIdx = (sbyte)(0);
 gofs = 60;
 // When any of the low 4 bits of sys_save[24] are set, speed doubles. scr_flg[17] then halves
 // walking, and being in a vehicle resets the speed to double.
-if ((app.sys_save[24] & 15)!= (int)0) {
+if ((app.sys_save[24] & 15)!= 0) {
 dis =(sbyte) (60 / cel_move_cnt * 2);
 }
-app.mini_map_wait = (int)8;
+app.mini_map_wait = 8;
 if (app.mag_atk_cnt == 0) {
 if (app.scr_flg[17] != (int)(0)) {
-dis /= (int)2;
+dis /= 2;
 }
 app.player_walk_end_flg = (sbyte)(1);
 app.ply_old_x = app.gchr_x[app.plyIdx];
 app.ply_old_y = app.gchr_y[app.plyIdx];
 if (app.scr_flg[KEY_DIR_23] != (int)(0)) {
 dis =(sbyte) (60 / cel_move_cnt * 2);
-if ((app.sys_save[24] & 15)!= (int)0) {
+if ((app.sys_save[24] & 15)!= 0) {
 dis =(sbyte) (60 / cel_move_cnt * 2);
 }
-gofs = (int)60;
+gofs = 60;
 }
-gchr_move(app, app.plyIdx,(sbyte) cod,(short) (gofs), (int)0, (short)dis, (int)1);
+gchr_move(app, app.plyIdx,(sbyte) cod,(short) (gofs), 0, (short)dis, 1);
 pc_ret = (int)(0);
 if (pc_ret == (int)(0)) {
 app.scr_hensu[92] = app.gchr_muki[app.plyIdx];
@@ -781,21 +781,21 @@ app.scr_hensu[92] = app.gchr_muki[app.plyIdx];
 }
 else {
 // Codes above 3 fold to 0 (for 4 and 7) or 2, and bit 16 selects the magic-attack move.
-if (cod > (int)3) {
-if (cod == (int)4 || cod == (int)7) {
+if (cod > 3) {
+if (cod == 4 || cod == 7) {
 cod = (int)(0);
 }
 else {
-cod = (int)2;
+cod = 2;
 }
 }
-gchr_move(app, app.plyIdx,(sbyte) (cod | 16),(short) (gofs), (int)0, (short)dis, (int)1);
+gchr_move(app, app.plyIdx,(sbyte) (cod | 16),(short) (gofs), 0, (short)dis, 1);
 } }
 }
 }
 }
 }
-app.magTrg = (int)0;
+app.magTrg = 0;
 }
 }
 /// <summary>
@@ -808,12 +808,12 @@ bool res = false;
 if (app.gchr_act_cnt[num] != (int)(0)) {
 app.gchr_act_cnt[num]--;
 }
-if ((app.gchr_flg[num] & 16384)!= (int)0) {
+if ((app.gchr_flg[num] & 16384)!= 0) {
 if (app.gchr_hp[num] == (int)(0)) {
 return res;
 }
 }
-if ((app.gchr_flg[num] & 8192)!= (int)0 || (app.gchr_act_cnt[num] == 0 && Scr_lock_chk(app) == false)) {
+if ((app.gchr_flg[num] & 8192)!= 0 || (app.gchr_act_cnt[num] == 0 && Scr_lock_chk(app) == false)) {
 res = true;
 }
 return res;
@@ -825,12 +825,12 @@ int[] mode = {1,0};
 // to black.
 if (app.eveChrCnt == 0) {
 if (app.scr_flg[101] == 2) {
-__setColor(app, (int)16777215);
+__setColor(app, 16777215);
 }
 else {
-__setColor(app, (int)0);
+__setColor(app, 0);
 }
-_fillRect((int)0, (int)0, (int)960, (int)640);
+_fillRect(0, 0, 960, 640);
 return;
 }
 gctrl_v2_ctrl_draw(app);
@@ -846,9 +846,9 @@ cock_disp(app);
 }
 else {
 efe_control();
-shared_data.draw_3d_flg = (int)0;
-draw_req_effect((int)0, (int)500);
-draw_req_effect((int)3, (int)500);
+shared_data.draw_3d_flg = 0;
+draw_req_effect(0, 500);
+draw_req_effect(3, 500);
 i3d_flush(app);
 shared_data.draw_counter = 0;
 }
@@ -868,11 +868,11 @@ private void char_disp(GameLib app)
 short[] sw = new short[180];
 cnt = 0;
 for (int i2 = app.eveChrCnt - 1; i2 >= 0; i2--) {
-if (gchr_chk_life(app, i2) != false && chk_scr_area(app, i2, (int)app.gchr_x[i2], (int)app.gchr_y[i2], (int)0) && app.gchr_image_num[i2] != 85)
-{if (i2 == app.plyIdx && app.scr_flg[KEY_DIR_23] == (int)2)
+if (gchr_chk_life(app, i2) != false && chk_scr_area(app, i2, (int)app.gchr_x[i2], (int)app.gchr_y[i2], 0) && app.gchr_image_num[i2] != 85)
+{if (i2 == app.plyIdx && app.scr_flg[KEY_DIR_23] == 2)
 {continue;
 }
-if (app.gchr_atr_size_x[i2]/60 == (int)1 && app.gchr_char_type[i2] != 2 && app.gchr_char_type[i2] != 12 && app.gchr_char_type[i2] != 11)
+if (app.gchr_atr_size_x[i2]/60 == 1 && app.gchr_char_type[i2] != 2 && app.gchr_char_type[i2] != 12 && app.gchr_char_type[i2] != 11)
 {sw[cnt++] =(short) (i2);
 }
 else

@@ -569,7 +569,7 @@ public partial class gameSystem
 						{
 							for( int j = 0; j < 3; j++ )
 							{
-								key_flgp[j] = (int)0;
+								key_flgp[j] = 0;
 							}
 							
 							for( int j = 0; j < touch_num; j++ )
@@ -581,7 +581,7 @@ public partial class gameSystem
 								
 								if( st != -1 )
 								{
-									key_flgp[j] = (int)1;
+									key_flgp[j] = 1;
 								}
 							}
 							
@@ -634,7 +634,7 @@ public partial class gameSystem
 							{
 								for( int j = 0; j < 3; j++ )
 								{
-									key_flgp[j] = (int)1;
+									key_flgp[j] = 1;
 								}
 								
 								for( int j = 0; j < touch_num; j++ )
@@ -646,7 +646,7 @@ public partial class gameSystem
 									
 									if( st != -1 )
 									{
-										key_flgp[j] = (int)0;
+										key_flgp[j] = 0;
 									}
 								}
 								
@@ -836,7 +836,7 @@ public partial class gameSystem
 				{
 					for( int j = 0; j < 3; j++ )
 					{
-						key_flgp[j] = (int)0;
+						key_flgp[j] = 0;
 					}
 					
 					for( int j = 0; j < touch_num; j++ )
@@ -848,7 +848,7 @@ public partial class gameSystem
 						
 						if( st != -1 )
 						{
-							key_flgp[st] = (int)1;
+							key_flgp[st] = 1;
 						}
 					}
 					
@@ -884,7 +884,7 @@ public partial class gameSystem
 					{
 						for( int j = 0; j < 3; j++ )
 						{
-							key_flgp[j] = (int)1;
+							key_flgp[j] = 1;
 						}
 						
 						for( int j = 0; j < touch_num; j++ )
@@ -896,13 +896,13 @@ public partial class gameSystem
 							
 							if( st != -1 )
 							{
-								key_flgp[st] = (int)0;
+								key_flgp[st] = 0;
 							}
 						}
 						
 						if( key_newidx[old_idx] != -1 )
 						{
-							key_flgp[key_newidx[old_idx]] = (int)1;
+							key_flgp[key_newidx[old_idx]] = 1;
 						}
 						
 						for( int j = 0; j < 3; j++ )

@@ -1296,7 +1296,7 @@ public partial class gameSystem
         if (len > save_data.Length) {
             len = save_data.Length;
         }
-        System.Buffer.BlockCopy((System.Array)save_data, 0, (System.Array)data, (int)0, (int)len);
+        System.Buffer.BlockCopy((System.Array)save_data, 0, (System.Array)data, 0, (int)len);
 
         return len;
     }

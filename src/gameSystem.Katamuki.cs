@@ -549,9 +549,9 @@ public partial class gameSystem
 		while( _sys_katamuki.x == 9999 && katamuki_wait < 5000 ) {
 			katamuki_wait++;
 		}
-		_katamuki_key_work.now_degx = _katamuki_key_work.now_degy = _katamuki_key_work.now_degz = ((short)0);
-		_katamuki_key_work.base_degx = _katamuki_key_work.base_degy = _katamuki_key_work.base_degz = ((short)0);
-		_katamuki_key_work.mv_degx = _katamuki_key_work.mv_degy = _katamuki_key_work.mv_degz = ((short)0);
+		_katamuki_key_work.now_degx = _katamuki_key_work.now_degy = _katamuki_key_work.now_degz = (0);
+		_katamuki_key_work.base_degx = _katamuki_key_work.base_degy = _katamuki_key_work.base_degz = (0);
+		_katamuki_key_work.mv_degx = _katamuki_key_work.mv_degy = _katamuki_key_work.mv_degz = (0);
 		_katamuki_key_work._katamuki_key = 0;
 		// _key_asobiy is the threshold that the third offset must reach in sys_katamui_sensor_ctrl
 		// before 0x0001 or 0x0008 is set.

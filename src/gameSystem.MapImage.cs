@@ -849,7 +849,7 @@ public partial class gameSystem {
             if (app.atrWlk[KEY_DIR_7] <= 0) {
                 app.atrWlk[KEY_DIR_7] = app.atrWlk[7];
                 if (app.atrWlk[KEY_DIR_7] == 0) {
-                    app.atrWlk[KEY_DIR_7] = (short)599;
+                    app.atrWlk[KEY_DIR_7] = 599;
                 }
             }
         }

@@ -811,17 +811,17 @@ public partial class gameSystem
 		app.input_chr_no = (short)chr;
 		// selGrp is cleared above and then set to 1 here. The earlier reset is overwritten.
 		app.selGrp = 1;
-		app.name_input_idx = (byte)0;
+		app.name_input_idx = 0;
 		this.bcname_data_get(app, (int)app.input_chr_no, idx);
 		if (gameSystem.japan)
 		{
-			app.name_input_mode = (byte)3;
+			app.name_input_mode = 3;
 		}
 		else
 		{
-			app.name_input_mode = (byte)0;
+			app.name_input_mode = 0;
 		}
-		app.name_input_end_chk = (sbyte)1;
+		app.name_input_end_chk = 1;
 	}
 
 	private int get_now_bcombo_max(gameSystem.GameLib app)

@@ -1385,7 +1385,7 @@ public partial class gameSystem{
 								fn = string.Format( "{0}{1}{2, 2:d2}.{3}", dstorage, "data", i, download_file_ext_tbl[ i ] );
 								if( File.Exists( fn ) ){
 									
-									data_download_sub_tbl[ i, data_download_sub_max[ i ] ++ ] = ( short )0;
+									data_download_sub_tbl[ i, data_download_sub_max[ i ] ++ ] = 0;
 								}else{
 									
 									if( sub_download_file_make( dstorage, i ) != 0 ){
@@ -2650,7 +2650,7 @@ public partial class gameSystem{
 			
 			shared_data.enable_vol = 1;
 			// Clears the battle and title return markers every title frame.
-			app.btl_jump = app.title_jump = ( sbyte )0;
+			app.btl_jump = app.title_jump = 0;
 
 			app.kakin_jump_flg = 0;
 
@@ -2948,7 +2948,7 @@ public partial class gameSystem{
 									
 									app.gamPha = 17;
 									
-									app.selMnu = ( sbyte )8;
+									app.selMnu = 8;
 									
 									app.title_jump = 1;
 
@@ -2961,7 +2961,7 @@ public partial class gameSystem{
 									
 									app.sftKeyChg = 0;
 
-									app.selMnu = ( sbyte )8;
+									app.selMnu = 8;
 
 									app.gamPha = 14;
 									

@@ -86,8 +86,8 @@ public partial class gameSystem{
 		if(num == app.plyIdx && eve == -1){
 			// movX/movY hold the target in 16.16 fixed point. qmovX/qmovY keep the position from
 			// before this frame so the step can be clamped to land exactly on the target.
-			movX = app.gchr_object_x[num] * (int)65536;
-			movY = app.gchr_object_y[num] * (int)65536;
+			movX = app.gchr_object_x[num] * 65536;
+			movY = app.gchr_object_y[num] * 65536;
 			qmovX = app.ply_fmov_x[num];	//////戦闘用に　私は　少数以下の位置を保存して移動しているので
 			qmovY = app.ply_fmov_y[num];	//////戦闘用に　私は　少数以下の位置を保存して移動しているので
 
@@ -1007,7 +1007,7 @@ public partial class gameSystem{
 
 				app.ply_act_ach_cnt = 0;
 				if(num == app.plyIdx){
-					app.ply_act_ach_max = (byte)4;
+					app.ply_act_ach_max = 4;
 				}
 				else{
 					// The arc length grows with the cell distance between num and the destination
@@ -1019,12 +1019,12 @@ public partial class gameSystem{
 					}
 					c /= 60;
 
-					app.ply_act_ach_max = (byte)5;
+					app.ply_act_ach_max = 5;
 					if(c >= (4)){
-						app.ply_act_ach_max = (byte)7;
+						app.ply_act_ach_max = 7;
 					}
 					else if(c >= (3)){
-						app.ply_act_ach_max = (byte)6;
+						app.ply_act_ach_max = 6;
 					}
 				}
 				app.gchr_spd_x[(int)num] = (short)((app.ply_act_mov_pos[(down+0)] - app.gchr_object_x[(app.plyIdx)]) / app.ply_act_ach_max);

@@ -760,7 +760,7 @@ public partial class gameSystem
                         app.kakin_gatya_mode = 0;
                         app.kakin_gatya_flg = 2;
                         app.sftKeyChg = app.sftKeyChg2 = 0;
-                        app.kakin_shop_flg = (byte)1;
+                        app.kakin_shop_flg = 1;
                         app.gatya_event_flg = 1;
                         app.cptDrw |= 0x4000000;
                         if (japan)
@@ -771,7 +771,7 @@ public partial class gameSystem
                         {
                             app.menu_title = "Shop";
                         }
-                        app.sub_cock_draw_cancel_flg = (byte)1; // ココガガチャ表示を遅らせる
+                        app.sub_cock_draw_cancel_flg = 1; // ココガガチャ表示を遅らせる
                         break;
                 }
                 app.scr_hensu[276] = 3;
@@ -922,15 +922,15 @@ public partial class gameSystem
             }
         }
         __setColor(app, 0xffffff);
-        _fillRect(416 - 120, (int)ty, (int)366, (int)14);
+        _fillRect(416 - 120, (int)ty, 366, 14);
         __setColor(app, 0);
-        _fillRect(416 - 118, (int)(ty + 2), (int)362, (int)10);
+        _fillRect(416 - 118, (int)(ty + 2), 362, 10);
         __setColor(app, 0x0000ff);
         if (len > 360)
         {
             len = 360;
         }
-        _fillRect(418 - 118, (int)(ty + 4), (int)len, (int)8);
+        _fillRect(418 - 118, (int)(ty + 4), (int)len, 8);
     }
 
     private int mulFX(GameLib app, int a1w, int a2w)
@@ -1006,7 +1006,7 @@ public partial class gameSystem
         }
         if (deg >= 360)
         {
-            deg -= (int)360;
+            deg -= 360;
         }
         return (short)deg;
     }
@@ -1018,12 +1018,12 @@ public partial class gameSystem
     private int sub_dis_get(GameLib app, int x1, int y1, int x2, int y2)
     {
         int width = (int)(x2 - x1);
-        if (width < ((int)0))
+        if (width < (0))
         {
             width *= (int)(-1);
         }
         int height = (int)(y2 - y1);
-        if (height < ((int)0))
+        if (height < (0))
         {
             height *= (int)(-1);
         }
@@ -1034,12 +1034,12 @@ public partial class gameSystem
     private int sub_dis_get_light(GameLib app, int x1, int y1, int x2, int y2)
     {
         int width = (int)(x2 - x1);
-        if (width < (int)0)
+        if (width < 0)
         {
             width *= (int)(-1);
         }
         int height = (int)(y2 - y1);
-        if (height < (int)0)
+        if (height < 0)
         {
             height *= (int)(-1);
         }
@@ -1227,12 +1227,12 @@ public partial class gameSystem
     /// </summary>
     private void _initRecordStore(GameLib app)
     {
-        app.datLodFlg = (int)0;
+        app.datLodFlg = 0;
         app.gamIniFlg = (bool)false;
         app.gamIniFlg2 = false;
         if (initRecordStore(app) == 0)
         {
-            app.datLodFlg = (int)1;
+            app.datLodFlg = 1;
             app.gamIniFlg = (bool)true;
             app.gamIniFlg2 = true;
         }

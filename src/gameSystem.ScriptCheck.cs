@@ -179,7 +179,7 @@ public partial class gameSystem
 		// match.
 		if (makFlg == 2 && cmd_code == 254)
 		{
-			app.scr_hensu[2] = (short)0;
+			app.scr_hensu[2] = 0;
 			return -1;
 		}
 		chkOK = 1;

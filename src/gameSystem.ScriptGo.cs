@@ -14,7 +14,7 @@ public partial class gameSystem
         // The previous voice request is kept in scr_voice_req_flg_bk before the voice, bgm and
         // sound requests are all zeroed.
         app.scr_voice_req_flg_bk = app.scr_voice_req_flg;
-        app.scr_voice_req_flg = app.scr_bgm_req_flg = app.scr_snd_req_flg = (short)0;
+        app.scr_voice_req_flg = app.scr_bgm_req_flg = app.scr_snd_req_flg = 0;
         app.mes_vib_flg = 0;
         app.mes_gold_flg = 0;
         app.mes_medal_flg = 0;

@@ -907,7 +907,7 @@ public partial class gameSystem
         for (a = 0; a < 30; a++)
         {
             // Each of the 30 entries gets 9999 in its first field and an empty text.
-            app.top_msg_tbl[a][0] = (short)9999;
+            app.top_msg_tbl[a][0] = 9999;
             app.top_msg[a] = string.Empty;
         }
         app.top_msg_tbl_cnt = 0;

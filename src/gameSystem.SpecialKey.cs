@@ -29,7 +29,7 @@ public partial class gameSystem {
 			app.itemDspIdx[i] = (short)(0x4000 + item);
 			// The counter of 127 marks the slot busy; it counts as free again only once its
 			// counter is back at 0.
-			app.itemDspCnt[i] = (short)127;
+			app.itemDspCnt[i] = 127;
 			app.itemDspEfe[i] = bos_war_item_stat_tbl[item][11];
 			// x and y are tile coordinates and each tile is 16 pixels, so x = 3 gives 48. The
 			// current position and the base position start out equal.
@@ -190,7 +190,7 @@ public partial class gameSystem {
 	/// <param name="typ"></param>
 	/// <returns></returns>
 	private short monster_status_get(GameLib app, int statIdx, int typ) {
-		short result= (short)0;
+		short result= 0;
 
 	    return result;
 	}
@@ -333,7 +333,7 @@ public partial class gameSystem {
 		// and slide key are cleared for both characters.
 		spc_key_st = spc_key_ed = 0;
 
-		app.ply_spd_chg[0] = app.ply_spd_chg[1] = (short)0;
+		app.ply_spd_chg[0] = app.ply_spd_chg[1] = 0;
 		app.chr_ptn_lock[0] = app.chr_ptn_lock[1]= 0x0;
 		app.suberi_key[0] = app.suberi_key[1] = 0x0;
 	}
@@ -410,7 +410,7 @@ public partial class gameSystem {
 		if (mode == 2 ||
 				(app.chr_mov_flg != 0 && app.chr_mov_num == app.plyIdx)) {
 			app.chr_ptn_lock[0] = app.chr_ptn_lock[1]= 0x0;
-			app.ply_spd_chg[0] = app.ply_spd_chg[1] = (short)0;
+			app.ply_spd_chg[0] = app.ply_spd_chg[1] = 0;
 			app.suberi_key[0] = app.suberi_key[1] = 0x0;
 			spc_key_st = spc_key_ed = 0;
 			return;
@@ -918,7 +918,7 @@ public partial class gameSystem {
 	/// <param name="my"></param>
 	/// <returns></returns>
 	private short cobweb_ptn_make(GameLib app, gameSystem.COBWEB_CTRL _p_wctrl, short mx, short my, int step) {
-		short ret_code = (short)-1;
+		short ret_code = -1;
 		short _idx_x;
 		short _idx_y;
 		_idx_x = (short)((int)mx - (int)_p_wctrl.mapX);
@@ -1088,7 +1088,7 @@ public partial class gameSystem {
 		{
 			int idx;
 			// The loop bound of 1 means only entry 0 is ever checked.
-			for (idx = 0, ret_code = -1; idx < (int)1; ++idx) {
+			for (idx = 0, ret_code = -1; idx < 1; ++idx) {
 				int i = idx;
 				if (gchr_ptn_ctrl_work[i].num == num) {
 					ret_code = idx;
