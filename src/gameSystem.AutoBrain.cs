@@ -498,11 +498,11 @@ public partial class gameSystem : MonoBehaviour {
 								}
 							}
 							
-							// When an ailment is found the chain ends with itemIdx still -1, so no
-							// item is applied on this pass.
+							// When an ailment is found and its cure is held, the chain ends with
+							// itemIdx on the cure and Attack_Target on the ally.
 							if (stat_abnormal_chr_get(app, 0) != -1)
 							{
-								break;                                          //使わない、次の優先順位へ
+								break;
 							} 
 							
 							i		= sp_down_chr_get(app, KEY_DIR_ANA_ALL, -1);
@@ -1133,7 +1133,8 @@ public partial class gameSystem : MonoBehaviour {
 		// KEY_DIR_10 first targets the first ally with any btl_chr_flg2 bit in 0x42000000.
 		// Otherwise ijyou_tbl is walked in step with heel_item_tbl (mode 0) or heel_skill_tbl
 		// (mode 1). For each held cure, the first ally with that status bit is targeted, and a
-		// later matching entry replaces an earlier one.
+		// later matching entry replaces an earlier one. The cure's list position is left in
+		// app.itemIdx and the ally is returned; with no match the result is -1.
 		int 		i,n,up;
 		
 		int			r;
@@ -1160,6 +1161,8 @@ public partial class gameSystem : MonoBehaviour {
 					if ((app.btl_chr_flg2[i] & 0x42000000) != 0)	//ダメージ無効はやられると氷だけ対策
 					{
 						app.Attack_Target	= (short)i;
+						r					= i;
+						app.itemIdx			= temp;
 						break;
 					}
 				}
@@ -1181,6 +1184,8 @@ public partial class gameSystem : MonoBehaviour {
 							if ((app.btl_chr_stat[i] & ijyou_tbl[n]) != 0)
 							{
 								app.Attack_Target	= (short)i;
+								r					= i;
+								app.itemIdx			= temp;
 								break;
 							}
 						}
@@ -1197,6 +1202,8 @@ public partial class gameSystem : MonoBehaviour {
 							if ((app.btl_chr_stat[i] & ijyou_tbl[n]) != 0)
 							{
 								app.Attack_Target	= (short)i;
+								r					= i;
+								app.itemIdx			= temp;
 								break;
 							}
 						}

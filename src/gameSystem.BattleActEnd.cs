@@ -13,7 +13,8 @@ public partial class gameSystem
 		new short[]{260, 20, 250, 10, 251, 10, 252, 10, 253, 10, 262, 10, 261, 10, 255, 4, 254, 4, 280, 2}, 
 		new short[]{260, 20, 250, 10, 251, 10, 252, 10, 253, 10, 262, 10, 261, 10, 256, 8, 257, 8, 280, 4}, 
 		new short[]{260, 10, 284, 17, 282, 17, 289, 16, 289, 16, 283, 17, 281, 17}, 
-		new short[]{260, 10, 284, 28, 282, 28, 283, 28, 281, 28}
+		new short[]{260, 10, 284, 28, 282, 28, 283, 28, 281, 28}, 
+		new short[]{260, 10, 284, 28, 282, 28, 283, 28, 281, 28}	// 268: as 267, here and in kara_percent; they share a weapon rank
 	}; // 各宝箱の中身
 
 	private short[][] iwa_tbl = {
@@ -24,7 +25,7 @@ public partial class gameSystem
 		new short[]{260, 50, 280, 50}, 
 		new short[]{260, 100}
 	}; // 岩の中身
-	private short[] kara_percent = {40, 30, 30, 20, 20}; // 空の率
+	private short[] kara_percent = {40, 30, 30, 20, 20, 20}; // 空の率
 	private short[] iwa_kara_percent = {85, 85, 85, 85, 85, 95}; // 岩はずれ率
 	private int[] wep_atk_upper_idx = {1, 0, 2, 3, 5, 6, 8, 11, 14, 18, 23, 29, 36, 43, 50, 57, 64, 71}; // 武器ランクＡ
 	private int[] wep_takara_max = {0, 4, 8, 12, 15, 15}; // 武器ランク

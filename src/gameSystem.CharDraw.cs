@@ -80,10 +80,10 @@ public partial class gameSystem{
 			if (sx1 > 0 && sy1 > 0) {
 				
 				drawTex_cut(app, idx, x - bx, y - ay, alpha, 0, 1, tbl2);
-				// trans_mode is reset only after a draw. When the cut is fully clipped the mode
-				// set above stays on app.
-				app.trans_mode = 0;
 			}
+			// Reset whether or not the cut was drawn, so the mode set above cannot leak into
+			// later draws.
+			app.trans_mode = 0;
 		}
 		// Always cleared on exit so the flip set for flg 8 cannot leak into later draws.
 		shared_data.sprite_hanten_flg = 0;

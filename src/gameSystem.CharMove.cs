@@ -621,9 +621,9 @@ public partial class gameSystem {
 				hit = hit_chk(app, posX, posY, 0, 0);
 				atr = get_muki_atr(app, hit , app.gchr_move_muki[num] );
 				
-				// While forced movement is on for the player, mode 1 allows only cells with no
-				// character, or with a type 2, 11 or 12 character, and outside areas 47 to 50. The
-				// other mode allows only area 60, and everywhere else is blocked by 0x55.
+				// While the player rides (scr_flg[37]), ride 1, the ship, enters only cells with no
+				// character, or with a type 2, 11 or 12 character, whose code is 47 to 50. The
+				// other rides are blocked (0x55) only on code 60.
 				if(num==app.plyIdx && app.scr_flg[37]!=0){	// 強制移動
 					if(app.scr_flg[37]==1){	// イベント以外は侵入不可
 						int hitChr;

@@ -735,7 +735,7 @@ public partial class	gameSystem
 
 		app.player_max = (sbyte)player_num_get(app);
 		item_list_make(app, 0);
-    	// The cursor starts on group 1 only when item_list_make left a positive
+    	// The cursor starts in the list (selSys 1) only when item_list_make left a positive
     	// have_item_list_max.
     	if(app.have_item_list_max > 0)
     	{

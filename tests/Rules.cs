@@ -235,6 +235,16 @@ public class Rules
 	}
 
 	[Fact]
+	public void a_tinted_map_monster_wholly_off_the_left_edge_leaves_no_mirror_for_the_next_sprite()
+	{
+		var app = new gameSystem.GameLib();
+		app.img_type_tbl[14] = 2;
+		// Its 40-wide cut 100 left of the screen: nothing is drawn, and the mirror is put back.
+		Call("draw_chr_trans", app, 14, -100, 0, new short[] { 0, 0, 40, 40, 0, 0 }, 8, 0);
+		Assert.Equal(0, (int)app.trans_mode);
+	}
+
+	[Fact]
 	public void a_step_is_stopped_by_a_wall_by_a_solid_character_and_by_the_map_edge()
 	{
 		// A wall down column 3; the leader (0) at cell (1, 1), a standing character (1) at cell
@@ -708,6 +718,24 @@ public class Rules
 		try { Call("lvup_dat_set", app, 0, 1); } finally { par[0] = 100; }
 		Assert.Equal((21, 15), (app.scr_hensu[418], app.scr_hensu[498]));
 		Assert.Equal(70, Call("sint_get", app, app.scr_hensu, 746));
+	}
+
+	[Fact]
+	public void every_chest_from_263_to_268_rolls_its_loot_a_good_of_its_row_a_weapon_or_none()
+	{
+		var app = new gameSystem.GameLib();
+		Call("app_mem_init", app);
+		Game.Call(sys, "set_seed", new[] { typeof(gameSystem.GameLib), typeof(int), typeof(int) }, app, 0, 1234);
+		app.btl_ply_max = 1;
+		var rows = (short[][])typeof(gameSystem).GetField("takara_tbl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sys);
+		for (int no = 263; no < 269; no++)
+			for (int roll = 0; roll < 40; roll++)
+			{
+				app.btl_emy_no[0] = (short)no;
+				Call("get_kibako_item_set", app, 0);
+				int got = app.takara_item_idx[0];
+				Assert.True(got == -1 || (got >= 60 && got < 172) || rows[no - 263].Where((v, i) => i % 2 == 0).Contains((short)got), $"chest {no}: {got}");
+			}
 	}
 
 	[Fact]
